@@ -1,0 +1,118 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Character roulette popup. While it runs, time is slowed and the face sprite is swapped every
+/// physics step.
+/// </summary>
+public class PopupWave : BaseWindow 
+{
+	private GenericCallback<string> _callback;
+	private UISprite _graphic;
+	private string _id;
+
+	private bool _hasStarted = false;
+	
+	private float newTimeScale;
+
+	#region Mono
+	void FixedUpdate()
+	{
+		if(!_hasStarted)
+			return;
+		
+		_UpdateTimeScale();
+
+		// These ids are skipped because they are not shown as faces, and the previous face stays
+		// on screen.
+		_id = DataGlobals.Instance.GetRandomCharacterId();
+
+		if(_id == "noble00" || _id == "noble01" || _id == "crier00" || _id == "pollster00" || _id == "plebian00" || _id == "plebian01" || _id == "king00" || _id == "queen00")
+			return;
+		_graphic.spriteName = DataGlobals.Instance.GetCharacterDataById(_id).face_sprite;
+	}
+	#endregion
+	
+	void _UpdateTimeScale()
+	{
+		// This runs every FixedUpdate, so fixedDeltaTime and maximumDeltaTime are divided again on
+		// each step, not set once.
+		Time.timeScale = newTimeScale;
+		Time.fixedDeltaTime /= PlayerGlobals.Instance.GetSlotSlowdownRate();
+		Time.maximumDeltaTime /= PlayerGlobals.Instance.GetSlotSlowdownRate();
+	}
+	
+	void _ResetTimeScale()
+	{
+		// The time scale is only restored if nothing else has changed it since the roulette set
+		// it.
+		if(Time.timeScale == newTimeScale)
+		{
+			Time.timeScale = 1f;
+			Time.fixedDeltaTime *= PlayerGlobals.Instance.GetSlotSlowdownRate();
+			Time.maximumDeltaTime *= PlayerGlobals.Instance.GetSlotSlowdownRate();
+		}
+	}
+	
+	#region Public
+	public void SetBackCallback(GenericCallback<string> cb){ _callback = cb; }
+	public override void _OnAwake()
+	{
+		_graphic = transform.Find("Face/Sprite").GetComponent<UISprite>();
+	}
+	
+	public bool IsActive(){ return _hasStarted;}
+	public override void _OnOpen()
+	{
+		_hasStarted = true;
+		
+		// enabled back button (to skip)
+		_backButton.isEnabled = true;
+		
+		base._OnOpen();
+	}
+	
+	IEnumerator _DelayCloseAndCallback()
+	{
+		// The id is copied because the callback fires 1.5 s later and the id field could change in
+		// between.
+		string saveId = _id;
+
+		yield return new WaitForSeconds(1.5f);
+		_callback(saveId);
+		yield return new WaitForSeconds(0.5f);
+		GuiGlobals.Instance.CloseAllWindows();
+		GuiGlobals.Instance.UnpauseShop();
+	}
+	
+	public override void _OnBack()
+	{
+		_ResetTimeScale();
+		
+		_hasStarted = false;
+
+		if(_callback != null)
+		{
+			StartCoroutine("_DelayCloseAndCallback");
+		}
+		else	
+		{
+			GuiGlobals.Instance.CloseAllWindows();
+			GuiGlobals.Instance.UnpauseShop();
+		}
+	}
+	#endregion
+	
+	void OnEnable()
+	{
+		// Slowed scale is taken from the scale current when the popup is enabled, e.g. 1 with a
+		// rate of 4 gives 0.25.
+		newTimeScale = Time.timeScale/PlayerGlobals.Instance.GetSlotSlowdownRate();
+	}
+	
+	void OnDisable()
+	{
+		GuiGlobals.Instance.UnpauseShop();
+		_hasStarted = false;
+	}
+}
