@@ -201,9 +201,9 @@ public class ButtonObjectBuildItem : MonoBehaviour {
 	void OnHover(bool isOver) {
 		if(isOver) {
 			if( _category == Constants.RewardCategory.Equipment) {
-				GuiGlobals.Instance.OnHoverSelect(_id);
-			} else if( GuiGlobals.Instance.GetMode() == GuiGlobals.GuiMode.PANNING &&  _category == Constants.RewardCategory.Fixture) {
-				GuiGlobals.Instance.OnHoverBuild(_id, _level);
+				GuiGlobals.Instance.OnHoverSelect(_id, true);
+			} else if( GuiGlobals.Instance.GetMode() == Constants.MenuButton.Build &&  _category == Constants.RewardCategory.Fixture) {
+				GuiGlobals.Instance.OnHoverBuild(_id, _level, true);
 				_btnBg.color = HelperGlobals.Instance.HexToColor("FFE48E");
 			} else {// Build preview mode
 				FixtureData fix = DataGlobals.Instance.GetFixtureById(_id);
@@ -222,9 +222,9 @@ public class ButtonObjectBuildItem : MonoBehaviour {
 				GuiGlobals.Instance.Show2DTooltip(msg, HelperGlobals.Instance.GetExtraCameraWorldPos());
 			}
 		} else {
-			// While panning, leaving the button keeps the tint and tooltip so the build preview
+			// In Build mode, leaving the button keeps the tint and tooltip so the build preview
 			// stays visible.
-			if( GuiGlobals.Instance.GetMode() == GuiGlobals.GuiMode.PANNING ) {
+			if( GuiGlobals.Instance.GetMode() == Constants.MenuButton.Build ) {
 				return;
 			}
 			_btnBg.color = Color.white;

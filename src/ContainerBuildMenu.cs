@@ -321,7 +321,7 @@ public class ContainerBuildMenu : BaseWindow {
             costColor = string.Format("[00cc00]{0:n0}*[-]", baseCost);
         }
 
-        _buttonFocus.Initialize(id, data.name, 1.0f, costColor, data.sprite, Constants.RewardCategory.Fixture);
+        _buttonFocus.Initialize(id, data.name, 1.0f, costColor, data.sprite, Constants.RewardCategory.Fixture, null);
         _buttonFocus.SetDescription(data.desc);
 
         _effectsLabel.text = string.Format("[e68f8f]Fixture Effects[-]:");

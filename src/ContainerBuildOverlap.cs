@@ -121,7 +121,7 @@ public class ContainerBuildOverlap : BaseWindow {
         {
             // In Edit mode the overlay closes only if the shelf was actually stored. A failed
             // store keeps it open.
-            if(GuiGlobals.Instance.AddShelfToStorage())
+            if(GuiGlobals.Instance.AddShelfToStorage(true))
             {
                 Close();   
             }

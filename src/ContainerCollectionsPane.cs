@@ -418,7 +418,7 @@ public class ContainerCollectionsPane : BaseWindow
         string classSkillName = string.Format("[E68F8FFF]Companion Skill:\n[-] {0}", Constants.GetHeroClassSkillName(characterData.hero_class));
         string classString = string.Format("{0} {1}", characterData.gender, characterData.hero_class.ToString());
 
-        _itemFocus.Initialize(id, string.Format("{0}", characterData.name), characterData.desc, classSkillName, null, characterData.face_sprite);
+        _itemFocus.Initialize(id, string.Format("{0}", characterData.name), characterData.desc, classSkillName, null, characterData.face_sprite, Constants.ProductCategory.Other);
 
         _effectsLabel.text = string.Format("[E68F8F]{0} Preferences:[-]", classString);
         int counter = 0;

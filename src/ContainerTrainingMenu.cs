@@ -127,7 +127,7 @@ public class ContainerTrainingMenu : BaseWindow {
         // The tutorial text is shown only once, because it is marked complete right away. It is
         // also skipped entirely when tutorials are off.
         if (!PlayerGlobals.Instance.HasSeenTutorial("equip_tutorial") && GuiGlobals.Instance.IsTutorialOn()) {
-            GuiGlobals.Instance.ShowMessageOverlay("Welcome to the training grounds! Here you can equip an armor piece and weapon to aid you in dungeons. Consuming an item to train may also give a chance of gaining additional stats", overlayExtendsProp: true);
+            GuiGlobals.Instance.ShowMessageOverlay("Welcome to the training grounds! Here you can equip an armor piece and weapon to aid you in dungeons. Consuming an item to train may also give a chance of gaining additional stats", showBack: true);
             PlayerGlobals.Instance.CompleteTutorial("equip_tutorial");
         }
         GuiGlobals.Instance.PauseShop();
@@ -272,7 +272,7 @@ public class ContainerTrainingMenu : BaseWindow {
         // this window's transform assumes the skin is a direct child of the window.
         wPos = transform.TransformPoint(wPos);
         wPos = GuiGlobals.Instance.GetUICamera().WorldToScreenPoint(wPos);
-        GuiGlobals.Instance.ShowAnimatedText(string.Format("^cf6af{0} INCREASED!", stat), wPos, 1.25f, overHUD: true);
+        GuiGlobals.Instance.ShowAnimatedText(string.Format("^cf6af{0} INCREASED!", stat), wPos, 1.25f, showShadow: true);
         yield return new WaitForSeconds(2f);
         _expBar.transform.Find("Label").gameObject.SetActive(false);
         yield return new WaitForSeconds(0.5f);

@@ -1,6 +1,6 @@
 public class EndingEventStruct : EventStruct {
 
-	public EndingEventStruct(string category, Constants.EventCategory type, string desc, int d, int m, int y) :
+	public EndingEventStruct(string category, Constants.EventCategory type, string desc, int d, int m = -1, int y = -1) :
 	base(category, type, desc, d, m, y) {
 	}
 

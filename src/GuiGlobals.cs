@@ -1212,7 +1212,7 @@ public class GuiGlobals {
         }
     }
     
-    public void Force2DTooltipAlpha(string msg, Vector3 worldPos, float f) {
+    public void Force2DTooltipAlpha(string msg, Vector3 worldPos, float f = 1f) {
         _buttonTooltip.ForceAlpha(msg, worldPos, f);
     }
     
