@@ -1,0 +1,50 @@
+// Stand-in for UnityEngine.SceneManagement (SceneManager, Scene, LoadSceneMode) and UnityEngine.Events.UnityAction; scenes are built by the player's scene table (EngineHost.RegisterScene).
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+}
+
+namespace UnityEngine.SceneManagement
+{
+	public enum LoadSceneMode { Single, Additive }
+
+	public struct Scene
+	{
+		readonly string _name;
+		internal Scene(string name) { _name = name; }
+		public string name { get { return _name; } }
+	}
+
+	public class SceneManager
+	{
+		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+		/// <summary>Loads at the end of this frame; Single destroys the roots not kept by DontDestroyOnLoad, Additive keeps them.</summary>
+		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+		public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineHost.RequestScene(sceneName, mode, false, 0); }
+
+		/// <summary>Loads (Single) after EngineHost.AsyncLoadFrames frames.</summary>
+		public static AsyncOperation LoadSceneAsync(string sceneName)
+		{
+			EngineHost.RequestScene(sceneName, LoadSceneMode.Single, false, EngineHost.AsyncLoadFrames);
+			return new AsyncOperation();
+		}
+
+		/// <summary>Unloads the next frame; null, as in Unity, when the scene isn't loaded or is the only one.</summary>
+		public static AsyncOperation UnloadSceneAsync(string sceneName)
+		{
+			if (!EngineHost.IsLoaded(sceneName) || EngineHost.LoadedScenes.Count < 2) return null;
+			EngineHost.RequestScene(sceneName, LoadSceneMode.Single, true, 1);
+			return new AsyncOperation();
+		}
+
+		internal static void RaiseLoaded(Scene scene, LoadSceneMode mode)
+		{
+			if (sceneLoaded != null) sceneLoaded(scene, mode);
+		}
+
+		internal static void ClearHandlers() { sceneLoaded = null; }
+	}
+}
