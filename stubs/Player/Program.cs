@@ -1,0 +1,45 @@
+// The player: the host's part of a Unity player for this game (the scene table, the first scene, the frame loop).
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Starts the game as a built Unity player would: the scene table says which of the game's scripts each scene's root
+/// holds (scenes and art aren't written: what the scripts look up there is a placeholder, see EngineHost), then
+/// `Loading` is loaded and frames run. Tests start the game through Start() too.
+/// </summary>
+public static class Player
+{
+	/// <summary>The scene table: the root objects of each scene, with the scripts the code expects there.</summary>
+	public static void RegisterScenes()
+	{
+		EngineHost.RegisterScene("Loading", () =>
+		{
+			GameObject label = new GameObject("LoadingText");
+			label.AddComponent<tk2dTextMesh>();
+			label.AddComponent<LoadingText>();
+		});
+		// Main's root will hold the game's start class, PersistentController, with the UI camera as its child (being written).
+		EngineHost.RegisterScene("Main", () => { });
+	}
+
+	/// <summary>A fresh start: the data folders, the scene table, and the first scene, `Loading`.</summary>
+	public static void Start(string dataPath, string persistentDataPath)
+	{
+		EngineHost.Reset(dataPath, persistentDataPath);
+		RegisterScenes();
+		EngineHost.LoadFirstScene("Loading");
+	}
+
+	/// <summary>Runs the game until Application.Quit or the number of frames on the command line (60 a second of game time).</summary>
+	public static int Main(string[] args)
+	{
+		int frames = args.Length > 0 ? int.Parse(args[0]) : int.MaxValue;
+		string dir = Directory.GetCurrentDirectory();
+		Start(Path.Combine(dir, "Game_Data"), Path.Combine(dir, "PersistentData"));
+		EngineHost.Run(frames);
+		Console.WriteLine("Player: stopped after {0} frames ({1:F2} s of game time){2}; scenes loaded: {3}", EngineHost.Frame,
+			Time.time, EngineHost.QuitRequested ? " at Application.Quit" : "", string.Join(", ", EngineHost.LoadedScenes));
+		return 0;
+	}
+}
