@@ -42,7 +42,9 @@ namespace UnityEngine.SceneManagement
 
 		internal static void RaiseLoaded(Scene scene, LoadSceneMode mode)
 		{
-			if (sceneLoaded != null) sceneLoaded(scene, mode);
+			if (sceneLoaded == null) return;
+			try { sceneLoaded(scene, mode); }
+			catch (System.Exception e) { Debug.LogException(e); }
 		}
 
 		internal static void ClearHandlers() { sceneLoaded = null; }

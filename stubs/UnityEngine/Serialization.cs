@@ -12,14 +12,15 @@ namespace UnityEngine
 		static readonly Dictionary<Tuple<Type, string>, MethodInfo> _cache = new Dictionary<Tuple<Type, string>, MethodInfo>();
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		internal static MethodInfo Find(Type type, string name)
+		/// <summary>The method of this name taking no argument (or, with oneArgument, at most one).</summary>
+		internal static MethodInfo Find(Type type, string name, bool oneArgument = false)
 		{
-			Tuple<Type, string> key = Tuple.Create(type, name);
+			Tuple<Type, string> key = Tuple.Create(type, oneArgument ? name + "/1" : name);
 			MethodInfo found;
 			if (_cache.TryGetValue(key, out found)) return found;
 			for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (MethodInfo m in t.GetMethods(Flags))
-					if (m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition) { found = m; break; }
+					if (m.Name == name && m.GetParameters().Length <= (oneArgument ? 1 : 0) && !m.IsGenericMethodDefinition) { found = m; break; }
 			_cache[key] = found;
 			return found;
 		}
@@ -27,7 +28,7 @@ namespace UnityEngine
 		/// <summary>Calls the message on one script; an exception is logged, as Unity logs it, and the frame goes on.</summary>
 		internal static object Call(MonoBehaviour target, string name, object value, bool hasValue)
 		{
-			MethodInfo m = Find(target.GetType(), name);
+			MethodInfo m = Find(target.GetType(), name, hasValue);
 			if (m == null) return null;
 			object[] args = m.GetParameters().Length == 0 ? null : new object[] { hasValue ? value : null };
 			try { return m.Invoke(target, args); }
@@ -61,7 +62,7 @@ namespace UnityEngine
 
 		static bool IsSerializableClass(Type t)
 		{
-			return t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+			return t.IsClass && !t.IsAbstract && t.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
 				&& t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null;
 		}
 
@@ -176,7 +177,7 @@ namespace UnityEngine
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
-			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
 			GameObject clone = CloneTree(go, null, map, pairs);
 			clone.name = go.name + "(Clone)";
