@@ -187,6 +187,15 @@ namespace UnityEngine
 			foreach (Transform child in t._children) Collect(child, found);
 		}
 
+		internal static Component FindActive(Transform t, Type type)
+		{
+			if (!t._go.activeInHierarchy) return null;
+			Component c = t._go.Find(type);
+			foreach (Transform child in t._children)
+				c = c ?? FindActive(child, type);
+			return c;
+		}
+
 		internal static void QueueDestroy(Object obj, float delay)
 		{
 			if ((object)obj != null) _destroys.Add(new KeyValuePair<Object, double>(obj, delay <= 0f ? double.MinValue : _time + delay));

@@ -7,6 +7,7 @@ namespace UnityEngine
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
+		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
 	}
@@ -107,6 +108,7 @@ namespace UnityEngine
 		/// <summary>Rounds to the nearest int, halves to the even one (banker's rounding, as Unity does).</summary>
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }

@@ -41,6 +41,17 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instances.Instantiate(original, position); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instances.Instantiate(original, position); }
 
+		/// <summary>The first component of type T on an active object of the loaded scenes; null when there is none.</summary>
+		public static T FindObjectOfType<T>() where T : Object
+		{
+			foreach (GameObject root in EngineHost.Roots().ToArray())
+			{
+				Component found = EngineHost.FindActive(root._transform, typeof(T));
+				if (found != null) return (T)(Object)found;
+			}
+			return null;
+		}
+
 		internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 	}
 
