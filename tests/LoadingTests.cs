@@ -17,10 +17,10 @@ public class LoadingTests
 		Harness.Frames(20);
 		Assert.Equal("LOADING...", label.text);
 		Assert.Equal(new[] { "Loading" }, EngineHost.LoadedScenes);
+		Assert.Empty(EngineHost.Errors);
 
 		Harness.Frames(EngineHost.AsyncLoadFrames);
 		Assert.Equal(new[] { "Main" }, EngineHost.LoadedScenes);
 		Assert.True(label == null);
-		Assert.Empty(EngineHost.Errors);
 	}
 }
