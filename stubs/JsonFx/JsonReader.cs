@@ -6,16 +6,16 @@ namespace JsonFx.Json
 {
 	public class JsonReader
 	{
-		/// <summary>
-		/// Public fields and public read/write properties by their exact names, enums by name or number; the type needs a public
-		/// parameterless constructor. Empty text gives default(T).
-		/// </summary>
 		static readonly JsonSerializerOptions s_options = new JsonSerializerOptions
 		{
 			IncludeFields = true,
 			Converters = { new JsonStringEnumConverter() },
 		};
 
+		/// <summary>
+		/// Public fields and public read/write properties by their exact names, enums by name or number; the type needs a public
+		/// parameterless constructor. Empty text gives default(T).
+		/// </summary>
 		public static T Deserialize<T>(string value)
 		{
 			if (string.IsNullOrWhiteSpace(value)) return default(T);
