@@ -14,7 +14,7 @@ public class HelperGlobals
 {
 	#region Variables
 	/// <summary>
-	/// Found on first use while Steam runs; looked up again once the scene that held it is gone.
+	/// Found on first use while Steam runs; looked up again once it has been destroyed.
 	/// </summary>
 	private SteamController _steamController;
 
@@ -339,15 +339,15 @@ public class HelperGlobals
 
 	#region Steam/crypto
 	/// <summary>
-	/// The scene's SteamController while Steam runs; null when Steam is not running or the scene
-	/// holds none.
+	/// The SteamController on the scene's object named "SteamController" while Steam runs; null
+	/// when Steam is not running.
 	/// </summary>
 	private SteamController _GetSteamController()
 	{
 		if (!SteamManager.Initialized) return null;
 		if (_steamController == null)
 		{
-			_steamController = UnityEngine.Object.FindObjectOfType<SteamController>();
+			_steamController = GameObject.Find("SteamController").GetComponent<SteamController>();
 		}
 		return _steamController;
 	}

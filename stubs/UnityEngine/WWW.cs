@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public sealed class WWW
+	public sealed class WWW : CustomYieldInstruction
 	{
 		static readonly HttpClient s_client = new HttpClient();
 
@@ -38,6 +38,9 @@ namespace UnityEngine
 
 		/// <summary>True once the answer has come, or the request has failed.</summary>
 		public bool isDone { get { return _request.IsCompleted; } }
+
+		/// <summary>A coroutine that yields the request waits while it is not done.</summary>
+		public override bool keepWaiting { get { return !isDone; } }
 
 		/// <summary>The answer's body; empty until done or when the request failed.</summary>
 		public string text { get { return isDone ? _text : ""; } }
