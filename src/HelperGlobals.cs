@@ -130,8 +130,8 @@ public class HelperGlobals
 
 	#region Unity
 	/// <summary>
-	/// Detaches every child and destroys it, so a grid rebuilt in the same frame counts only the
-	/// new children (Destroy itself waits for the end of the frame).
+	/// Hides, detaches and destroys every child, so a grid rebuilt in the same frame counts only
+	/// the new children (Destroy itself waits for the end of the frame).
 	/// </summary>
 	public void DestroyAllChildren(Transform parent)
 	{
@@ -142,6 +142,7 @@ public class HelperGlobals
 		}
 		foreach (Transform child in children)
 		{
+			child.gameObject.SetActive(false);
 			child.parent = null;
 			UnityEngine.Object.Destroy(child.gameObject);
 		}
