@@ -340,15 +340,15 @@ public class HelperGlobals
 
 	#region Steam/crypto
 	/// <summary>
-	/// The SteamController on the scene's object named "SteamController" while Steam runs; null
-	/// when Steam is not running.
+	/// The scene's SteamController while Steam runs; null when Steam is not running or no loaded
+	/// scene holds one.
 	/// </summary>
 	private SteamController _GetSteamController()
 	{
 		if (!SteamManager.Initialized) return null;
 		if (_steamController == null)
 		{
-			_steamController = GameObject.Find("SteamController").GetComponent<SteamController>();
+			_steamController = UnityEngine.Object.FindObjectOfType<SteamController>();
 		}
 		return _steamController;
 	}
