@@ -29,7 +29,6 @@ namespace Steamworks
 
 	public struct GameOverlayActivated_t
 	{
-		public byte m_bActive;
 	}
 
 	public struct UserStatsReceived_t
