@@ -1,0 +1,37 @@
+// Stand-in for NGUI's UICamera: the camera that turns mouse input into messages sent to the object under the pointer.
+using UnityEngine;
+
+/// <summary>
+/// There is no mouse here, so input comes through <see cref="Click"/>: it sends the object the
+/// messages NGUI's camera sends for a click on it (OnPress(true), OnPress(false), OnClick), by
+/// name, with <see cref="currentTouchID"/> telling which button it was.
+/// </summary>
+public class UICamera : MonoBehaviour
+{
+	/// <summary>The button of the event being sent: -1 left, -2 right, -3 middle.</summary>
+	public static int currentTouchID = -1;
+
+	/// <summary>
+	/// Clicks the object with a mouse button (-1 left, -2 right), as the camera does when the
+	/// object's collider is under the pointer; an inactive object can't be hit and gets nothing.
+	/// </summary>
+	public static void Click(GameObject target, int touchID = -1)
+	{
+		if (target == null || !target.activeInHierarchy)
+		{
+			return;
+		}
+		int previous = currentTouchID;
+		currentTouchID = touchID;
+		try
+		{
+			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		}
+		finally
+		{
+			currentTouchID = previous;
+		}
+	}
+}
