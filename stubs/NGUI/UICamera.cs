@@ -13,21 +13,17 @@ public class UICamera : MonoBehaviour
 
 	/// <summary>
 	/// Clicks the object with a mouse button (-1 left, -2 right), as the camera does when the
-	/// object's collider is under the pointer; an inactive object can't be hit and gets nothing.
+	/// object's collider is under the pointer (an inactive object gets no message).
 	/// </summary>
 	public static void Click(GameObject target, int touchID = -1)
 	{
-		if (target == null || !target.activeInHierarchy)
-		{
-			return;
-		}
 		int previous = currentTouchID;
 		currentTouchID = touchID;
 		try
 		{
-			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-			target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			target.SendMessage("OnPress", true);
+			target.SendMessage("OnPress", false);
+			target.SendMessage("OnClick");
 		}
 		finally
 		{

@@ -5,9 +5,8 @@ using UnityEngine;
 /// <summary>
 /// A tween from one value to another. While enabled it waits <see cref="delay"/> seconds, then
 /// moves linearly over <see cref="duration"/> seconds; at the end it disables itself and runs
-/// onFinished, which stays filled, so its delegates run again each time the tween finishes. NGUI's
-/// tweens ignore Time.timeScale (windows animate while the game is paused), so this one counts the
-/// unscaled frame time.
+/// onFinished, which stays filled, so its delegates run again each time the tween finishes. The
+/// time is game time (Time.deltaTime).
 /// </summary>
 public abstract class UITweener : MonoBehaviour
 {
@@ -45,7 +44,7 @@ public abstract class UITweener : MonoBehaviour
 
 	private void Update()
 	{
-		_elapsed += Time.unscaledDeltaTime;
+		_elapsed += Time.deltaTime;
 		if (_elapsed < delay)
 		{
 			return;

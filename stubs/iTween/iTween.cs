@@ -1,5 +1,6 @@
 // Stand-in for iTween: tweens a value or an object's position over game time, sending its callbacks by name.
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -13,6 +14,9 @@ using UnityEngine;
 public class iTween : MonoBehaviour
 {
 	#region Fields
+	/// <summary>The tweens not yet ended, searched by Stop.</summary>
+	private static readonly List<iTween> _running = new List<iTween>();
+
 	private Hashtable _args;
 	private bool _isValue;
 	private float _from;
@@ -56,10 +60,12 @@ public class iTween : MonoBehaviour
 	/// <summary>Stops every tween on the object; none of their callbacks is sent again.</summary>
 	public static void Stop(GameObject target)
 	{
-		foreach (iTween tween in target.GetComponents<iTween>())
+		foreach (iTween tween in _running.ToArray())
 		{
-			tween._stopped = true;
-			Destroy(tween);
+			if (tween.gameObject == target)
+			{
+				tween._End();
+			}
 		}
 	}
 
@@ -67,6 +73,7 @@ public class iTween : MonoBehaviour
 	private static iTween _Launch(GameObject target, Hashtable args)
 	{
 		iTween tween = target.AddComponent<iTween>();
+		_running.Add(tween);
 		tween._args = args;
 		tween._time = _Float(args, "time", 1f);
 		tween._delay = _Float(args, "delay", 0f);
@@ -104,10 +111,21 @@ public class iTween : MonoBehaviour
 		}
 		if (t >= 1f)
 		{
-			_stopped = true;
-			Destroy(this);
+			_End();
 			_Send("oncomplete", _args["oncompleteparams"], _args.Contains("oncompleteparams"));
 		}
+	}
+
+	private void _End()
+	{
+		_stopped = true;
+		_running.Remove(this);
+		Destroy(this);
+	}
+
+	private void OnDestroy()
+	{
+		_running.Remove(this);
 	}
 
 	private float _Ease(float t)
@@ -115,7 +133,7 @@ public class iTween : MonoBehaviour
 		switch (_easeType)
 		{
 			case "easeOutCirc":
-				return Mathf.Sqrt(1f - (t - 1f) * (t - 1f));
+				return (float)System.Math.Sqrt(1f - (t - 1f) * (t - 1f));
 			case "easeOutQuint":
 				return 1f - Mathf.Pow(1f - t, 5f);
 			default:
@@ -137,11 +155,11 @@ public class iTween : MonoBehaviour
 		}
 		if (hasValue)
 		{
-			receiver.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
+			receiver.SendMessage(method, value);
 		}
 		else
 		{
-			receiver.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+			receiver.SendMessage(method);
 		}
 	}
 	#endregion

@@ -15,7 +15,7 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 	public bool FlipX
 	{
 		get { return scale.x < 0f; }
-		set { scale.x = value ? -Mathf.Abs(scale.x) : Mathf.Abs(scale.x); }
+		set { scale.x = value ? -System.Math.Abs(scale.x) : System.Math.Abs(scale.x); }
 	}
 
 	public tk2dSpriteDefinition CurrentSprite
