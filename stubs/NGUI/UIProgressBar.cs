@@ -9,7 +9,7 @@ public class UIProgressBar : MonoBehaviour
 
 	public float alpha = 1f;
 
-	private float _value = 1f;
+	[SerializeField] float _value = 1f;
 
 	public float value
 	{
