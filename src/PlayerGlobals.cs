@@ -245,7 +245,7 @@ public partial class PlayerGlobals
 	}
 
 	/// <summary>
-	/// Deletes a slot's file and the character-creation answers kept for that slot.
+	/// Deletes a slot's file.
 	/// </summary>
 	public void ForceDeleteFile(int slot)
 	{
@@ -253,10 +253,6 @@ public partial class PlayerGlobals
 		if (File.Exists(path))
 		{
 			File.Delete(path);
-		}
-		for (int i = 1; i <= 3; i++)
-		{
-			PlayerPrefs.DeleteKey(string.Format("{0}{1}:Group{2}", Save_File_Name, slot, i));
 		}
 	}
 
@@ -456,7 +452,7 @@ public partial class PlayerGlobals
 	/// </summary>
 	public int GetUpdatedDungeonCost(int baseCost)
 	{
-		int percentOff = Mathf.Min(100, CheckSpecialEventPrices("dungeon_discount") + CheckSpecialEventPrices("dungeon_free"));
+		int percentOff = Mathf.Clamp(CheckSpecialEventPrices("dungeon_discount") + CheckSpecialEventPrices("dungeon_free"), 0, 100);
 		return baseCost - baseCost * percentOff / 100;
 	}
 
@@ -589,7 +585,7 @@ public partial class PlayerGlobals
 	/// </summary>
 	public void AddBinItems(string id, int qty)
 	{
-		int moved = Mathf.Min(qty, GetStoredItemQuantity(id));
+		int moved = Mathf.Clamp(qty, 0, GetStoredItemQuantity(id));
 		if (moved <= 0)
 		{
 			return;
