@@ -985,11 +985,16 @@ public partial class PlayerGlobals
 	}
 
 	/// <summary>
-	/// Refreshes the top panel when a day's report or a dungeon's results close: the date, the gold
-	/// and the special event.
+	/// Runs when a shop day's report or a dungeon's results close. A shop day ends here, so the
+	/// next day comes (a dungeon's day passes when the battle scene leaves). Then the top panel
+	/// shows the date, the gold and the special event.
 	/// </summary>
 	public void DoEndDayDisplayStuff()
 	{
+		if (GuiGlobals.Instance.IsWorldStarted())
+		{
+			PassDays(1);
+		}
 		GuiGlobals.Instance.UpdateDateDisplay();
 		GuiGlobals.Instance.UpdateGold(_gold, 0);
 		TriggerSpecialEventText();
