@@ -1142,9 +1142,14 @@ public partial class PlayerGlobals
 
 	/// <summary>
 	/// Names the current world's storefront; the first naming makes the storefront, as it is bought.
+	/// A shop opened without a name (a world not bought) makes none.
 	/// </summary>
 	public void SetWorldName(string name)
 	{
+		if (string.IsNullOrEmpty(name) && _GetWorld(_currentWorld) == null)
+		{
+			return;
+		}
 		_GetOrAddWorld(_currentWorld).displayName = name;
 	}
 
@@ -1170,19 +1175,22 @@ public partial class PlayerGlobals
 
 	/// <summary>
 	/// Builds the current world's shop in the opened Shop scene from its storefront record: level,
-	/// style (the default style for a new storefront), fixtures with their items, and crops. The
-	/// register is not loaded: the shop adds it itself.
+	/// style, fixtures with their items, and crops. A storefront never opened before gets level 1
+	/// and the default style. The register is not loaded: the shop adds it itself.
 	/// </summary>
 	public void LoadShopData()
 	{
 		_displayItems.Clear();
-		WorldDataObject world = _GetOrAddWorld(_currentWorld);
+		WorldDataObject world = _GetWorld(_currentWorld);
+		if (world == null || world.Roof == null)
+		{
+			GuiGlobals.Instance.SetWorldLevel((world != null) ? world.worldLevel : 1);
+			GuiGlobals.Instance.SetShopStyle(_currentWorld, new WorldDataStyle());
+			return;
+		}
 
 		GuiGlobals.Instance.SetWorldLevel(world.worldLevel);
-		WorldDataStyle style = (world.Roof != null)
-			? new WorldDataStyle(world.Roof, world.Floor, world.Doors, world.Wallpaper, world.Carpet, world.Front_Mat, world.Fence, world.Left_Decor, world.Right_Decor)
-			: new WorldDataStyle();
-		GuiGlobals.Instance.SetShopStyle(world.worldId, style);
+		GuiGlobals.Instance.SetShopStyle(world.worldId, new WorldDataStyle(world.Roof, world.Floor, world.Doors, world.Wallpaper, world.Carpet, world.Front_Mat, world.Fence, world.Left_Decor, world.Right_Decor));
 
 		foreach (ShelfStruct shelf in world.listShelves)
 		{
@@ -1322,7 +1330,12 @@ public partial class PlayerGlobals
 	/// </summary>
 	public void AddFixtureBought(string fixtureId, string category, int count)
 	{
-		string type = Constants.GetFixtureTypeEnum(category).ToString().ToLower();
+		Constants.FixtureType fixtureType = Constants.GetFixtureTypeEnum(category);
+		if (fixtureType == Constants.FixtureType.None)
+		{
+			return;
+		}
+		string type = fixtureType.ToString().ToLower();
 		int oldCount;
 		_fixturesBought.TryGetValue(type, out oldCount);
 		int newCount = oldCount + count;
@@ -1378,8 +1391,8 @@ public partial class PlayerGlobals
 	}
 
 	/// <summary>
-	/// The current shop's decoration score in a style: the style's points of every decoration on
-	/// show. Default is the overall score, all styles together.
+	/// The current shop's decoration score in a style: the style's points ("cute:2") of every
+	/// decoration on show. Default is the overall score: the "default" points and every style's.
 	/// </summary>
 	public int GetDecorationScore(Constants.DecorationStyle style)
 	{
@@ -1409,7 +1422,7 @@ public partial class PlayerGlobals
 			foreach (Constants.DecorationStyle s in System.Enum.GetValues(typeof(Constants.DecorationStyle)))
 			{
 				int points;
-				if ((style == Constants.DecorationStyle.Default || s == style) && s != Constants.DecorationStyle.Default
+				if ((style == Constants.DecorationStyle.Default || s == style)
 					&& data.Points.TryGetValue(Constants.GetDecorationStyleString(s).ToLower(), out points))
 				{
 					score += points;
