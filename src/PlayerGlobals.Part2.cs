@@ -790,8 +790,8 @@ public partial class PlayerGlobals
 	}
 
 	/// <summary>
-	/// A mission still running on a Monday missed its Friday: its challenge moves to the coming
-	/// Friday.
+	/// A mission still running on a Monday missed its Friday (or its challenge was not in the
+	/// calendar loaded with the game): its challenge moves to the coming Friday.
 	/// </summary>
 	public void MoveAffinityEventAndText()
 	{
@@ -799,7 +799,7 @@ public partial class PlayerGlobals
 		GameTimeObject friday = GetUpcomingFriday();
 		_RemoveAffinityEvent();
 		DataGlobals.Instance.AddToListOfEvents(new ChallengeEventStruct(_affinityEventKey, Constants.EventCategory.Challenge, data.GetUpdatedDesc(), friday.Day, friday.Month, friday.Year));
-		_UpdateAffinityEventText(EvaluateAffinityEvent());
+		EvaluateAffinityEvent();
 	}
 
 	/// <summary>
