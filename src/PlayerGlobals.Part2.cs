@@ -17,6 +17,7 @@ public partial class PlayerGlobals
 	private const int Max_Companion_Level = 10;
 	private const int Max_Friend_Slots = 3;
 	private const int Cheat_Class_Affinity = 20;
+	private const int Virtuoso_Contests = 3;
 
 	private const float Character_Interval = 4f;
 	private const int Wave_Characters = 5;
@@ -2143,16 +2144,20 @@ public partial class PlayerGlobals
 	}
 
 	/// <summary>
-	/// The badge a shop review gives, from the points the player gathered: fortune (Tycoon),
-	/// exploration (Adventurer) and popularity (Celebrity) when one leads by far, else the pair
-	/// that leads (Globetrotter, Glitterati, Wanderlust); Legend for the final review in challenge
-	/// mode.
+	/// The badge a shop review gives: Legend for the final review in challenge mode, Virtuoso after
+	/// three decoration contests won, else from the points the player gathered: fortune (Tycoon),
+	/// exploration (Adventurer) or popularity (Celebrity) when one leads by far, otherwise the pair
+	/// that leads (Globetrotter, Glitterati, Wanderlust).
 	/// </summary>
 	public Constants.Badge CalculateBadge(bool final)
 	{
 		if (final && GetGameMode() == Constants.GameMode.Advanced)
 		{
 			return Constants.Badge.Legend;
+		}
+		if (_completedContests.Count >= Virtuoso_Contests)
+		{
+			return Constants.Badge.Virtuoso;
 		}
 		int fortune = _characterData.fortunePoints;
 		int exploration = _characterData.explorationPoints;
