@@ -2,8 +2,10 @@ using UnityEngine;
 
 /// <summary>
 /// Base of every NGUI window. Awake wires the window's BackButton child to _OnBack and then runs
-/// _OnAwake; Start runs _OnStart. Opening shows the window and closing hides it; GuiGlobals keeps
-/// the windows it shows on its stack, and a window that is closed leaves that stack.
+/// _OnAwake; Start runs _OnStart, which hides the window: windows sit awake in the scene and stay
+/// hidden until opened, save those whose _OnStart leaves the base out (the start menu, the
+/// reveal popups). Opening shows the window and closing hides it; GuiGlobals keeps the windows it
+/// shows on its stack, and a window that is closed leaves that stack.
 /// </summary>
 public class BaseWindow : MonoBehaviour
 {
@@ -60,8 +62,12 @@ public class BaseWindow : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// Hides the window, without the close hooks.
+	/// </summary>
 	public virtual void _OnStart()
 	{
+		gameObject.SetActive(false);
 	}
 
 	/// <summary>

@@ -47,14 +47,28 @@ public class PersistentController : MonoBehaviour
 
 	/// <summary>
 	/// The player's state comes first: DataGlobals reads its game mode while it builds the
-	/// calendar. The GUI comes before the data, whose checks show messages, and Steam after it,
-	/// since it reports a missing Steam with a message too.
+	/// calendar. The GUI comes before the data, whose checks show messages. The data loads once:
+	/// after a restart (Main loads again) a second load would add the calendar's events again.
+	/// What the player sees
+	/// first waits a frame, for the windows GuiGlobals found have started, which hides them: then
+	/// Steam, which reports a missing Steam with a message, and the start menu.
 	/// </summary>
 	void Start()
 	{
 		PlayerGlobals.Instance.Init();
 		GuiGlobals.Instance.Init(_uiCamera, _extraCamera, _musicObject);
-		DataGlobals.Instance.Init();
+		if (!DataGlobals.Instance.IsDataLoaded())
+		{
+			DataGlobals.Instance.Init();
+		}
+
+		StartCoroutine(_ShowStart());
+	}
+
+	private IEnumerator _ShowStart()
+	{
+		yield return null;
+
 		_steamController.Initialize();
 
 		GuiGlobals.Instance.ShowStartMenu();
