@@ -19,8 +19,20 @@ public static class Player
 			label.AddComponent<tk2dTextMesh>();
 			label.AddComponent<LoadingText>();
 		});
-		// Main's root will hold the game's start class, PersistentController, with the UI camera as its child (being written).
-		EngineHost.RegisterScene("Main", () => { });
+		// Main: the game's start class with the UI camera ("Camera") and the other kept parts below it (placeholders), the
+		// 2D UI camera, the camera that shows the shop behind the start menu, and the network client.
+		EngineHost.RegisterScene("Main", () =>
+		{
+			new GameObject("PersistentController").AddComponent<PersistentController>();
+			GameObject gui2D = new GameObject("Gui2DCamera");
+			gui2D.AddComponent<Camera>();
+			gui2D.AddComponent<Gui2DCamera>();
+			GameObject mainCamera = new GameObject("Main Camera");
+			mainCamera.tag = "MainCamera";
+			mainCamera.AddComponent<Camera>();
+			new GameObject("ShopFrontController").AddComponent<ShopFrontController>();
+			new GameObject("NetworkController").AddComponent<NetworkController>();
+		});
 	}
 
 	/// <summary>A fresh start: the data folders, the scene table, and the first scene, `Loading`.</summary>
