@@ -18,4 +18,30 @@ public static class Harness
 	}
 
 	public static void Frames(int count) { EngineHost.Step(count); }
+
+	/// <summary>Steps frames until done() holds (checked before each frame); fails after maxFrames.</summary>
+	public static void StepUntil(Func<bool> done, string what, int maxFrames = 600)
+	{
+		for (int i = 0; i < maxFrames; i++)
+		{
+			if (done()) return;
+			EngineHost.Step(1);
+		}
+		Assert.True(done(), what + " within " + maxFrames + " frames; errors: " + string.Join("\n", EngineHost.Errors));
+	}
+
+	/// <summary>The active script of type T in the scenes (an open window, a shown panel); null when there is none.</summary>
+	public static T Active<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	/// <summary>
+	/// (a) A fresh game at its open start menu: Loading, then Main, the globals started, the data loaded and the menu music
+	/// playing. Returns the test's folder (see Start).
+	/// </summary>
+	public static string ToStartMenu()
+	{
+		string dir = Start();
+		StepUntil(() => Active<ContainerStartMenu>() != null && Active<MusicController>() != null
+			&& Active<MusicController>().musicSource.isPlaying, "the start menu open");
+		return dir;
+	}
 }

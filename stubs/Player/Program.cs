@@ -20,10 +20,18 @@ public static class Player
 			label.AddComponent<LoadingText>();
 		});
 		// Main: the game's start class with the UI camera ("Camera") and the other kept parts below it (placeholders), the
-		// 2D UI camera, the camera that shows the shop behind the start menu, and the network client.
+		// 2D UI camera, the camera that shows the shop behind the start menu, and the network client. Set here are only the
+		// scene's values the code relies on and can't ask for by name: the start menu's sound and music toggles start on
+		// (as GuiGlobals' sound and music do), and the date label's grid holds a sprite for each weekday.
 		EngineHost.RegisterScene("Main", () =>
 		{
-			new GameObject("PersistentController").AddComponent<PersistentController>();
+			GameObject persistent = new GameObject("PersistentController");
+			persistent.AddComponent<PersistentController>();
+			Transform ui = persistent.transform.Find("Camera");
+			ui.Find("Container_Menu/Container_Start/Panel/Buttons/SoundToggle").GetComponent<UIToggle>().startsActive = true;
+			ui.Find("Container_Menu/Container_Start/Panel/Buttons/MusicToggle").GetComponent<UIToggle>().startsActive = true;
+			Transform days = ui.Find("Container_Top/PanelTopMenu/Info/Labels/Date/Grid");
+			foreach (string day in Enum.GetNames(typeof(Constants.Days))) days.Find(day);
 			GameObject gui2D = new GameObject("Gui2DCamera");
 			gui2D.AddComponent<Camera>();
 			gui2D.AddComponent<Gui2DCamera>();

@@ -173,6 +173,21 @@ namespace UnityEngine
 			else if (!b.enabled && b._onEnabled) { b._onEnabled = false; Messages.Call(b, "OnDisable", null, false); }
 		}
 
+		/// <summary>
+		/// A script added on demand to a placeholder stands for one the scene held from its load: when its own object is active
+		/// but a parent is not (deactivated since), it has already woken (Awake ran, OnEnable waits for the parent). Scripts
+		/// of a prefab asset stay asleep.
+		/// </summary>
+		internal static void WakeOnDemand(Component c)
+		{
+			MonoBehaviour b = c as MonoBehaviour;
+			if (b == null || b._awoken || b._destroyed || !b._go._active || _deferred.Contains(b)) return;
+			for (Transform t = b._go._transform; t != null; t = t._parent)
+				if (t._go._asset) return;
+			b._awoken = true;
+			Messages.Call(b, "Awake", null, false);
+		}
+
 		internal static void RefreshTree(GameObject go)
 		{
 			List<MonoBehaviour> found = new List<MonoBehaviour>();

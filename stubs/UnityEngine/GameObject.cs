@@ -83,12 +83,16 @@ namespace UnityEngine
 			return null;
 		}
 
-		/// <summary>The first component of type T (derived types too); on a placeholder, one is added when missing and T can be made.</summary>
+		/// <summary>
+	/// The first component of type T (derived types too); on a placeholder, one is added when missing and T can be made.
+	/// It stands for a component the scene held from its load, so it has woken when its own object is active, even under
+	/// a parent that has been deactivated since (EngineHost.WakeOnDemand).
+	/// </summary>
 		public T GetComponent<T>()
 		{
 			Component c = Find(typeof(T));
 			if (c == null && _placeholder && !_destroyed && typeof(Component).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract && typeof(T).GetConstructor(Type.EmptyTypes) != null)
-				c = AddComponent(typeof(T));
+				EngineHost.WakeOnDemand(c = AddComponent(typeof(T)));
 			return c == null ? default(T) : (T)(object)c;
 		}
 

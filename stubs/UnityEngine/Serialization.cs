@@ -141,7 +141,11 @@ namespace UnityEngine
 			{
 				IList list = (IList)Activator.CreateInstance(vt);
 				Type et = vt.GetGenericArguments()[0];
-				foreach (object e in (IList)v) list.Add(CopyValue(e, et, map, depth + 1));
+				foreach (object e in (IList)v)
+				{
+					object c = CopyValue(e, et, map, depth + 1);
+					if (c != Skip) list.Add(c);
+				}
 				return list;
 			}
 			if (!IsSerializableClass(vt)) return Skip;
