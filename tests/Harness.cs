@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,9 +10,15 @@ using Xunit;
 /// <summary>Starts the game as the player does, with its own temporary data folders, and steps frames.</summary>
 public static class Harness
 {
-	/// <summary>A fresh game at the loading screen; returns the folder that holds its dataPath and persistentDataPath.</summary>
+	/// <summary>
+	/// A fresh game at the loading screen, as a new player process: the game's singletons (a class's static field of its own
+	/// type) are forgotten first. Returns the folder that holds its dataPath and persistentDataPath.
+	/// </summary>
 	public static string Start()
 	{
+		foreach (Type t in typeof(PersistentController).Assembly.GetTypes())
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (t.IsClass && f.FieldType == t && !f.IsInitOnly) f.SetValue(null, null);
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Player.Start(Path.Combine(dir, "Data"), Path.Combine(dir, "Persistent"));
 		return dir;

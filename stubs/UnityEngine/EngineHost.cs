@@ -19,6 +19,8 @@ namespace UnityEngine
 	/// - Step(frames): runs frames of 1/60 s game time each (times Time.timeScale); false once Application.Quit was called.
 	/// - Run(maxFrames): steps until Application.Quit or maxFrames frames, then saves PlayerPrefs, as at quit.
 	/// - Frame, QuitRequested, LoadedScenes; Errors: the errors and exceptions logged since Reset.
+	/// - ResourcesFolder: where Resources.Load reads the game's files (Resources/ beside the build; Reset sets it back), so a
+	///   test can point it at a copy of its own.
 	/// - AsyncLoadFrames: the frames a LoadSceneAsync takes (Unity's take as long as the scene loads; a fixed count keeps
 	///   runs repeatable and lets the loading screen show).
 	/// How other stand-ins plug in:
@@ -39,6 +41,7 @@ namespace UnityEngine
 		public static bool QuitRequested { get { return _quit; } }
 		public static IList<string> LoadedScenes { get { return _loadedScenes.AsReadOnly(); } }
 		public static readonly List<string> Errors = new List<string>();
+		public static string ResourcesFolder;
 
 		internal const string DontDestroyScene = "DontDestroyOnLoad";
 		internal static string _building, _activeScene;
@@ -67,6 +70,7 @@ namespace UnityEngine
 			Screen.SetResolution(1280, 720, false, 0);
 			Random._rng = new System.Random(0);
 			Resources._cache.Clear();
+			ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
 			SceneManager.ClearHandlers();
 			Directory.CreateDirectory(dataPath);
 			Directory.CreateDirectory(persistentDataPath);

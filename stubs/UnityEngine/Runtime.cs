@@ -142,7 +142,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A TextAsset for a file under the Resources folder beside the program (Resources/Data/fixtures.txt for "Data/fixtures");
+	/// A TextAsset for a file in EngineHost.ResourcesFolder (Resources/ beside the program: Resources/Data/fixtures.txt for "Data/fixtures");
 	/// otherwise a blank placeholder of the asked type (a prefab for a GameObject). Load(path) names no type: with no file
 	/// there it gives an AudioClip, the one other kind of asset that src/ loads that way (music and sounds).
 	/// </summary>
@@ -157,7 +157,7 @@ namespace UnityEngine
 			string key = systemTypeInstance.FullName + ":" + path;
 			Object found;
 			if (_cache.TryGetValue(key, out found)) return found;
-			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
+			string file = Path.Combine(EngineHost.ResourcesFolder, path + ".txt");
 			string name = Path.GetFileName(path);
 			if ((systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset)) && File.Exists(file))
 				found = new TextAsset { _text = File.ReadAllText(file) };
