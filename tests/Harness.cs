@@ -40,6 +40,13 @@ public static class Harness
 	/// <summary>The active script of type T in the scenes (an open window, a shown panel); null when there is none.</summary>
 	public static T Active<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
+	/// <summary>A click as NGUI's camera sends it (see UICamera.Click), then a frame: a player's next click comes a frame later at the soonest.</summary>
+	public static void Click(Transform target)
+	{
+		UICamera.Click(target.gameObject);
+		Frames(1);
+	}
+
 	/// <summary>
 	/// (a) A fresh game at its open start menu: Loading, then Main, the globals started, the data loaded and the menu music
 	/// playing. Returns the test's folder (see Start).
@@ -49,6 +56,46 @@ public static class Harness
 		string dir = Start();
 		StepUntil(() => Active<ContainerStartMenu>() != null && Active<MusicController>() != null
 			&& Active<MusicController>().musicSource.isPlaying, "the start menu open");
+		return dir;
+	}
+
+	/// <summary>
+	/// (b) A new game in slot 1 on the world map: from the start menu, what its start button does behind its Steam check (the
+	/// save slots open, the menu closes), the empty slot, character creation with this name, submit, the story, done.
+	/// </summary>
+	public static string ToWorldMap(string playerName = "Tester")
+	{
+		string dir = ToStartMenu();
+		GuiGlobals.Instance.OpenLoadData();
+		Active<ContainerStartMenu>().Close();
+		Frames(1);
+		Click(Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid").GetChild(1));
+		Transform panel = Active<ContainerCreateCharacter>().transform.Find("Panel");
+		panel.Find("Buttons/Name/Label").GetComponent<UILabel>().text = playerName;
+		Click(panel.Find("Buttons/SubmitButton"));
+		Click(panel.Find("StoryButtons/FakeDone"));
+		Click(panel.Find("StoryButtons/DoneButton"));
+		StepUntil(() => Active<ContainerCreateCharacter>() == null && GuiGlobals.Instance.IsOnWorldMap(), "the world map open");
+		Frames(1);
+		return dir;
+	}
+
+	/// <summary>
+	/// (c) The first storefront, world00, bought and named from the world map of a new game (b), and opened: the Shop scene
+	/// loaded and the shop built in setup mode.
+	/// </summary>
+	public static string ToFirstShop(string shopName = "Tester's Tools")
+	{
+		string dir = ToWorldMap();
+		Transform map = Active<ContainerMapScroll>().transform;
+		Click(map.Find("Panel_Mapscroll/WorldMap/world00"));
+		Click(map.Find("Panel_TownMap/Purchase"));
+		Transform input = Active<ContainerInputMessage>().transform;
+		input.Find("Name/Label").GetComponent<UILabel>().text = shopName;
+		Click(input.Find("BackButton"));
+		StepUntil(() => Active<WorldController>() != null && GuiGlobals.Instance.IsWorldStarted() && GuiGlobals.Instance.IsSetupMode()
+			&& !GuiGlobals.Instance.IsOnWorldMap(), "the first shop open in setup mode");
+		Frames(1);
 		return dir;
 	}
 }

@@ -41,6 +41,16 @@ public static class Player
 			new GameObject("ShopFrontController").AddComponent<ShopFrontController>();
 			new GameObject("NetworkController").AddComponent<NetworkController>();
 		});
+		// Shop: the world (its parts and prefabs are placeholders found by name), tk2d's camera, and the main camera whose
+		// children (Collider, Darkness, Darkest, Darkish) the world finds by name.
+		EngineHost.RegisterScene("Shop", () =>
+		{
+			new GameObject("World").AddComponent<WorldController>();
+			new GameObject("2D Camera").AddComponent<tk2dCamera>();
+			GameObject mainCamera = new GameObject("Main Camera");
+			mainCamera.tag = "MainCamera";
+			mainCamera.AddComponent<Camera>();
+		});
 	}
 
 	/// <summary>A fresh start: the data folders, the scene table, and the first scene, `Loading`.</summary>

@@ -101,6 +101,13 @@ namespace UnityEngine
 			Frame++;
 			Time._deltaTime = FrameSeconds * Time.timeScale;
 			_time += Time._deltaTime;
+			foreach (SceneRequest r in _requests.ToArray())
+			{
+				if (r.frame >= Frame) continue;
+				_requests.Remove(r);
+				if (r.unload) UnloadNow(r.name);
+				else LoadNow(r.name, r.mode);
+			}
 			_behaviours.RemoveAll(b => b._destroyed);
 			MonoBehaviour[] all = _behaviours.ToArray();
 			foreach (MonoBehaviour b in all)
@@ -112,13 +119,6 @@ namespace UnityEngine
 			RunCoroutines(true);
 			foreach (KeyValuePair<Object, double> d in _destroys.ToArray())
 				if (d.Value <= _time) { _destroys.Remove(d); DestroyNow(d.Key); }
-			foreach (SceneRequest r in _requests.ToArray())
-			{
-				if (r.frame > Frame) continue;
-				_requests.Remove(r);
-				if (r.unload) UnloadNow(r.name);
-				else LoadNow(r.name, r.mode);
-			}
 		}
 
 		static void Each(MonoBehaviour[] all, string message)
@@ -335,6 +335,7 @@ namespace UnityEngine
 		#endregion
 
 		#region Scenes
+		/// <summary>Done at the start of the first frame after `frames` more frames have run (0: the next frame).</summary>
 		internal static void RequestScene(string name, LoadSceneMode mode, bool unload, int frames)
 		{
 			_requests.Add(new SceneRequest { name = name, mode = mode, unload = unload, frame = Frame + frames });

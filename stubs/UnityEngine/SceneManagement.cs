@@ -21,7 +21,7 @@ namespace UnityEngine.SceneManagement
 	{
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-		/// <summary>Loads at the end of this frame; Single destroys the roots not kept by DontDestroyOnLoad, Additive keeps them.</summary>
+		/// <summary>Loads at the start of the next frame, before its Start and Update messages (a call from the host between frames counts as this frame); Single destroys the roots not kept by DontDestroyOnLoad, Additive keeps them.</summary>
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineHost.RequestScene(sceneName, mode, false, 0); }
 
