@@ -609,7 +609,8 @@ public class PlayerGlobals
 	#region Storage and owned things
 
 	/// <summary>
-	/// Adds qty of an item to storage; false for an id that is not an item.
+	/// Adds qty of an item to storage; false for an id that is not an item. The first seed obtained
+	/// marks the "obtained_first_seed" tutorial, which opens the neighbour farm.
 	/// </summary>
 	public bool AddItemToStorage(string id, int qty = 1)
 	{
@@ -618,6 +619,10 @@ public class PlayerGlobals
 			return false;
 		}
 		_storedItems[id] = GetStoredItemQuantity(id) + qty;
+		if (DataGlobals.Instance.GetEquipmentById(id).secondary_category == "seed")
+		{
+			CompleteTutorial("obtained_first_seed");
+		}
 		return true;
 	}
 

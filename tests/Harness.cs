@@ -82,11 +82,13 @@ public static class Harness
 
 	/// <summary>
 	/// (c) The first storefront, world00, bought and named from the world map of a new game (b), and opened: the Shop scene
-	/// loaded and the shop built in setup mode.
+	/// loaded and the shop built in setup mode. onMap runs on the world map first (e.g. a test's unlocks that the shop reads
+	/// when it is built).
 	/// </summary>
-	public static string ToFirstShop(string shopName = "Tester's Tools")
+	public static string ToFirstShop(string shopName = "Tester's Tools", Action onMap = null)
 	{
 		string dir = ToWorldMap();
+		if (onMap != null) onMap();
 		Transform map = Active<ContainerMapScroll>().transform;
 		Click(map.Find("Panel_Mapscroll/WorldMap/world00"));
 		Click(map.Find("Panel_TownMap/Purchase"));

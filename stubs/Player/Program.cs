@@ -22,7 +22,8 @@ public static class Player
 		// Main: the game's start class with the UI camera ("Camera") and the other kept parts below it (placeholders), the
 		// 2D UI camera, the camera that shows the shop behind the start menu, and the network client. Set here are only the
 		// scene's values the code relies on and can't ask for by name: the start menu's sound and music toggles start on
-		// (as GuiGlobals' sound and music do), and the date label's grid holds a sprite for each weekday.
+		// (as GuiGlobals' sound and music do), the date label's grid holds a sprite for each weekday, and a dungeon's
+		// prepare pane its four pet slots.
 		EngineHost.RegisterScene("Main", () =>
 		{
 			GameObject persistent = new GameObject("PersistentController");
@@ -32,6 +33,7 @@ public static class Player
 			ui.Find("Container_Menu/Container_Start/Panel/Buttons/MusicToggle").GetComponent<UIToggle>().startsActive = true;
 			Transform days = ui.Find("Container_Top/PanelTopMenu/Info/Labels/Date/Grid");
 			foreach (string day in Enum.GetNames(typeof(Constants.Days))) days.Find(day);
+			for (int i = 0; i < 4; i++) ui.Find("Container_Menu/Container_Map/Panel_TownMap/Panel_Prepare/Pets/Companion" + i);
 			GameObject gui2D = new GameObject("Gui2DCamera");
 			gui2D.AddComponent<Camera>();
 			gui2D.AddComponent<Gui2DCamera>();
@@ -42,10 +44,14 @@ public static class Player
 			new GameObject("NetworkController").AddComponent<NetworkController>();
 		});
 		// Shop: the world (its parts and prefabs are placeholders found by name), tk2d's camera, and the main camera whose
-		// children (Collider, Darkness, Darkest, Darkish) the world finds by name.
+		// children (Collider, Darkness, Darkest, Darkish) the world finds by name. The neighbour shop prefab's farm holds its
+		// plots, each a ButtonCrop whose name ends in its index (OtherShopObject takes every child of the group as a plot), and
+		// its boutique the mirror.
 		EngineHost.RegisterScene("Shop", () =>
 		{
-			new GameObject("World").AddComponent<WorldController>();
+			Transform fixtures = new GameObject("World").AddComponent<WorldController>().OtherShop.transform.Find("Fixtures");
+			for (int i = 0; i < 4; i++) fixtures.Find("Farm/Crop" + i).gameObject.AddComponent<ButtonCrop>();
+			fixtures.Find("Boutique/Mirror").gameObject.AddComponent<BoutiqueMirrorObject>();
 			new GameObject("2D Camera").AddComponent<tk2dCamera>();
 			GameObject mainCamera = new GameObject("Main Camera");
 			mainCamera.tag = "MainCamera";
