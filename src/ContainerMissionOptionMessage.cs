@@ -41,7 +41,7 @@ public class ContainerMissionOptionMessage : ContainerSimpleOptionMessage
         _mission2Text.text = DataGlobals.Instance.GetMissionById(id2).GetUpdatedDesc();
         SetMessage(string.Format("Choose a mission! Achieve the goal or you will perish\nDeadline: [B8FFC1]{0} {1} {2}[-]\n",
             Constants.GetMonthName(PlayerGlobals.Instance.GetUpcomingFriday().Month), 
-            PlayerGlobals.Instance.GetUpcomingFriday().Day, 
+            PlayerGlobals.Instance.GetUpcomingFriday().Day + 1, 
             " - Sunday AM"));
         return true;
     }

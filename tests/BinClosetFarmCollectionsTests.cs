@@ -1,0 +1,590 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue 19: the bulk bin, the closet, the neighbour shops, the farm, collections, the inventory and the weekly missions.</summary>
+public class BinClosetFarmCollectionsTests
+{
+	static PlayerGlobals PG { get { return PlayerGlobals.Instance; } }
+	static Transform Bottom { get { return Harness.Active<PanelBottomMenu>().transform; } }
+	static string Text(Transform label) { return label.GetComponent<UILabel>().text; }
+	static string[] Names(Transform parent) { return parent.Cast<Transform>().Select(t => t.name).ToArray(); }
+
+	/// <summary>The open option dialog's OK (or Back) button.</summary>
+	static void Answer(string button = "OkButton") { Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find(button)); }
+
+	/// <summary>The finish button and its confirmation: the selling day starts.</summary>
+	static void StartSellingDay()
+	{
+		Harness.Click(Bottom.Find("FinishButton"));
+		Answer();
+	}
+
+	/// <summary>A shop in setup with these unlocks (the finish button's among them), tutorial messages off as the settings set them.</summary>
+	static void ToShop(params Constants.UnlockId[] unlocks)
+	{
+		Harness.ToFirstShop(onMap: () =>
+		{
+			PG.Unlock(Constants.UnlockId.Place_Item);
+			foreach (Constants.UnlockId id in unlocks) PG.Unlock(id);
+			GuiGlobals.Instance.ToggleTutorial(false);
+		});
+	}
+
+	#region J41 the bulk bin
+
+	/// <summary>J41: the bin's menu moves stock from storage by quantity and sets its price; plebians buy from it at that price.</summary>
+	[Fact]
+	public void BulkBinTakesStockFromStorageAndPlebiansBuyItAtItsPercent()
+	{
+		Harness.ToFirstShop(onMap: () =>
+		{
+			PG.Unlock(Constants.UnlockId.Unlock_Bulk_Bin);
+			PG.Unlock(Constants.UnlockId.Place_Item);
+			GuiGlobals.Instance.ToggleTutorial(false);
+			PG.AddItemToStorage("sword00", 12);
+			PG.AddItemToStorage("ring00", 3);
+			PG.AddItemToStorage("walnut00", 3);
+		});
+		GuiGlobals.Instance.ShowBulkBinMenu();
+		Harness.Frames(1);
+		Harness.Click(Harness.Active<ContainerBulkBinMenu>().transform.Find("Grid/Add"));
+		ContainerBulkBinInventory inv = Harness.Active<ContainerBulkBinInventory>();
+		Transform storage = inv.transform.Find("Panel_SelectItemScrollview/Table");
+		Transform qty = inv.transform.Find("PopupQty");
+		Assert.Equal(new[] { "sword00", "ring00" }, Names(storage));
+
+		Harness.Click(storage.Find("ring00"));
+		for (int i = 0; i < 4; i++) Harness.Click(qty.Find("Buttons/IncreaseButton"));
+		Assert.Equal("3", Text(qty.Find("Label")));
+		Harness.Click(qty.Find("Buttons/DecreaseButton"));
+		Harness.Click(qty.Find("BackButton"));
+		Harness.Click(storage.Find("sword00"));
+		Harness.Click(qty.Find("MaxButton"));
+		Assert.Equal("12", Text(qty.Find("Label")));
+		Harness.Click(qty.Find("BackButton"));
+		Assert.Equal(2, PG.GetBulkBinItemQuantity("ring00"));
+		Assert.Equal(1, PG.GetStoredItemQuantity("ring00"));
+		Assert.Equal(12, PG.GetBulkBinItemQuantity("sword00"));
+		Assert.Equal(0, PG.GetStoredItemQuantity("sword00"));
+		Assert.Equal(new[] { "ring00", "sword00" }, Names(inv.transform.Find("Panel_SelectItemScrollview_Bin/Table")));
+
+		GuiGlobals.Instance.ShowBulkBinMenu();
+		Harness.Frames(1);
+		Harness.Click(Harness.Active<ContainerBulkBinMenu>().transform.Find("Grid/Adjust"));
+		Transform adjust = inv.transform.Find("PopupAdjust");
+		Harness.Click(adjust.Find("Buttons/IncreaseButton"));
+		Harness.Click(adjust.Find("Buttons/IncreaseButton"));
+		Assert.Equal("60%", Text(adjust.Find("Label")));
+		Harness.Click(adjust.Find("BackButton"));
+		Harness.Click(inv.transform.Find("BackButton"));
+
+		DataGlobals.Instance.ForceAddToKeyList("plebian00", 10);
+		DataGlobals.Instance.ForceAddToKeyList("plebian01", 10);
+		StartSellingDay();
+		Dictionary<string, int> before = new Dictionary<string, int>(PG.GetBulkBinItems());
+		int sold = PG.GetTotalNumberSold();
+		Harness.StepUntil(() => PG.GetBulkBinItemsTotalCount() < 14, "a plebian buying from the bin", 3600);
+		string id = before.Keys.Single(k => PG.GetBulkBinItemQuantity(k) < before[k]);
+		int n = before[id] - PG.GetBulkBinItemQuantity(id);
+		EquipmentData item = DataGlobals.Instance.GetEquipmentById(id);
+		SessionItemStruct sale = PG.GetSessionResults().Single(s => s.Name == item.name + " x" + n);
+		Assert.Equal(Mathf.RoundToInt(n * item.GetCost() * 0.6f), sale.SoldPrice);
+		Assert.Equal(sold + n, PG.GetTotalNumberSold());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// The bin's rules: ingredients and seeds are listed only with its ingredient toggle on (saved); the arrows move every
+	/// listed item; Empty, confirmed, returns the bin to storage; its price stays within 5% and 100%; Hide turns it off.
+	/// </summary>
+	[Fact]
+	public void BulkBinListsByItsToggleMovesAllAndEmptiesWithinItsPriceBounds()
+	{
+		Harness.ToFirstShop(onMap: () =>
+		{
+			PG.Unlock(Constants.UnlockId.Unlock_Bulk_Bin);
+			PG.AddItemToStorage("sword00", 2);
+			PG.AddItemToStorage("walnut00", 3);
+			PG.AddItemToStorage("seeds00", 1);
+		});
+		GuiGlobals.Instance.ShowBulkBinMenu();
+		Harness.Frames(1);
+		Harness.Click(Harness.Active<ContainerBulkBinMenu>().transform.Find("Grid/Add"));
+		Transform inv = Harness.Active<ContainerBulkBinInventory>().transform;
+		Transform storage = inv.Find("Panel_SelectItemScrollview/Table");
+		Assert.Equal(new[] { "sword00" }, Names(storage));
+		Harness.Click(inv.Find("ToBinArrow"));
+		Assert.Equal(2, PG.GetBulkBinItemQuantity("sword00"));
+		Assert.Equal(3, PG.GetStoredItemQuantity("walnut00"));
+
+		Harness.Click(inv.Find("IngredientToggle"));
+		Assert.Equal(1, PlayerPrefs.GetInt("IngredientToggleBin"));
+		Assert.Equal(new[] { "walnut00", "seeds00" }, Names(storage));
+		Harness.Click(inv.Find("ToBinArrow"));
+		Assert.Equal(6, PG.GetBulkBinItemsTotalCount());
+		Harness.Click(inv.Find("ToStorageArrow"));
+		Assert.True(PG.IsBulkBinEmpty());
+		Assert.Equal(2, PG.GetStoredItemQuantity("sword00"));
+		Harness.Click(inv.Find("ToBinArrow"));
+
+		GuiGlobals.Instance.ShowBulkBinMenu();
+		Harness.Frames(1);
+		Transform menu = Harness.Active<ContainerBulkBinMenu>().transform;
+		Harness.Click(menu.Find("Grid/Empty"));
+		Answer();
+		Assert.True(PG.IsBulkBinEmpty());
+		Assert.Equal(3, PG.GetStoredItemQuantity("walnut00"));
+
+		GuiGlobals.Instance.ShowBulkBinMenu();
+		Harness.Frames(1);
+		Harness.Click(menu.Find("Grid/Adjust"));
+		Transform adjust = inv.Find("PopupAdjust");
+		for (int i = 0; i < 12; i++) Harness.Click(adjust.Find("Buttons/DecreaseButton"));
+		Assert.Equal("5%", Text(adjust.Find("Label")));
+		for (int i = 0; i < 25; i++) Harness.Click(adjust.Find("Buttons/IncreaseButton"));
+		Assert.Equal("100%", Text(adjust.Find("Label")));
+		Harness.Click(adjust.Find("BackButton"));
+
+		Harness.Click(menu.Find("Grid/Hide"));
+		Assert.False(PG.IsBulkBinOn());
+		Assert.Equal("Show Bin", Text(menu.Find("Grid/Hide/Label")));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>J41: nobles (who shop in desert00) passing a shop whose bin is on and stocked are disgusted by it.</summary>
+	[Fact]
+	public void NoblesAreDisgustedByAStockedBin()
+	{
+		ToShop(Constants.UnlockId.Unlock_Desert_Area, Constants.UnlockId.Unlock_Bulk_Bin, Constants.UnlockId.Unlock_Noble_F);
+		Harness.Click(Bottom.Find("WorldMapButton"));
+		Answer();
+		PG.AddGold(5000);
+		PG.AddItemToStorage("sword00", 5);
+		Transform map = Harness.Active<ContainerMapScroll>().transform;
+		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/desert00"));
+		Harness.Click(map.Find("Panel_TownMap/Purchase"));
+		Transform input = Harness.Active<ContainerInputMessage>().transform;
+		input.Find("Name/Label").GetComponent<UILabel>().text = "Dune Goods";
+		Harness.Click(input.Find("BackButton"));
+		Harness.StepUntil(() => Harness.Active<WorldController>() != null && GuiGlobals.Instance.IsSetupMode(), "the desert shop open");
+		Harness.Frames(1);
+		PG.AddBinItems("sword00", 5);
+		DataGlobals.Instance.ForceAddToKeyList("noble01", 20);
+		StartSellingDay();
+
+		Transform characters = GameObject.Find("/World/Characters").transform;
+		Harness.StepUntil(() => characters.Cast<Transform>().Any(c => c.name == "noble01"
+			&& c.Find("TextBg/TextMesh").GetComponent<tk2dTextMesh>().text == "Good heavens is that a bargain bin?! Ew!"), "a noble disgusted", 3600);
+		Assert.Equal(5, PG.GetBulkBinItemsTotalCount());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	#endregion
+
+	#region J42 the closet
+
+	/// <summary>
+	/// J42: the trunk lists the outfits owned and puts one on (an outfit that hides the hair hides it); the boutique's mirror
+	/// tries on the outfits not owned and sells a hair makeover, refused while gold is short.
+	/// </summary>
+	[Fact]
+	public void ClosetWearsOwnedOutfitsAndTheMirrorSellsAMakeover()
+	{
+		ToShop(Constants.UnlockId.Unlock_Closet, Constants.UnlockId.unlock_restaurant, Constants.UnlockId.unlock_boutique,
+			Constants.UnlockId.open_restaurant, Constants.UnlockId.open_boutique);
+		PG.AddOutfit("outfit_pirate00");
+		PG.AddOutfit("outfit_hood00");
+		Harness.Click(Bottom.Find("Buttons/MenuImageButton8"));
+		Transform closet = Harness.Active<ContainerClosetMenu>().transform;
+		Transform grid = closet.Find("Scrollpane/Grid");
+		Assert.Equal(new[] { "Self_Clothing_U_00", "outfit_pirate00", "outfit_hood00" }, Names(grid));
+		Harness.Click(grid.Find("outfit_pirate00"));
+		Assert.Equal("Self_Clothing_Pirate_M", PG.GetSelfClothing());
+		Assert.Equal("Self_Clothing_Pirate_M", GameObject.Find("/World/SelfGraphic/Clothing").GetComponent<tk2dSprite>().CurrentSprite.name);
+		Harness.Click(grid.Find("outfit_hood00"));
+		Assert.Equal("Self_Clothing_Hood_00", PG.GetSelfClothing());
+		Assert.Equal(0, PG.GetSelfHairColor().a);
+		Harness.Click(closet.Find("BackButton"));
+
+		Harness.Click(GameObject.Find("/World/boutique00/Fixtures/Boutique/Mirror").transform);
+		Assert.True(GuiGlobals.Instance.IsPaused());
+		closet = Harness.Active<ContainerClosetMenu>().transform;
+		grid = closet.Find("Scrollpane/Grid");
+		Assert.Equal(new[] { "outfit_noble00", "outfit_knight00" }, Names(grid));
+		Harness.Click(grid.Find("outfit_knight00"));
+		Assert.Equal("Self_Clothing_Knight_M", closet.Find("GraphicCharacter/Clothing").GetComponent<tk2dSprite>().CurrentSprite.name);
+		Assert.Equal("Self_Clothing_Hood_00", PG.GetSelfClothing());
+
+		string hair = PG.GetSelfHair();
+		string colour = PG.GetSelfHairColorString();
+		Transform buttons = closet.Find("Panel/Buttons");
+		Harness.Click(buttons.Find("HairNextArrow"));
+		Harness.Click(buttons.Find("HColorNextArrow"));
+		Harness.Click(buttons.Find("MakeoverButton"));
+		Answer();
+		Assert.Equal("You don't have enough money :(", Text(Harness.Active<ContainerSimpleMessage>().transform.Find("Label")));
+		Assert.Equal(hair, PG.GetSelfHair());
+		Harness.Click(Harness.Active<ContainerSimpleMessage>().transform.Find("BackButton"));
+
+		PG.AddGold(50000);
+		long gold = PG.GetGold();
+		Harness.Click(buttons.Find("MakeoverButton"));
+		Answer();
+		Assert.Equal(gold - 50000, PG.GetGold());
+		Assert.NotEqual(hair, PG.GetSelfHair());
+		Assert.NotEqual(colour, PG.GetSelfHairColorString());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	#endregion
+	#region J43 the neighbour shops
+
+	static readonly string[] Slots = { "table1/item1", "table1/item2", "table2/item1", "table2/item2" };
+
+	/// <summary>A neighbour shop's ware once its tables have restocked one, within the selling day.</summary>
+	static Transform RestockedWare(string shop)
+	{
+		Transform tables = GameObject.Find("/World/" + shop).transform;
+		Harness.StepUntil(() => Slots.Any(t => tables.Find(t).gameObject.activeSelf), "a ware restocked at " + shop, 3600);
+		return Slots.Select(t => tables.Find(t)).First(t => t.gameObject.activeSelf);
+	}
+
+	/// <summary>
+	/// J43: the restaurant's grand opening on the selling day opens it and pauses the shop until its announcement closes; its
+	/// tables restock; a ware bought costs ten times its price and goes to storage, and one refused while gold is short.
+	/// </summary>
+	[Fact]
+	public void RestaurantOpensOnTheSellingDayAndSellsItsRestockedWares()
+	{
+		ToShop(Constants.UnlockId.unlock_restaurant);
+		OtherShopObject restaurant = GameObject.Find("/World/restaurant00").GetComponent<OtherShopObject>();
+		Assert.True(restaurant.IsClosed());
+		StartSellingDay();
+		ContainerMessageOverlay overlay = Harness.Active<ContainerMessageOverlay>();
+		Assert.StartsWith("Cool beans! A [f7ec1f]restaurant[-] has opened", Text(overlay.transform.Find("Label")));
+		Assert.True(PG.IsQuestUnlocked(Constants.UnlockId.open_restaurant));
+		Assert.False(restaurant.IsClosed());
+		Assert.True(GuiGlobals.Instance.IsPaused());
+		overlay.Close();
+		Assert.False(GuiGlobals.Instance.IsPaused());
+
+		Transform ware = RestockedWare("restaurant00/Fixtures/Restaurant");
+		long gold = PG.GetGold();
+		PG.SubtractGold(gold);
+		Harness.Click(ware);
+		Answer();
+		Assert.Equal("You don't have enough money :(", Text(Harness.Active<ContainerSimpleMessage>().transform.Find("Label")));
+		Assert.True(ware.gameObject.activeSelf);
+		Assert.Empty(PG.GetStoredItems());
+		Harness.Click(Harness.Active<ContainerSimpleMessage>().transform.Find("BackButton"));
+
+		PG.AddGold((int)gold);
+		Harness.Click(ware);
+		Assert.True(GuiGlobals.Instance.IsPaused());
+		Answer();
+		string bought = PG.GetStoredItems().Single();
+		Assert.Equal(1, PG.GetStoredItemQuantity(bought));
+		Assert.Equal(gold - Mathf.RoundToInt(DataGlobals.Instance.GetEquipmentById(bought).GetCost() * 10f), PG.GetGold());
+		Assert.False(ware.gameObject.activeSelf);
+		Assert.False(GuiGlobals.Instance.IsPaused());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>J43: with the restaurant open, the boutique opens on the next selling day; an outfit bought there is owned.</summary>
+	[Fact]
+	public void BoutiqueOpensAfterTheRestaurantAndSellsOutfits()
+	{
+		Harness.ToFirstShop(onMap: () =>
+		{
+			PG.Unlock(Constants.UnlockId.Place_Item);
+			PG.Unlock(Constants.UnlockId.unlock_restaurant);
+			PG.Unlock(Constants.UnlockId.unlock_boutique);
+			PG.Unlock(Constants.UnlockId.open_restaurant);
+			PG.CompleteTutorial("open_restaurant");
+			GuiGlobals.Instance.ToggleTutorial(false);
+			PG.AddGold(2000);
+		});
+		StartSellingDay();
+		ContainerMessageOverlay overlay = Harness.Active<ContainerMessageOverlay>();
+		Assert.StartsWith("Fancy! A [f7ec1f]boutique[-] has opened", Text(overlay.transform.Find("Label")));
+		Assert.True(PG.IsQuestUnlocked(Constants.UnlockId.open_boutique));
+		overlay.Close();
+
+		Transform ware = RestockedWare("boutique00/Fixtures/Boutique");
+		Harness.Click(ware);
+		string prompt = Text(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("Label"));
+		string outfit = DataGlobals.Instance.GetAllTheOutfits().First(o => prompt.Contains("[B8FFC1]" + DataGlobals.Instance.GetDecorationData(o).name + "[-]"));
+		long gold = PG.GetGold();
+		Answer();
+		Assert.Equal(gold - DataGlobals.Instance.GetDecorationData(outfit).GetCost(), PG.GetGold());
+		Assert.True(PG.DoesOutfitExist(outfit));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	#endregion
+	#region J44 the farm
+
+	static string Crops() { return string.Join(";", GuiGlobals.Instance.GetCurrentWorldCrops().Select(c => c.Index + ":" + c.SeedId + ":" + c.State)); }
+
+	/// <summary>
+	/// J44: with a seed obtained the farm opens; a plot clicked on the selling day offers the seeds in storage, plants the one
+	/// picked, is watered with the next click, grows over its days and is harvested into storage.
+	/// </summary>
+	[Fact]
+	public void FarmGrowsAWateredSeedIntoAHarvest()
+	{
+		Harness.ToFirstShop(onMap: () =>
+		{
+			PG.Unlock(Constants.UnlockId.Place_Item);
+			PG.Unlock(Constants.UnlockId.unlock_restaurant);
+			PG.Unlock(Constants.UnlockId.open_restaurant);
+			PG.CompleteTutorial("open_restaurant");
+			GuiGlobals.Instance.ToggleTutorial(false);
+			PG.AddItemToStorage("seeds00", 2);
+			PG.AddItemToStorage("seeds03", 1);
+			PG.AddItemToStorage("sword00", 1);
+		});
+		Transform farm = GameObject.Find("/World/farm00/Fixtures/Farm").transform;
+		Assert.False(farm.parent.parent.GetComponent<OtherShopObject>().IsClosed());
+		StartSellingDay();
+		Harness.Click(farm.Find("Crop2"));
+		ContainerSelectItemMenu picker = Harness.Active<ContainerSelectItemMenu>();
+		Transform seeds = picker.transform.Find("Panel_SelectItemScrollview/Table");
+		Assert.Equal(new[] { "Herb Seeds", "Nut Seeds" }, seeds.Cast<Transform>().Select(t => Text(t.Find("Name"))).ToArray());
+		Harness.Click(seeds.GetChild(0));
+		Assert.Null(Harness.Active<ContainerSelectItemMenu>());
+		Assert.Equal(1, PG.GetStoredItemQuantity("seeds00"));
+		Assert.Equal("2:seeds00:Seed", Crops());
+
+		Harness.Click(farm.Find("Crop2"));
+		Assert.Equal("2:seeds00:Watered", Crops());
+		PG.PassDays(1);
+		Assert.Equal("2:seeds00:Watered", Crops());
+		PG.PassDays(1);
+		Assert.Equal("2:seeds00:Harvestable", Crops());
+		Harness.Click(farm.Find("Crop2"));
+		Assert.Equal("", Crops());
+		Assert.InRange(PG.GetStoredItemQuantity("herb00"), 1, 3);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// The farm's rules: it stays closed (a message, no picker) until a seed has been obtained; a plot left dry wilts, and
+	/// its weed is cleared with a click; the planted plots are what the world saves.
+	/// </summary>
+	[Fact]
+	public void FarmOpensWithTheFirstSeedAndADryPlotWilts()
+	{
+		ToShop(Constants.UnlockId.unlock_restaurant, Constants.UnlockId.open_restaurant);
+		PG.CompleteTutorial("open_restaurant");
+		Transform farm = GameObject.Find("/World/farm00/Fixtures/Farm").transform;
+		Harness.Click(farm.Find("Crop0"));
+		Assert.Equal("This seems to be unavailable at the moment...", Text(Harness.Active<ContainerSimpleMessage>().transform.Find("Label")));
+		Assert.Null(Harness.Active<ContainerSelectItemMenu>());
+		Harness.Click(Harness.Active<ContainerSimpleMessage>().transform.Find("BackButton"));
+
+		PG.AddItemToStorage("seeds06", 2);
+		Harness.Click(Bottom.Find("WorldMapButton"));
+		Answer();
+		Transform map = Harness.Active<ContainerMapScroll>().transform;
+		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/world00"));
+		Harness.Click(map.Find("Panel_TownMap/YourShop"));
+		Harness.StepUntil(() => Harness.Active<WorldController>() != null && GuiGlobals.Instance.IsSetupMode(), "the shop open again");
+		Harness.Frames(1);
+		StartSellingDay();
+		farm = GameObject.Find("/World/farm00/Fixtures/Farm").transform;
+		Harness.Click(farm.Find("Crop0"));
+		Harness.Click(Harness.Active<ContainerSelectItemMenu>().transform.Find("Panel_SelectItemScrollview/Table").GetChild(0));
+		Harness.Click(farm.Find("Crop3"));
+		Harness.Click(Harness.Active<ContainerSelectItemMenu>().transform.Find("Panel_SelectItemScrollview/Table").GetChild(0));
+		Harness.Click(farm.Find("Crop3"));
+		Assert.Equal("0:seeds06:Seed;3:seeds06:Watered", Crops());
+		PG.PassDays(1);
+		Assert.Equal("0:seeds06:Wilted;3:seeds06:Watered", Crops());
+		Harness.Click(farm.Find("Crop0"));
+		Assert.Equal("3:seeds06:Watered", Crops());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	#endregion
+	#region J45 collections
+
+	static Transform Pane { get { return Harness.Active<ContainerCollectionsPane>().transform; } }
+	static Transform Entries { get { return Pane.Find("Panel_CollectionScrollview/Grid"); } }
+	static string[] EntryNames() { return Entries.Cast<Transform>().Select(t => Text(t.Find("Name"))).ToArray(); }
+
+	/// <summary>The bottom row's collections button (during the selling day), then its page's entries.</summary>
+	static string[] OpenCollection(Constants.CollectionButton page)
+	{
+		Harness.Click(Bottom.Find("Buttons_Collections/CollectionsButton" + (int)page));
+		return EntryNames();
+	}
+
+	/// <summary>
+	/// J45: each collections page lists its entries from the data and the player's state: the first six quests not yet
+	/// done, the dungeons seen, the boosts on show with the shop's scores, the villagers sold to, the recipes and the pets
+	/// owned (a pet click does nothing outside a dungeon's preparation).
+	/// </summary>
+	[Fact]
+	public void CollectionsPagesListTheirEntriesFromThePlayersState()
+	{
+		ToShop(Constants.UnlockId.Sell_1_Item, Constants.UnlockId.Blacksmith_Crafting, Constants.UnlockId.Pet_Adoptions);
+		StartSellingDay();
+		string[] quests = OpenCollection(Constants.CollectionButton.Quests);
+		Assert.Equal(6, quests.Length);
+		Assert.Equal("Sold 5", quests[0]);
+		Assert.Equal("Reward: Currency", Text(Entries.GetChild(1).Find("Label")));
+		Harness.Click(Pane.Find("BackButton"));
+		PG.AddItemSold("sword00", Constants.HeroClass.Warrior, 5, 5);
+		PG.CompleteTutorial("Normal");
+		PG.AddGlobalSkill("weapon_aura");
+		PG.AddGlobalSkill("weapon_aura");
+		PG.AddRecipe("gun_walnut00_recipe");
+		PG.AddPet("pet00");
+		PG.AddPet("pet01");
+
+		Assert.DoesNotContain("Sold 5", OpenCollection(Constants.CollectionButton.Quests));
+		Assert.Equal(new[] { "Starter Dungeon" }, OpenCollection(Constants.CollectionButton.Dungeons));
+		Assert.Equal("Cost to Enter: [ffffff]0[-]", Text(Entries.GetChild(0).Find("Label")));
+		Assert.Equal(new[] { "Weapon Glow" }, OpenCollection(Constants.CollectionButton.Boosts));
+		Assert.Equal("Stacked x2", Text(Entries.GetChild(0).Find("Label")));
+		Assert.Equal("Tester's Tools", Text(Pane.Find("ShopInfo/Name")));
+		string[] villagers = OpenCollection(Constants.CollectionButton.Villagers);
+		Assert.Equal(2, villagers.Length);
+		Assert.All(Entries.Cast<Transform>(), t => Assert.Equal("[86ACBF]5 total sold to all Warriors[-]", Text(t.Find("Label"))));
+		Assert.Equal(new[] { "[86ACBF]" + DataGlobals.Instance.GetRecipeData("gun_walnut00_recipe").name + "[-]" }, OpenCollection(Constants.CollectionButton.Recipes));
+		Assert.Equal(new[] { "Whiskers", "Biscuit" }, OpenCollection(Constants.CollectionButton.Pets));
+		Harness.Click(Entries.GetChild(0));
+		Assert.NotNull(Harness.Active<ContainerCollectionsPane>());
+		Assert.False(PG.IsPetActive("pet00"));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// J45: on a dungeon's prepare pane, a pet slot opens the pets page; the pet picked fills that slot and goes with the
+	/// player.
+	/// </summary>
+	[Fact]
+	public void APetPickedForADungeonFillsTheSlotClicked()
+	{
+		Harness.ToWorldMap();
+		PG.Unlock(Constants.UnlockId.Merchant_Selling);
+		PG.Unlock(Constants.UnlockId.Pet_Adoptions);
+		PG.AddPet("pet00");
+		PG.AddPet("pet01");
+		Transform map = Harness.Active<ContainerMapScroll>().transform;
+		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/forest00"));
+		Harness.Click(map.Find("Panel_TownMap/DungeonButtons/dungeon00"));
+		Transform pets = map.Find("Panel_TownMap/Panel_Prepare/Pets");
+		Harness.Click(pets.Find("Companion1"));
+		Harness.Click(Entries.GetChild(1));
+		Assert.Null(Harness.Active<ContainerCollectionsPane>());
+		Assert.Equal("pet01", pets.Find("Companion1").GetComponent<ButtonPreparePet>().GetId());
+		Assert.True(PG.IsPetActive("pet01"));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	#endregion
+
+	#region J46 the inventory
+
+	/// <summary>
+	/// J46: the salvage button shows the stored items, view only (no remove or adjust); ingredients appear with the
+	/// ingredient toggle (saved), key items can't be picked; the backpack shows the same list on the world map.
+	/// </summary>
+	[Fact]
+	public void InventoryListsTheStoredItems()
+	{
+		ToShop(Constants.UnlockId.Salvage_Equipment);
+		PG.AddItemToStorage("sword00", 2);
+		PG.AddItemToStorage("ring00", 1);
+		PG.AddItemToStorage("walnut00", 4);
+		PG.AddItemToStorage("affinity_crystal00", 1);
+		Harness.Click(Bottom.Find("Buttons/MenuImageButton7"));
+		Transform inv = Harness.Active<ContainerSelectItemMenu>().transform;
+		Transform table = inv.Find("Panel_SelectItemScrollview/Table");
+		System.Func<string[]> listed = () => table.Cast<Transform>().Select(t => Text(t.Find("Name"))).ToArray();
+		Assert.Equal(new[] { "Iron Sword", "Copper Ring", "Affinity Crystal" }, listed());
+		Assert.False(inv.Find("RemoveButton").gameObject.activeSelf);
+		Assert.False(inv.Find("AdjustButton").gameObject.activeSelf);
+		Assert.False(table.GetChild(2).GetComponent<ButtonObjectSellableItem>().enabled);
+		Harness.Click(inv.Find("IngredientToggle"));
+		Assert.Equal(1, PlayerPrefs.GetInt("IngredientToggle"));
+		Assert.Equal(new[] { "Iron Sword", "Copper Ring", "Walnut", "Affinity Crystal" }, listed());
+		Harness.Click(inv.Find("BackButton"));
+
+		Harness.Click(Bottom.Find("WorldMapButton"));
+		Answer();
+		PG.RemoveItemFromStorage("sword00", 2);
+		Harness.Active<OverlayController>().OpenBackpack();
+		Harness.Frames(1);
+		Assert.NotNull(Harness.Active<ContainerSelectItemMenu>());
+		Assert.Equal(new[] { "Copper Ring", "Walnut", "Affinity Crystal" }, listed());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	#endregion
+
+	#region J47 weekly affinity missions
+
+	/// <summary>The shop, a week on, left for the map on a Monday with affinity crystals known: the mission offer.</summary>
+	static ContainerMissionOptionMessage ToMondayOnTheMap()
+	{
+		ToShop(Constants.UnlockId.affinity_crystal_info);
+		PG.PassDays(7);
+		Harness.Click(Bottom.Find("WorldMapButton"));
+		Answer();
+		return Harness.Active<ContainerMissionOptionMessage>();
+	}
+
+	/// <summary>
+	/// J47: on Monday two missions are offered and the first chosen; its target shows in the top panel; sales made that week
+	/// meet it, and on Friday its challenge gives an affinity crystal and ends the mission.
+	/// </summary>
+	[Fact]
+	public void AMondayMissionMetByFridayGivesAnAffinityCrystal()
+	{
+		ContainerMissionOptionMessage offer = ToMondayOnTheMap();
+		Assert.True(PG.IsItMonday());
+		Assert.Contains("Deadline: [B8FFC1]Jan 12", Text(offer.transform.Find("Label")));
+		string first = Text(offer.transform.Find("OkButton/Desc"));
+		Assert.NotEqual(first, Text(offer.transform.Find("BackButton/Desc")));
+		Harness.Click(offer.transform.Find("OkButton"));
+		Assert.Null(Harness.Active<ContainerMissionOptionMessage>());
+		MissionData mission = DataGlobals.Instance.GetMissionById(PG.GetAffinityEventKey());
+		Assert.Equal(first, mission.GetUpdatedDesc());
+		Transform owed = Harness.Active<PanelTopMenu>().transform.Find("Info/Labels/Owed");
+		Assert.Equal(string.Format("[B8FFC1]0/{0}[-]\nMISSION", mission.GetCost()), Text(owed));
+
+		PG.AddItemSold("sword00", Constants.HeroClass.Warrior, 30, 30);
+		PG.AddItemSold("staff00", Constants.HeroClass.Mage, 30, 30);
+		PG.PassDays(3);
+		Assert.Equal(0, PG.GetStoredItemQuantity("affinity_crystal00"));
+		PG.PassDays(1);
+		Assert.True(PG.IsItFriday());
+		Assert.Equal(1, PG.GetStoredItemQuantity("affinity_crystal00"));
+		Assert.Null(PG.GetAffinityEventKey());
+		Assert.Equal("", Text(owed));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>The mission's rules: a week short of its target fails on Friday (no crystal, the mission ends).</summary>
+	[Fact]
+	public void AMissionShortOfItsTargetFailsOnFriday()
+	{
+		ContainerMissionOptionMessage offer = ToMondayOnTheMap();
+		Harness.Click(offer.transform.Find("BackButton"));
+		string key = PG.GetAffinityEventKey();
+		Assert.NotNull(key);
+		PG.AddItemSold("sword00", Constants.HeroClass.Warrior, 2, 2);
+		PG.PassDays(4);
+		Assert.Equal(0, PG.GetStoredItemQuantity("affinity_crystal00"));
+		Assert.Null(PG.GetAffinityEventKey());
+		Assert.DoesNotContain(DataGlobals.Instance.GetCalendarEvents(), e => e.GetId() == key);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	#endregion
+}
