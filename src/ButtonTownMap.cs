@@ -338,12 +338,11 @@ public class ButtonTownMap : BaseWindow
     }
 
     public void AddCompanion(string id) {
-        // The index comes from friend-button clicks, not pet clicks, and must fall between 0 and
-        // 3.
-        if (_currentFrandButtonIndex >= 0 && _currentFrandButtonIndex < 4) {
+        // The index comes from the pet-button click and must fall between 0 and 3.
+        if (_currentPetButtonIndex >= 0 && _currentPetButtonIndex < 4) {
             var petData = DataGlobals.Instance.GetPetDataById(id);
             if (petData != null) {
-                _activePets[_currentFrandButtonIndex].SetText(id, petData.name, petData.category, string.Format("Pet Power: {0}", petData.power));
+                _activePets[_currentPetButtonIndex].SetText(id, petData.name, petData.category, string.Format("Pet Power: {0}", petData.power));
 
                 PlayerGlobals.Instance.UsePet(id);
             }

@@ -94,7 +94,10 @@ public class ContainerCollectionsPane : BaseWindow
     /// </summary>
     public void ShowMenu(Constants.CollectionButton type)
     {
-        GuiGlobals.Instance.CloseTownPanel();
+        // The dungeon's preparation opens the pets here to pick one, and stays open under it.
+        if (GuiGlobals.Instance.GetMode() != Constants.MenuButton.Dungeon) {
+            GuiGlobals.Instance.CloseTownPanel();
+        }
         // Old buttons must go before new ones are added, because every _Show method appends to the
         // same grid and nothing else clears it between categories.
         HelperGlobals.Instance.DestroyAllChildren(_grid.transform);

@@ -1482,11 +1482,13 @@ public class PlayerGlobals
 	public void SetSelfWeapon(string weaponId)
 	{
 		_characterData.weaponId = weaponId;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	public void ResetSelfWeapon()
 	{
 		_characterData.weaponId = null;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	/// <summary>
@@ -1500,11 +1502,13 @@ public class PlayerGlobals
 	public void SetSelfArmor(string armorId)
 	{
 		_characterData.armorId = armorId;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	public void ResetSelfArmor()
 	{
 		_characterData.armorId = null;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	/// <summary>
@@ -3129,11 +3133,13 @@ public class PlayerGlobals
 	public void SetDungeonItem(string itemId, int level)
 	{
 		_dungeonItem = itemId;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	public void ResetDungeonItem()
 	{
 		_dungeonItem = null;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	/// <summary>
@@ -3170,11 +3176,13 @@ public class PlayerGlobals
 		{
 			_itemsBrought.Add(itemId);
 		}
+		GuiGlobals.Instance.UpdatePrepareBeltText();
 	}
 
 	public void ReturnItemBrought(string itemId)
 	{
 		_itemsBrought.Remove(itemId);
+		GuiGlobals.Instance.UpdatePrepareBeltText();
 	}
 
 	public void ReturnItemBrought(int index)

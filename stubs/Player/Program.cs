@@ -22,7 +22,9 @@ public static class Player
 		// Main: the game's start class with the UI camera ("Camera") and the other kept parts below it (placeholders), the
 		// 2D UI camera, the camera that shows the shop behind the start menu, and the network client. Set here are only the
 		// scene's values the code relies on and can't ask for by name: the start menu's sound and music toggles start on
-		// (as GuiGlobals' sound and music do), and the date label's grid holds a sprite for each weekday.
+		// (as GuiGlobals' sound and music do), the date label's grid holds a sprite for each weekday, the dungeon
+		// preparation holds four belt slots, four pet slots and three companion slots (the caps the code keeps), and the
+		// battle's rewards, chests and tutorial panes start hidden (the code only ever shows them).
 		EngineHost.RegisterScene("Main", () =>
 		{
 			GameObject persistent = new GameObject("PersistentController");
@@ -32,6 +34,15 @@ public static class Player
 			ui.Find("Container_Menu/Container_Start/Panel/Buttons/MusicToggle").GetComponent<UIToggle>().startsActive = true;
 			Transform days = ui.Find("Container_Top/PanelTopMenu/Info/Labels/Date/Grid");
 			foreach (string day in Enum.GetNames(typeof(Constants.Days))) days.Find(day);
+			Transform prepare = ui.Find("Container_Menu/Container_Map/Panel_TownMap/Panel_Prepare");
+			for (int i = 0; i < 4; i++)
+			{
+				prepare.Find("Belt/BeltItem" + i);
+				prepare.Find("Pets/Companion" + i);
+				if (i < 3) prepare.Find("Friends/Companion" + i);
+			}
+			foreach (string pane in new[] { "PaneRewards", "PaneTreasure", "PaneTutorial" })
+				ui.Find("Container_Center/Container_PuzzleUI/Panel/" + pane).gameObject.SetActive(false);
 			GameObject gui2D = new GameObject("Gui2DCamera");
 			gui2D.AddComponent<Camera>();
 			gui2D.AddComponent<Gui2DCamera>();
@@ -50,6 +61,62 @@ public static class Player
 			GameObject mainCamera = new GameObject("Main Camera");
 			mainCamera.tag = "MainCamera";
 			mainCamera.AddComponent<Camera>();
+		});
+		// Puzzle: the dungeon battle and the bag. The main camera, the hero, three follower slots (the companion cap), the
+		// battle's managers and the bag's, and the tile beside the bag where a consumable piece is used; the prefabs their
+		// fields hold are blanks (see EngineHost). Set here are the scene's values the code relies on and can't ask for by
+		// name: the tags the triggers tell hitters by ("Fixture" for the tile), the places and sizes of the colliders that
+		// meet (an enemy stands 5 below and 5 behind the hero's line; a piece's cell is a bag cell), the followers' list, the
+		// particle names and the two projectiles (arrow, fireball) the battle looks up, and no piece held at the start.
+		EngineHost.RegisterScene("Puzzle", () =>
+		{
+			GameObject mainCamera = new GameObject("Main Camera");
+			mainCamera.tag = "MainCamera";
+			mainCamera.AddComponent<Camera>();
+			GameObject hero = new GameObject("Hero");
+			hero.tag = "PlayerTag";
+			hero.AddComponent<BoxCollider>().size = new Vector3(16f, 32f, 32f);
+			hero.AddComponent<HeroScript>();
+			FollowerManager followers = new GameObject("Followers").AddComponent<FollowerManager>();
+			for (int i = 1; i <= 3; i++)
+			{
+				GameObject follower = new GameObject("Follower" + i);
+				follower.tag = "FollowerTag";
+				follower.transform.position = new Vector3(-25f * i, 0f, 0f);
+				follower.AddComponent<BoxCollider>().size = new Vector3(16f, 32f, 32f);
+				followers.m_Followers.Add(follower.AddComponent<FollowerScript>());
+			}
+			BattleObjectManager objects = new GameObject("BattleObjectManager").AddComponent<BattleObjectManager>();
+			foreach (string name in new[] { "DragonAura", "DustDestroy", "Explosion", "FireExplosion", "Gold", "Heal", "ItemPlace", "Music",
+				"Parry", "Ress", "ShieldBuff", "Slash_00", "Slash_01", "Slash_02", "Smoke" })
+			{
+				ParticleInfo info = (ParticleInfo)Activator.CreateInstance(typeof(ParticleInfo), true);
+				info.m_ParticleName = name;
+				info.m_ParticleSystem = EngineHost.Prefab(name).AddComponent<ParticleSystem>();
+				objects.m_Particleinfos.Add(info);
+			}
+			foreach (string name in new[] { "Arrow", "Fireball" })
+			{
+				GameObject projectile = EngineHost.Prefab(name);
+				projectile.tag = "Projectile";
+				projectile.AddComponent<BoxCollider>().size = new Vector3(8f, 8f, 32f);
+				objects.m_Projectiles.Add(projectile.AddComponent<ProjectileScript>());
+			}
+			BattleManager battle = new GameObject("BattleManager").AddComponent<BattleManager>();
+			BoxCollider enemy = battle.m_EnemyTemplate.GetComponent<BoxCollider>();
+			enemy.size = new Vector3(32f, 32f, 32f);
+			enemy.isTrigger = true;
+			battle.m_SceneManager = new GameObject("Scene").AddComponent<ScenePropManager>();
+			new GameObject("InventoryScript").AddComponent<InventoryScript>().m_SelectedObject = null;
+			new GameObject("PuzzlePieceManager").AddComponent<PuzzlePieceManager>().m_Template.m_Template.GetComponent<BoxCollider>().size
+				= new Vector3(32f, 32f, 32f);
+			GameObject tile = new GameObject("RemoveItemTile");
+			tile.tag = "Fixture";
+			tile.transform.position = new Vector3(160f, 1000f, 0f);
+			BoxCollider tileBox = tile.AddComponent<BoxCollider>();
+			tileBox.size = new Vector3(96f, 96f, 64f);
+			tileBox.isTrigger = true;
+			tile.AddComponent<RemoveItemTile>();
 		});
 	}
 

@@ -53,6 +53,8 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		[field: SerializeField] public bool enabled { get; set; } = true;
+		/// <summary>Set by a scene: the collider reports the colliders that enter it (see EngineHost's triggers).</summary>
+		[field: SerializeField] public bool isTrigger { get; set; }
 	}
 
 	public sealed class BoxCollider : Collider

@@ -21,6 +21,8 @@ namespace UnityEngine
 	/// - Frame, QuitRequested, LoadedScenes; Errors: the errors and exceptions logged since Reset.
 	/// - ResourcesFolder: where Resources.Load reads the game's files (Resources/ beside the build; Reset sets it back), so a
 	///   test can point it at a copy of its own.
+	/// - Prefab(name): a blank prefab (a placeholder outside the scene, as the engine puts in a null field) for a scene's
+	///   value the engine can't fill itself, such as a list's elements.
 	/// - AsyncLoadFrames: the frames a LoadSceneAsync takes (Unity's take as long as the scene loads; a fixed count keeps
 	///   runs repeatable and lets the loading screen show).
 	/// How other stand-ins plug in:
@@ -52,6 +54,8 @@ namespace UnityEngine
 		static readonly List<GameObject> _roots = new List<GameObject>();
 		static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Camera> _cameras = new List<Camera>();
+		static readonly List<BoxCollider> _colliders = new List<BoxCollider>();
+		static HashSet<Tuple<BoxCollider, BoxCollider>> _touching = new HashSet<Tuple<BoxCollider, BoxCollider>>();
 		static readonly List<Coroutine> _coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<Object, double>> _destroys = new List<KeyValuePair<Object, double>>();
 		static readonly List<SceneRequest> _requests = new List<SceneRequest>();
@@ -63,7 +67,7 @@ namespace UnityEngine
 		public static void Reset(string dataPath, string persistentDataPath)
 		{
 			foreach (GameObject root in _roots.ToArray()) DestroyNow(root);
-			_sceneTable.Clear(); _loadedScenes.Clear(); _roots.Clear(); _behaviours.Clear(); _cameras.Clear();
+			_sceneTable.Clear(); _loadedScenes.Clear(); _roots.Clear(); _behaviours.Clear(); _cameras.Clear(); _colliders.Clear(); _touching.Clear();
 			_coroutines.Clear(); _destroys.Clear(); _requests.Clear(); _deferred.Clear(); Errors.Clear();
 			_building = null; _activeScene = null; _quit = false; _time = 0; Frame = 0;
 			Time.Reset();
@@ -81,6 +85,7 @@ namespace UnityEngine
 
 		public static void RegisterScene(string name, Action build) { _sceneTable[name] = build; }
 		public static void LoadFirstScene(string name) { LoadNow(name, LoadSceneMode.Single); }
+		public static GameObject Prefab(string name) { return Instances.Prefab(name); }
 
 		public static bool Step(int frames = 1)
 		{
@@ -113,12 +118,55 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in all)
 				if (!b._started && b._onEnabled && !b._destroyed) { b._started = true; Messages.Call(b, "Start", null, false); }
 			if (Time.timeScale > 0f) Each(all, "FixedUpdate");
+			RunTriggers();
 			Each(all, "Update");
 			RunCoroutines(false);
 			Each(all, "LateUpdate");
 			RunCoroutines(true);
 			foreach (KeyValuePair<Object, double> d in _destroys.ToArray())
 				if (d.Value <= _time) { _destroys.Remove(d); DestroyNow(d.Key); }
+		}
+
+		/// <summary>
+		/// Triggers, as Unity's physics step reports them before Update: an enabled box collider marked isTrigger and another
+		/// on an active object, their boxes overlapping, send OnTriggerEnter the frame they meet, OnTriggerStay each frame after
+		/// and OnTriggerExit when they part, to the scripts of both objects, each given the other's collider. (Unity also asks
+		/// for a rigidbody on one of the two; the scenes' moving colliders are taken to have one.)
+		/// </summary>
+		static void RunTriggers()
+		{
+			_colliders.RemoveAll(c => c._destroyed);
+			List<BoxCollider> live = _colliders.FindAll(c => c.enabled && c._go.activeInHierarchy);
+			HashSet<Tuple<BoxCollider, BoxCollider>> now = new HashSet<Tuple<BoxCollider, BoxCollider>>();
+			for (int i = 0; i < live.Count; i++)
+				for (int j = i + 1; j < live.Count; j++)
+					if ((live[i].isTrigger || live[j].isTrigger) && live[i]._go != live[j]._go && Overlap(live[i], live[j]))
+						now.Add(Tuple.Create(live[i], live[j]));
+			foreach (Tuple<BoxCollider, BoxCollider> p in _touching)
+				if (!now.Contains(p) && live.Contains(p.Item1) && live.Contains(p.Item2)) SendTrigger(p, "OnTriggerExit");
+			HashSet<Tuple<BoxCollider, BoxCollider>> before = _touching;
+			_touching = now;
+			foreach (Tuple<BoxCollider, BoxCollider> p in now)
+				SendTrigger(p, before.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter");
+		}
+
+		static void SendTrigger(Tuple<BoxCollider, BoxCollider> p, string message)
+		{
+			Messages.Send(p.Item1._go, message, p.Item2, true);
+			Messages.Send(p.Item2._go, message, p.Item1, true);
+		}
+
+		static bool Overlap(BoxCollider a, BoxCollider b)
+		{
+			Vector3 a0 = a.transform.TransformPoint(a.center - a.size * 0.5f), a1 = a.transform.TransformPoint(a.center + a.size * 0.5f);
+			Vector3 b0 = b.transform.TransformPoint(b.center - b.size * 0.5f), b1 = b.transform.TransformPoint(b.center + b.size * 0.5f);
+			return Meet(a0.x, a1.x, b0.x, b1.x) && Meet(a0.y, a1.y, b0.y, b1.y) && Meet(a0.z, a1.z, b0.z, b1.z);
+		}
+
+		/// <summary>Whether two spans (ends in either order) overlap.</summary>
+		static bool Meet(float a0, float a1, float b0, float b1)
+		{
+			return Math.Max(a0, a1) > Math.Min(b0, b1) && Math.Max(b0, b1) > Math.Min(a0, a1);
 		}
 
 		static void Each(MonoBehaviour[] all, string message)
@@ -150,6 +198,7 @@ namespace UnityEngine
 		internal static void Attach(Component c)
 		{
 			if (c is Camera) _cameras.Add((Camera)c);
+			if (c is BoxCollider) _colliders.Add((BoxCollider)c);
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b == null) return;
 			_behaviours.Add(b);
