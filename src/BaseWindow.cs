@@ -15,6 +15,11 @@ public class BaseWindow : MonoBehaviour
 	/// </summary>
 	protected UIButton _backButton;
 
+	/// <summary>
+	/// Set by Open: a window opened before its Start (a pane opened as its parent first shows) stays shown.
+	/// </summary>
+	private bool _opened;
+
 	#region Unity messages
 	void Awake()
 	{
@@ -39,6 +44,7 @@ public class BaseWindow : MonoBehaviour
 	/// </summary>
 	public void Open()
 	{
+		_opened = true;
 		gameObject.SetActive(true);
 		_OnOpen();
 	}
@@ -63,11 +69,14 @@ public class BaseWindow : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Hides the window, without the close hooks.
+	/// Hides the window, without the close hooks, unless it was opened before its Start.
 	/// </summary>
 	public virtual void _OnStart()
 	{
-		gameObject.SetActive(false);
+		if (!_opened)
+		{
+			gameObject.SetActive(false);
+		}
 	}
 
 	/// <summary>

@@ -160,6 +160,8 @@ public class ContainerTrainingMenu : BaseWindow {
     }
 
     private void _OnWeaponUnequip() {
+        PlayerGlobals.Instance.ResetSelfWeapon();
+        RefreshWeapon();
     }
 
     /// <summary>
@@ -182,6 +184,8 @@ public class ContainerTrainingMenu : BaseWindow {
     }
 
     private void _OnArmorUnequip() {
+        PlayerGlobals.Instance.ResetSelfArmor();
+        RefreshArmor();
     }
 
     public void RefreshArmor() {

@@ -48,7 +48,7 @@ public class CutsceneController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Picks one scene per enable. For king00 or queen00, when none of the three quest conditions
+    /// Picks one scene per enable. For king00 or queen00, when none of the four quest conditions
     /// match, no coroutine starts and nothing here destroys the object.
     /// </summary>
     void OnEnable() {
@@ -56,13 +56,16 @@ public class CutsceneController : MonoBehaviour {
         if (_companionId == "queen00" || _companionId == "king00") {
             // The checks are ordered by story progress. The king's intro runs once Unlock_King is
             // set and before crystal info is known. The ending runs once the fourth crystal is
-            // obtained. The queen's intro runs only after the king's quest is finished.
+            // obtained. The queen's intro runs only after the king's quest is finished, her ending (the
+            // credits) once ten affinity crystals are held.
             if (!PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.unlock_crystal_info) && PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Unlock_King)) {
                 StartCoroutine(_DisplayKingsMessage());
             } else if (!PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.finish_kings_quest) && PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.obtain_crystal_4)) {
                 StartCoroutine(_DisplayKingsEnding());
             } else if (PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.finish_kings_quest) && !PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.unlock_spaceship_info) && !PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.affinity_crystal_info)) {
                 StartCoroutine(_DisplayQueensMessage());
+            } else if (!PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.finish_queens_quest) && PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.affinity_crystal_info) && PlayerGlobals.Instance.GetStoredItemQuantity("affinity_crystal00") >= 10) {
+                StartCoroutine(_DisplayQueensEnding());
             }
         } else {
             string msg = string.Empty;

@@ -32,6 +32,17 @@ public static class Player
 			ui.Find("Container_Menu/Container_Start/Panel/Buttons/MusicToggle").GetComponent<UIToggle>().startsActive = true;
 			Transform days = ui.Find("Container_Top/PanelTopMenu/Info/Labels/Date/Grid");
 			foreach (string day in Enum.GetNames(typeof(Constants.Days))) days.Find(day);
+			// The crafting window's recipe pane (the base item first, then four ingredient slots) and its sort buttons (All,
+			// Weapon, Armor, Other); the training window's stat toggles, one radio group with strength chosen.
+			Transform crafting = ui.Find("Container_Center/Container_CraftingMenu");
+			foreach (string slot in new[] { "BaseItem", "Ingredient0", "Ingredient1", "Ingredient2", "Ingredient3" }) crafting.Find("RecipePane/" + slot);
+			foreach (string sort in new[] { "All", "Weapon", "Armor", "Other" }) crafting.Find("SortButtons/" + sort);
+			foreach (string stat in new[] { "Strength", "Cardio", "Random" })
+			{
+				UIToggle toggle = ui.Find("Container_Center/Container_TrainingMenu/TrainButtons/" + stat).GetComponent<UIToggle>();
+				toggle.group = 1;
+				toggle.startsActive = stat == "Strength";
+			}
 			GameObject gui2D = new GameObject("Gui2DCamera");
 			gui2D.AddComponent<Camera>();
 			gui2D.AddComponent<Gui2DCamera>();
@@ -51,6 +62,18 @@ public static class Player
 			mainCamera.tag = "MainCamera";
 			mainCamera.AddComponent<Camera>();
 		});
+		// Cutscene: a park visit (its two characters, SelfGraphic and GenericCustomer, are found by name) and the main camera
+		// that the characters' speech is placed with. Credits: the same, for the queen's ending (the park sets her as the
+		// companion before loading it, and only the cutscene reads and clears that).
+		Action cutscene = () =>
+		{
+			new GameObject("Cutscene").AddComponent<CutsceneController>();
+			GameObject mainCamera = new GameObject("Main Camera");
+			mainCamera.tag = "MainCamera";
+			mainCamera.AddComponent<Camera>();
+		};
+		EngineHost.RegisterScene("Cutscene", cutscene);
+		EngineHost.RegisterScene("Credits", cutscene);
 	}
 
 	/// <summary>A fresh start: the data folders, the scene table, and the first scene, `Loading`.</summary>

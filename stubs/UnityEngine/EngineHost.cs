@@ -178,14 +178,14 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A script added on demand to a placeholder stands for one the scene held from its load: when its own object is active
-		/// but a parent is not (deactivated since), it has already woken (Awake ran, OnEnable waits for the parent). Scripts
-		/// of a prefab asset stay asleep.
+		/// A script added on demand to a placeholder stands for one the scene held from its load: when its object or a parent
+		/// is inactive (deactivated since: placeholders are made active), it has already woken (Awake ran, OnEnable waits for
+		/// the object to show). Scripts of a prefab asset stay asleep.
 		/// </summary>
 		internal static void WakeOnDemand(Component c)
 		{
 			MonoBehaviour b = c as MonoBehaviour;
-			if (b == null || b._awoken || b._destroyed || !b._go._active || _deferred.Contains(b)) return;
+			if (b == null || b._awoken || b._destroyed || _deferred.Contains(b)) return;
 			for (Transform t = b._go._transform; t != null; t = t._parent)
 				if (t._go._asset) return;
 			b._awoken = true;

@@ -85,8 +85,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// The first component of type T (derived types too); on a placeholder, one is added when missing and T can be made.
-		/// It stands for a component the scene held from its load, so it has woken when its own object is active, even under
-		/// a parent that has been deactivated since (EngineHost.WakeOnDemand).
+		/// It stands for a component the scene held from its load, so it has woken, even on an object or under a parent that
+		/// has been deactivated since (EngineHost.WakeOnDemand).
 		/// </summary>
 		public T GetComponent<T>()
 		{
