@@ -2613,7 +2613,8 @@ public class PlayerGlobals
 	#region Display items and prices
 
 	/// <summary>
-	/// Puts qty of the item's id from storage on display; false when storage is short.
+	/// Puts qty of the item's id from storage on display; false when storage is short. The first
+	/// item ever put on display completes the place_item quest, which shows the Finish button.
 	/// </summary>
 	public bool AddStoredItemToDisplay(ShelfItemObject item, int qty)
 	{
@@ -2622,6 +2623,10 @@ public class PlayerGlobals
 			return false;
 		}
 		_AddDisplayItem(item);
+		if (Unlock(Constants.UnlockId.Place_Item))
+		{
+			GuiGlobals.Instance.RefreshBottomPanel();
+		}
 		return true;
 	}
 

@@ -41,11 +41,12 @@ public static class Player
 			new GameObject("ShopFrontController").AddComponent<ShopFrontController>();
 			new GameObject("NetworkController").AddComponent<NetworkController>();
 		});
-		// Shop: the world (its parts and prefabs are placeholders found by name), tk2d's camera, and the main camera whose
-		// children (Collider, Darkness, Darkest, Darkish) the world finds by name.
+		// Shop: the world (its parts and prefabs are placeholders found by name; its fixture prefab is tagged Fixture, which the
+		// grid's drag-over asks for), tk2d's camera, and the main camera whose children (Collider, Darkness, Darkest, Darkish)
+		// the world finds by name.
 		EngineHost.RegisterScene("Shop", () =>
 		{
-			new GameObject("World").AddComponent<WorldController>();
+			new GameObject("World").AddComponent<WorldController>().FixtureSprite.tag = "Fixture";
 			new GameObject("2D Camera").AddComponent<tk2dCamera>();
 			GameObject mainCamera = new GameObject("Main Camera");
 			mainCamera.tag = "MainCamera";

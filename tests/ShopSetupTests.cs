@@ -1,0 +1,252 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Issue 14: a storefront bought and named, the shop opened in setup mode, fixtures bought, placed, moved, stored, sold and
+/// upgraded, shelves stocked, prices adjusted and the shop decorated, each driven from the first shop (Harness.ToFirstShop)
+/// as a player drives it.
+/// </summary>
+public class ShopSetupTests
+{
+	#region helpers
+	static Transform Ui(string path) { return GameObject.Find("/PersistentController").transform.Find("Camera/" + path); }
+	static Transform BottomMenu { get { return Ui("Container_Bottom/PanelBottomMenu"); } }
+	static Transform Overlap { get { return Ui("Container_Bottom/ContainerBuildOverlap"); } }
+	static string MessageText { get { return Harness.Active<ContainerSimpleMessage>().transform.Find("Label").GetComponent<UILabel>().text; } }
+	static WorldController World { get { return Harness.Active<WorldController>(); } }
+	static Dictionary<string, int> Buffs { get { return GuiGlobals.Instance.GetCurrentWorldBuffs(); } }
+
+	/// <summary>The Name labels of a list's entries, in order.</summary>
+	static string[] Names(Transform list) { return list.Cast<Transform>().Select(t => t.Find("Name").GetComponent<UILabel>().text).ToArray(); }
+
+	static Transform Entry(Transform list, string name) { return list.Cast<Transform>().First(t => t.Find("Name").GetComponent<UILabel>().text == name); }
+
+	/// <summary>The bottom menu's Build button, then the tab's entry of this name in the build menu: the fixture in hand, if bought.</summary>
+	static ShelfObject Buy(int tab, string name)
+	{
+		Harness.Click(BottomMenu.Find("Buttons/MenuImageButton0"));
+		Transform menu = Harness.Active<ContainerBuildMenu>().transform;
+		Harness.Click(menu.Find("TopGrid/CategoryTextButton" + tab));
+		Harness.Click(Entry(menu.Find("Panel_BuildScrollview/Table"), name));
+		return GuiGlobals.Instance.GetCurrentBuildFixture();
+	}
+
+	/// <summary>A drag as NGUI's camera sends it: the fixture pressed, dragged over the cell, released there.</summary>
+	static void Drag(ShelfObject shelf, int col, int row)
+	{
+		GameObject cell = GuiGlobals.Instance.GetGridObject(col, row).gameObject;
+		shelf.SendMessage("OnPress", true);
+		shelf.SendMessage("OnDragStart");
+		cell.SendMessage("OnDragOver", shelf.gameObject);
+		shelf.SendMessage("OnDrag", Vector2.zero);
+		cell.SendMessage("OnDragOut", shelf.gameObject);
+		shelf.SendMessage("OnDragEnd");
+		shelf.SendMessage("OnPress", false);
+		Harness.Frames(1);
+	}
+
+	static ShelfObject Place(ShelfObject shelf, int col, int row)
+	{
+		Drag(shelf, col, row);
+		Harness.Click(Overlap.Find("AcceptButton"));
+		return shelf;
+	}
+
+	static ShelfObject At(int col, int row) { return GuiGlobals.Instance.GetGridObjectShelf(col, row); }
+
+	/// <summary>A right click on the fixture: its menu (ContainerRightClick).</summary>
+	static Transform RightClick(ShelfObject shelf)
+	{
+		UICamera.Click(shelf.gameObject, -2);
+		Harness.Frames(1);
+		return Harness.Active<ContainerRightClick>().transform;
+	}
+
+	/// <summary>
+	/// A left click on one of the fixture's slots. ShelfObject.OnPress finds the slot under the pointer, which the engine's
+	/// Input doesn't have, and hands it to GuiGlobals.ShowFurnishMenu: that call is made here with the slot.
+	/// </summary>
+	static void ClickSlot(ShelfObject shelf, int x, int y)
+	{
+		PointInt p = new PointInt(x, y);
+		GuiGlobals.Instance.ShowFurnishMenu(shelf, shelf.GetShelfItemObject(p), p);
+		Harness.Frames(1);
+	}
+
+	static Transform ItemList { get { return Harness.Active<ContainerSelectItemMenu>().transform.Find("Panel_SelectItemScrollview/Table"); } }
+	#endregion
+
+	/// <summary>J8: the first storefront's price is taken, its quest done and the name given stored for the world.</summary>
+	[Fact]
+	public void BuyingAStorefrontTakesItsPriceAndStoresTheShopsName()
+	{
+		UnityEngine.Analytics.Analytics.Events.Clear();
+		Harness.ToFirstShop("Tester's Tools");
+
+		Assert.Equal(1000 - 500, PlayerGlobals.Instance.GetGold());
+		Assert.True(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Purchase_First_Shop));
+		Assert.Equal(1, PlayerGlobals.Instance.GetNumberWorlds());
+		Assert.Equal("Tester's Tools", PlayerGlobals.Instance.GetWorldName("world00"));
+		Assert.Equal("Tester's Tools", World.GetWorldName());
+		Assert.Contains(UnityEngine.Analytics.Analytics.Events, e => e.Key == "worldUnlock");
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>J8's check: a second storefront (desert00, 5000) with 500 gold left is refused, and nothing changes.</summary>
+	[Fact]
+	public void ASecondStorefrontIsRefusedWhenGoldIsShort()
+	{
+		Harness.ToFirstShop();
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Desert_Area);
+		Harness.Click(BottomMenu.Find("WorldMapButton"));
+		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+		Harness.StepUntil(() => GuiGlobals.Instance.IsOnWorldMap() && !GuiGlobals.Instance.IsWorldStarted(), "back on the world map");
+
+		Transform map = Harness.Active<ContainerMapScroll>().transform;
+		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/desert00"));
+		Assert.Equal("5,000", map.Find("Panel_TownMap/Purchase/Cost").GetComponent<UILabel>().text);
+		Harness.Click(map.Find("Panel_TownMap/Purchase"));
+
+		Assert.Equal("You don't have enough money :(", MessageText);
+		Assert.Null(Harness.Active<ContainerInputMessage>());
+		Assert.Equal(500, PlayerGlobals.Instance.GetGold());
+		Assert.False(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Purchase_Desert_Shop));
+		Assert.Equal(1, PlayerGlobals.Instance.GetNumberWorlds());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// J9: the shop reopened from the map (Your Shop) is rebuilt from its record, with the table placed before and the
+	/// register, in setup mode under the SETUP banner, the bottom menu's buttons shown as the unlocks allow.
+	/// </summary>
+	[Fact]
+	public void OpeningTheShopRebuildsItInSetupModeWithTheUnlockedButtons()
+	{
+		Harness.ToFirstShop("Tester's Tools");
+		Place(Buy(0, "Plain Table"), 2, 1);
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Decorate_Shops);
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Training_Grounds);
+		Harness.Click(BottomMenu.Find("WorldMapButton"));
+		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+		Harness.StepUntil(() => GuiGlobals.Instance.IsOnWorldMap() && !GuiGlobals.Instance.IsWorldStarted(), "back on the world map");
+
+		Transform map = Harness.Active<ContainerMapScroll>().transform;
+		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/world00"));
+		Transform yourShop = map.Find("Panel_TownMap/YourShop");
+		Assert.True(yourShop.gameObject.activeSelf);
+		Assert.False(map.Find("Panel_TownMap/Purchase").gameObject.activeSelf);
+		Harness.Click(yourShop);
+		Harness.StepUntil(() => GuiGlobals.Instance.IsWorldStarted() && !GuiGlobals.Instance.IsOnWorldMap(), "the shop open");
+		Harness.Frames(1);
+
+		Assert.True(GuiGlobals.Instance.IsSetupMode());
+		Assert.Equal("Tester's Tools", World.GetWorldName());
+		Assert.Equal(6, GuiGlobals.Instance.ReturnShopWidthGridSize());
+		Assert.Equal("table00", At(2, 1).GetNonUniqueId());
+		Assert.Equal("table00", At(3, 1).GetNonUniqueId());
+		Assert.Equal("register00", At(0, 2).GetNonUniqueId());
+		Assert.Equal(2, GuiGlobals.Instance.GetCurrentWorldShelves().Count);
+		Transform top = Ui("Container_Top/PanelTopMenu");
+		Assert.True(top.Find("SetupPhase").gameObject.activeSelf);
+		Assert.False(top.Find("SellPhase").gameObject.activeSelf);
+		bool[] shown = Enumerable.Range(0, 9).Select(i => BottomMenu.Find("Buttons/MenuImageButton" + i).gameObject.activeSelf).ToArray();
+		Assert.Equal(new[] { true, false, true, false, false, true, false, false, false }, shown);
+		Assert.Equal(400, PlayerGlobals.Instance.GetGold());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// J10: the build menu's tabs list what may be bought here; a fixture bought is paid for, dragged onto free cells,
+	/// accepted, and its skill joins the world's buffs.
+	/// </summary>
+	[Fact]
+	public void BuyingAFixtureTakesItsPricePlacesItAndAppliesItsSkill()
+	{
+		Harness.ToFirstShop();
+		Harness.Click(BottomMenu.Find("Buttons/MenuImageButton0"));
+		Transform menu = Harness.Active<ContainerBuildMenu>().transform;
+		Transform list = menu.Find("Panel_BuildScrollview/Table");
+		Assert.Equal(new[] { "Plain Table", "Tall Shelf" }, Names(list));
+		Harness.Click(menu.Find("TopGrid/CategoryTextButton1"));
+		Assert.Equal(new[] { "Potted Plant", "Arms Banner" }, Names(list));
+		Harness.Click(menu.Find("TopGrid/CategoryTextButton2"));
+		Assert.Equal(new[] { "Town Stand" }, Names(list));
+		Harness.Click(menu.Find("TopGrid/CategoryTextButton0"));
+		Harness.Click(Entry(list, "Tall Shelf"));
+
+		Assert.Equal(250, PlayerGlobals.Instance.GetGold());
+		Assert.True(GuiGlobals.Instance.IsBuildOverlapOpen());
+		ShelfObject shelf = Place(GuiGlobals.Instance.GetCurrentBuildFixture(), 3, 0);
+		Assert.False(GuiGlobals.Instance.IsBuildOverlapOpen());
+		Assert.Equal(new[] { 3, 0 }, new[] { shelf.GetLocationX(), shelf.GetLocationY() });
+		Assert.Same(shelf, At(4, 1));
+		Assert.Null(At(0, 0));
+		Assert.Equal(1, Buffs["shelf_price_boost"]);
+		Assert.True(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Built_First_Shelf));
+
+		Place(Buy(1, "Arms Banner"), 0, 0);
+		Assert.Equal(100, PlayerGlobals.Instance.GetGold());
+		Assert.Equal("banner00", At(0, 0).GetNonUniqueId());
+		Assert.Equal(1, Buffs["warrior_rate"]);
+		Assert.Equal(3, GuiGlobals.Instance.GetCurrentWorldShelves().Count);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// J10's checks: a fixture dropped on another can't be accepted and its cancel refunds it in full; one dragged to a row
+	/// it may not stand on snaps back; one that costs more than the gold left isn't bought.
+	/// </summary>
+	[Fact]
+	public void FixturesGoOnlyOnFreeAllowedCellsAndCancelRefundsThem()
+	{
+		Harness.ToFirstShop();
+		ShelfObject first = Buy(0, "Plain Table");
+		Harness.Click(Overlap.Find("AcceptButton"));
+		Assert.Equal(400, PlayerGlobals.Instance.GetGold());
+
+		ShelfObject second = Buy(0, "Plain Table");
+		Assert.Equal(300, PlayerGlobals.Instance.GetGold());
+		Harness.Click(Overlap.Find("AcceptButton"));
+		Assert.Equal("Unable to place item. Try a different location.", MessageText);
+		Assert.True(GuiGlobals.Instance.IsBuildOverlapOpen());
+		Harness.Click(Overlap.Find("CancelButton"));
+		Assert.Equal(400, PlayerGlobals.Instance.GetGold());
+		Assert.True(second == null);
+		Assert.Same(first, At(0, 0));
+		Assert.Single(GuiGlobals.Instance.GetCurrentWorldShelves(), s => s.GetNonUniqueId() == "table00");
+
+		ShelfObject plant = Buy(1, "Potted Plant");
+		Drag(plant, 5, 4);
+		Assert.Equal(new[] { 0, 0 }, new[] { plant.GetLocationX(), plant.GetLocationY() });
+		Place(plant, 5, 2);
+		Assert.Same(plant, At(5, 2));
+		Assert.Equal(320, PlayerGlobals.Instance.GetGold());
+
+		Place(Buy(0, "Tall Shelf"), 2, 3);
+		Assert.Null(Buy(0, "Plain Table"));
+		Assert.Equal("You don't have enough money :(", MessageText);
+		Assert.Equal(70, PlayerGlobals.Instance.GetGold());
+		Assert.Equal(4, GuiGlobals.Instance.GetCurrentWorldShelves().Count);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>Five tables bought complete the buy_shelf_5 quest, which lists the Long Table.</summary>
+	[Fact]
+	public void FiveTablesBoughtUnlockTheLongTable()
+	{
+		Harness.ToFirstShop();
+		int[][] cells = { new[] { 0, 0 }, new[] { 2, 0 }, new[] { 4, 0 }, new[] { 2, 1 }, new[] { 4, 1 } };
+		foreach (int[] c in cells)
+		{
+			Assert.False(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Buy_5_Shelves));
+			Place(Buy(0, "Plain Table"), c[0], c[1]);
+		}
+		Assert.Equal(0, PlayerGlobals.Instance.GetGold());
+		Assert.True(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Buy_5_Shelves));
+		Harness.Click(BottomMenu.Find("Buttons/MenuImageButton0"));
+		Assert.Equal(new[] { "Plain Table", "Tall Shelf", "Long Table" }, Names(Harness.Active<ContainerBuildMenu>().transform.Find("Panel_BuildScrollview/Table")));
+		Assert.Empty(EngineHost.Errors);
+	}
+}
