@@ -1448,12 +1448,12 @@ public class WorldController : MonoBehaviour
 			}
 			
 			// A fixture from storage removes its stored entry. A new one is recorded as bought
-			// instead.
+			// instead; one moved in Edit mode is neither.
 			if(GuiGlobals.Instance.CurrentFixtureIsFromStorage())
 			{
 				_FindAndRemoveShelfStructFromStorage();
 			}
-			else
+			else if(GuiGlobals.Instance.GetMode() != Constants.MenuButton.Edit)
 			{	
 				FixtureData data = DataGlobals.Instance.GetFixtureById(script.GetNonUniqueId());
 				PlayerGlobals.Instance.AddFixtureBought(script.GetNonUniqueId(), data.category, 1);

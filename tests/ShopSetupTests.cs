@@ -249,4 +249,100 @@ public class ShopSetupTests
 		Assert.Equal(new[] { "Plain Table", "Tall Shelf", "Long Table" }, Names(Harness.Active<ContainerBuildMenu>().transform.Find("Panel_BuildScrollview/Table")));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	/// <summary>
+	/// J11 through the right-click menu: Move drags a placed fixture elsewhere (its skill kept), Store puts it in storage
+	/// (skill removed), the build menu's storage list places it again free of charge (skill back), Sell gives half its
+	/// price back.
+	/// </summary>
+	[Fact]
+	public void PlacedFixturesAreMovedStoredPlacedFromStorageAndSold()
+	{
+		Harness.ToFirstShop();
+		ShelfObject shelf = Place(Buy(0, "Tall Shelf"), 3, 0);
+		Assert.Equal(250, PlayerGlobals.Instance.GetGold());
+
+		Harness.Click(RightClick(shelf).Find("Grid/Move"));
+		Assert.Equal(Constants.MenuButton.Edit, GuiGlobals.Instance.GetMode());
+		Assert.Equal("STORE", Overlap.Find("CancelButton/Label").GetComponent<UILabel>().text);
+		Place(shelf, 0, 3);
+		Assert.Same(shelf, At(1, 4));
+		Assert.Null(At(3, 0));
+		Assert.Equal(1, Buffs["shelf_price_boost"]);
+		Assert.Equal(1, PlayerGlobals.Instance._fixturesBought["shelf"]);
+
+		Harness.Click(RightClick(shelf).Find("Grid/Store"));
+		Assert.True(shelf == null);
+		Assert.Null(At(0, 3));
+		Assert.Equal(0, Buffs["shelf_price_boost"]);
+		ShelfStruct stored = Assert.Single(PlayerGlobals.Instance.GetShelvesInStorage());
+		Assert.Equal("table01", stored.shelfId);
+
+		Harness.Click(BottomMenu.Find("Buttons/MenuImageButton0"));
+		Transform menu = Harness.Active<ContainerBuildMenu>().transform;
+		Harness.Click(menu.Find("SwitchButton"));
+		Transform list = menu.Find("Panel_BuildScrollview/Table");
+		Assert.Equal(new[] { "Tall Shelf" }, Names(list));
+		Assert.Equal("Lv. 1", list.GetChild(0).Find("Cost").GetComponent<UILabel>().text);
+		Harness.Click(list.GetChild(0));
+		shelf = Place(GuiGlobals.Instance.GetCurrentBuildFixture(), 2, 2);
+		Assert.Same(shelf, At(3, 3));
+		Assert.Empty(PlayerGlobals.Instance.GetShelvesInStorage());
+		Assert.Equal(1, Buffs["shelf_price_boost"]);
+		Assert.Equal(250, PlayerGlobals.Instance.GetGold());
+
+		Harness.Click(RightClick(shelf).Find("Grid/Sell"));
+		Transform confirm = Harness.Active<ContainerSimpleOptionMessage>().transform;
+		Assert.Equal("Sell [B8FFC1]Tall Shelf[-] for [ff0000]125G[-]?", confirm.Find("Label").GetComponent<UILabel>().text);
+		Harness.Click(confirm.Find("OkButton"));
+		Assert.Equal(375, PlayerGlobals.Instance.GetGold());
+		Assert.True(shelf == null);
+		Assert.Null(At(2, 2));
+		Assert.Equal(0, Buffs["shelf_price_boost"]);
+		Assert.Single(GuiGlobals.Instance.GetCurrentWorldShelves());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// J11 in the edit overlay: a fixture holding an item can't be stored (the overlay says why), an empty one can; its
+	/// Sell button gives half the price back.
+	/// </summary>
+	[Fact]
+	public void TheEditOverlayStoresOnlyEmptyFixturesAndSellsForHalf()
+	{
+		Harness.ToFirstShop();
+		PlayerGlobals.Instance.AddItemToStorage("sword00", 1);
+		ShelfObject table = Place(Buy(0, "Plain Table"), 0, 0);
+		ShelfObject plant = Place(Buy(1, "Potted Plant"), 4, 0);
+		ClickSlot(table, 0, 1);
+		Harness.Click(Entry(ItemList, "Iron Sword"));
+		Assert.Equal(320, PlayerGlobals.Instance.GetGold());
+
+		Harness.Click(RightClick(table).Find("Grid/Move"));
+		Harness.Click(table.transform);
+		Harness.Click(Overlap.Find("CancelButton"));
+		Assert.Equal("Fixture should be empty", MessageText);
+		Assert.Same(table, At(0, 0));
+		Assert.Empty(PlayerGlobals.Instance.GetShelvesInStorage());
+
+		Harness.Click(plant.transform);
+		Harness.Click(Overlap.Find("DestroyButton"));
+		Transform confirm = Harness.Active<ContainerSimpleOptionMessage>().transform;
+		Assert.Equal("Sell [B8FFC1]Potted Plant[-] for [ff0000]40G[-]?", confirm.Find("Label").GetComponent<UILabel>().text);
+		Harness.Click(confirm.Find("OkButton"));
+		Assert.Equal(360, PlayerGlobals.Instance.GetGold());
+		Assert.True(plant == null);
+		Assert.Equal(0, Buffs["weapon_aura"]);
+		Assert.False(GuiGlobals.Instance.IsBuildOverlapOpen());
+
+		ClickSlot(table, 0, 1);
+		Harness.Click(Harness.Active<ContainerFurnishMenu>().transform.Find("RemoveButton"));
+		Harness.Click(RightClick(table).Find("Grid/Move"));
+		Harness.Click(table.transform);
+		Harness.Click(Overlap.Find("CancelButton"));
+		Assert.True(table == null);
+		Assert.Equal("table00", Assert.Single(PlayerGlobals.Instance.GetShelvesInStorage()).shelfId);
+		Assert.Equal(1, PlayerGlobals.Instance.GetStoredItemQuantity("sword00"));
+		Assert.Empty(EngineHost.Errors);
+	}
 }
