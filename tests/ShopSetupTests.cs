@@ -345,4 +345,217 @@ public class ShopSetupTests
 		Assert.Equal(1, PlayerGlobals.Instance.GetStoredItemQuantity("sword00"));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	/// <summary>
+	/// J12: the right-click menu's Upgrade shows the next upgrade's price; paying it raises the level and applies the
+	/// upgrade's skill; a price above the gold left is refused; at the last level the button is off.
+	/// </summary>
+	[Fact]
+	public void UpgradingAFixtureTakesTheNextUpgradesPriceAndAppliesItsSkill()
+	{
+		Harness.ToFirstShop();
+		ShelfObject table = Place(Buy(0, "Plain Table"), 0, 0);
+		Harness.Click(RightClick(table).Find("Grid/Upgrade"));
+		Transform upgrade = Ui("Container_Center/Container_Upgrade");
+		Assert.True(upgrade.gameObject.activeSelf);
+		UILabel level = upgrade.Find("Level/Label").GetComponent<UILabel>();
+		UILabel cost = upgrade.Find("OkButton/Cost").GetComponent<UILabel>();
+		Assert.Equal("Plain Table", upgrade.Find("Name").GetComponent<UILabel>().text);
+		Assert.Equal("Lv 0", level.text);
+		Assert.Equal("Cost: 150", cost.text);
+
+		Harness.Click(upgrade.Find("OkButton"));
+		Assert.Equal(400 - 150, PlayerGlobals.Instance.GetGold());
+		Assert.Equal(2, table.GetLevel());
+		Assert.Equal(1, Buffs["upgrade_price"]);
+		Assert.True(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Upgrade_Table));
+		Assert.Equal("Lv 1", level.text);
+		Assert.Equal("Cost: 300", cost.text);
+
+		Harness.Click(upgrade.Find("OkButton"));
+		Assert.Equal("You don't have enough money :(", MessageText);
+		Assert.Equal(250, PlayerGlobals.Instance.GetGold());
+		Assert.Equal(2, table.GetLevel());
+
+		PlayerGlobals.Instance.AddGold(50);
+		Harness.Click(upgrade.Find("OkButton"));
+		Assert.Equal(0, PlayerGlobals.Instance.GetGold());
+		Assert.Equal(3, table.GetLevel());
+		Assert.Equal(1, Buffs["upgrade_flat"]);
+		Assert.Equal("Max Upgrade Reached", upgrade.Find("OkButton/Label").GetComponent<UILabel>().text);
+		PlayerGlobals.Instance.AddGold(500);
+		Harness.Click(upgrade.Find("OkButton"));
+		Assert.Equal(3, table.GetLevel());
+		Assert.Equal(500, PlayerGlobals.Instance.GetGold());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// J13: an empty slot opens the item list and the item chosen moves from storage to the display (the first one
+	/// completes place_item and shows Finish); a filled slot opens the furnish window, whose item replaces it (the old one
+	/// back to storage) and whose Remove empties it; the right-click menu's stock and empty fill and clear the shelf.
+	/// </summary>
+	[Fact]
+	public void StockingAShelfMovesItemsBetweenStorageAndTheDisplay()
+	{
+		Harness.ToFirstShop();
+		PlayerGlobals.Instance.AddItemToStorage("sword00", 2);
+		PlayerGlobals.Instance.AddItemToStorage("boots00", 1);
+		ShelfObject shelf = Place(Buy(0, "Tall Shelf"), 0, 0);
+		Assert.False(BottomMenu.Find("FinishButton").gameObject.activeSelf);
+
+		ClickSlot(shelf, 0, 1);
+		Assert.Equal(new[] { "Iron Sword", "Leather Boots" }, Names(ItemList).OrderBy(n => n));
+		Harness.Click(Entry(ItemList, "Iron Sword"));
+		Assert.Equal("sword00", shelf.GetItemId(new PointInt(0, 1)));
+		Assert.Equal(1, PlayerGlobals.Instance.GetStoredItemQuantity("sword00"));
+		Assert.Equal(1, PlayerGlobals.Instance.GetDisplayItemQuantity());
+		Assert.True(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Place_Item));
+		Assert.True(BottomMenu.Find("FinishButton").gameObject.activeSelf);
+
+		ClickSlot(shelf, 0, 1);
+		Transform furnish = Harness.Active<ContainerFurnishMenu>().transform;
+		Assert.Equal("[FFCF34]Iron Sword[-]\nCurrent Price: [99ffff]66[-]G", furnish.Find("Item/Label").GetComponent<UILabel>().text);
+		Harness.Click(furnish.Find("Item"));
+		Harness.Click(Entry(ItemList, "Leather Boots"));
+		Assert.Equal("boots00", shelf.GetItemId(new PointInt(0, 1)));
+		Assert.Equal(2, PlayerGlobals.Instance.GetStoredItemQuantity("sword00"));
+		Assert.Equal(0, PlayerGlobals.Instance.GetStoredItemQuantity("boots00"));
+
+		ClickSlot(shelf, 0, 1);
+		Harness.Click(Harness.Active<ContainerFurnishMenu>().transform.Find("RemoveButton"));
+		Assert.Null(shelf.GetItemId(new PointInt(0, 1)));
+		Assert.Equal(1, PlayerGlobals.Instance.GetStoredItemQuantity("boots00"));
+		Assert.Equal(0, PlayerGlobals.Instance.GetDisplayItemQuantity());
+
+		RightClick(shelf).GetComponent<ContainerRightClick>().OnStockWeaponClick();
+		Assert.Equal(2, shelf.GetNumberItems());
+		Assert.Equal(0, PlayerGlobals.Instance.GetStoredItemQuantity("sword00"));
+		RightClick(shelf).GetComponent<ContainerRightClick>().OnStockArmorClick();
+		Assert.Equal(3, shelf.GetNumberItems());
+		Assert.Equal(3, PlayerGlobals.Instance.GetDisplayItemQuantity());
+		RightClick(shelf).GetComponent<ContainerRightClick>().OnEmptyClick();
+		Assert.Equal(0, shelf.GetNumberItems());
+		Assert.Equal(2, PlayerGlobals.Instance.GetStoredItemQuantity("sword00"));
+		Assert.Equal(1, PlayerGlobals.Instance.GetStoredItemQuantity("boots00"));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// The item list hides ingredients until its toggle is on (kept in PlayerPrefs) and lists key items without letting
+	/// them be chosen.
+	/// </summary>
+	[Fact]
+	public void TheItemListHidesIngredientsUntilToggledAndKeepsKeyItemsOffShelves()
+	{
+		Harness.ToFirstShop();
+		PlayerGlobals.Instance.AddItemToStorage("walnut00", 3);
+		PlayerGlobals.Instance.AddItemToStorage("affinity_crystal00", 1);
+		ShelfObject shelf = Place(Buy(0, "Plain Table"), 0, 0);
+
+		ClickSlot(shelf, 0, 1);
+		Assert.Equal(new[] { "Affinity Crystal" }, Names(ItemList));
+		Harness.Click(Entry(ItemList, "Affinity Crystal"));
+		Assert.Null(shelf.GetItemId(new PointInt(0, 1)));
+		Assert.Equal(1, PlayerGlobals.Instance.GetStoredItemQuantity("affinity_crystal00"));
+
+		Harness.Click(Harness.Active<ContainerSelectItemMenu>().transform.Find("IngredientToggle"));
+		Assert.Equal(1, PlayerPrefs.GetInt("IngredientToggle"));
+		Assert.Equal(new[] { "Affinity Crystal", "Walnut" }, Names(ItemList).OrderBy(n => n));
+		Harness.Click(Entry(ItemList, "Walnut"));
+		Assert.Equal("walnut00", shelf.GetItemId(new PointInt(0, 1)));
+		Assert.Equal(2, PlayerGlobals.Instance.GetStoredItemQuantity("walnut00"));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// J14: the furnish window's Adjust lowers and raises an item's price percent in steps of half a percent, up to
+	/// GetMaxPercentSellRate (the "careful" warning there), and the price follows; OK asks whether every displayed item
+	/// takes the percent: Yes sets them all, No this one only.
+	/// </summary>
+	[Fact]
+	public void AdjustingAPriceMovesItsPercentWithinTheMaximumAndThePriceFollows()
+	{
+		Harness.ToFirstShop();
+		PlayerGlobals.Instance.AddItemToStorage("sword00", 1);
+		PlayerGlobals.Instance.AddItemToStorage("dagger00", 1);
+		ShelfObject shelf = Place(Buy(0, "Tall Shelf"), 0, 0);
+		ClickSlot(shelf, 0, 1);
+		Harness.Click(Entry(ItemList, "Iron Sword"));
+		ClickSlot(shelf, 1, 1);
+		Harness.Click(Entry(ItemList, "Short Knife"));
+		ShelfItemObject sword = shelf.GetShelfItemObject(new PointInt(0, 1));
+		ShelfItemObject dagger = shelf.GetShelfItemObject(new PointInt(1, 1));
+
+		ClickSlot(shelf, 0, 1);
+		Transform furnish = Harness.Active<ContainerFurnishMenu>().transform;
+		Harness.Click(furnish.Find("AdjustButton"));
+		Transform popup = furnish.Find("PopupAdjust");
+		Assert.True(popup.gameObject.activeSelf);
+		Assert.StartsWith("Here you can adjust the price of an item.", MessageText);
+		UILabel percent = popup.Find("Labels/LabelPercent").GetComponent<UILabel>();
+		UILabel current = popup.Find("Labels/LabelCurrent").GetComponent<UILabel>();
+		GameObject careful = popup.Find("Labels/Careful").gameObject;
+		Assert.Equal("60", popup.Find("Labels/LabelOriginal").GetComponent<UILabel>().text);
+		Assert.Equal(new[] { "100%", "66" }, new[] { percent.text, current.text });
+		Assert.True(careful.activeSelf);
+
+		for (int i = 0; i < 4; i++) Harness.Click(popup.Find("Buttons/DecreaseButton"));
+		Assert.Equal(new[] { "98%", "65" }, new[] { percent.text, current.text });
+		Assert.False(careful.activeSelf);
+		for (int i = 0; i < 10; i++) Harness.Click(popup.Find("Buttons/IncreaseButton"));
+		Assert.Equal(new[] { "100%", "66" }, new[] { percent.text, current.text });
+		Assert.True(careful.activeSelf);
+		for (int i = 0; i < 10; i++) Harness.Click(popup.Find("Buttons/DecreaseButton"));
+		Assert.Equal(new[] { "95%", "63" }, new[] { percent.text, current.text });
+
+		Harness.Click(popup.Find("OkButton"));
+		Transform ask = Harness.Active<ContainerSimpleOptionMessage>().transform;
+		Assert.Equal("Do this for all items in the shop?", ask.Find("Label").GetComponent<UILabel>().text);
+		Harness.Click(ask.Find("OkButton"));
+		Assert.False(popup.gameObject.activeSelf);
+		Assert.Null(Harness.Active<ContainerFurnishMenu>());
+		Assert.Equal(63, sword.GetCurrentPrice(false));
+		Assert.Equal(38 + 4, dagger.GetCurrentPrice(false));
+
+		ClickSlot(shelf, 0, 1);
+		Harness.Click(furnish.Find("AdjustButton"));
+		Harness.Click(popup.Find("ResetButton"));
+		Assert.Equal("100%", percent.text);
+		Harness.Click(popup.Find("OkButton"));
+		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("BackButton"));
+		Assert.Equal(1f, sword.GetPercent());
+		Assert.Equal(0.95f, dagger.GetPercent(), 3);
+		Assert.Equal(66, sword.GetCurrentPrice(false));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// J14's discount popup, which nothing in the code opens (a window under the furnish menu like the adjust popup): its
+	/// steps are a whole percent, and OK closes it at once, for this item only.
+	/// </summary>
+	[Fact]
+	public void TheDiscountPopupStepsByAPercentAndClosesOnOk()
+	{
+		Harness.ToFirstShop();
+		PlayerGlobals.Instance.AddItemToStorage("sword00", 1);
+		ShelfObject shelf = Place(Buy(0, "Plain Table"), 0, 0);
+		ClickSlot(shelf, 0, 1);
+		Harness.Click(Entry(ItemList, "Iron Sword"));
+		ShelfItemObject sword = shelf.GetShelfItemObject(new PointInt(0, 1));
+
+		ClickSlot(shelf, 0, 1);
+		Transform furnish = Harness.Active<ContainerFurnishMenu>().transform;
+		ContainerPopupDiscount popup = furnish.Find("PopupDiscount").GetComponent<ContainerPopupDiscount>();
+		Harness.Frames(1); // its Start hides it, as at the scene's start
+		popup.Open(sword);
+		for (int i = 0; i < 3; i++) Harness.Click(popup.transform.Find("Buttons/DecreaseButton"));
+		Assert.Equal("97%", popup.transform.Find("Labels/LabelPercent").GetComponent<UILabel>().text);
+		Assert.Equal("58", popup.transform.Find("Labels/LabelCurrent").GetComponent<UILabel>().text);
+		Harness.Click(popup.transform.Find("OkButton"));
+		Assert.False(popup.gameObject.activeSelf);
+		Assert.Null(Harness.Active<ContainerSimpleOptionMessage>());
+		Assert.Equal(58, sword.GetCurrentPrice(false));
+		Assert.Empty(EngineHost.Errors);
+	}
 }
