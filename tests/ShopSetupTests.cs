@@ -558,4 +558,46 @@ public class ShopSetupTests
 		Assert.Equal(58, sword.GetCurrentPrice(false));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	/// <summary>
+	/// J15: the Decorate button (once decorating is unlocked) opens the owned decorations of a category; the one chosen
+	/// changes the shop's style, swaps the old one's global skills for its own, and is saved in the world's record.
+	/// </summary>
+	[Fact]
+	public void DecoratingChangesTheShopsStyleAndGlobalSkillsAndIsSaved()
+	{
+		Harness.ToFirstShop();
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Decorate_Shops);
+		PlayerGlobals.Instance.AddDecoration("roof3");
+		PlayerGlobals.Instance.AddDecoration("carpet00");
+		GuiGlobals.Instance.RefreshBottomPanel();
+		Transform decorate = BottomMenu.Find("Buttons/MenuImageButton5");
+		Assert.True(decorate.gameObject.activeSelf);
+
+		Harness.Click(decorate);
+		Transform menu = Harness.Active<ContainerDecorateMenu>().transform;
+		Transform grid = menu.Find("Panel_DecorateScrollview/Grid");
+		Assert.Equal(new[] { "Plain Roof", "Red Roof" }, Names(grid));
+		Harness.Click(Entry(grid, "Red Roof"));
+		Assert.Null(Harness.Active<ContainerDecorateMenu>());
+		Assert.Equal("roof3", GuiGlobals.Instance.GetCurrentStyle().Roof);
+		Assert.Equal(1, PlayerGlobals.Instance.GetGlobalSkillEffects()["shelf_price_boost"]);
+		Assert.Equal("roof3", PlayerGlobals.Instance.GetAllTheWorlds()[0].Roof);
+
+		Harness.Click(decorate);
+		Assert.Equal("[000000]Carpet[-]", menu.Find("Table/Carpet/Label").GetComponent<UILabel>().text);
+		Harness.Click(menu.Find("Table/Carpet"));
+		Assert.Equal(new[] { "Striped Rug" }, Names(grid));
+		Harness.Click(Entry(grid, "Striped Rug"));
+		Assert.Equal("carpet00", PlayerGlobals.Instance.GetAllTheWorlds()[0].Carpet);
+
+		Harness.Click(decorate);
+		Harness.Click(menu.Find("Table/Roof"));
+		Harness.Click(Entry(grid, "Plain Roof"));
+		Assert.Equal("roof2", PlayerGlobals.Instance.GetAllTheWorlds()[0].Roof);
+		Assert.False(PlayerGlobals.Instance.GetGlobalSkillEffects().ContainsKey("shelf_price_boost"));
+		Assert.Equal("carpet00", GuiGlobals.Instance.GetCurrentStyle().Carpet);
+		// The first carpet has no carpet before it: UpdateDecoration looks the old one up by null, which DataGlobals logs.
+		Assert.Equal(new[] { "Decoration id  does not exist" }, EngineHost.Errors);
+	}
 }

@@ -22,7 +22,8 @@ public static class Player
 		// Main: the game's start class with the UI camera ("Camera") and the other kept parts below it (placeholders), the
 		// 2D UI camera, the camera that shows the shop behind the start menu, and the network client. Set here are only the
 		// scene's values the code relies on and can't ask for by name: the start menu's sound and music toggles start on
-		// (as GuiGlobals' sound and music do), and the date label's grid holds a sprite for each weekday.
+		// (as GuiGlobals' sound and music do), the date label's grid holds a sprite for each weekday, and the decorate menu's
+		// table a button for each category of shop decoration (the ones WorldController.UpdateDecoration shows).
 		EngineHost.RegisterScene("Main", () =>
 		{
 			GameObject persistent = new GameObject("PersistentController");
@@ -32,6 +33,8 @@ public static class Player
 			ui.Find("Container_Menu/Container_Start/Panel/Buttons/MusicToggle").GetComponent<UIToggle>().startsActive = true;
 			Transform days = ui.Find("Container_Top/PanelTopMenu/Info/Labels/Date/Grid");
 			foreach (string day in Enum.GetNames(typeof(Constants.Days))) days.Find(day);
+			Transform decorCategories = ui.Find("Container_Center/Container_DecorateMenu/Table");
+			for (Constants.DecorationCategory c = Constants.DecorationCategory.Roof; c <= Constants.DecorationCategory.Right_Decor; c++) decorCategories.Find(c.ToString());
 			GameObject gui2D = new GameObject("Gui2DCamera");
 			gui2D.AddComponent<Camera>();
 			gui2D.AddComponent<Gui2DCamera>();
