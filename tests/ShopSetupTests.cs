@@ -94,6 +94,17 @@ public class ShopSetupTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
+	/// <summary>J8: a shop named with an empty name opens under the player's ("Tester's Shop").</summary>
+	[Fact]
+	public void AShopLeftWithoutANameIsCalledAfterThePlayer()
+	{
+		Harness.ToFirstShop("");
+
+		Assert.Equal("Tester's Shop", World.GetWorldName());
+		Assert.Equal("Tester's Shop", PlayerGlobals.Instance.GetWorldName("world00"));
+		Assert.Equal(1, PlayerGlobals.Instance.GetNumberWorlds());
+	}
+
 	/// <summary>J8's check: a second storefront (desert00, 5000) with 500 gold left is refused, and nothing changes.</summary>
 	[Fact]
 	public void ASecondStorefrontIsRefusedWhenGoldIsShort()
@@ -583,6 +594,9 @@ public class ShopSetupTests
 		Assert.Equal("roof3", GuiGlobals.Instance.GetCurrentStyle().Roof);
 		Assert.Equal(1, PlayerGlobals.Instance.GetGlobalSkillEffects()["shelf_price_boost"]);
 		Assert.Equal("roof3", PlayerGlobals.Instance.GetAllTheWorlds()[0].Roof);
+		Harness.Click(decorate);
+		Harness.Click(Entry(grid, "Red Roof"));
+		Assert.Equal(1, PlayerGlobals.Instance.GetGlobalSkillEffects()["shelf_price_boost"]);
 
 		Harness.Click(decorate);
 		Assert.Equal("[000000]Carpet[-]", menu.Find("Table/Carpet/Label").GetComponent<UILabel>().text);
