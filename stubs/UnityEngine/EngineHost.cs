@@ -139,9 +139,10 @@ namespace UnityEngine
 			List<BoxCollider> live = _colliders.FindAll(c => c.enabled && c._go.activeInHierarchy);
 			HashSet<Tuple<BoxCollider, BoxCollider>> now = new HashSet<Tuple<BoxCollider, BoxCollider>>();
 			for (int i = 0; i < live.Count; i++)
-				for (int j = i + 1; j < live.Count; j++)
-					if ((live[i].isTrigger || live[j].isTrigger) && live[i]._go != live[j]._go && Overlap(live[i], live[j]))
-						now.Add(Tuple.Create(live[i], live[j]));
+				if (live[i].isTrigger)
+					for (int j = 0; j < live.Count; j++)
+						if (j != i && !(live[j].isTrigger && j < i) && live[i]._go != live[j]._go && Overlap(live[i], live[j]))
+							now.Add(Tuple.Create(live[Math.Min(i, j)], live[Math.Max(i, j)]));
 			foreach (Tuple<BoxCollider, BoxCollider> p in _touching)
 				if (!now.Contains(p) && live.Contains(p.Item1) && live.Contains(p.Item2)) SendTrigger(p, "OnTriggerExit");
 			HashSet<Tuple<BoxCollider, BoxCollider>> before = _touching;
