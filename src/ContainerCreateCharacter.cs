@@ -357,7 +357,8 @@ public class ContainerCreateCharacter : BaseWindow
             storyText = string.Format("[ffcc66]Some NPC[-]: Congratulations [86ACBF]{0}[-], you're done with school. Your student loans add up to [ffff66]{1:#,###0}[-] Gold. But your dad paid it for you.", PlayerGlobals.Instance.GetPlayerName(), DataGlobals.Instance.GetStudentLoan(), DataGlobals.Instance.GetLoanCurve().Count);
             storyText += string.Format("\n[86ACBF]{0}[-]: I 'm so bored what should I do?", PlayerGlobals.Instance.GetPlayerName());
             // In Easy mode the loan is paid here, before the Done button is shown, so the player
-            // starts the world map already free of debt.
+            // starts the world map already free of debt; dad's gold pays it, not the player's.
+            PlayerGlobals.Instance.AddGold(100000);
             PlayerGlobals.Instance.PayLoan(100000);
         }
         storyText += string.Format("\n[ffcc66]Some NPC[-]: Open up a shop or something.\n[86ACBF]{0}[-]: Okay.", PlayerGlobals.Instance.GetPlayerName());

@@ -30,6 +30,14 @@ public static class Player
 			Transform ui = persistent.transform.Find("Camera");
 			ui.Find("Container_Menu/Container_Start/Panel/Buttons/SoundToggle").GetComponent<UIToggle>().startsActive = true;
 			ui.Find("Container_Menu/Container_Start/Panel/Buttons/MusicToggle").GetComponent<UIToggle>().startsActive = true;
+			// Character creation: the gender toggles, the difficulty toggles and each story group's four choices are radio
+			// groups; male and normal start on (as the window's own state does), the story's choices are checked by the code.
+			Transform create = ui.Find("Container_Menu/Container_CreateCharacter/Panel");
+			_RadioGroup(1, true, create.Find("Buttons/GenderMale"), create.Find("Buttons/GenderFemale"));
+			_RadioGroup(2, true, create.Find("NormalToggle"), create.Find("HalfLoanToggle"), create.Find("SandboxToggle"));
+			for (int g = 1; g <= 3; g++)
+				_RadioGroup(2 + g, false, create.Find("StoryButtons/Group" + g + "/Toggle1"), create.Find("StoryButtons/Group" + g + "/Toggle2"),
+					create.Find("StoryButtons/Group" + g + "/Toggle3"), create.Find("StoryButtons/Group" + g + "/Toggle4"));
 			Transform days = ui.Find("Container_Top/PanelTopMenu/Info/Labels/Date/Grid");
 			foreach (string day in Enum.GetNames(typeof(Constants.Days))) days.Find(day);
 			GameObject gui2D = new GameObject("Gui2DCamera");
@@ -51,6 +59,13 @@ public static class Player
 			mainCamera.tag = "MainCamera";
 			mainCamera.AddComponent<Camera>();
 		});
+	}
+
+	/// <summary>Toggles that form a radio group in the scene, the first on if firstOn.</summary>
+	static void _RadioGroup(int group, bool firstOn, params Transform[] toggles)
+	{
+		foreach (Transform t in toggles) t.GetComponent<UIToggle>().group = group;
+		toggles[0].GetComponent<UIToggle>().startsActive = firstOn;
 	}
 
 	/// <summary>A fresh start: the data folders, the scene table, and the first scene, `Loading`.</summary>

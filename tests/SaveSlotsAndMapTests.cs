@@ -1,0 +1,231 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue 13: save slots (J5), the shop preview behind the main menu (J4), a new game (J6) and the world map (J7).</summary>
+public class SaveSlotsAndMapTests
+{
+	/// <summary>The start button's slot list (behind its Steam check), then the empty slot 1: character creation.</summary>
+	static Transform ToCharacterCreation()
+	{
+		Harness.ToStartMenu();
+		GuiGlobals.Instance.OpenLoadData();
+		Harness.Active<ContainerStartMenu>().Close();
+		Harness.Frames(1);
+		Harness.Click(Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid").GetChild(1));
+		return Harness.Active<ContainerCreateCharacter>().transform.Find("Panel");
+	}
+
+	static string Text(Transform t, string path) { return t.Find(path).GetComponent<UILabel>().text; }
+
+	/// <summary>The first shop opened and left for the map (the day passes, slot 0 is autosaved).</summary>
+	static string ToMapAfterFirstShop()
+	{
+		string dir = Harness.ToFirstShop();
+		Harness.Click(Harness.Active<PanelBottomMenu>().transform.Find("WorldMapButton"));
+		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+		Harness.StepUntil(() => GuiGlobals.Instance.IsOnWorldMap(), "back on the map");
+		return dir;
+	}
+
+	/// <summary>The settings' Save button (the overlay's settings, opened from the scene's button): the slot list to save in.</summary>
+	static Transform OpenSaveSlots()
+	{
+		GuiGlobals.Instance.GetOverlayScript().OpenSettings();
+		Harness.Frames(1);
+		Harness.Click(Harness.Active<SettingsWindow>().transform.Find("Grid/Save"));
+		return Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid");
+	}
+
+	/// <summary>What a slot button shows: its empty text, or its title, name and date; and whether it can be clicked.</summary>
+	static string Slot(Transform grid, int i)
+	{
+		Transform s = grid.GetChild(i);
+		string shown = s.Find("LabelEmpty").gameObject.activeSelf ? Text(s, "LabelEmpty")
+			: Text(s, "Labels") + " " + Text(s, "Labels/Name") + " " + Text(s, "Labels/Date");
+		return shown + (s.GetComponent<UIButton>().isEnabled ? "" : " (off)");
+	}
+
+	static string Json(PlayerGlobals pg) { return System.Text.Json.JsonSerializer.Serialize(pg, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }); }
+
+	/// <summary>J5: a game saved in slot 1 through the settings' slot list, the game left for the main menu, and slot 1 loaded from the start button's list.</summary>
+	[Fact]
+	public void ASaveInASlotLoadsBackTheWholeGameFromTheMainMenu()
+	{
+		string dir = ToMapAfterFirstShop();
+		PlayerGlobals pg = PlayerGlobals.Instance;
+		pg.AddItemToStorage("sword00", 2);
+		pg.AddItemToStorage("herb00", 5);
+		pg.AddOutfit("Self_Clothing_U_01");
+		pg.AddAffinityPoints("warrior00", 7);
+		pg.Unlock(Constants.UnlockId.Unlock_Park);
+		Transform grid = OpenSaveSlots();
+		Assert.Equal(new[] { "AutoSave Data (off)", "New Save File 1" }, Enumerable.Range(0, grid.childCount).Select(i => Slot(grid, i)));
+		Harness.Click(grid.GetChild(1));
+		Assert.Null(Harness.Active<ContainerGameData>());
+		string saved = Json(pg);
+
+		pg.AddGold(777);
+		pg.AddItemToStorage("sword00", 1);
+		grid = OpenSaveSlots();
+		Harness.Active<ContainerGameData>().OnClickMainMenu();
+		Harness.Frames(1);
+		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+		Harness.StepUntil(() => EngineHost.LoadedScenes.Contains("Loading"), "the restart");
+		Harness.StepUntil(() => EngineHost.LoadedScenes.Contains("Main") && Harness.Active<MusicController>() != null
+			&& Harness.Active<MusicController>().musicSource.isPlaying && Harness.Active<ContainerStartMenu>() != null, "the start menu again");
+		GuiGlobals.Instance.OpenLoadData();
+		Harness.Active<ContainerStartMenu>().Close();
+		Harness.Frames(1);
+		grid = Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid");
+		Assert.Equal(new[] { "[ffed00]Load AutoSave Data[-] Tester Yr1 Jan 2", "[ffed00]Load Save File[-] Tester Yr1 Jan 2", "Start New Game" },
+			Enumerable.Range(0, grid.childCount).Select(i => Slot(grid, i)));
+		Harness.Click(grid.GetChild(1));
+
+		Assert.True(GuiGlobals.Instance.IsOnWorldMap());
+		Assert.Null(Harness.Active<ContainerGameData>());
+		Assert.Equal(saved, Json(pg));
+		Assert.Equal(new object[] { 500L, 2, 5, 7f, "Tester's Tools" }, new object[] { pg.GetGold(), pg.GetStoredItemQuantity("sword00"),
+			pg.GetStoredItemQuantity("herb00"), pg.GetAffinityPoints("warrior00"), pg.GetWorldName("world00") });
+		Assert.True(pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Park) && pg.IsQuestUnlocked(Constants.UnlockId.Purchase_First_Shop));
+		Assert.Equal(1, pg.GetSaveSlotNumber());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// The slots' questions and refusals: the settings' Save button refuses before the first shop; a new game's list has its
+	/// autosave slot off; a used slot is overwritten only after its question, and a file deleted only after its question.
+	/// </summary>
+	[Fact]
+	public void SlotsAskBeforeOverwritingOrDeletingAndRefuseWhatTheyCannotDo()
+	{
+		string newGame = Harness.ToWorldMap();
+		GuiGlobals.Instance.GetOverlayScript().OpenSettings();
+		Harness.Frames(1);
+		Harness.Click(Harness.Active<SettingsWindow>().transform.Find("Grid/Save"));
+		Assert.Null(Harness.Active<ContainerGameData>());
+		Assert.Equal("Cannot Save at this time\nTry saving from the World Map", Text(Harness.Active<ContainerSimpleMessage>().transform, "Label"));
+		Assert.False(Directory.Exists(Path.Combine(newGame, "Data", "SaveData")));
+		GuiGlobals.Instance.OpenLoadData();
+		Transform grid = Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid");
+		Assert.Equal(new[] { "No AutoSave Data (off)", "Start New Game" }, Enumerable.Range(0, grid.childCount).Select(i => Slot(grid, i)));
+		Harness.Click(grid.GetChild(0));
+		Assert.Null(Harness.Active<ContainerCreateCharacter>());
+		Harness.Click(Harness.Active<ContainerGameData>().transform.Find("Panel/BackButton"));
+
+		string dir = ToMapAfterFirstShop();
+		string file = Path.Combine(dir, "Data", "SaveData", "_SaveFile_1");
+		Harness.Click(OpenSaveSlots().GetChild(1));
+		string first = File.ReadAllText(file);
+		PlayerGlobals.Instance.AddGold(300);
+		grid = OpenSaveSlots();
+		Assert.Equal(new[] { "AutoSave Data (off)", "[ffed00]Save File 1[-] Tester Yr1 Jan 2", "New Save File 2" },
+			Enumerable.Range(0, grid.childCount).Select(i => Slot(grid, i)));
+		Harness.Click(grid.GetChild(1));
+		Transform question = Harness.Active<ContainerSimpleOptionMessage>().transform;
+		Assert.Equal("This will overwrite current saved data", Text(question, "Label"));
+		Harness.Click(question.Find("BackButton"));
+		Assert.Equal(first, File.ReadAllText(file));
+		Harness.Click(grid.GetChild(1));
+		Harness.Click(question.Find("OkButton"));
+		Assert.NotEqual(first, File.ReadAllText(file));
+
+		GuiGlobals.Instance.OpenLoadData();
+		grid = Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid");
+		Harness.Click(grid.GetChild(1).Find("BackButton"));
+		Assert.Equal("Are you sure you want to delete this file?", Text(question, "Label"));
+		Harness.Click(question.Find("BackButton"));
+		Assert.True(File.Exists(file));
+		Harness.Click(grid.GetChild(1).Find("BackButton"));
+		Harness.Click(question.Find("OkButton"));
+		Assert.False(File.Exists(file));
+		Assert.True(File.Exists(Path.Combine(dir, "Data", "SaveData", "_SaveFile_0")));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>J6: the gender, the look's arrows (wrapping), the name, Easy mode, the story's choices, the loan paid by dad, then the map.</summary>
+	[Fact]
+	public void ANewGameTakesTheChosenLookNameModeAndChoicesToTheWorldMap()
+	{
+		Transform panel = ToCharacterCreation();
+		Transform buttons = panel.Find("Buttons");
+		Harness.Click(buttons.Find("GenderFemale"));
+		string randomName = Text(buttons, "Name/Label");
+		Harness.Click(buttons.Find("GenderFemale"));
+		Assert.Equal(randomName, Text(buttons, "Name/Label"));
+		Assert.Contains(randomName, new[] { "Ada", "Brynn", "Celia", "Dahlia", "Elin", "Freya", "Greta", "Hazel", "Iris", "Juna", "Lena", "Mira", "Nell", "Rosalind", "Tess" });
+		Harness.Click(buttons.Find("HairNextArrow"));
+		Harness.Click(buttons.Find("HairNextArrow"));
+		Harness.Click(buttons.Find("HColorPrevArrow"));
+		Harness.Click(buttons.Find("SkinNextArrow"));
+		Harness.Click(buttons.Find("ClothingPrevArrow"));
+		buttons.Find("Name/Label").GetComponent<UILabel>().text = "Wren";
+		Harness.Click(panel.Find("HalfLoanToggle"));
+		Harness.Click(buttons.Find("SubmitButton"));
+
+		Transform story = panel.Find("StoryButtons");
+		string[] choices = { "Get rich", "Honesty", "A cat" };
+		for (int g = 1; g <= 3; g++)
+		{
+			story.Find("Group" + g + "/Toggle" + (g + 1) + "/Label").GetComponent<UILabel>().text = choices[g - 1];
+			Harness.Click(story.Find("Group" + g + "/Toggle" + (g + 1)));
+		}
+		Harness.Click(story.Find("FakeDone"));
+		string storyText = Text(story, "DoneButton/Text");
+		Assert.Equal("Wren's Total Loan: [ffff66]50,000[-] Gold", Text(story, "Accents/Label"));
+		Harness.Click(story.Find("DoneButton"));
+		Harness.StepUntil(() => Harness.Active<ContainerCreateCharacter>() == null && GuiGlobals.Instance.IsOnWorldMap(), "the world map open");
+
+		PlayerGlobals pg = PlayerGlobals.Instance;
+		Assert.Equal(new object[] { "Wren", 'f', "Skin_Tan00_00", "Self_Hair_F_02", "6b8e23", "Self_Clothing_U_01" },
+			new object[] { pg.GetPlayerName(), pg.GetPlayerGender(), pg.GetSelfSkin(), pg.GetSelfHair(), pg._characterData.hairColorId, pg._characterData.clothingId });
+		Assert.Equal(new[] { "Get rich", "Honesty", "A cat" }, new[] { pg._characterData.pref_dream, pg._characterData.pref_value, pg._characterData.pref_pet });
+		Assert.Equal(new[] { "Get rich", "Honesty", "A cat" }, new[] { 1, 2, 3 }.Select(g => PlayerPrefs.GetString("_SaveFile_1:Group" + g)));
+		Assert.Equal(Constants.GameMode.Easy, pg.GetGameMode());
+		Assert.StartsWith("[ffcc66]Some NPC[-]: Congratulations [86ACBF]Wren[-], you're done with school. Your student loans add up to [ffff66]50,000[-] Gold. But your dad paid it for you.", storyText);
+		Assert.Equal(0, pg.GetOwedAmount());
+		Assert.Equal(1000, pg.GetGold());
+		Assert.Equal(1, pg.GetSaveSlotNumber());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>J7: a new game's map: the open worlds, the locked ones with what opens them, the week's payment; a town opens its panel by category.</summary>
+	[Fact]
+	public void TheWorldMapListsTheWorldsAndATownOpensItsPanelByCategory()
+	{
+		Harness.ToWorldMap();
+		Transform map = Harness.Active<ContainerMapScroll>().transform;
+		Transform worlds = map.Find("Panel_Mapscroll/WorldMap");
+		Assert.Equal(new[] { "world00 village00 [FFD035]Starter Town[-]\nA quiet town by the river new", "forest00 forest00 [FFD035]Forest[-]\nWoods full of critters new",
+			"desert00 lock00 [FFD035]Desert Town[-]\nBuy a storefront in Desert Town", "desert01 lock00 [FFD035]Desert Dunes[-]\nBeat the Forest Depths",
+			"cave00 lock00 [FFD035]Crystal Cave[-]\nHear about the cave" },
+			Enumerable.Range(0, worlds.childCount).Select(i => worlds.GetChild(i)).Where(t => t.gameObject.activeSelf)
+				.Select(t => t.name + " " + t.GetComponent<UISprite>().spriteName + " " + Text(t, "Info/Label") + (t.Find("New").gameObject.activeSelf ? " new" : "")));
+		Assert.Contains("warrior00", PlayerGlobals.Instance.GetUnlockedClasses());
+		Assert.Contains("blacksmith00", PlayerGlobals.Instance.GetUnlockedClasses());
+		Assert.Equal("[00ff00]100[-]G\nDUE", Text(GuiGlobals.Instance.GetOverlayScript().transform.parent, "Camera/Container_Top/PanelTopMenu/Info/Labels/Owed"));
+
+		Transform town = map.Find("Panel_TownMap");
+		Harness.Click(worlds.Find("world00"));
+		Assert.Equal("world00", PlayerGlobals.Instance.GetCurrentWorld());
+		Assert.True(town.gameObject.activeSelf && town.Find("Purchase").gameObject.activeSelf && !town.Find("YourShop").gameObject.activeSelf);
+		Assert.Equal("500", Text(town, "Purchase/Cost"));
+		Harness.Click(town.Find("BackButton"));
+		Harness.Click(worlds.Find("forest00"));
+		Assert.Equal("forest00", PlayerGlobals.Instance.GetCurrentWorld());
+		Assert.False(town.Find("Purchase").gameObject.activeSelf);
+		Transform dungeons = town.Find("DungeonButtons");
+		Assert.Equal("dungeon00 Starter Dungeon FREE ENTRY", string.Join(",", Enumerable.Range(0, dungeons.childCount).Select(i => dungeons.GetChild(i))
+			.Select(d => d.name + " " + Text(d, "Label") + " " + Text(d, "Cost"))));
+		Harness.Click(town.Find("BackButton"));
+		Assert.False(town.gameObject.activeSelf);
+
+		Harness.Click(worlds.Find("desert00"));
+		Assert.Equal("forest00", PlayerGlobals.Instance.GetCurrentWorld());
+		Assert.False(town.gameObject.activeSelf);
+		Assert.True(worlds.Find("desert00/Info").gameObject.activeSelf && !worlds.Find("desert00/Info/EnterButton").gameObject.activeSelf);
+		Assert.Empty(EngineHost.Errors);
+	}
+}
