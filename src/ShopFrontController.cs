@@ -221,8 +221,9 @@ public class ShopFrontController : MonoBehaviour
 		_leftProp.transform.localPosition = new Vector3(_leftFence.transform.localPosition.x - _leftFence.dimensions.x, _leftProp.transform.localPosition.y, _leftProp.transform.localPosition.z);
 		_rightProp.transform.localPosition = new Vector3(_rightFence.transform.localPosition.x + _rightFence.dimensions.x, _rightProp.transform.localPosition.y, _rightProp.transform.localPosition.z);
 
-		// Only the first shelf entry carries the shop style; an empty list throws here.
-		if (_UpdateAllTheStyles(loadedData._listWorldShelves[0]))
+		// Only the first storefront carries the shop style; a save from before the first shop was
+		// bought (the first dungeon's autosave) has none, and the front keeps the scene's look.
+		if (loadedData._listWorldShelves.Count > 0 && _UpdateAllTheStyles(loadedData._listWorldShelves[0]))
 		{
 			gameObject.SetActive(true);
 		}

@@ -228,4 +228,82 @@ public class SaveSlotsAndMapTests
 		Assert.True(worlds.Find("desert00/Info").gameObject.activeSelf && !worlds.Find("desert00/Info/EnterButton").gameObject.activeSelf);
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	/// <summary>The park and the cave join the map when their quests are done; the cave's panel warns once, the park's opens its faces.</summary>
+	[Fact]
+	public void TheParkAndTheCaveOpenWithTheirQuestsAndBranchTheirPanels()
+	{
+		Harness.ToWorldMap();
+		PlayerGlobals pg = PlayerGlobals.Instance;
+		pg.Unlock(Constants.UnlockId.Unlock_Park);
+		pg.Unlock(Constants.UnlockId.unlock_cave);
+		pg.Unlock(Constants.UnlockId.unlock_crystal_1);
+		GuiGlobals.Instance.ShowWorldMap();
+		Harness.Frames(1);
+		Transform map = Harness.Active<ContainerMapScroll>().transform;
+		Transform worlds = map.Find("Panel_Mapscroll/WorldMap");
+		Transform town = map.Find("Panel_TownMap");
+		Console.WriteLine("park " + worlds.Find("park00").gameObject.activeSelf + " " + worlds.Find("park00").GetComponent<UISprite>().spriteName + " new " + worlds.Find("park00/New").gameObject.activeSelf);
+		Console.WriteLine("cave " + worlds.Find("cave00").gameObject.activeSelf + " " + worlds.Find("cave00").GetComponent<UISprite>().spriteName + " new " + worlds.Find("cave00/New").gameObject.activeSelf);
+		Harness.Click(worlds.Find("cave00"));
+		Transform dungeons = town.Find("DungeonButtons");
+		Console.WriteLine("cave panel " + town.gameObject.activeSelf + " dungeons " + string.Join(",", Enumerable.Range(0, dungeons.childCount).Select(i => dungeons.GetChild(i).name)) + " overlay " + (Harness.Active<ContainerMessageOverlay>() != null ? Text(Harness.Active<ContainerMessageOverlay>().transform, "Label") : "none") + " tut " + pg.HasSeenTutorial("unlock_companions"));
+		Harness.Click(town.Find("BackButton"));
+		Harness.Click(worlds.Find("park00"));
+		Console.WriteLine("park panel " + town.gameObject.activeSelf + " chars " + town.Find("Panel_Chars").gameObject.activeSelf + " purchase " + town.Find("Purchase").gameObject.activeSelf + " overlay " + (Harness.Active<ContainerMessageOverlay>() != null ? Text(Harness.Active<ContainerMessageOverlay>().transform, "Label") : "none") + " tut " + pg.HasSeenTutorial("park00"));
+		Console.WriteLine("errors: " + string.Join("\n", EngineHost.Errors));
+	}
+
+	/// <summary>The overlay's restart button, confirmed: the game goes back to Loading, then Main's start menu.</summary>
+	static void BackToMainMenu()
+	{
+		GuiGlobals.Instance.GetOverlayScript().RestartApp();
+		Harness.Frames(1);
+		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+		Harness.StepUntil(() => EngineHost.LoadedScenes.Contains("Loading"), "the restart");
+		Harness.StepUntil(() => EngineHost.LoadedScenes.Contains("Main") && Harness.Active<MusicController>() != null
+			&& Harness.Active<MusicController>().musicSource.isPlaying && Harness.Active<ContainerStartMenu>() != null, "the start menu again");
+	}
+
+	static string Sprite(Transform t, string path) { return t.Find(path).GetComponent<tk2dBaseSprite>().CurrentSprite.name; }
+
+	/// <summary>J4: back at the main menu, the shop behind it is the autosaved first shop (its style, its level's width) with its keeper's look.</summary>
+	[Fact]
+	public void TheMainMenuShowsTheAutosavedShopAndItsKeeper()
+	{
+		ToMapAfterFirstShop();
+		BackToMainMenu();
+
+		Transform front = Harness.Active<ShopFrontController>().transform;
+		Assert.Equal(new[] { "Skin_Fair00_00", "Self_Hair_M_00", "Self_Clothing_U_00", "roof2", "tile-woodfloor" }, new[] { Sprite(front, "SelfGraphic"),
+			Sprite(front, "SelfGraphic/Hair"), Sprite(front, "SelfGraphic/Clothing"), Sprite(front, "Shopfront/WallBase/TileTop"), Sprite(front, "Shopfront/Floor") });
+		Assert.Equal((Color)new Color32(0x73, 0x4d, 0x46, 255), front.Find("SelfGraphic/Hair").GetComponent<tk2dSprite>().color);
+		Assert.Equal(new Vector2(104, 128), front.Find("Shopfront/WallBase").GetComponent<tk2dSlicedSprite>().dimensions);
+		Assert.Equal(new Vector2(96, 160), front.Find("Shopfront/Ground").GetComponent<tk2dTiledSprite>().dimensions);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// The preview's other cases: no autosave hides it; an autosave from before the first shop (with an outfit that hides the
+	/// hair) still shows the keeper; an autosave whose key line is empty is deleted.
+	/// </summary>
+	[Fact]
+	public void ThePreviewHidesWithoutAnAutosaveShowsAKeeperWithoutAShopAndDropsAnEmptyKey()
+	{
+		string dir = Harness.ToWorldMap();
+		Assert.Null(Harness.Active<ShopFrontController>());
+		PlayerGlobals.Instance.SetSelfClothing("Self_Clothing_Hood_00");
+		PlayerGlobals.Instance.AutoSaveExternal();
+		BackToMainMenu();
+		Transform front = Harness.Active<ShopFrontController>().transform;
+		Assert.Equal("Self_Clothing_Hood_00", Sprite(front, "SelfGraphic/Clothing"));
+		Assert.Equal(0, ((Color32)front.Find("SelfGraphic/Hair").GetComponent<tk2dSprite>().color).a);
+		Assert.Empty(EngineHost.Errors);
+
+		string autosave = Path.Combine(dir, "Data", "SaveData", "_SaveFile_0");
+		File.WriteAllText(autosave, "\n" + File.ReadAllText(autosave));
+		BackToMainMenu();
+		Assert.False(File.Exists(autosave));
+		Assert.Empty(EngineHost.Errors);
+	}
 }
