@@ -82,6 +82,8 @@ public class SaveSlotsAndMapTests
 		grid = Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid");
 		Assert.Equal(new[] { "[ffed00]Load AutoSave Data[-] Tester Yr1 Jan 2", "[ffed00]Load Save File[-] Tester Yr1 Jan 2", "Start New Game" },
 			Enumerable.Range(0, grid.childCount).Select(i => Slot(grid, i)));
+		Assert.Equal(new[] { "Skin_Fair00_00", "Self_Hair_M_00", "Self_Clothing_U_00" },
+			new[] { "Character", "Character/Hair", "Character/Clothing" }.Select(p => Sprite(grid.GetChild(1), p)));
 		Harness.Click(grid.GetChild(1));
 
 		Assert.True(GuiGlobals.Instance.IsOnWorldMap());
@@ -106,7 +108,7 @@ public class SaveSlotsAndMapTests
 		Harness.Frames(1);
 		Harness.Click(Harness.Active<SettingsWindow>().transform.Find("Grid/Save"));
 		Assert.Null(Harness.Active<ContainerGameData>());
-		Assert.Equal("Cannot Save at this time\nTry saving from the World Map", Text(Harness.Active<ContainerSimpleMessage>().transform, "Label"));
+		Assert.Equal("Cannot Save at this time\nTry saving from the World Map", Text(GuiGlobals.Instance.GetOverlayScript().transform.parent, "Camera/Container_Front/Container_SimpleMessage/Label"));
 		Assert.False(Directory.Exists(Path.Combine(newGame, "Data", "SaveData")));
 		GuiGlobals.Instance.OpenLoadData();
 		Transform grid = Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid");
@@ -191,6 +193,37 @@ public class SaveSlotsAndMapTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
+	/// <summary>Sandbox mode notes once that it earns no badges; Story mode owes the whole loan, due in the loan curve's weeks.</summary>
+	[Fact]
+	public void SandboxNotesItsBadgesOnceAndStoryModeOwesTheWholeLoan()
+	{
+		Transform panel = ToCharacterCreation();
+		Harness.Click(panel.Find("SandboxToggle"));
+		Assert.Equal(Constants.GameMode.Sandbox, PlayerGlobals.Instance.GetGameMode());
+		Transform note = GuiGlobals.Instance.GetOverlayScript().transform.parent.Find("Camera/Container_Front/Container_SimpleMessage");
+		Assert.True(note.gameObject.activeSelf);
+		Assert.Equal("NOTE:\nYou cannot earn Badges in Easy Mode", Text(note, "Label"));
+		Assert.Equal(1, PlayerPrefs.GetInt("HasSeenEasyWarning"));
+		Harness.Click(note.Find("BackButton"));
+		Harness.Click(panel.Find("NormalToggle"));
+		Assert.Equal(Constants.GameMode.Story, PlayerGlobals.Instance.GetGameMode());
+		Harness.Click(panel.Find("SandboxToggle"));
+		Assert.False(note.gameObject.activeSelf);
+		Harness.Click(panel.Find("NormalToggle"));
+
+		Harness.Click(panel.Find("Buttons/SubmitButton"));
+		string name = PlayerGlobals.Instance.GetPlayerName();
+		Harness.Click(panel.Find("StoryButtons/FakeDone"));
+		Assert.Equal(string.Format("[ffcc66]Some NPC[-]: Congratulations [86ACBF]{0}[-], you're done with school. Your student loans add up to [ffff66]100,000[-] Gold."
+			+ " Please pay in 16 weeks time or you will die.\n[86ACBF]{0}[-]: I don't have any money what should I do?\n[ffcc66]Some NPC[-]: Open up a shop or something."
+			+ "\n[86ACBF]{0}[-]: Okay.", name), Text(panel, "StoryButtons/DoneButton/Text"));
+		Harness.Click(panel.Find("StoryButtons/DoneButton"));
+		Harness.StepUntil(() => Harness.Active<ContainerCreateCharacter>() == null && GuiGlobals.Instance.IsOnWorldMap(), "the world map open");
+		Assert.Equal(new object[] { Constants.GameMode.Story, 100000, 1000L },
+			new object[] { PlayerGlobals.Instance.GetGameMode(), PlayerGlobals.Instance.GetOwedAmount(), PlayerGlobals.Instance.GetGold() });
+		Assert.Empty(EngineHost.Errors);
+	}
+
 	/// <summary>J7: a new game's map: the open worlds, the locked ones with what opens them, the week's payment; a town opens its panel by category.</summary>
 	[Fact]
 	public void TheWorldMapListsTheWorldsAndATownOpensItsPanelByCategory()
@@ -243,15 +276,19 @@ public class SaveSlotsAndMapTests
 		Transform map = Harness.Active<ContainerMapScroll>().transform;
 		Transform worlds = map.Find("Panel_Mapscroll/WorldMap");
 		Transform town = map.Find("Panel_TownMap");
-		Console.WriteLine("park " + worlds.Find("park00").gameObject.activeSelf + " " + worlds.Find("park00").GetComponent<UISprite>().spriteName + " new " + worlds.Find("park00/New").gameObject.activeSelf);
-		Console.WriteLine("cave " + worlds.Find("cave00").gameObject.activeSelf + " " + worlds.Find("cave00").GetComponent<UISprite>().spriteName + " new " + worlds.Find("cave00/New").gameObject.activeSelf);
+		Assert.Equal(new[] { "park00 new", "cave00 new" }, new[] { "park00", "cave00" }.Select(id => worlds.Find(id))
+			.Select(t => (t.gameObject.activeSelf ? t.GetComponent<UISprite>().spriteName : "hidden") + (t.Find("New").gameObject.activeSelf ? " new" : "")));
 		Harness.Click(worlds.Find("cave00"));
 		Transform dungeons = town.Find("DungeonButtons");
-		Console.WriteLine("cave panel " + town.gameObject.activeSelf + " dungeons " + string.Join(",", Enumerable.Range(0, dungeons.childCount).Select(i => dungeons.GetChild(i).name)) + " overlay " + (Harness.Active<ContainerMessageOverlay>() != null ? Text(Harness.Active<ContainerMessageOverlay>().transform, "Label") : "none") + " tut " + pg.HasSeenTutorial("unlock_companions"));
+		Assert.Equal("cave_dungeon Cave Mouth 300", string.Join(",", Enumerable.Range(0, dungeons.childCount).Select(i => dungeons.GetChild(i))
+			.Select(d => d.name + " " + Text(d, "Label") + " " + Text(d, "Cost"))));
+		Assert.True(pg.HasSeenTutorial("unlock_companions") && pg.HasSeenTutorial("unlock_companions_no_tutorial"));
 		Harness.Click(town.Find("BackButton"));
 		Harness.Click(worlds.Find("park00"));
-		Console.WriteLine("park panel " + town.gameObject.activeSelf + " chars " + town.Find("Panel_Chars").gameObject.activeSelf + " purchase " + town.Find("Purchase").gameObject.activeSelf + " overlay " + (Harness.Active<ContainerMessageOverlay>() != null ? Text(Harness.Active<ContainerMessageOverlay>().transform, "Label") : "none") + " tut " + pg.HasSeenTutorial("park00"));
-		Console.WriteLine("errors: " + string.Join("\n", EngineHost.Errors));
+		Assert.Equal("park00", pg.GetCurrentWorld());
+		Assert.True(town.Find("Panel_Chars").gameObject.activeSelf && !town.Find("Purchase").gameObject.activeSelf && !town.Find("YourShop").gameObject.activeSelf);
+		Assert.True(pg.HasSeenTutorial("park00"));
+		Assert.Empty(EngineHost.Errors);
 	}
 
 	/// <summary>The overlay's restart button, confirmed: the game goes back to Loading, then Main's start menu.</summary>

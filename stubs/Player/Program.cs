@@ -36,10 +36,10 @@ public static class Player
 			// Character creation: the gender toggles, the difficulty toggles and each story group's four choices are radio
 			// groups; male and normal start on (as the window's own state does), the story's choices are checked by the code.
 			Transform create = ui.Find("Container_Menu/Container_CreateCharacter/Panel");
-			_RadioGroup(1, true, create.Find("Buttons/GenderMale"), create.Find("Buttons/GenderFemale"));
-			_RadioGroup(2, true, create.Find("NormalToggle"), create.Find("HalfLoanToggle"), create.Find("SandboxToggle"));
+			_RadioGroup(11, true, create.Find("Buttons/GenderMale"), create.Find("Buttons/GenderFemale"));
+			_RadioGroup(12, true, create.Find("NormalToggle"), create.Find("HalfLoanToggle"), create.Find("SandboxToggle"));
 			for (int g = 1; g <= 3; g++)
-				_RadioGroup(2 + g, false, create.Find("StoryButtons/Group" + g + "/Toggle1"), create.Find("StoryButtons/Group" + g + "/Toggle2"),
+				_RadioGroup(12 + g, false, create.Find("StoryButtons/Group" + g + "/Toggle1"), create.Find("StoryButtons/Group" + g + "/Toggle2"),
 					create.Find("StoryButtons/Group" + g + "/Toggle3"), create.Find("StoryButtons/Group" + g + "/Toggle4"));
 			Transform days = ui.Find("Container_Top/PanelTopMenu/Info/Labels/Date/Grid");
 			foreach (string day in Enum.GetNames(typeof(Constants.Days))) days.Find(day);
@@ -88,7 +88,7 @@ public static class Player
 		EngineHost.RegisterScene("Credits", cutscene);
 	}
 
-	/// <summary>Toggles that form a radio group in the scene, the first on if firstOn.</summary>
+	/// <summary>Toggles that form a radio group in the scene (group numbers are the whole scene's), the first on if firstOn.</summary>
 	static void _RadioGroup(int group, bool firstOn, params Transform[] toggles)
 	{
 		foreach (Transform t in toggles) t.GetComponent<UIToggle>().group = group;
