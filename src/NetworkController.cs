@@ -31,8 +31,8 @@ public class NetworkDataResponse
 /// </summary>
 public class NetworkController : MonoBehaviour 
 {
-	//base url
-	string BASE_URL = "http://game-backend.example";
+	//base url (a setting: the scene, or a test, points it at another server)
+	public string BASE_URL = "http://game-backend.example";
 
 	///
 	///MONOBEHAVIOURS

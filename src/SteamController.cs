@@ -10,8 +10,8 @@ public class SteamController : MonoBehaviour
 {
     private CGameID m_GameID;
 
-    private CallResult<UserStatsStored_t> m_UserStatsStored;
-    private CallResult<UserAchievementStored_t> m_UserAchievementStored;
+    private Callback<UserStatsStored_t> m_UserStatsStored;
+    private Callback<UserAchievementStored_t> m_UserAchievementStored;
     protected Callback<GameOverlayActivated_t> m_GameOverlayActivated;
     protected Callback<UserStatsReceived_t> m_UserStatsReceived;
 
@@ -294,9 +294,8 @@ public class SteamController : MonoBehaviour
             if (flag)
             {
                 m_Message = Encoding.UTF8.GetString(data, (int)pCallback.m_nOffset, (int)pCallback.m_cubRead);
-                // Decoding the whole buffer includes those trailing zero bytes, unlike m_Message
-                // which uses only the bytes read.
-                string dataToStore = Encoding.UTF8.GetString(data);
+                // Only the bytes read, without the buffer's trailing zero bytes.
+                string dataToStore = m_Message;
 
                 // The first character of the content is the key; Add throws if a file with the
                 // same first character was already loaded, and indexing throws on empty data.
@@ -321,10 +320,9 @@ public class SteamController : MonoBehaviour
 
     public void SaveToSteamCloud(string fileName, string data)
     {
-        // ASCII encoding turns non-ASCII characters into '?', while loading decodes as UTF-8. The
-        // returned call handle is not bound to m_UserFileSaved, so OnSteamUserFileSaved is not
-        // invoked for this write.
-        SteamRemoteStorage.FileWriteAsync(fileName, ASCIIEncoding.ASCII.GetBytes(data), 25000);
+        // UTF-8, as loading decodes it. The call handle is bound to m_UserFileSaved, so
+        // OnSteamUserFileSaved reports the write.
+        m_UserFileSaved.Set(SteamRemoteStorage.FileWriteAsync(fileName, Encoding.UTF8.GetBytes(data), 25000));
     }
 
     private void OnSteamUserFileSaved(RemoteStorageFileWriteAsyncComplete_t param, bool bIOFailure)
@@ -357,8 +355,9 @@ public class SteamController : MonoBehaviour
 
         m_GameOverlayActivated = Callback<GameOverlayActivated_t>.Create(OnGameOverlayActivated);
         m_UserStatsReceived = Callback<UserStatsReceived_t>.Create(OnUserStatsReceived);
-        m_UserStatsStored = CallResult<UserStatsStored_t>.Create(OnSteamUserStatsStored);
-        m_UserAchievementStored = CallResult<UserAchievementStored_t>.Create(OnSteamAchievementStored);
+        // Steam posts these as callbacks (StoreStats returns no call handle to bind a CallResult to).
+        m_UserStatsStored = Callback<UserStatsStored_t>.Create(p => OnSteamUserStatsStored(p, false));
+        m_UserAchievementStored = Callback<UserAchievementStored_t>.Create(p => OnSteamAchievementStored(p, false));
         
         m_UserFileSaved = CallResult<RemoteStorageFileWriteAsyncComplete_t>.Create(OnSteamUserFileSaved);
         m_UserFileLoaded = CallResult<RemoteStorageFileReadAsyncComplete_t>.Create(OnRemoteStorageFileReadAsyncComplete);

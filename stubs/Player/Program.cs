@@ -51,6 +51,8 @@ public static class Player
 			mainCamera.tag = "MainCamera";
 			mainCamera.AddComponent<Camera>();
 		});
+		// GameOver: its sound player and nothing else (the code offers no way back from it).
+		EngineHost.RegisterScene("GameOver", () => new GameObject("GameOverController").AddComponent<GameOverController>());
 	}
 
 	/// <summary>A fresh start: the data folders, the scene table, and the first scene, `Loading`.</summary>
