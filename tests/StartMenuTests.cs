@@ -233,6 +233,23 @@ public class StartMenuTests
 	}
 
 	/// <summary>
+	/// The ending's "Go To Main Menu" (its buttons wake after the badge's show): a fade, then the restart to the start menu.
+	/// </summary>
+	[Fact]
+	public void TheEndingsGoToMainMenuRestartsAfterItsFade()
+	{
+		Harness.ToFirstShop();
+		GuiGlobals.Instance.ShowEndingText();
+		Transform ending = Front("Container_EndingOptionMessage");
+		Harness.StepUntil(() => ending.gameObject.activeSelf && ending.Find("BackButton").GetComponent<UIButton>().isEnabled, "the ending's buttons");
+		Harness.Click(ending.Find("BackButton"));
+		Harness.StepUntil(() => Harness.Active<ContainerStartMenu>() != null && Harness.Active<MusicController>() != null, "the start menu again");
+		Assert.Equal(new[] { "Main" }, EngineHost.LoadedScenes);
+		Assert.Equal(0, PlayerGlobals.Instance.GetNumberWorlds());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
 	/// The other ways back: Main Menu on the save screen, and the end of the demo's message; after two restarts the
 	/// calendar still holds each event once and a new game starts.
 	/// </summary>
