@@ -219,7 +219,7 @@ public class PlayerGlobals
 
 	/// <summary>
 	/// Resets the whole state to a fresh game: starting gold, the default bag and outfit, the first
-	/// day and Story mode.
+	/// day, Story mode and no weekly mission.
 	/// </summary>
 	public void Init()
 	{
@@ -276,6 +276,8 @@ public class PlayerGlobals
 		_affinityEventKey = null;
 		_thisWeeksAffinityValue = 0;
 		_affinityEventStart = 0;
+		// The weekly mission's challenge on the calendar belongs to the game that set it.
+		DataGlobals.Instance.GetCalendarEvents().RemoveAll(ev => ev is ChallengeEventStruct);
 
 		_level = 1;
 		_listWorldShelves = new List<WorldDataObject>();

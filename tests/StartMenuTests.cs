@@ -199,13 +199,16 @@ public class StartMenuTests
 
 	/// <summary>
 	/// J40: Main Menu from the overlay, confirmed, leaves the shop through Loading for a fresh start menu: a new player, no
-	/// world, the shop scene gone, one kept GUI, the menu's music, the calendar as it was. Cancel keeps the game.
+	/// world, the shop scene gone, one kept GUI, the menu's music, the calendar as at the start (the run's weekly mission
+	/// challenge gone, no event twice). Cancel keeps the game.
 	/// </summary>
 	[Fact]
 	public void RestartFromTheShopGoesThroughLoadingToAFreshStartMenu()
 	{
 		Harness.ToFirstShop();
 		int events = DataGlobals.Instance.GetCalendarEvents().Count;
+		PlayerGlobals.Instance.SetAffinityEventAndText("aff_warrior");
+		Assert.Equal(events + 1, DataGlobals.Instance.GetCalendarEvents().Count);
 		Harness.Active<OverlayController>().RestartApp();
 		Harness.Frames(1);
 		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("BackButton"));
