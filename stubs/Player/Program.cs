@@ -86,6 +86,8 @@ public static class Player
 		};
 		EngineHost.RegisterScene("Cutscene", cutscene);
 		EngineHost.RegisterScene("Credits", cutscene);
+		// GameOver: its sound player and nothing else (the code offers no way back from it).
+		EngineHost.RegisterScene("GameOver", () => new GameObject("GameOverController").AddComponent<GameOverController>());
 	}
 
 	/// <summary>Toggles that form a radio group in the scene (group numbers are the whole scene's), the first on if firstOn.</summary>
