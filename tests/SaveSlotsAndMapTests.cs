@@ -147,6 +147,32 @@ public class SaveSlotsAndMapTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
+	/// <summary>With Steam's cloud on, a slot lives in the account's folder, encoded with the account's key, and loads back whole.</summary>
+	[Fact]
+	public void WithSteamCloudOnASlotIsEncodedInTheAccountsFolderAndLoadsBack()
+	{
+		try
+		{
+			Steamworks.SteamAPI.SetRunningForTests(true, Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+			string dir = ToMapAfterFirstShop();
+			Harness.Click(OpenSaveSlots().GetChild(1));
+			string file = Path.Combine(dir, "Data", "SaveData", "12480042", "_SaveFile_1");
+			Assert.DoesNotContain("Tester", File.ReadAllText(file));
+			string saved = Json(PlayerGlobals.Instance);
+			PlayerGlobals.Instance.AddGold(5);
+			GuiGlobals.Instance.OpenLoadData();
+			Transform grid = Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid");
+			Assert.Equal("[ffed00]Load Save File[-] Tester Yr1 Jan 2", Slot(grid, 1));
+			Harness.Click(grid.GetChild(1));
+			Assert.Equal(saved, Json(PlayerGlobals.Instance));
+			Assert.Empty(EngineHost.Errors);
+		}
+		finally
+		{
+			Steamworks.SteamAPI.SetRunningForTests(false, null);
+		}
+	}
+
 	/// <summary>J6: the gender, the look's arrows (wrapping), the name, Easy mode, the story's choices, the loan paid by dad, then the map.</summary>
 	[Fact]
 	public void ANewGameTakesTheChosenLookNameModeAndChoicesToTheWorldMap()
