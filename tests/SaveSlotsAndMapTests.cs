@@ -48,13 +48,32 @@ public class SaveSlotsAndMapTests
 		return shown + (s.GetComponent<UIButton>().isEnabled ? "" : " (off)");
 	}
 
+	/// <summary>The restart's question answered yes: the game goes back to Loading, then Main's start menu.</summary>
+	static void ConfirmRestart()
+	{
+		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+		Harness.StepUntil(() => EngineHost.LoadedScenes.Contains("Loading"), "the restart");
+		Harness.StepUntil(() => EngineHost.LoadedScenes.Contains("Main") && Harness.Active<MusicController>() != null
+			&& Harness.Active<MusicController>().musicSource.isPlaying && Harness.Active<ContainerStartMenu>() != null, "the start menu again");
+	}
+
+	/// <summary>The overlay's restart button, confirmed.</summary>
+	static void BackToMainMenu()
+	{
+		GuiGlobals.Instance.GetOverlayScript().RestartApp();
+		Harness.Frames(1);
+		ConfirmRestart();
+	}
+
+	static string Sprite(Transform t, string path) { return t.Find(path).GetComponent<tk2dBaseSprite>().CurrentSprite.name; }
+
 	static string Json(PlayerGlobals pg) { return System.Text.Json.JsonSerializer.Serialize(pg, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }); }
 
 	/// <summary>J5: a game saved in slot 1 through the settings' slot list, the game left for the main menu, and slot 1 loaded from the start button's list.</summary>
 	[Fact]
 	public void ASaveInASlotLoadsBackTheWholeGameFromTheMainMenu()
 	{
-		string dir = ToMapAfterFirstShop();
+		ToMapAfterFirstShop();
 		PlayerGlobals pg = PlayerGlobals.Instance;
 		pg.AddItemToStorage("sword00", 2);
 		pg.AddItemToStorage("herb00", 5);
@@ -69,13 +88,10 @@ public class SaveSlotsAndMapTests
 
 		pg.AddGold(777);
 		pg.AddItemToStorage("sword00", 1);
-		grid = OpenSaveSlots();
+		OpenSaveSlots();
 		Harness.Active<ContainerGameData>().OnClickMainMenu();
 		Harness.Frames(1);
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
-		Harness.StepUntil(() => EngineHost.LoadedScenes.Contains("Loading"), "the restart");
-		Harness.StepUntil(() => EngineHost.LoadedScenes.Contains("Main") && Harness.Active<MusicController>() != null
-			&& Harness.Active<MusicController>().musicSource.isPlaying && Harness.Active<ContainerStartMenu>() != null, "the start menu again");
+		ConfirmRestart();
 		GuiGlobals.Instance.OpenLoadData();
 		Harness.Active<ContainerStartMenu>().Close();
 		Harness.Frames(1);
@@ -288,7 +304,7 @@ public class SaveSlotsAndMapTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>The park and the cave join the map when their quests are done; the cave's panel warns once, the park's opens its faces.</summary>
+	/// <summary>The park and the cave join the map when their quests are done; the cave's panel lists its open dungeon and records its warning, the park's opens its faces.</summary>
 	[Fact]
 	public void TheParkAndTheCaveOpenWithTheirQuestsAndBranchTheirPanels()
 	{
@@ -316,19 +332,6 @@ public class SaveSlotsAndMapTests
 		Assert.True(pg.HasSeenTutorial("park00"));
 		Assert.Empty(EngineHost.Errors);
 	}
-
-	/// <summary>The overlay's restart button, confirmed: the game goes back to Loading, then Main's start menu.</summary>
-	static void BackToMainMenu()
-	{
-		GuiGlobals.Instance.GetOverlayScript().RestartApp();
-		Harness.Frames(1);
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
-		Harness.StepUntil(() => EngineHost.LoadedScenes.Contains("Loading"), "the restart");
-		Harness.StepUntil(() => EngineHost.LoadedScenes.Contains("Main") && Harness.Active<MusicController>() != null
-			&& Harness.Active<MusicController>().musicSource.isPlaying && Harness.Active<ContainerStartMenu>() != null, "the start menu again");
-	}
-
-	static string Sprite(Transform t, string path) { return t.Find(path).GetComponent<tk2dBaseSprite>().CurrentSprite.name; }
 
 	/// <summary>J4: back at the main menu, the shop behind it is the autosaved first shop (its style, its level's width) with its keeper's look.</summary>
 	[Fact]
