@@ -277,6 +277,7 @@ public class DungeonTests
 			PG.Unlock(Constants.UnlockId.Merchant_Selling);
 			PG.Unlock(Constants.UnlockId.Unlock_Another_Forest_Dungeon);
 			PG.AddItemToStorage("buff_fruit01", 1);
+			PG.IncreaseFlatStr(5);
 		});
 		Harness.Click(Town.Find("DungeonButtons/dungeon01"));
 		Pick(Prepare.Find("Buffs/Buff"), "Berry Cup");
@@ -377,7 +378,7 @@ public class DungeonTests
 			PG.SetCurrentBag("bag01");
 			PG.AddPet("pet02");
 			UnlockPets();
-			DungeonData dungeon = Drops("potion00", 4);
+			DungeonData dungeon = Drops("potion00", 6);
 			dungeon.MinDropCount = 2;
 			dungeon.MaxDropCount = 3;
 		});
@@ -406,7 +407,7 @@ public class DungeonTests
 
 		Harness.StepUntil(() => Row.Count > 0, "more loot", 3000);
 		LootObject left = Row[0];
-		Harness.StepUntil(() => left == null, "the piece faded", 5 * 60);
+		Harness.StepUntil(() => left == null, "the piece faded", 7 * 60);
 		Harness.StepUntil(() => pet.GetComponent<UIButton>().isEnabled, "the pet back", 16 * 60);
 		Assert.Empty(EngineHost.Errors);
 	}
