@@ -338,7 +338,7 @@ public class ButtonTownMap : BaseWindow
     }
 
     public void AddCompanion(string id) {
-        // The index is the pet slot last clicked and must fall between 0 and 3.
+        // The index comes from the pet-button click and must fall between 0 and 3.
         if (_currentPetButtonIndex >= 0 && _currentPetButtonIndex < 4) {
             var petData = DataGlobals.Instance.GetPetDataById(id);
             if (petData != null) {
