@@ -243,11 +243,17 @@ public class BinClosetFarmCollectionsTests
 
 	static readonly string[] Slots = { "table1/item1", "table1/item2", "table2/item1", "table2/item2" };
 
-	/// <summary>A neighbour shop's ware once its tables have restocked one, within the selling day.</summary>
+	/// <summary>A neighbour shop's ware once its tables have restocked one (restocks are random: the next days too).</summary>
 	static Transform RestockedWare(string shop)
 	{
 		Transform tables = GameObject.Find("/World/" + shop).transform;
-		Harness.StepUntil(() => Slots.Any(t => tables.Find(t).gameObject.activeSelf), "a ware restocked at " + shop, 3600);
+		for (int day = 0; day < 5 && !Slots.Any(t => tables.Find(t).gameObject.activeSelf); day++)
+		{
+			Harness.StepUntil(() => Slots.Any(t => tables.Find(t).gameObject.activeSelf) || Harness.Active<ContainerDayEnd>() != null, "a restock or the day's end", 3900);
+			if (Harness.Active<ContainerDayEnd>() == null) break;
+			Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
+			StartSellingDay();
+		}
 		return Slots.Select(t => tables.Find(t)).First(t => t.gameObject.activeSelf);
 	}
 
