@@ -21,15 +21,29 @@ public class BinClosetFarmCollectionsTests
 		Answer();
 	}
 
-	/// <summary>A shop in setup with these unlocks (the finish button's among them), tutorial messages off as the settings set them.</summary>
-	static void ToShop(params Constants.UnlockId[] unlocks)
+	/// <summary>
+	/// A shop in setup, built with these unlocks (the finish button's among them) and these items in storage (id, count, ...),
+	/// tutorial messages off as the settings set them.
+	/// </summary>
+	static void ToShop(Constants.UnlockId[] unlocks, params object[] stock)
 	{
 		Harness.ToFirstShop(onMap: () =>
 		{
 			PG.Unlock(Constants.UnlockId.Place_Item);
 			foreach (Constants.UnlockId id in unlocks) PG.Unlock(id);
+			for (int i = 0; i < stock.Length; i += 2) PG.AddItemToStorage((string)stock[i], (int)stock[i + 1]);
 			GuiGlobals.Instance.ToggleTutorial(false);
 		});
+	}
+
+	static void ToShop(params Constants.UnlockId[] unlocks) { ToShop(unlocks, new object[0]); }
+
+	/// <summary>The bin's menu, as a click on the bin opens it (the scene wires the bin to ShowBulkBinMenu).</summary>
+	static Transform BinMenu()
+	{
+		GuiGlobals.Instance.ShowBulkBinMenu();
+		Harness.Frames(1);
+		return Harness.Active<ContainerBulkBinMenu>().transform;
 	}
 
 	#region J41 the bulk bin
@@ -38,18 +52,8 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void BulkBinTakesStockFromStorageAndPlebiansBuyItAtItsPercent()
 	{
-		Harness.ToFirstShop(onMap: () =>
-		{
-			PG.Unlock(Constants.UnlockId.Unlock_Bulk_Bin);
-			PG.Unlock(Constants.UnlockId.Place_Item);
-			GuiGlobals.Instance.ToggleTutorial(false);
-			PG.AddItemToStorage("sword00", 12);
-			PG.AddItemToStorage("ring00", 3);
-			PG.AddItemToStorage("walnut00", 3);
-		});
-		GuiGlobals.Instance.ShowBulkBinMenu();
-		Harness.Frames(1);
-		Harness.Click(Harness.Active<ContainerBulkBinMenu>().transform.Find("Grid/Add"));
+		ToShop(new[] { Constants.UnlockId.Unlock_Bulk_Bin }, "sword00", 12, "ring00", 3, "walnut00", 3);
+		Harness.Click(BinMenu().Find("Grid/Add"));
 		ContainerBulkBinInventory inv = Harness.Active<ContainerBulkBinInventory>();
 		Transform storage = inv.transform.Find("Panel_SelectItemScrollview/Table");
 		Transform qty = inv.transform.Find("PopupQty");
@@ -70,9 +74,7 @@ public class BinClosetFarmCollectionsTests
 		Assert.Equal(0, PG.GetStoredItemQuantity("sword00"));
 		Assert.Equal(new[] { "ring00", "sword00" }, Names(inv.transform.Find("Panel_SelectItemScrollview_Bin/Table")));
 
-		GuiGlobals.Instance.ShowBulkBinMenu();
-		Harness.Frames(1);
-		Harness.Click(Harness.Active<ContainerBulkBinMenu>().transform.Find("Grid/Adjust"));
+		Harness.Click(BinMenu().Find("Grid/Adjust"));
 		Transform adjust = inv.transform.Find("PopupAdjust");
 		Harness.Click(adjust.Find("Buttons/IncreaseButton"));
 		Harness.Click(adjust.Find("Buttons/IncreaseButton"));
@@ -102,16 +104,8 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void BulkBinListsByItsToggleMovesAllAndEmptiesWithinItsPriceBounds()
 	{
-		Harness.ToFirstShop(onMap: () =>
-		{
-			PG.Unlock(Constants.UnlockId.Unlock_Bulk_Bin);
-			PG.AddItemToStorage("sword00", 2);
-			PG.AddItemToStorage("walnut00", 3);
-			PG.AddItemToStorage("seeds00", 1);
-		});
-		GuiGlobals.Instance.ShowBulkBinMenu();
-		Harness.Frames(1);
-		Harness.Click(Harness.Active<ContainerBulkBinMenu>().transform.Find("Grid/Add"));
+		ToShop(new[] { Constants.UnlockId.Unlock_Bulk_Bin }, "sword00", 2, "walnut00", 3, "seeds00", 1);
+		Harness.Click(BinMenu().Find("Grid/Add"));
 		Transform inv = Harness.Active<ContainerBulkBinInventory>().transform;
 		Transform storage = inv.Find("Panel_SelectItemScrollview/Table");
 		Assert.Equal(new[] { "sword00" }, Names(storage));
@@ -129,17 +123,13 @@ public class BinClosetFarmCollectionsTests
 		Assert.Equal(2, PG.GetStoredItemQuantity("sword00"));
 		Harness.Click(inv.Find("ToBinArrow"));
 
-		GuiGlobals.Instance.ShowBulkBinMenu();
-		Harness.Frames(1);
-		Transform menu = Harness.Active<ContainerBulkBinMenu>().transform;
+		Transform menu = BinMenu();
 		Harness.Click(menu.Find("Grid/Empty"));
 		Answer();
 		Assert.True(PG.IsBulkBinEmpty());
 		Assert.Equal(3, PG.GetStoredItemQuantity("walnut00"));
 
-		GuiGlobals.Instance.ShowBulkBinMenu();
-		Harness.Frames(1);
-		Harness.Click(menu.Find("Grid/Adjust"));
+		Harness.Click(BinMenu().Find("Grid/Adjust"));
 		Transform adjust = inv.Find("PopupAdjust");
 		for (int i = 0; i < 12; i++) Harness.Click(adjust.Find("Buttons/DecreaseButton"));
 		Assert.Equal("5%", Text(adjust.Find("Label")));
@@ -157,11 +147,10 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void NoblesAreDisgustedByAStockedBin()
 	{
-		ToShop(Constants.UnlockId.Unlock_Desert_Area, Constants.UnlockId.Unlock_Bulk_Bin, Constants.UnlockId.Unlock_Noble_F);
+		ToShop(new[] { Constants.UnlockId.Unlock_Desert_Area, Constants.UnlockId.Unlock_Bulk_Bin, Constants.UnlockId.Unlock_Noble_F }, "sword00", 5);
 		Harness.Click(Bottom.Find("WorldMapButton"));
 		Answer();
 		PG.AddGold(5000);
-		PG.AddItemToStorage("sword00", 5);
 		Transform map = Harness.Active<ContainerMapScroll>().transform;
 		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/desert00"));
 		Harness.Click(map.Find("Panel_TownMap/Purchase"));
@@ -239,6 +228,7 @@ public class BinClosetFarmCollectionsTests
 	}
 
 	#endregion
+
 	#region J43 the neighbour shops
 
 	static readonly string[] Slots = { "table1/item1", "table1/item2", "table2/item1", "table2/item2" };
@@ -302,16 +292,9 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void BoutiqueOpensAfterTheRestaurantAndSellsOutfits()
 	{
-		Harness.ToFirstShop(onMap: () =>
-		{
-			PG.Unlock(Constants.UnlockId.Place_Item);
-			PG.Unlock(Constants.UnlockId.unlock_restaurant);
-			PG.Unlock(Constants.UnlockId.unlock_boutique);
-			PG.Unlock(Constants.UnlockId.open_restaurant);
-			PG.CompleteTutorial("open_restaurant");
-			GuiGlobals.Instance.ToggleTutorial(false);
-			PG.AddGold(2000);
-		});
+		ToShop(Constants.UnlockId.unlock_restaurant, Constants.UnlockId.unlock_boutique, Constants.UnlockId.open_restaurant);
+		PG.CompleteTutorial("open_restaurant");
+		PG.AddGold(2000);
 		StartSellingDay();
 		ContainerMessageOverlay overlay = Harness.Active<ContainerMessageOverlay>();
 		Assert.StartsWith("Fancy! A [f7ec1f]boutique[-] has opened", Text(overlay.transform.Find("Label")));
@@ -330,6 +313,7 @@ public class BinClosetFarmCollectionsTests
 	}
 
 	#endregion
+
 	#region J44 the farm
 
 	static string Crops() { return string.Join(";", GuiGlobals.Instance.GetCurrentWorldCrops().Select(c => c.Index + ":" + c.SeedId + ":" + c.State)); }
@@ -341,17 +325,7 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void FarmGrowsAWateredSeedIntoAHarvest()
 	{
-		Harness.ToFirstShop(onMap: () =>
-		{
-			PG.Unlock(Constants.UnlockId.Place_Item);
-			PG.Unlock(Constants.UnlockId.unlock_restaurant);
-			PG.Unlock(Constants.UnlockId.open_restaurant);
-			PG.CompleteTutorial("open_restaurant");
-			GuiGlobals.Instance.ToggleTutorial(false);
-			PG.AddItemToStorage("seeds00", 2);
-			PG.AddItemToStorage("seeds03", 1);
-			PG.AddItemToStorage("sword00", 1);
-		});
+		ToShop(new[] { Constants.UnlockId.unlock_restaurant, Constants.UnlockId.open_restaurant }, "seeds00", 2, "seeds03", 1, "sword00", 1);
 		Transform farm = GameObject.Find("/World/farm00/Fixtures/Farm").transform;
 		Assert.False(farm.parent.parent.GetComponent<OtherShopObject>().IsClosed());
 		StartSellingDay();
@@ -384,7 +358,6 @@ public class BinClosetFarmCollectionsTests
 	public void FarmOpensWithTheFirstSeedAndADryPlotWilts()
 	{
 		ToShop(Constants.UnlockId.unlock_restaurant, Constants.UnlockId.open_restaurant);
-		PG.CompleteTutorial("open_restaurant");
 		Transform farm = GameObject.Find("/World/farm00/Fixtures/Farm").transform;
 		Harness.Click(farm.Find("Crop0"));
 		Assert.Equal("This seems to be unavailable at the moment...", Text(Harness.Active<ContainerSimpleMessage>().transform.Find("Label")));
@@ -415,6 +388,7 @@ public class BinClosetFarmCollectionsTests
 	}
 
 	#endregion
+
 	#region J45 collections
 
 	static Transform Pane { get { return Harness.Active<ContainerCollectionsPane>().transform; } }
@@ -470,7 +444,7 @@ public class BinClosetFarmCollectionsTests
 
 	/// <summary>
 	/// J45: on a dungeon's prepare pane, a pet slot opens the pets page; the pet picked fills that slot and goes with the
-	/// player.
+	/// player, and is greyed out for the next slot.
 	/// </summary>
 	[Fact]
 	public void APetPickedForADungeonFillsTheSlotClicked()
@@ -489,6 +463,9 @@ public class BinClosetFarmCollectionsTests
 		Assert.Null(Harness.Active<ContainerCollectionsPane>());
 		Assert.Equal("pet01", pets.Find("Companion1").GetComponent<ButtonPreparePet>().GetId());
 		Assert.True(PG.IsPetActive("pet01"));
+
+		Harness.Click(pets.Find("Companion2"));
+		Assert.Equal(new[] { true, false }, Entries.Cast<Transform>().Select(t => t.GetComponent<UIButton>().isEnabled).ToArray());
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -503,11 +480,7 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void InventoryListsTheStoredItems()
 	{
-		ToShop(Constants.UnlockId.Salvage_Equipment);
-		PG.AddItemToStorage("sword00", 2);
-		PG.AddItemToStorage("ring00", 1);
-		PG.AddItemToStorage("walnut00", 4);
-		PG.AddItemToStorage("affinity_crystal00", 1);
+		ToShop(new[] { Constants.UnlockId.Salvage_Equipment }, "sword00", 2, "ring00", 1, "walnut00", 4, "affinity_crystal00", 1);
 		Harness.Click(Bottom.Find("Buttons/MenuImageButton7"));
 		Transform inv = Harness.Active<ContainerSelectItemMenu>().transform;
 		Transform table = inv.Find("Panel_SelectItemScrollview/Table");
