@@ -508,13 +508,14 @@ public class BinClosetFarmCollectionsTests
 
 	#region J47 weekly affinity missions
 
-	/// <summary>The shop, a week on, left for the map on a Monday with affinity crystals known: the mission offer.</summary>
-	static ContainerMissionOptionMessage ToMondayOnTheMap()
+	/// <summary>A shop a week on, a Monday, with affinity crystals known: its selling day ends and the day's report offers the missions.</summary>
+	static ContainerMissionOptionMessage ToMondaysMissionOffer()
 	{
 		ToShop(Constants.UnlockId.affinity_crystal_info);
 		PG.PassDays(7);
-		Harness.Click(Bottom.Find("WorldMapButton"));
-		Answer();
+		StartSellingDay();
+		Harness.StepUntil(() => Harness.Active<ContainerDayEnd>() != null, "the day's end", 3900);
+		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
 		return Harness.Active<ContainerMissionOptionMessage>();
 	}
 
@@ -525,8 +526,7 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void AMondayMissionMetByFridayGivesAnAffinityCrystal()
 	{
-		ContainerMissionOptionMessage offer = ToMondayOnTheMap();
-		Assert.True(PG.IsItMonday());
+		ContainerMissionOptionMessage offer = ToMondaysMissionOffer();
 		Assert.Contains("Deadline: [B8FFC1]Jan 12", Text(offer.transform.Find("Label")));
 		string first = Text(offer.transform.Find("OkButton/Desc"));
 		Assert.NotEqual(first, Text(offer.transform.Find("BackButton/Desc")));
@@ -539,7 +539,7 @@ public class BinClosetFarmCollectionsTests
 
 		PG.AddItemSold("sword00", Constants.HeroClass.Warrior, 30, 30);
 		PG.AddItemSold("staff00", Constants.HeroClass.Mage, 30, 30);
-		PG.PassDays(3);
+		PG.PassDays(2);
 		Assert.Equal(0, PG.GetStoredItemQuantity("affinity_crystal00"));
 		PG.PassDays(1);
 		Assert.True(PG.IsItFriday());
@@ -553,12 +553,12 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void AMissionShortOfItsTargetFailsOnFriday()
 	{
-		ContainerMissionOptionMessage offer = ToMondayOnTheMap();
+		ContainerMissionOptionMessage offer = ToMondaysMissionOffer();
 		Harness.Click(offer.transform.Find("BackButton"));
 		string key = PG.GetAffinityEventKey();
 		Assert.NotNull(key);
 		PG.AddItemSold("sword00", Constants.HeroClass.Warrior, 2, 2);
-		PG.PassDays(4);
+		PG.PassDays(3);
 		Assert.Equal(0, PG.GetStoredItemQuantity("affinity_crystal00"));
 		Assert.Null(PG.GetAffinityEventKey());
 		Assert.DoesNotContain(DataGlobals.Instance.GetCalendarEvents(), e => e.GetId() == key);
