@@ -45,7 +45,11 @@ public class ContainerSelectWorld : ContainerSimpleMessage
 	{
 		yield return null;
 		
+		// As the ending's shop leaves the map (ButtonTownMap._OnLevelWasLoadedEnd): the choice and
+		// the map close.
+		Close();
 		GuiGlobals.Instance.StartDecorationContest();
+		GuiGlobals.Instance.HideWorldMap();
 	}
 	
 	public void SetTitle(string s)

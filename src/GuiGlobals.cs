@@ -417,6 +417,12 @@ public class GuiGlobals {
         } else if (PlayerGlobals.Instance.IsItFriday() && PlayerGlobals.Instance.GetAffinityEventKey() != null) {
             PlayerGlobals.Instance.EvaluateAffinityEvent();
         }
+        
+        // On a decoration contest's day the map offers the choice of the storefront that enters it.
+        EventStruct todaysEvent = GetTodaysEvent();
+        if (todaysEvent != null && todaysEvent.EventType == Constants.EventCategory.Decoration) {
+            ShowWorldSelectionMessage();
+        }
     }
     
     public void DarkestPlz() {
@@ -1171,7 +1177,9 @@ public class GuiGlobals {
                 _containerDayEnd.BypassDayPass();
             }
             _containerDayEnd.Open();
-        } else {
+        } else if (_containerDayEnd.gameObject.activeSelf) {
+            // Only an open report closes: its close ends the shop day (a day passes), and leaving
+            // the shop closes it again when it was already closed.
             _containerDayEnd.Close();
         }
     }

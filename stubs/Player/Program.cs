@@ -22,7 +22,8 @@ public static class Player
 		// Main: the game's start class with the UI camera ("Camera") and the other kept parts below it (placeholders), the
 		// 2D UI camera, the camera that shows the shop behind the start menu, and the network client. Set here are only the
 		// scene's values the code relies on and can't ask for by name: the start menu's sound and music toggles start on
-		// (as GuiGlobals' sound and music do), and the date label's grid holds a sprite for each weekday.
+		// (as GuiGlobals' sound and music do), the date label's grid holds a sprite for each weekday, and the contest's world
+		// choice holds a button for each storefront's world (named by the world's id).
 		EngineHost.RegisterScene("Main", () =>
 		{
 			GameObject persistent = new GameObject("PersistentController");
@@ -32,6 +33,8 @@ public static class Player
 			ui.Find("Container_Menu/Container_Start/Panel/Buttons/MusicToggle").GetComponent<UIToggle>().startsActive = true;
 			Transform days = ui.Find("Container_Top/PanelTopMenu/Info/Labels/Date/Grid");
 			foreach (string day in Enum.GetNames(typeof(Constants.Days))) days.Find(day);
+			Transform contestWorlds = ui.Find("Container_Front/Container_SelectWorld/WorldSelect_Scrollview/Grid");
+			foreach (string world in new[] { "world00", "desert00", "isle00" }) contestWorlds.Find(world);
 			GameObject gui2D = new GameObject("Gui2DCamera");
 			gui2D.AddComponent<Camera>();
 			gui2D.AddComponent<Gui2DCamera>();
