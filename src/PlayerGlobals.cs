@@ -98,7 +98,10 @@ public class PlayerGlobals
 	// Quests and unlocks
 	public List<Constants.UnlockId> _unlockedQuests;
 	public List<string> _unlockedClasses;
-	public int _chapter;
+	/// <summary>
+	/// From 1 even before Init: the stats page reads it as Main loads, for the chapter page it fills.
+	/// </summary>
+	public int _chapter = 1;
 
 	// Calendar
 	public GameTimeObject _gameTime;

@@ -1,0 +1,496 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue 18: the day's end, expansion, managers, the loan and the bank, the calendar, contests, endings and badges.</summary>
+public class DayEndLoanCalendarTests
+{
+	#region driving the shop day
+	private static void Ok() { Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton")); }
+
+	private static Transform Bottom() { return Harness.Active<PanelBottomMenu>().transform; }
+
+	/// <summary>The finish button's question answered (its handler, as J15 drives it): the selling day starts.</summary>
+	private static void StartSelling()
+	{
+		typeof(PanelBottomMenu).GetMethod("_FinishFurnishStage", BindingFlags.NonPublic | BindingFlags.Instance)
+			.Invoke(Bottom().GetComponent<PanelBottomMenu>(), null);
+		Harness.Frames(1);
+	}
+
+	/// <summary>A selling day ended early: the map button and its question.</summary>
+	private static void SellAndEndDay()
+	{
+		StartSelling();
+		Harness.Click(Bottom().Find("WorldMapButton"));
+		Ok();
+	}
+
+	/// <summary>A selling day ended early; its report.</summary>
+	private static Transform SellAndEndEarly()
+	{
+		SellAndEndDay();
+		return Harness.Active<ContainerDayEnd>().transform;
+	}
+
+	private static string ReportText(Transform report) { return report.Find("Panel_DayEndScrollview/Text").GetComponent<UILabel>().text; }
+
+	/// <summary>A day sold and its report's next-day button: the shop stands in setup on the next day.</summary>
+	private static void NextDay() { Harness.Click(SellAndEndEarly().Find("RestartButton")); }
+
+	/// <summary>GuiGlobals' simple message window while it is open, else null.</summary>
+	private static Transform Message()
+	{
+		Transform message = GuiGlobals.Instance.GetUICameraTransform().Find("Container_Front/Container_SimpleMessage");
+		return message.gameObject.activeSelf ? message : null;
+	}
+
+	private static string MessageText() { return Message().Find("Label").GetComponent<UILabel>().text; }
+
+	/// <summary>The map's own storefront reopened (its town panel's shop button), in setup.</summary>
+	private static void ReopenShop()
+	{
+		Transform map = Harness.Active<ContainerMapScroll>().transform;
+		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/world00"));
+		Harness.Click(map.Find("Panel_TownMap/YourShop"));
+		Harness.StepUntil(() => GuiGlobals.Instance.IsWorldStarted() && GuiGlobals.Instance.IsSetupMode(), "the shop open again");
+	}
+
+	private static void ToMap(string what, int frames = 600)
+	{
+		Harness.StepUntil(() => GuiGlobals.Instance.IsOnWorldMap() && !GuiGlobals.Instance.IsWorldStarted(), what, frames);
+	}
+
+	private static void Seconds(float s) { Harness.Frames(Mathf.CeilToInt(s * 60)); }
+
+	private static GameTimeObject Today() { return PlayerGlobals.Instance.GetGameTime(); }
+
+	private static WorldDataObject Storefront(string worldId, string name, string manager, params string[] items)
+	{
+		ShelfStruct shelf = new ShelfStruct { shelfId = "table00", shelfLevel = 1, isMovable = true, durability = 1f,
+			shelfItems = new List<ShelfItemStruct>(), shelfBoosts = new List<BoostStruct>() };
+		foreach (string item in items)
+			shelf.shelfItems.Add(new ShelfItemStruct { itemId = item, percentCost = 1f, shelfBoosts = new List<BoostStruct>() });
+		WorldDataObject world = new WorldDataObject { worldId = worldId, displayName = name, worldLevel = 1, manager = manager,
+			listShelves = new List<ShelfStruct> { shelf }, listCrops = new List<CropStruct>() };
+		PlayerGlobals.Instance.GetAllTheWorlds().Add(world);
+		return world;
+	}
+	#endregion
+
+	/// <summary>J33: the day's report lists the sales, the debt and the next payment; its next day is one day on, in setup, saved.</summary>
+	[Fact]
+	public void TheDaysReportShowsTheSalesAndItsCloseStartsTheNextDay()
+	{
+		string dir = Harness.ToFirstShop();
+		string autosave = Path.Combine(dir, "Data", "SaveData", "_SaveFile_0");
+		StartSelling();
+		PlayerGlobals.Instance.AddSessionItem("Bronze Sword", 120);
+		PlayerGlobals.Instance.AddSessionItem("Wooden Shield", 80);
+		Harness.Click(Bottom().Find("WorldMapButton"));
+		Ok();
+		Transform report = Harness.Active<ContainerDayEnd>().transform;
+
+		string text = ReportText(report);
+		Assert.Contains("[ffcc66]Bronze Sword[-] sold for [86ACBF]120[-]", text);
+		Assert.Contains("[ffcc66]Wooden Shield[-] sold for [86ACBF]80[-]", text);
+		Assert.Contains("Today's Earnings: [B7FFC1]200[-]", text);
+		Assert.Contains("Remaining Debt: [ffcc66]100,000[-]", text);
+		Assert.Contains("next payment of [ffcc33]100[-]G", text);
+		Assert.False(report.Find("ExpandButton").gameObject.activeSelf);
+		Assert.Equal(0, Today().Day);
+		Assert.False(File.Exists(autosave));
+
+		Harness.Click(report.Find("RestartButton"));
+		Assert.Equal(1, Today().Day);
+		Assert.True(GuiGlobals.Instance.IsWorldStarted() && GuiGlobals.Instance.IsSetupMode());
+		Assert.Empty(PlayerGlobals.Instance.GetSessionResults());
+		Assert.True(File.Exists(autosave));
+		Assert.Null(Harness.Active<ContainerDayEnd>());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>J33: the day clock runs while the shop sells and, at the day's length, opens the day's report once.</summary>
+	[Fact]
+	public void TheDayClockRunningOutOpensTheReport()
+	{
+		Harness.ToFirstShop();
+		GuiGlobals.Instance.ToggleTutorial(false);
+		StartSelling();
+		Assert.False(GuiGlobals.Instance.IsPaused());
+		Seconds(PlayerGlobals.Instance.GetDayLengthInSeconds() / 2);
+		Assert.Null(Harness.Active<ContainerDayEnd>());
+		Assert.InRange(GuiGlobals.Instance.GetDaytimePercent(), 0.45f, 0.55f);
+
+		Harness.StepUntil(() => Harness.Active<ContainerDayEnd>() != null, "the day's report", 1900);
+		Assert.Equal(1f, GuiGlobals.Instance.GetDaytimePercent());
+		Assert.True(GuiGlobals.Instance.IsSetupMode());
+		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
+		Seconds(2);
+		Assert.Equal(1, Today().Day);
+		Assert.Equal(0f, GuiGlobals.Instance.GetDaytimePercent());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// A day passes once a shop day: the report's back button leaves for the map one day on (leaving closes the report
+	/// again), and leaving a shop still in setup, before any selling, passes none.
+	/// </summary>
+	[Fact]
+	public void LeavingTheShopPassesOneDayAfterSellingAndNoneBefore()
+	{
+		Harness.ToFirstShop();
+		Harness.Click(SellAndEndEarly().Find("BackButton"));
+		ToMap("the map");
+		Assert.Equal(1, Today().Day);
+
+		ReopenShop();
+		Harness.Click(Bottom().Find("WorldMapButton"));
+		Ok();
+		ToMap("the map");
+		Assert.Equal(1, Today().Day);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// J33: managed storefronts sell from their shelves into the day's gold, their managers' skills add, and characters who
+	/// like the player are offered as managers before the next day (the report's back button plays their visit).
+	/// </summary>
+	[Fact]
+	public void ManagedShopsAddTheirProfitAndNewManagersAreOffered()
+	{
+		Harness.ToFirstShop();
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Manage_Shops);
+		WorldDataObject desert = Storefront("desert00", "Dune Goods", "warrior00", "sword00", "sword00", "sword00", "sword00", "sword00", "sword00");
+		WorldDataObject isle = Storefront("isle00", "Isle Wares", "warrior01", "shield00", "shield00", "shield00", "shield00", "shield00");
+		List<string> liked = new List<string> { "mage00", "archer01" };
+		PlayerGlobals.Instance.AddUnlockedClasses(liked);
+		foreach (string id in liked) PlayerGlobals.Instance.AddAffinityPoints(id, 3);
+		long gold = PlayerGlobals.Instance.GetGold();
+
+		Transform report = SellAndEndEarly();
+		int sold = 11 - desert.listShelves[0].shelfItems.Count - isle.listShelves[0].shelfItems.Count;
+		string profit = report.Find("Profit/Amount").GetComponent<UILabel>().text;
+		Assert.True(sold > 0);
+		Assert.StartsWith(string.Format("[B8FFC1]{0:n0} G[-]", PlayerGlobals.Instance.GetGold() - gold), profit);
+		Assert.True(PlayerGlobals.Instance.GetGold() > gold);
+		Harness.Click(report.Find("Profit/ButtonOther"));
+		Assert.Contains("Dune Goods", ReportText(report));
+		Assert.Contains("Managed by", ReportText(report));
+		Assert.False(report.Find("RestartButton").gameObject.activeSelf);
+
+		Harness.Click(report.Find("BackButton"));
+		Assert.Equal(Constants.MenuButton.Contest, GuiGlobals.Instance.GetMode());
+		Assert.All(liked, id => Assert.True(PlayerGlobals.Instance.IsManagerUnlocked(id)));
+		Harness.StepUntil(() => Message() != null, "the new managers' message", 900);
+		Assert.Contains("New managers now available", MessageText());
+		Harness.Click(Message().Find("BackButton"));
+		ToMap("the map");
+		Assert.Equal(1, Today().Day);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>J33: a shop past level 2 before the restaurant: the report keeps the player from the next day, and its back button brings the blacksmith who sets up the restaurant.</summary>
+	[Fact]
+	public void AShopPastLevelTwoBringsTheBlacksmithsRestaurant()
+	{
+		Harness.ToFirstShop();
+		GuiGlobals.Instance.SetWorldLevel(3);
+		Transform report = SellAndEndEarly();
+		Assert.False(report.Find("RestartButton").gameObject.activeSelf);
+		Assert.False(report.Find("ExpandButton").gameObject.activeSelf);
+
+		Harness.Click(report.Find("BackButton"));
+		Assert.True(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.unlock_restaurant));
+		ToMap("the map after the blacksmith's visit", 900);
+		Assert.Equal(1, Today().Day);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>J34: the expansion is refused while short of gold, then taken: the price paid, the shop a level larger, two more days on, the map.</summary>
+	[Fact]
+	public void ExpandingTheShopTakesItsPriceRaisesItsLevelAndPassesDays()
+	{
+		Harness.ToFirstShop();
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Sell_10_Items);
+		Transform report = SellAndEndEarly();
+		Transform expand = report.Find("ExpandButton");
+		Assert.True(expand.gameObject.activeSelf);
+		Assert.Equal("Cost: 1,000", expand.Find("Cost/Label").GetComponent<UILabel>().text);
+
+		Harness.Click(expand);
+		Assert.Equal("You don't have enough money :(", MessageText());
+		Assert.Equal(500, PlayerGlobals.Instance.GetGold());
+		Harness.Click(Message().Find("BackButton"));
+
+		PlayerGlobals.Instance.AddGold(1500);
+		Harness.Click(expand);
+		Ok();
+		Assert.Equal(1000, PlayerGlobals.Instance.GetGold());
+		ToMap("the map after the works");
+		Assert.Equal(2, PlayerGlobals.Instance.GetAllTheWorlds()[0].worldLevel);
+		Assert.Equal(3, Today().Day);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>J34: no expansion whose days would run into a payment: the button reads Payment Due and is off.</summary>
+	[Fact]
+	public void NoExpansionRunsIntoAPayment()
+	{
+		Harness.ToFirstShop();
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Sell_10_Items);
+		Today().Day = 4;
+		Transform expand = SellAndEndEarly().Find("ExpandButton");
+		Assert.Equal("Payment Due", expand.Find("Cost/Label").GetComponent<UILabel>().text);
+		Assert.False(expand.GetComponent<UIButton>().isEnabled);
+	}
+
+	/// <summary>J35: the Manage window sets a manager per other storefront from those free, says when none is free, and clears one.</summary>
+	[Fact]
+	public void TheManageWindowSetsAndClearsAManagerPerShop()
+	{
+		Harness.ToFirstShop();
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Manage_Shops);
+		WorldDataObject desert = Storefront("desert00", "Dune Goods", null);
+		WorldDataObject isle = Storefront("isle00", "Isle Wares", null);
+		PlayerGlobals.Instance.AddManager("warrior00");
+		GuiGlobals.Instance.RefreshBottomPanel();
+		Harness.Click(Bottom().Find("Buttons/MenuImageButton" + (int)Constants.MenuButton.Manage));
+		Transform window = Harness.Active<ContainerSelectManager>().transform;
+		Transform stores = window.Find("Panel/Grid"), faces = window.Find("PanelMen/Grid");
+		Assert.Equal(2, stores.childCount);
+
+		Harness.Click(stores.Find("desert00"));
+		Harness.Click(faces.GetChild(0));
+		Harness.Click(window.Find("Info/SelectButton"));
+		Assert.Equal("warrior00", desert.manager);
+		Assert.Equal("Unselect Manager", window.Find("Info/SelectButton/Label").GetComponent<UILabel>().text);
+
+		Harness.Click(stores.Find("isle00"));
+		Assert.Equal(0, faces.childCount);
+		Assert.True(window.Find("Note").gameObject.activeSelf);
+
+		PlayerGlobals.Instance.AddManager("mage01");
+		Harness.Click(stores.Find("isle00"));
+		Assert.Equal(1, faces.childCount);
+		Harness.Click(faces.GetChild(0));
+		Harness.Click(window.Find("Info/SelectButton"));
+		Assert.Equal("mage01", isle.manager);
+
+		Harness.Click(stores.Find("desert00"));
+		Harness.Click(window.Find("Info/SelectButton"));
+		Assert.Null(desert.manager);
+		Assert.Equal("mage01", isle.manager);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>J36: the week's end takes the payment and shows it; the last payment announces the loan paid off.</summary>
+	[Fact]
+	public void TheWeeksPaymentIsTakenAndTheLastOneIsAnnounced()
+	{
+		Harness.ToFirstShop();
+		for (int i = 0; i < 6; i++) NextDay();
+		Assert.Equal(6, Today().Day);
+		Assert.Equal(400, PlayerGlobals.Instance.GetGold());
+		Assert.Equal(99900, PlayerGlobals.Instance.GetOwedAmount());
+		Assert.Contains("This week's payment is DONE!", ReportText(SellAndEndEarly()));
+		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
+
+		PlayerGlobals.Instance.AddGold(99650);
+		PlayerGlobals.Instance.PayLoan(99650);
+		Today().Day = 12;
+		NextDay();
+		Assert.Equal(0, PlayerGlobals.Instance.GetOwedAmount());
+		Assert.True(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Pay_Off_Student_Loan));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>J36/J40: a payment day without the gold for it ends the game: its message, then the GameOver scene.</summary>
+	[Fact]
+	public void APaymentThatCantBeMadeEndsTheGame()
+	{
+		Harness.ToFirstShop();
+		Today().Day = 5;
+		PlayerGlobals.Instance.SubtractGold(450);
+		NextDay();
+		Assert.Equal(50, PlayerGlobals.Instance.GetGold());
+		Assert.Contains("You don't have enough money to make the payment", MessageText());
+
+		Harness.Click(Message().Find("BackButton"));
+		Harness.StepUntil(() => Harness.Active<PersistentController>() == null, "the game's kept objects gone", 600);
+		Harness.StepUntil(() => EngineHost.LoadedScenes.Contains("GameOver") || EngineHost.Errors.Exists(e => e.Contains("'GameOver'")), "the GameOver scene asked for");
+	}
+
+	/// <summary>J36: Easy mode halves the payments the calendar and the report show.</summary>
+	[Fact]
+	public void EasyModeHalvesThePayments()
+	{
+		Harness.ToFirstShop();
+		PlayerGlobals.Instance.SetGameMode(Constants.GameMode.Easy);
+		Assert.Contains("next payment of [ffcc33]50[-]G", ReportText(SellAndEndEarly()));
+		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
+		GuiGlobals.Instance.GetOverlayScript().OpenStats();
+		Assert.Contains("next payment of [ffcc33]50[-]G", GuiGlobals.Instance.GetOverlayScript().transform.Find("Container_Status/Stats/Reminder").GetComponent<UILabel>().text);
+	}
+
+	/// <summary>J36: the bank window (nothing in the game opens it): its arrows move its two counters and their labels, Done closes it.</summary>
+	[Fact]
+	public void TheBankWindowsArrowsMoveItsCountersAndDoneClosesIt()
+	{
+		Harness.ToWorldMap();
+		GuiGlobals.Instance.ShowBankMenu();
+		Transform bank = Harness.Active<ContainerBankMenu>().transform;
+		Harness.Click(bank.Find("Info/MoreArrow"));
+		Harness.Click(bank.Find("Info/MoreArrow"));
+		Harness.Click(bank.Find("Info/LessArrow"));
+		Harness.Click(bank.Find("InfoTime/MoreArrow"));
+		Assert.Equal("1", bank.Find("Info/Count/Label").GetComponent<UILabel>().text);
+		Assert.Equal("1", bank.Find("InfoTime/Count/Label").GetComponent<UILabel>().text);
+		Harness.Click(bank.Find("InfoTime/LessArrow"));
+		Harness.Click(bank.Find("InfoTime/LessArrow"));
+		Assert.Equal("-1", bank.Find("InfoTime/Count/Label").GetComponent<UILabel>().text);
+
+		Harness.Click(bank.Find("DoneButton"));
+		Assert.Null(Harness.Active<ContainerBankMenu>());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// J37: the calendar (after its tip) shows the month's days with the payments' icons and notes, the next month and
+	/// back, and pauses the game while open; the stats page shows the player and the loan.
+	/// </summary>
+	[Fact]
+	public void TheCalendarAndStatsShowTheMonthAndThePlayerWhilePaused()
+	{
+		Harness.ToWorldMap();
+		Harness.Click(Harness.Active<ContainerLessSimpleMessage>().transform.Find("BackButton"));
+		Seconds(0.1f);
+		OverlayController overlay = GuiGlobals.Instance.GetOverlayScript();
+		overlay.OpenStatus();
+		Transform status = overlay.transform.Find("Container_Status"), calendar = status.Find("Calendar");
+		Transform table = calendar.Find("Table");
+		FieldInfo note = typeof(ButtonCalendarDate).GetField("_note", BindingFlags.NonPublic | BindingFlags.Instance);
+
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(GuiGlobals.Instance.IsPaused());
+		Assert.Equal("[ffba00]Jan[-] - Year [ffba00]1[-]", calendar.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal(28, table.childCount);
+		Assert.False(table.GetChild(0).Find("Sprite").gameObject.activeSelf);
+		Assert.Equal("cash_00", table.GetChild(6).Find("Sprite").GetComponent<UISprite>().spriteName);
+		Assert.Equal("Payment of 100 due today", note.GetValue(table.GetChild(6).GetComponent<ButtonCalendarDate>()));
+		Assert.Equal("Payment of 250 due today", note.GetValue(table.GetChild(13).GetComponent<ButtonCalendarDate>()));
+		Assert.Equal(Color.yellow, table.GetChild(0).Find("Label").GetComponent<UILabel>().color);
+		Assert.False(calendar.Find("PrevArrow").GetComponent<UIButton>().isEnabled);
+
+		Harness.Click(calendar.Find("NextArrow"));
+		Assert.Equal("[ffba00]Feb[-] - Year [ffba00]1[-]", calendar.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("Payment of " + DataGlobals.Instance.GetLoanCurve()[4] + " due today", note.GetValue(table.GetChild(6).GetComponent<ButtonCalendarDate>()));
+		Assert.False(calendar.Find("NextArrow").GetComponent<UIButton>().isEnabled);
+		Harness.Click(calendar.Find("PrevArrow"));
+		Assert.Equal("[ffba00]Jan[-] - Year [ffba00]1[-]", calendar.Find("Label").GetComponent<UILabel>().text);
+
+		Harness.Click(status.Find("BackButton"));
+		Assert.Equal(1f, Time.timeScale);
+		overlay.OpenStats();
+		Transform stats = status.Find("Stats");
+		Assert.True(stats.gameObject.activeSelf && !calendar.gameObject.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal("Tester", stats.Find("Name").GetComponent<UILabel>().text);
+		Assert.Equal("[ffcc33]1,000[-]G", stats.Find("Money").GetComponent<UILabel>().text);
+		Assert.Equal("100,000", stats.Find("Chapter1/Debt").GetComponent<UILabel>().text);
+		Assert.Equal("0", stats.Find("Chapter1/Paid").GetComponent<UILabel>().text);
+		Assert.Contains("next payment of [ffcc33]100[-]G", stats.Find("Reminder").GetComponent<UILabel>().text);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>Runs a contest day from the day before it: the report's back button, the map's choice of storefront, the judging.</summary>
+	private static string Contest(int year, int month, int day, string world)
+	{
+		Today().Year = year; Today().Month = month; Today().Day = day;
+		Harness.Click(SellAndEndEarly().Find("BackButton"));
+		Harness.StepUntil(() => Harness.Active<ContainerSelectWorld>() != null, "the contest's choice of storefront");
+		Harness.Click(Harness.Active<ContainerSelectWorld>().transform.Find("WorldSelect_Scrollview/Grid/" + world));
+		Harness.StepUntil(() => Message() != null, "the judges' message", 1500);
+		string text = MessageText();
+		Harness.Click(Message().Find("BackButton"));
+		ToMap("the map after the contest");
+		ReopenShop();
+		return text;
+	}
+
+	/// <summary>J38: on a contest day the map offers the named storefronts; a shop that makes the score wins the prize fixture the first time and 2,000 gold after; a low score wins nothing.</summary>
+	[Fact]
+	public void DecorationContestsJudgeTheChosenShop()
+	{
+		Harness.ToFirstShop();
+		Storefront("desert00", "Dune Goods", null);
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Decoration_Event);
+
+		Today().Month = 4; Today().Day = 12;
+		Harness.Click(SellAndEndEarly().Find("BackButton"));
+		Harness.StepUntil(() => Harness.Active<ContainerSelectWorld>() != null, "the contest's choice of storefront");
+		Transform grid = Harness.Active<ContainerSelectWorld>().transform.Find("WorldSelect_Scrollview/Grid");
+		Assert.Equal("Tester's Tools - Starter Town", grid.Find("world00/Label").GetComponent<UILabel>().text);
+		Assert.True(grid.Find("desert00").gameObject.activeSelf);
+		Assert.False(grid.Find("isle00").gameObject.activeSelf);
+		Harness.Click(Harness.Active<ContainerSelectWorld>().transform.Find("BackButton"));
+		Assert.Null(Harness.Active<ContainerSelectWorld>());
+		ReopenShop();
+
+		Assert.Contains("a Medal Painting!", Contest(0, 4, 12, "world00"));
+		Assert.Equal(14, Today().Day);
+		Assert.Contains(PlayerGlobals.Instance.GetShelvesInStorage(), s => s.shelfId == "medalpainting00");
+		long gold = PlayerGlobals.Instance.GetGold();
+
+		Assert.Contains("You received 2,000 Gold!", Contest(1, 4, 12, "world00"));
+		Assert.Equal(gold + 2000, PlayerGlobals.Instance.GetGold());
+		Assert.Single(PlayerGlobals.Instance.GetShelvesInStorage(), s => s.shelfId == "medalpainting00");
+
+		Assert.Contains("Sorry, you didn't make the score", Contest(1, 2, 27, "world00"));
+		Assert.Equal(gold + 2000, PlayerGlobals.Instance.GetGold());
+		Assert.Equal(new[] { 3, 1 }, new[] { Today().Month, Today().Day });
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// J39: a review day's end plays the review, scores a badge and keeps it; keep playing returns to the map; a later
+	/// review's main-menu choice restarts, and the start menu's badges panel shows the badges won.
+	/// </summary>
+	[Fact]
+	public void ShopReviewsAwardBadgesShownOnTheStartMenu()
+	{
+		Harness.ToFirstShop();
+		Today().Month = 5; Today().Day = 27;
+		SellAndEndDay();
+		Assert.Null(Harness.Active<ContainerDayEnd>());
+		Harness.StepUntil(() => Harness.Active<ContainerEndingOptionMessage>() != null, "the review's badge", 1200);
+		Assert.True(PlayerPrefs.HasKey("Badge_Tycoon") && PlayerPrefs.HasKey("First_Badge_Obtained"));
+		Assert.Equal(new[] { 6, 0 }, new[] { Today().Month, Today().Day });
+		Transform ending = Harness.Active<ContainerEndingOptionMessage>().transform;
+		Seconds(5);
+		Harness.Click(ending.Find("OkButton"));
+		ToMap("the map after keep playing");
+		ReopenShop();
+		PlayerGlobals.Instance.AddExplorationPoints(10);
+		Today().Month = 8; Today().Day = 27;
+		SellAndEndDay();
+		Harness.StepUntil(() => Harness.Active<ContainerEndingOptionMessage>() != null, "the second review's badge", 1200);
+		Assert.True(PlayerPrefs.HasKey("Badge_Adventurer"));
+		Seconds(5);
+		Harness.Click(Harness.Active<ContainerEndingOptionMessage>().transform.Find("BackButton"));
+		Harness.StepUntil(() => Harness.Active<ContainerStartMenu>() != null, "the start menu", 900);
+
+		Transform start = Harness.Active<ContainerStartMenu>().transform;
+		Assert.True(start.Find("Panel/Buttons/BadgeButton").gameObject.activeSelf);
+		Harness.Active<ContainerStartMenu>().OnOpenBadges();
+		Transform badges = Harness.Active<PanelCollections>().transform.Find("Panel_Badges/Grid");
+		Harness.Frames(1);
+		List<string> won = new List<string>();
+		for (int i = 0; i < badges.childCount; i++)
+			if (badges.GetChild(i).GetComponent<UIButton>().isEnabled) won.Add(badges.GetChild(i).Find("Sprite").GetComponent<UISprite>().spriteName);
+		Assert.Equal(new[] { "Adventurer", "Tycoon" }, won);
+		Assert.Empty(EngineHost.Errors);
+	}
+}
