@@ -214,6 +214,7 @@ public class DayEndLoanCalendarTests
 	public void ExpandingTheShopTakesItsPriceRaisesItsLevelAndPassesDays()
 	{
 		Harness.ToFirstShop();
+		int width = GuiGlobals.Instance.ReturnShopWidthGridSize();
 		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Sell_10_Items);
 		Transform report = SellAndEndEarly();
 		Transform expand = report.Find("ExpandButton");
@@ -232,6 +233,9 @@ public class DayEndLoanCalendarTests
 		ToMap("the map after the works");
 		Assert.Equal(2, PlayerGlobals.Instance.GetAllTheWorlds()[0].worldLevel);
 		Assert.Equal(3, Today().Day);
+		ReopenShop();
+		Assert.Equal(2, GuiGlobals.Instance.GetCurrentWorldLevel());
+		Assert.True(GuiGlobals.Instance.ReturnShopWidthGridSize() > width);
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -402,6 +406,15 @@ public class DayEndLoanCalendarTests
 		Assert.Equal("100,000", stats.Find("Chapter1/Debt").GetComponent<UILabel>().text);
 		Assert.Equal("0", stats.Find("Chapter1/Paid").GetComponent<UILabel>().text);
 		Assert.Contains("next payment of [ffcc33]100[-]G", stats.Find("Reminder").GetComponent<UILabel>().text);
+
+		overlay.OpenSettings();
+		Assert.False(status.gameObject.activeSelf);
+		Assert.True(overlay.transform.Find("Container_Settings").gameObject.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		overlay.OpenBackpack();
+		Assert.False(overlay.transform.Find("Container_Settings").gameObject.activeSelf);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.NotNull(Harness.Active<ContainerSelectItemMenu>());
 		Assert.Empty(EngineHost.Errors);
 	}
 

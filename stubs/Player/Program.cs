@@ -22,8 +22,11 @@ public static class Player
 		// Main: the game's start class with the UI camera ("Camera") and the other kept parts below it (placeholders), the
 		// 2D UI camera, the camera that shows the shop behind the start menu, and the network client. Set here are only the
 		// scene's values the code relies on and can't ask for by name: the start menu's sound and music toggles start on
-		// (as GuiGlobals' sound and music do), the date label's grid holds a sprite for each weekday, and the contest's world
-		// choice holds a button for each storefront's world (named by the world's id).
+		// (as GuiGlobals' sound and music do), the date label's grid holds a sprite for each weekday, the decorate menu's
+		// table a button for each category of shop decoration (the ones WorldController.UpdateDecoration shows), the crafting
+		// window's recipe pane its base item and four ingredient slots and its sort row its four buttons (All, Weapon, Armor,
+		// Other), the training window's stat toggles are a radio group with strength chosen, and the contest's world choice
+		// holds a button for each storefront's world (named by the world's id).
 		EngineHost.RegisterScene("Main", () =>
 		{
 			GameObject persistent = new GameObject("PersistentController");
@@ -33,6 +36,17 @@ public static class Player
 			ui.Find("Container_Menu/Container_Start/Panel/Buttons/MusicToggle").GetComponent<UIToggle>().startsActive = true;
 			Transform days = ui.Find("Container_Top/PanelTopMenu/Info/Labels/Date/Grid");
 			foreach (string day in Enum.GetNames(typeof(Constants.Days))) days.Find(day);
+			Transform decorCategories = ui.Find("Container_Center/Container_DecorateMenu/Table");
+			for (Constants.DecorationCategory c = Constants.DecorationCategory.Roof; c <= Constants.DecorationCategory.Right_Decor; c++) decorCategories.Find(c.ToString());
+			Transform crafting = ui.Find("Container_Center/Container_CraftingMenu");
+			foreach (string slot in new[] { "BaseItem", "Ingredient0", "Ingredient1", "Ingredient2", "Ingredient3" }) crafting.Find("RecipePane/" + slot);
+			foreach (string sort in new[] { "All", "Weapon", "Armor", "Other" }) crafting.Find("SortButtons/" + sort);
+			foreach (string stat in new[] { "Strength", "Cardio", "Random" })
+			{
+				UIToggle toggle = ui.Find("Container_Center/Container_TrainingMenu/TrainButtons/" + stat).GetComponent<UIToggle>();
+				toggle.group = 1;
+				toggle.startsActive = stat == "Strength";
+			}
 			Transform contestWorlds = ui.Find("Container_Front/Container_SelectWorld/WorldSelect_Scrollview/Grid");
 			foreach (string world in new[] { "world00", "desert00", "isle00" }) contestWorlds.Find(world);
 			GameObject gui2D = new GameObject("Gui2DCamera");
@@ -44,16 +58,29 @@ public static class Player
 			new GameObject("ShopFrontController").AddComponent<ShopFrontController>();
 			new GameObject("NetworkController").AddComponent<NetworkController>();
 		});
-		// Shop: the world (its parts and prefabs are placeholders found by name), tk2d's camera, and the main camera whose
-		// children (Collider, Darkness, Darkest, Darkish) the world finds by name.
+		// Shop: the world (its parts and prefabs are placeholders found by name; its fixture prefab is tagged Fixture, which the
+		// grid's drag-over asks for), tk2d's camera, and the main camera whose children (Collider, Darkness, Darkest, Darkish)
+		// the world finds by name.
 		EngineHost.RegisterScene("Shop", () =>
 		{
-			new GameObject("World").AddComponent<WorldController>();
+			new GameObject("World").AddComponent<WorldController>().FixtureSprite.tag = "Fixture";
 			new GameObject("2D Camera").AddComponent<tk2dCamera>();
 			GameObject mainCamera = new GameObject("Main Camera");
 			mainCamera.tag = "MainCamera";
 			mainCamera.AddComponent<Camera>();
 		});
+		// Cutscene: a park visit (its two characters, SelfGraphic and GenericCustomer, are found by name) and the main camera
+		// that the characters' speech is placed with. Credits: the same, for the queen's ending (the park sets her as the
+		// companion before loading it, and only the cutscene reads and clears that).
+		Action cutscene = () =>
+		{
+			new GameObject("Cutscene").AddComponent<CutsceneController>();
+			GameObject mainCamera = new GameObject("Main Camera");
+			mainCamera.tag = "MainCamera";
+			mainCamera.AddComponent<Camera>();
+		};
+		EngineHost.RegisterScene("Cutscene", cutscene);
+		EngineHost.RegisterScene("Credits", cutscene);
 	}
 
 	/// <summary>A fresh start: the data folders, the scene table, and the first scene, `Loading`.</summary>
