@@ -302,10 +302,13 @@ public static class Constants
 		Affinity
 	}
 
+	/// <summary>
+	/// Right is the default: walkers set only Left, and a field left unset walks right.
+	/// </summary>
 	public enum FacingDirection
 	{
-		Left,
-		Right
+		Right,
+		Left
 	}
 
 	public enum FixtureType

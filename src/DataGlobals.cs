@@ -2318,8 +2318,17 @@ public class DataGlobals
 		return _dictPolls.Count - seenCount;
 	}
 
+	/// <summary>
+	/// The id of the poll to ask: the first unseen one, as GetPollQuestion gives; null when none is left.
+	/// </summary>
 	public string GetPollQuestionId()
 	{
+		foreach (KeyValuePair<string, PollData> pair in _dictPolls) {
+			if(PlayerGlobals.Instance.HasSeenTutorial(pair.Key) == false)
+			{
+				return pair.Key;
+			}
+		}
 		return null;
 	}
 
@@ -2713,7 +2722,7 @@ public class DataGlobals
 						continue;
 					}
 				}
-				else if(retVal == "king00" || retVal == "queen01")
+				else if(retVal == "king00" || retVal == "queen00")
 				{
 					if(PlayerGlobals.Instance.GetGameMode() == Constants.GameMode.Advanced && retVal == "queen00"
 					   || UnityEngine.Random.Range(0, 100) < 40)

@@ -934,14 +934,14 @@ public class GuiGlobals {
     }
     
     /// <summary>
-    /// Refuses while in setup, and while the mode is None or Edit. Callers must clear _isSetup and
-    /// set a mode other than None or Edit first. On success it also closes the message overlay.
+    /// Refuses while in setup, and while the mode is Edit. Callers must clear _isSetup first. On
+    /// success it also closes the message overlay.
     /// </summary>
     public void UnpauseShop() {
         if (_isSetup) {
             return;
         }
-        if (GetMode() == Constants.MenuButton.None || GetMode() == Constants.MenuButton.Edit) {
+        if (GetMode() == Constants.MenuButton.Edit) {
             return;
         }
         _isPaused = false;

@@ -2110,6 +2110,8 @@ public class WorldController : MonoBehaviour
 			PlayerGlobals.Instance.AddSessionItem(data.name, gold);
 			PlayerGlobals.Instance.AddGold(gold);
 			PlayerGlobals.Instance.AddItemSold(id, character, 1, 1);
+			// Read before the item leaves the display, which resets its percent.
+			bool isBargain = item.GetPercent() < 1f;
 			PlayerGlobals.Instance.SubtractItemFromDisplay(item, 1);
 
 			GuiGlobals.Instance.PlaySoundEffect(Constants.SoundEffect.KACHING);
@@ -2117,7 +2119,7 @@ public class WorldController : MonoBehaviour
 			
 			// A percent below 1 means the item sold under its base price, which the customer
 			// reacts to as a bargain.
-			if(item.GetPercent() < 1f)
+			if(isBargain)
 			{
 				script.ContinueMoving(Constants.Emotions.Bargain);
 			}
