@@ -23,9 +23,10 @@ public class HeroCharacterObject : CharacterObject
 
 	public void OnPress(bool isPressed)
 	{
+		// Thoughts come while the shop sells (setup keeps the shop paused).
 		if (!GuiGlobals.Instance.IsWorldStarted() ||
 			GuiGlobals.Instance.IsPaused() ||
-			!GuiGlobals.Instance.IsSetupMode())
+			GuiGlobals.Instance.IsSetupMode())
 		{
 			return;
 		}

@@ -21,6 +21,7 @@ namespace UnityEngine
 	/// - Frame, QuitRequested, LoadedScenes; Errors: the errors and exceptions logged since Reset.
 	/// - ResourcesFolder: where Resources.Load reads the game's files (Resources/ beside the build; Reset sets it back), so a
 	///   test can point it at a copy of its own.
+	/// - MousePosition: where the pointer is, in screen pixels (Input.mousePosition); Reset puts it back in the corner.
 	/// - AsyncLoadFrames: the frames a LoadSceneAsync takes (Unity's take as long as the scene loads; a fixed count keeps
 	///   runs repeatable and lets the loading screen show).
 	/// How other stand-ins plug in:
@@ -42,6 +43,7 @@ namespace UnityEngine
 		public static IList<string> LoadedScenes { get { return _loadedScenes.AsReadOnly(); } }
 		public static readonly List<string> Errors = new List<string>();
 		public static string ResourcesFolder;
+		public static Vector3 MousePosition;
 
 		internal const string DontDestroyScene = "DontDestroyOnLoad";
 		internal static string _building, _activeScene;
@@ -65,7 +67,7 @@ namespace UnityEngine
 			foreach (GameObject root in _roots.ToArray()) DestroyNow(root);
 			_sceneTable.Clear(); _loadedScenes.Clear(); _roots.Clear(); _behaviours.Clear(); _cameras.Clear();
 			_coroutines.Clear(); _destroys.Clear(); _requests.Clear(); _deferred.Clear(); Errors.Clear();
-			_building = null; _activeScene = null; _quit = false; _time = 0; Frame = 0;
+			_building = null; _activeScene = null; _quit = false; _time = 0; Frame = 0; MousePosition = Vector3.zero;
 			Time.Reset();
 			Screen.SetResolution(1280, 720, false, 0);
 			Random._rng = new System.Random(0);

@@ -66,11 +66,11 @@ namespace UnityEngine
 
 	public enum KeyCode { Space = 32, Escape = 27 }
 
-	/// <summary>No device: a mouse that stays at the corner, and nothing pressed.</summary>
+	/// <summary>No device: a mouse where the host points it (EngineHost.MousePosition, the corner at first), and nothing pressed.</summary>
 	public sealed class Input
 	{
 		public static bool mousePresent { get { return true; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector3 mousePosition { get { return EngineHost.MousePosition; } }
 		public static float GetAxis(string axisName) { return 0f; }
 		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
