@@ -78,6 +78,21 @@ public class SellingDayTests
 			return done();
 		}, what, maxFrames);
 	}
+	static Transform ActionMenu()
+	{
+		Harness.Click(BottomMenu.Find("Buttons/MenuImageButton1"));
+		return Harness.Active<ContainerActionMenu>().transform;
+	}
+
+	static string Message { get { return Reveals.parent.Find("Container_SimpleMessage/Label").GetComponent<UILabel>().text; } }
+
+	/// <summary>A click on a shelf's slot: the pointer over the slot (a shelf's slots are 20 pixels square), then the click.</summary>
+	static void ClickSlot(ShelfObject shelf, PointInt slot)
+	{
+		EngineHost.MousePosition = Camera.main.WorldToScreenPoint(shelf.transform.TransformPoint(new Vector3(slot.x * 20 + 10, slot.y * 20 + 10, 0)));
+		Harness.Frames(1);
+		Harness.Click(shelf.transform);
+	}
 	#endregion
 
 	/// <summary>
@@ -158,5 +173,190 @@ public class SellingDayTests
 	static int PokeBonus(CustomerCharacterObject c)
 	{
 		return (int)typeof(CustomerCharacterObject).GetField("_tempPokeBonus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(c);
+	}
+
+	/// <summary>
+	/// J18: the action menu's advertise (the roulette's face, then a wave of that customer), call (a customer falls in)
+	/// and polish (a clicked item shines) each take their price; polish is refused while the gold is short.
+	/// </summary>
+	[Fact]
+	public void ShopActionsArePaidForAndRefusedWhenGoldIsShort()
+	{
+		ShelfObject shelf = StockedShop("sword00", "dagger00", "shield00", "boots00");
+		OpenForTheDay();
+		CloseReveals();
+		PlayUntil(() => PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Unlock_Polish_Rag), "the polish rag", shelf);
+		Harness.Click(shelf.transform);
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Customer_Wave);
+		CloseReveals();
+		long gold = PlayerGlobals.Instance.GetGold();
+
+		Harness.Click(ActionMenu().Find("WaveButton"));
+		Assert.Equal(gold - 500, PlayerGlobals.Instance.GetGold());
+		Transform roulette = Harness.Active<PopupWave>().transform;
+		Harness.Frames(30);
+		string face = roulette.Find("Face/Sprite").GetComponent<UISprite>().spriteName;
+		Harness.Click(roulette.Find("BackButton"));
+		string advertised = PlayerGlobals.Instance.GetUnlockedClasses().First(id => DataGlobals.Instance.GetCharacterDataById(id).face_sprite == face);
+		PlayUntil(() => Customers.Count(c => c.name == advertised) >= 5, "a wave of " + advertised, shelf);
+		Assert.Equal(1f, Time.timeScale);
+
+		int before = Customers.Count;
+		Harness.Click(ActionMenu().Find("CallButton"));
+		Assert.Equal(gold - 600, PlayerGlobals.Instance.GetGold());
+		Assert.Equal(before + 1, Customers.Count);
+		Assert.InRange(PokeBonus(Customers.Last()), 50, 74);
+
+		Harness.Click(ActionMenu().Find("PolishButton"));
+		Assert.True(GuiGlobals.Instance.IsPolishMode());
+		PointInt swordSlot = shelf.GetSellables().First(kv => kv.Value.GetItemId() == "sword00").Key;
+		ClickSlot(shelf, swordSlot);
+		Assert.Equal("You don't have enough money :(", Message);
+		Assert.Equal(0f, shelf.GetShelfItemObject(swordSlot).GetShine());
+
+		Harness.Click(Reveals.parent.Find("Container_SimpleMessage/BackButton"));
+		Harness.Click(Harness.Active<ContainerActionMenu>().transform.Find("BackButton"));
+		PlayUntil(() => PlayerGlobals.Instance.GetGold() >= 50, "a sale", shelf);
+		gold = PlayerGlobals.Instance.GetGold();
+		PointInt left = shelf.GetSellables().First(kv => kv.Value.HasItem()).Key;
+		Harness.Click(ActionMenu().Find("PolishButton"));
+		ClickSlot(shelf, left);
+		Assert.Equal(gold - 50, PlayerGlobals.Instance.GetGold());
+		Assert.InRange(shelf.GetShelfItemObject(left).GetShine(), 0.99f, 1f);
+		Assert.True(PlayerGlobals.Instance.HasSeenTutorial("polish_tutorial"));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// J20: a completed quest's popup grants its first reward when it shows (gold, an item, a recipe, an outfit, a bag), one
+	/// popup at a time; a quest completed again shows nothing. A conversation pauses the shop and goes on line by line,
+	/// its last line resuming the shop; an automatic reveal hides itself without pausing.
+	/// </summary>
+	[Fact]
+	public void RevealsGrantTheirFirstRewardAndConversationsGoLineByLine()
+	{
+		ShelfObject shelf = StockedShop("sword00");
+		Assert.Equal(500 + 100, PlayerGlobals.Instance.GetGold());
+
+		Assert.True(PlayerGlobals.Instance.Unlock(Constants.UnlockId.Built_First_Shelf));
+		Assert.True(PlayerGlobals.Instance.Unlock(Constants.UnlockId.Blacksmith_Crafting));
+		Assert.True(PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Closet));
+		Assert.True(PlayerGlobals.Instance.Unlock(Constants.UnlockId.Beat_Desert_Area));
+		Assert.False(PlayerGlobals.Instance.Unlock(Constants.UnlockId.First_Time_Shop));
+		Harness.Frames(40);
+		Assert.Equal("First Table", ShownReveal().Find("TitleBg/Name").GetComponent<UILabel>().text);
+		Assert.Equal(2, PlayerGlobals.Instance.GetStoredItemQuantity("sword00"));
+		Assert.False(PlayerGlobals.Instance.DoesRecipeExist("sword_stone_00_recipe"));
+		CloseReveals();
+		Assert.True(PlayerGlobals.Instance.DoesRecipeExist("sword_stone_00_recipe"));
+		Assert.True(PlayerGlobals.Instance.DoesOutfitExist("outfit_pirate00"));
+		Assert.True(PlayerGlobals.Instance.DoesBagExist("bag01"));
+		Assert.Equal(600, PlayerGlobals.Instance.GetGold());
+
+		OpenForTheDay();
+		CloseReveals();
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Blacksmith);
+		Harness.Frames(40);
+		Assert.True(GuiGlobals.Instance.IsPaused());
+		Transform line = ShownReveal();
+		Assert.Equal("Hello there! I forge weapons for a living.", line.Find("Label").GetComponent<UILabel>().text);
+		Harness.Click(line.Find("BackButton"));
+		Assert.Equal("Bring me materials and a base item, and I will teach you to craft.", line.Find("Label").GetComponent<UILabel>().text);
+		Assert.True(GuiGlobals.Instance.IsPaused());
+		Harness.Click(line.Find("BackButton"));
+		Assert.True(line == null);
+		Assert.False(GuiGlobals.Instance.IsPaused());
+
+		GuiGlobals.Instance.RevealAuto("Received a gift", "trunk_01", "A gift!", 2f);
+		Harness.Frames(1);
+		Transform auto = Reveals.Find("ConversationPane").Cast<Transform>().Single();
+		Assert.False(GuiGlobals.Instance.IsPaused());
+		Harness.StepUntil(() => auto == null, "the automatic reveal gone", 300);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// J22: the pollster asks the first unseen poll; left unanswered it stays unseen and is asked again; answered, the
+	/// choice is recorded and the next poll is the one to ask. With every poll seen there is none to ask.
+	/// </summary>
+	[Fact]
+	public void ThePollstersPollRecordsTheAnswerAndMarksThePollSeen()
+	{
+		ShelfObject shelf = StockedShop("sword00", "dagger00");
+		OpenForTheDay();
+		CloseReveals();
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Pollster);
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Pollster_Minions);
+		CloseReveals();
+		Assert.Equal("poll00", DataGlobals.Instance.GetPollQuestionId());
+
+		Transform poll = AskedPoll(shelf);
+		Assert.Equal("Which do you like better?", poll.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("Bows", poll.Find("Group/Toggle2/Label").GetComponent<UILabel>().text);
+		Harness.Click(poll.Find("BackButton"));
+		Assert.False(PlayerGlobals.Instance.HasSeenTutorial("poll00"));
+		Assert.False(GuiGlobals.Instance.IsPaused());
+
+		PlayUntil(() => !PlayerGlobals.Instance.IsOnScreen(Constants.HeroClass.Pollster, Constants.Gender.Female), "the pollster gone", shelf);
+		poll = AskedPoll(shelf);
+		Assert.Equal("Which do you like better?", poll.Find("Label").GetComponent<UILabel>().text);
+		Harness.Click(poll.Find("Group/Toggle2"));
+		Harness.Click(poll.Find("BackButton"));
+		Assert.Equal(new[] { "bow" }, PlayerGlobals.Instance._choices);
+		Assert.True(PlayerGlobals.Instance.HasSeenTutorial("poll00"));
+		Assert.Equal(1, DataGlobals.Instance.GetPollsLeft());
+		Assert.Equal("poll01", DataGlobals.Instance.GetPollQuestionId());
+		Assert.False(GuiGlobals.Instance.IsPaused());
+
+		PlayerGlobals.Instance.CompleteTutorial("poll01");
+		Assert.Null(DataGlobals.Instance.GetPollQuestionId());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>The pollster brought to the shop as a special customer, and her question when she comes by.</summary>
+	static Transform AskedPoll(ShelfObject shelf)
+	{
+		GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Pollster, Constants.Gender.Female);
+		PlayUntil(() => Harness.Active<ContainerSimpleToggleMessage>() != null, "the pollster's question", shelf);
+		return Harness.Active<ContainerSimpleToggleMessage>().transform;
+	}
+
+	/// <summary>
+	/// J23: a bird's first click gives 1..9 gold at shop level 1; clicks while its face shows are ignored; its second to
+	/// fourth clicks give gold, a gift (one the heroes give, here a mission's reward) or take gold as the rolls say; the
+	/// fifth gives nothing.
+	/// </summary>
+	[Fact]
+	public void BirdsGiveOrTakeGoldOrGiveAGiftAsTheirRollsSay()
+	{
+		StockedShop("sword00");
+		OpenForTheDay();
+		CloseReveals();
+		Transform characters = GameObject.Find("/World").transform.Find("Characters");
+		Harness.StepUntil(() => characters.Cast<Transform>().Any(t => t.name.StartsWith("Pet_Bird")), "a bird", 1200);
+		GameObject bird = characters.Cast<Transform>().First(t => t.name.StartsWith("Pet_Bird")).gameObject;
+		PlayerGlobals.Instance.GiveMissionRewards("m_warrior00_boots");
+
+		Harness.Frames(1);
+		long gold = PlayerGlobals.Instance.GetGold();
+		int stored = PlayerGlobals.Instance.GetStoredItems().Sum(id => PlayerGlobals.Instance.GetStoredItemQuantity(id));
+		UICamera.Click(bird);
+		Assert.InRange(PlayerGlobals.Instance.GetGold() - gold, 1, 9);
+		gold = PlayerGlobals.Instance.GetGold();
+		UICamera.Click(bird);
+		Assert.Equal(gold, PlayerGlobals.Instance.GetGold());
+		for (int click = 2; click <= 5; click++)
+		{
+			Harness.Frames(3 * 60 + 1);
+			UICamera.Click(bird);
+			long change = PlayerGlobals.Instance.GetGold() - gold;
+			int gifts = PlayerGlobals.Instance.GetStoredItems().Sum(id => PlayerGlobals.Instance.GetStoredItemQuantity(id)) - stored;
+			if (click == 5) Assert.True(change == 0 && gifts == 0);
+			else Assert.True((change >= 1 && change <= 14) || change == 100 || (change <= -1 && change >= -9) || (change == 0 && gifts == 1 && PlayerGlobals.Instance.GetStoredItemQuantity("herb00") == 3), "click " + click + ": " + change + " gold, " + gifts + " gifts");
+			gold = PlayerGlobals.Instance.GetGold();
+			stored += gifts;
+		}
+		Assert.Equal(5, PlayerGlobals.Instance._clickablesClicked.Values.Sum());
+		Assert.Empty(EngineHost.Errors);
 	}
 }

@@ -50,6 +50,8 @@ public static class Player
 			GameObject mainCamera = new GameObject("Main Camera");
 			mainCamera.tag = "MainCamera";
 			mainCamera.AddComponent<Camera>();
+			// The customer prefab's quest bubble starts hidden: a customer shows it only to offer a quest or a gift.
+			GameObject.Find("/World").GetComponent<WorldController>().GenericCustomer.transform.Find("Quest").gameObject.SetActive(false);
 		});
 	}
 
