@@ -68,12 +68,14 @@ public class SellingDayTests
 		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
 	}
 
-	/// <summary>Steps the day as a player watches it: reveals read, the shelf wiped when it gets dirty; until done.</summary>
+	/// <summary>Steps the day as a player watches it: reveals and tips read, the shelf wiped when it gets dirty; until done.</summary>
 	static void PlayUntil(System.Func<bool> done, string what, ShelfObject shelf, int maxFrames = 3600)
 	{
+		Transform tip = Reveals.parent.Find("Container_MessageOverlay");
 		Harness.StepUntil(() =>
 		{
 			if (ShownReveal() != null) Harness.Click(ShownReveal().Find("BackButton"));
+			if (tip.gameObject.activeSelf && tip.Find("BackButton").gameObject.activeSelf) Harness.Click(tip.Find("BackButton"));
 			if (shelf != null && shelf.GetDirtiness() > 30f && PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Unlock_Polish_Rag)) Harness.Click(shelf.transform);
 			return done();
 		}, what, maxFrames);
@@ -83,6 +85,10 @@ public class SellingDayTests
 		Harness.Click(BottomMenu.Find("Buttons/MenuImageButton1"));
 		return Harness.Active<ContainerActionMenu>().transform;
 	}
+
+	static Transform Entry(Transform list, string name) { return list.Cast<Transform>().First(t => t.Find("Name").GetComponent<UILabel>().text == name); }
+
+	static Transform ItemList { get { return Harness.Active<ContainerSelectItemMenu>().transform.Find("Panel_SelectItemScrollview/Table"); } }
 
 	static string Message { get { return Reveals.parent.Find("Container_SimpleMessage/Label").GetComponent<UILabel>().text; } }
 
@@ -357,6 +363,152 @@ public class SellingDayTests
 			stored += gifts;
 		}
 		Assert.Equal(5, PlayerGlobals.Instance._clickablesClicked.Values.Sum());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// J21: a special hero asks for an item; an item that doesn't meet the request is refused; the right one leaves storage
+	/// and sends the hero on its mission; two days on, the hero comes back with the rewards, which also become gifts.
+	/// </summary>
+	[Fact]
+	public void AHeroSentOnAMissionBringsItsRewardsOnALaterDay()
+	{
+		ShelfObject shelf = StockedShop("sword00", "dagger00");
+		foreach (string id in new[] { "staff00", "boots00", "herb00" })
+		{
+			PlayerGlobals.Instance.AddItemToStorage(id);
+		}
+		PlayerGlobals.Instance.CheatAffinities();
+		while (PlayerGlobals.Instance.CheckForAffinityEvents(Constants.HeroClass.Warrior, Constants.Gender.Male)) { }
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Park);
+		CloseReveals();
+		OpenForTheDay();
+		CloseReveals();
+
+		Transform offer = MissionOffer(shelf);
+		Assert.Equal(Constants.MenuButton.Mission, GuiGlobals.Instance.GetMode());
+		Harness.Click(offer.Find("OkButton"));
+		Harness.Click(Entry(ItemList, "Green Herb"));
+		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+		Assert.Equal("The item did not meet the requirements", Message);
+		Assert.Equal(1, PlayerGlobals.Instance.GetStoredItemQuantity("herb00"));
+		Harness.Click(Reveals.parent.Find("Container_SimpleMessage/BackButton"));
+		Assert.False(GuiGlobals.Instance.IsPaused());
+
+		PlayUntil(() => !PlayerGlobals.Instance.IsOnScreen(Constants.HeroClass.Warrior, Constants.Gender.Male), "the hero gone", shelf);
+		offer = MissionOffer(shelf);
+		Assert.Equal("A Sharper Blade", offer.Find("LabelTop").GetComponent<UILabel>().text);
+		Harness.Click(offer.Find("OkButton"));
+		Harness.Click(Entry(ItemList, "Oak Staff"));
+		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+		Assert.Equal(0, PlayerGlobals.Instance.GetStoredItemQuantity("staff00"));
+		Assert.True(PlayerGlobals.Instance.IsHeroOnQuest("warrior00"));
+		Assert.False(GuiGlobals.Instance.IsPaused());
+		Assert.Equal(Constants.MenuButton.None, GuiGlobals.Instance.GetMode());
+
+		PlayUntil(() => !PlayerGlobals.Instance.IsOnScreen(Constants.HeroClass.Warrior, Constants.Gender.Male), "the hero gone", shelf);
+		Assert.False(PlayerGlobals.Instance.TryCompleteHeroQuest("warrior00"));
+		PlayerGlobals.Instance.PassDays(2);
+		GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Warrior, Constants.Gender.Male);
+		PlayUntil(() => !PlayerGlobals.Instance.IsHeroOnQuest("warrior00"), "the hero back", shelf);
+		Assert.Equal(2, PlayerGlobals.Instance.GetStoredItemQuantity("potion00"));
+		Assert.Equal(3, PlayerGlobals.Instance.GetStoredItemQuantity("walnut00"));
+		Assert.Equal(new[] { "potion00", "walnut00" }, PlayerGlobals.Instance.GetGifts(Constants.HeroClass.Warrior));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>The special warrior brought by until he offers a quest (his bulb), then the bulb clicked: the mission's offer.</summary>
+	static Transform MissionOffer(ShelfObject shelf)
+	{
+		CustomerCharacterObject hero = null;
+		PlayUntil(() =>
+		{
+			if (!PlayerGlobals.Instance.IsOnScreen(Constants.HeroClass.Warrior, Constants.Gender.Male))
+			{
+				GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Warrior, Constants.Gender.Male);
+			}
+			hero = Customers.FirstOrDefault(c => c.name == "warrior00" && c.transform.Find("Quest").gameObject.activeSelf && c.transform.Find("Quest/Bulb").gameObject.activeSelf);
+			return hero != null;
+		}, "a hero asking for an item", shelf);
+		Harness.Click(hero.transform.Find("Quest"));
+		return Harness.Active<ContainerMissionMessage>().transform;
+	}
+
+	/// <summary>
+	/// J19: a special customer's first visit tells its class's story (the blacksmith's conversation, then the training
+	/// grounds); a hero who likes the shop gives one of the class's gifts into storage; the shopkeeper thinks aloud when
+	/// clicked while the shop sells, and not in setup.
+	/// </summary>
+	[Fact]
+	public void SpecialCustomersTellTheirStoryGiveGiftsAndTheShopkeeperThinks()
+	{
+		ShelfObject shelf = StockedShop("sword00", "dagger00", "shield00", "boots00");
+		PlayerGlobals.Instance.CheatAffinities();
+		while (PlayerGlobals.Instance.CheckForAffinityEvents(Constants.HeroClass.Warrior, Constants.Gender.Female)) { }
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Park);
+		PlayerGlobals.Instance.GiveMissionRewards("m_warrior00_boots");
+		// The stars' tip read on an earlier day (it pauses the shop with no button of its own).
+		PlayerGlobals.Instance.CompleteTutorial("special_characters");
+		CloseReveals();
+		Transform keeper = GameObject.Find("/World").transform.Find("SelfGraphic");
+		for (int i = 0; i < 10; i++) Harness.Click(keeper);
+		Assert.False(keeper.Find("TextBg").gameObject.activeSelf);
+		OpenForTheDay();
+		CloseReveals();
+
+		Harness.StepUntil(() => { Harness.Click(keeper); return keeper.Find("TextBg").gameObject.activeSelf; }, "a thought", 20);
+		Assert.Contains(keeper.Find("TextBg/TextMesh").GetComponent<tk2dTextMesh>().text, ThoughtsOf(DataGlobals.Instance));
+
+		int herbs = PlayerGlobals.Instance.GetStoredItemQuantity("herb00");
+		int popularity = PlayerGlobals.Instance._characterData.popularityPoints;
+		CustomerCharacterObject giver = null;
+		PlayUntil(() =>
+		{
+			if (!PlayerGlobals.Instance.IsOnScreen(Constants.HeroClass.Warrior, Constants.Gender.Female))
+			{
+				GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Warrior, Constants.Gender.Female);
+			}
+			giver = Customers.FirstOrDefault(c => c.name == "warrior01" && c.transform.Find("Quest").gameObject.activeSelf && c.transform.Find("Quest/Item").gameObject.activeSelf);
+			return giver != null;
+		}, "a gift offered", shelf);
+		Harness.Click(giver.transform.Find("Quest"));
+		Assert.Equal(herbs + 1, PlayerGlobals.Instance.GetStoredItemQuantity("herb00"));
+		Assert.Equal(popularity + 2, PlayerGlobals.Instance._characterData.popularityPoints);
+		Assert.False(giver.transform.Find("Quest").gameObject.activeSelf);
+
+		PlayUntil(() => PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Unlock_Blacksmith), "the blacksmith's visit", shelf);
+		Assert.True(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Training_Grounds));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	static List<string> ThoughtsOf(DataGlobals data)
+	{
+		return (List<string>)typeof(DataGlobals).GetField("_listHeroThoughts", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(data);
+	}
+
+	/// <summary>
+	/// J19's dirt: once the polish rag is known, customers won't buy from a table dirtier than they stand (their disgust);
+	/// a click on the table wipes a quarter of its dirt away, and the next customers buy again.
+	/// </summary>
+	[Fact]
+	public void NothingSellsFromADirtyTableUntilItIsWiped()
+	{
+		ShelfObject shelf = StockedShop("sword00", "dagger00", "shield00");
+		OpenForTheDay();
+		CloseReveals();
+		bool disgust = false;
+		PlayUntil(() =>
+		{
+			disgust |= Customers.Any(c => c.transform.Find("Emoticon").gameObject.activeSelf && c.transform.Find("Emoticon").GetComponent<tk2dSprite>().CurrentSprite.name == "emoticon_disgust");
+			return disgust;
+		}, "a customer put off by the dirt", null);
+		Assert.True(shelf.GetDirtiness() > 50f);
+		Assert.Empty(PlayerGlobals.Instance.GetSessionResults());
+
+		float dirt = shelf.GetDirtiness();
+		Harness.Click(shelf.transform);
+		Assert.InRange(shelf.GetDirtiness(), dirt - 25.5f, dirt - 24.5f);
+		PlayUntil(() => PlayerGlobals.Instance.GetSessionResults().Count > 0, "a sale from the wiped table", shelf);
 		Assert.Empty(EngineHost.Errors);
 	}
 }
