@@ -219,7 +219,7 @@ public class PlayerGlobals
 
 	/// <summary>
 	/// Resets the whole state to a fresh game: starting gold, the default bag and outfit, the first
-	/// day and Story mode.
+	/// day, Story mode and no weekly mission.
 	/// </summary>
 	public void Init()
 	{
@@ -276,6 +276,8 @@ public class PlayerGlobals
 		_affinityEventKey = null;
 		_thisWeeksAffinityValue = 0;
 		_affinityEventStart = 0;
+		// The weekly mission's challenge on the calendar belongs to the game that set it.
+		DataGlobals.Instance.GetCalendarEvents().RemoveAll(ev => ev is ChallengeEventStruct);
 
 		_level = 1;
 		_listWorldShelves = new List<WorldDataObject>();
@@ -1482,11 +1484,13 @@ public class PlayerGlobals
 	public void SetSelfWeapon(string weaponId)
 	{
 		_characterData.weaponId = weaponId;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	public void ResetSelfWeapon()
 	{
 		_characterData.weaponId = null;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	/// <summary>
@@ -1500,11 +1504,13 @@ public class PlayerGlobals
 	public void SetSelfArmor(string armorId)
 	{
 		_characterData.armorId = armorId;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	public void ResetSelfArmor()
 	{
 		_characterData.armorId = null;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	/// <summary>
@@ -2613,7 +2619,8 @@ public class PlayerGlobals
 	#region Display items and prices
 
 	/// <summary>
-	/// Puts qty of the item's id from storage on display; false when storage is short.
+	/// Puts qty of the item's id from storage on display; false when storage is short. The first
+	/// item ever put on display completes the place_item quest, which shows the Finish button.
 	/// </summary>
 	public bool AddStoredItemToDisplay(ShelfItemObject item, int qty)
 	{
@@ -2622,6 +2629,10 @@ public class PlayerGlobals
 			return false;
 		}
 		_AddDisplayItem(item);
+		if (Unlock(Constants.UnlockId.Place_Item))
+		{
+			GuiGlobals.Instance.RefreshBottomPanel();
+		}
 		return true;
 	}
 
@@ -3129,11 +3140,13 @@ public class PlayerGlobals
 	public void SetDungeonItem(string itemId, int level)
 	{
 		_dungeonItem = itemId;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	public void ResetDungeonItem()
 	{
 		_dungeonItem = null;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	/// <summary>
@@ -3170,11 +3183,13 @@ public class PlayerGlobals
 		{
 			_itemsBrought.Add(itemId);
 		}
+		GuiGlobals.Instance.UpdatePrepareBeltText();
 	}
 
 	public void ReturnItemBrought(string itemId)
 	{
 		_itemsBrought.Remove(itemId);
+		GuiGlobals.Instance.UpdatePrepareBeltText();
 	}
 
 	public void ReturnItemBrought(int index)
