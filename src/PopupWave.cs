@@ -23,12 +23,13 @@ public class PopupWave : BaseWindow
 		
 		_UpdateTimeScale();
 
-		// These ids are skipped because they are not shown as faces, and the previous face stays
-		// on screen.
-		_id = DataGlobals.Instance.GetRandomCharacterId();
+		// These ids are skipped because they are not shown as faces, and the previous face (and
+		// its id, the wave's) stays on screen.
+		string id = DataGlobals.Instance.GetRandomCharacterId();
 
-		if(_id == "noble00" || _id == "noble01" || _id == "crier00" || _id == "pollster00" || _id == "plebian00" || _id == "plebian01" || _id == "king00" || _id == "queen00")
+		if(id == "noble00" || id == "noble01" || id == "crier00" || id == "pollster00" || id == "plebian00" || id == "plebian01" || id == "king00" || id == "queen00")
 			return;
+		_id = id;
 		_graphic.spriteName = DataGlobals.Instance.GetCharacterDataById(_id).face_sprite;
 	}
 	#endregion

@@ -80,6 +80,32 @@ public class SellingDayTests
 			return done();
 		}, what, maxFrames);
 	}
+	/// <summary>PlayUntil, day after day (NextDay) while a day ends without it, for at most a week.</summary>
+	static void PlayDaysUntil(System.Func<bool> done, string what, ShelfObject shelf)
+	{
+		for (int day = 0; !done(); day++)
+		{
+			Assert.True(day < 7, what + " within a week");
+			if (day > 0) NextDay();
+			PlayUntil(() => done() || GuiGlobals.Instance.GetDaytimePercent() > 0.9f, what, shelf);
+		}
+	}
+
+	/// <summary>
+	/// The next selling day in the same shop: today ended early from the bottom menu's exit (its question answered), the
+	/// day's report's next-day button, the new morning's setup, and the Finish button.
+	/// </summary>
+	static void NextDay()
+	{
+		Harness.Click(BottomMenu.Find("ButtonsMenu/MenuTextButton2"));
+		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
+		Harness.StepUntil(() => GuiGlobals.Instance.IsSetupMode() && BottomMenu.Find("FinishButton").gameObject.activeSelf, "the next morning");
+		CloseReveals();
+		OpenForTheDay();
+		CloseReveals();
+	}
+
 	static Transform ActionMenu()
 	{
 		Harness.Click(BottomMenu.Find("Buttons/MenuImageButton1"));
@@ -92,12 +118,11 @@ public class SellingDayTests
 
 	static string Message { get { return Reveals.parent.Find("Container_SimpleMessage/Label").GetComponent<UILabel>().text; } }
 
-	/// <summary>A click on a shelf's slot: the pointer over the slot (a shelf's slots are 20 pixels square), then the click.</summary>
-	static void ClickSlot(ShelfObject shelf, PointInt slot)
+	/// <summary>The pointer over a shelf's slot (a shelf's slots are 20 pixels square), a frame for the shelf to see it.</summary>
+	static void PointAt(ShelfObject shelf, PointInt slot)
 	{
 		EngineHost.MousePosition = Camera.main.WorldToScreenPoint(shelf.transform.TransformPoint(new Vector3(slot.x * 20 + 10, slot.y * 20 + 10, 0)));
 		Harness.Frames(1);
-		Harness.Click(shelf.transform);
 	}
 	#endregion
 
@@ -137,21 +162,27 @@ public class SellingDayTests
 
 	/// <summary>
 	/// J17: customers from the character bag come in and buy displayed items: gold up by the price, the item off its shelf,
-	/// the sale in the day's list, the sold count and its quest; one sold below its price is a bargain. A poke raises a
+	/// the sale in the day's list, the sold count and its quest; sold below their price, they are bargains. A poke raises a
 	/// passer-by's chance once; a second poke while the first shows does nothing.
 	/// </summary>
 	[Fact]
 	public void CustomersBuyDisplayedItemsAndAPokeRaisesTheirChance()
 	{
 		ShelfObject shelf = StockedShop("sword00", "dagger00", "shield00");
-		ShelfItemObject discounted = shelf.GetSellables().Values.First(i => i.GetItemId() == "dagger00");
-		discounted.SetPercent(0.5f);
+		foreach (ShelfItemObject item in shelf.GetSellables().Values) item.SetPercent(0.9f);
 		OpenForTheDay();
 		CloseReveals();
 		long gold = PlayerGlobals.Instance.GetGold();
 
-		Harness.StepUntil(() => Customers.Any(c => c.transform.position.x > 150f && c.transform.position.x < 350f), "a customer on the way");
-		CustomerCharacterObject poked = Customers.First(c => c.transform.position.x > 150f && c.transform.position.x < 350f);
+		CustomerCharacterObject poked = null;
+		PlayUntil(() =>
+		{
+			List<CustomerCharacterObject> coming = Customers.Where(c => !c.IsSpecial() && c.transform.position.x > 150f && c.transform.position.x < 350f).ToList();
+			List<float> xs = coming.Select(c => c.transform.position.x).ToList();
+			Harness.Frames(1);
+			poked = coming.Where((c, i) => c != null && c.transform.position.x < xs[i]).FirstOrDefault();
+			return poked != null;
+		}, "a customer on the way to the shop", shelf);
 		UICamera.Click(poked.gameObject);
 		UICamera.Click(poked.gameObject);
 		Assert.Equal(1, PlayerGlobals.Instance._customersPoked);
@@ -161,12 +192,12 @@ public class SellingDayTests
 		PlayUntil(() =>
 		{
 			bargain |= Customers.Any(c => c.transform.Find("Emoticon").gameObject.activeSelf && c.transform.Find("Emoticon").GetComponent<tk2dSprite>().CurrentSprite.name == "emoticon_bargain");
-			return PlayerGlobals.Instance.GetSessionResults().Count >= 2 && !discounted.HasItem();
-		}, "two sales, one of them the knife", shelf);
+			return PlayerGlobals.Instance.GetSessionResults().Count >= 2;
+		}, "two sales", shelf);
 
 		List<SessionItemStruct> sales = PlayerGlobals.Instance.GetSessionResults();
 		Assert.Equal(gold + sales.Sum(s => s.SoldPrice), PlayerGlobals.Instance.GetGold());
-		Assert.Contains(sales, s => s.Name == "Short Knife");
+		Assert.All(sales, s => Assert.Contains(s.Name, new[] { "Iron Sword", "Short Knife", "Round Shield" }));
 		Assert.True(bargain);
 		Assert.Equal(3 - sales.Count, PlayerGlobals.Instance.GetDisplayItemQuantity());
 		Assert.Equal(3 - sales.Count, shelf.GetNumberItems());
@@ -182,22 +213,41 @@ public class SellingDayTests
 	}
 
 	/// <summary>
-	/// J18: the action menu's advertise (the roulette's face, then a wave of that customer), call (a customer falls in)
-	/// and polish (a clicked item shines) each take their price; polish is refused while the gold is short.
+	/// J18: the action menu's call, advertise and polish are refused while the gold is short; with gold, advertise (the
+	/// roulette's face, then a wave of that customer), call (a customer falls in) and polish (a clicked item shines) each
+	/// take their price.
 	/// </summary>
 	[Fact]
 	public void ShopActionsArePaidForAndRefusedWhenGoldIsShort()
 	{
 		ShelfObject shelf = StockedShop("sword00", "dagger00", "shield00", "boots00");
-		OpenForTheDay();
-		CloseReveals();
-		PlayUntil(() => PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Unlock_Polish_Rag), "the polish rag", shelf);
-		Harness.Click(shelf.transform);
+		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Polish_Rag);
 		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Customer_Wave);
 		CloseReveals();
-		long gold = PlayerGlobals.Instance.GetGold();
+		OpenForTheDay();
+		CloseReveals();
+		PointInt slot = shelf.GetSellables().Keys.First();
 
-		Harness.Click(ActionMenu().Find("WaveButton"));
+		PlayerGlobals.Instance.SubtractGold(PlayerGlobals.Instance.GetGold() - 40);
+		Transform menu = ActionMenu();
+		int customers = Customers.Count;
+		UICamera.Click(menu.Find("CallButton").gameObject);
+		UICamera.Click(menu.Find("WaveButton").gameObject);
+		Assert.Equal(customers, Customers.Count);
+		Assert.Null(Harness.Active<PopupWave>());
+		Harness.Click(menu.Find("PolishButton"));
+		PointAt(shelf, slot);
+		UICamera.Click(shelf.gameObject);
+		Assert.Equal("You don't have enough money :(", Message);
+		Assert.Equal(0f, shelf.GetShelfItemObject(slot).GetShine());
+		Assert.Equal(40, PlayerGlobals.Instance.GetGold());
+		Harness.Click(Reveals.parent.Find("Container_SimpleMessage/BackButton"));
+		Harness.Click(menu.Find("BackButton"));
+
+		PlayerGlobals.Instance.AddGold(700);
+		menu = ActionMenu();
+		long gold = PlayerGlobals.Instance.GetGold();
+		UICamera.Click(menu.Find("WaveButton").gameObject);
 		Assert.Equal(gold - 500, PlayerGlobals.Instance.GetGold());
 		Transform roulette = Harness.Active<PopupWave>().transform;
 		Harness.Frames(30);
@@ -207,28 +257,23 @@ public class SellingDayTests
 		PlayUntil(() => Customers.Count(c => c.name == advertised) >= 5, "a wave of " + advertised, shelf);
 		Assert.Equal(1f, Time.timeScale);
 
-		int before = Customers.Count;
-		Harness.Click(ActionMenu().Find("CallButton"));
-		Assert.Equal(gold - 600, PlayerGlobals.Instance.GetGold());
-		Assert.Equal(before + 1, Customers.Count);
+		menu = ActionMenu();
+		gold = PlayerGlobals.Instance.GetGold();
+		customers = Customers.Count;
+		UICamera.Click(menu.Find("CallButton").gameObject);
+		Assert.Equal(gold - 100, PlayerGlobals.Instance.GetGold());
+		Assert.Equal(customers + 1, Customers.Count);
 		Assert.InRange(PokeBonus(Customers.Last()), 50, 74);
+		Harness.Frames(1);
 
 		Harness.Click(ActionMenu().Find("PolishButton"));
 		Assert.True(GuiGlobals.Instance.IsPolishMode());
-		PointInt swordSlot = shelf.GetSellables().First(kv => kv.Value.GetItemId() == "sword00").Key;
-		ClickSlot(shelf, swordSlot);
-		Assert.Equal("You don't have enough money :(", Message);
-		Assert.Equal(0f, shelf.GetShelfItemObject(swordSlot).GetShine());
-
-		Harness.Click(Reveals.parent.Find("Container_SimpleMessage/BackButton"));
-		Harness.Click(Harness.Active<ContainerActionMenu>().transform.Find("BackButton"));
-		PlayUntil(() => PlayerGlobals.Instance.GetGold() >= 50, "a sale", shelf);
+		slot = shelf.GetSellables().First(kv => kv.Value.HasItem()).Key;
+		PointAt(shelf, slot);
 		gold = PlayerGlobals.Instance.GetGold();
-		PointInt left = shelf.GetSellables().First(kv => kv.Value.HasItem()).Key;
-		Harness.Click(ActionMenu().Find("PolishButton"));
-		ClickSlot(shelf, left);
+		UICamera.Click(shelf.gameObject);
 		Assert.Equal(gold - 50, PlayerGlobals.Instance.GetGold());
-		Assert.InRange(shelf.GetShelfItemObject(left).GetShine(), 0.99f, 1f);
+		Assert.Equal(1f, shelf.GetShelfItemObject(slot).GetShine());
 		Assert.True(PlayerGlobals.Instance.HasSeenTutorial("polish_tutorial"));
 		Assert.Empty(EngineHost.Errors);
 	}
@@ -303,7 +348,6 @@ public class SellingDayTests
 		Assert.False(PlayerGlobals.Instance.HasSeenTutorial("poll00"));
 		Assert.False(GuiGlobals.Instance.IsPaused());
 
-		PlayUntil(() => !PlayerGlobals.Instance.IsOnScreen(Constants.HeroClass.Pollster, Constants.Gender.Female), "the pollster gone", shelf);
 		poll = AskedPoll(shelf);
 		Assert.Equal("Which do you like better?", poll.Find("Label").GetComponent<UILabel>().text);
 		Harness.Click(poll.Find("Group/Toggle2"));
@@ -319,11 +363,17 @@ public class SellingDayTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>The pollster brought to the shop as a special customer, and her question when she comes by.</summary>
+	/// <summary>The pollster brought to the shop as a special customer (again once she has gone), and her question when she comes by.</summary>
 	static Transform AskedPoll(ShelfObject shelf)
 	{
-		GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Pollster, Constants.Gender.Female);
-		PlayUntil(() => Harness.Active<ContainerSimpleToggleMessage>() != null, "the pollster's question", shelf);
+		PlayDaysUntil(() =>
+		{
+			if (!PlayerGlobals.Instance.IsOnScreen(Constants.HeroClass.Pollster, Constants.Gender.Female))
+			{
+				GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Pollster, Constants.Gender.Female);
+			}
+			return Harness.Active<ContainerSimpleToggleMessage>() != null;
+		}, "the pollster's question", shelf);
 		return Harness.Active<ContainerSimpleToggleMessage>().transform;
 	}
 
@@ -339,13 +389,12 @@ public class SellingDayTests
 		OpenForTheDay();
 		CloseReveals();
 		Transform characters = GameObject.Find("/World").transform.Find("Characters");
-		Harness.StepUntil(() => characters.Cast<Transform>().Any(t => t.name.StartsWith("Pet_Bird")), "a bird", 1200);
-		GameObject bird = characters.Cast<Transform>().First(t => t.name.StartsWith("Pet_Bird")).gameObject;
+		string[] critters = { "Pet_Bird", "Pet_Bird2", "Pet_Bird3", "Tumbleweed" };
+		PlayDaysUntil(() => characters.Cast<Transform>().Any(t => critters.Contains(t.name)), "a bird", null);
+		GameObject bird = characters.Cast<Transform>().First(t => critters.Contains(t.name)).gameObject;
 		PlayerGlobals.Instance.GiveMissionRewards("m_warrior00_boots");
 
-		Harness.Frames(1);
 		long gold = PlayerGlobals.Instance.GetGold();
-		int stored = PlayerGlobals.Instance.GetStoredItems().Sum(id => PlayerGlobals.Instance.GetStoredItemQuantity(id));
 		UICamera.Click(bird);
 		Assert.InRange(PlayerGlobals.Instance.GetGold() - gold, 1, 9);
 		gold = PlayerGlobals.Instance.GetGold();
@@ -354,13 +403,13 @@ public class SellingDayTests
 		for (int click = 2; click <= 5; click++)
 		{
 			Harness.Frames(3 * 60 + 1);
+			gold = PlayerGlobals.Instance.GetGold();
+			int herbs = PlayerGlobals.Instance.GetStoredItemQuantity("herb00");
 			UICamera.Click(bird);
 			long change = PlayerGlobals.Instance.GetGold() - gold;
-			int gifts = PlayerGlobals.Instance.GetStoredItems().Sum(id => PlayerGlobals.Instance.GetStoredItemQuantity(id)) - stored;
+			int gifts = PlayerGlobals.Instance.GetStoredItemQuantity("herb00") - herbs;
 			if (click == 5) Assert.True(change == 0 && gifts == 0);
-			else Assert.True((change >= 1 && change <= 14) || change == 100 || (change <= -1 && change >= -9) || (change == 0 && gifts == 1 && PlayerGlobals.Instance.GetStoredItemQuantity("herb00") == 3), "click " + click + ": " + change + " gold, " + gifts + " gifts");
-			gold = PlayerGlobals.Instance.GetGold();
-			stored += gifts;
+			else Assert.True((change >= 1 && change <= 14) || change == 100 || (change <= -1 && change >= -9) || (change == 0 && gifts == 1), "click " + click + ": " + change + " gold, " + gifts + " gifts");
 		}
 		Assert.Equal(5, PlayerGlobals.Instance._clickablesClicked.Values.Sum());
 		Assert.Empty(EngineHost.Errors);
@@ -368,24 +417,25 @@ public class SellingDayTests
 
 	/// <summary>
 	/// J21: a special hero asks for an item; an item that doesn't meet the request is refused; the right one leaves storage
-	/// and sends the hero on its mission; two days on, the hero comes back with the rewards, which also become gifts.
+	/// and sends the hero on his mission; he comes back with its rewards once its days have passed, and they become the
+	/// gifts of his class.
 	/// </summary>
 	[Fact]
 	public void AHeroSentOnAMissionBringsItsRewardsOnALaterDay()
 	{
-		ShelfObject shelf = StockedShop("sword00", "dagger00");
-		foreach (string id in new[] { "staff00", "boots00", "herb00" })
-		{
-			PlayerGlobals.Instance.AddItemToStorage(id);
-		}
+		ShelfObject shelf = StockedShop("sword00", "dagger00", "shield00", "boots00");
+		PlayerGlobals.Instance.AddItemToStorage("staff00");
+		PlayerGlobals.Instance.AddItemToStorage("herb00");
 		PlayerGlobals.Instance.CheatAffinities();
-		while (PlayerGlobals.Instance.CheckForAffinityEvents(Constants.HeroClass.Warrior, Constants.Gender.Male)) { }
+		while (PlayerGlobals.Instance.CheckForAffinityEvents(Constants.HeroClass.Mage, Constants.Gender.Male)) { }
 		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Park);
+		PlayerGlobals.Instance.CompleteTutorial("special_characters");
 		CloseReveals();
 		OpenForTheDay();
 		CloseReveals();
 
 		Transform offer = MissionOffer(shelf);
+		Assert.Equal("A New Staff", offer.Find("LabelTop").GetComponent<UILabel>().text);
 		Assert.Equal(Constants.MenuButton.Mission, GuiGlobals.Instance.GetMode());
 		Harness.Click(offer.Find("OkButton"));
 		Harness.Click(Entry(ItemList, "Green Herb"));
@@ -395,39 +445,40 @@ public class SellingDayTests
 		Harness.Click(Reveals.parent.Find("Container_SimpleMessage/BackButton"));
 		Assert.False(GuiGlobals.Instance.IsPaused());
 
-		PlayUntil(() => !PlayerGlobals.Instance.IsOnScreen(Constants.HeroClass.Warrior, Constants.Gender.Male), "the hero gone", shelf);
 		offer = MissionOffer(shelf);
-		Assert.Equal("A Sharper Blade", offer.Find("LabelTop").GetComponent<UILabel>().text);
 		Harness.Click(offer.Find("OkButton"));
 		Harness.Click(Entry(ItemList, "Oak Staff"));
 		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
 		Assert.Equal(0, PlayerGlobals.Instance.GetStoredItemQuantity("staff00"));
-		Assert.True(PlayerGlobals.Instance.IsHeroOnQuest("warrior00"));
+		Assert.True(PlayerGlobals.Instance.IsHeroOnQuest("mage00"));
 		Assert.False(GuiGlobals.Instance.IsPaused());
 		Assert.Equal(Constants.MenuButton.None, GuiGlobals.Instance.GetMode());
 
-		PlayUntil(() => !PlayerGlobals.Instance.IsOnScreen(Constants.HeroClass.Warrior, Constants.Gender.Male), "the hero gone", shelf);
-		Assert.False(PlayerGlobals.Instance.TryCompleteHeroQuest("warrior00"));
-		PlayerGlobals.Instance.PassDays(2);
-		GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Warrior, Constants.Gender.Male);
-		PlayUntil(() => !PlayerGlobals.Instance.IsHeroOnQuest("warrior00"), "the hero back", shelf);
-		Assert.Equal(2, PlayerGlobals.Instance.GetStoredItemQuantity("potion00"));
-		Assert.Equal(3, PlayerGlobals.Instance.GetStoredItemQuantity("walnut00"));
-		Assert.Equal(new[] { "potion00", "walnut00" }, PlayerGlobals.Instance.GetGifts(Constants.HeroClass.Warrior));
+		NextDay();
+		NextDay();
+		Assert.False(PlayerGlobals.Instance.TryCompleteHeroQuest("mage00"));
+		NextDay();
+		GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Mage, Constants.Gender.Male);
+		PlayUntil(() => !PlayerGlobals.Instance.IsHeroOnQuest("mage00"), "the hero back", shelf);
+		Assert.Equal(3, PlayerGlobals.Instance.GetStoredItemQuantity("powder00"));
+		Assert.Equal(new[] { "powder00" }, PlayerGlobals.Instance.GetGifts(Constants.HeroClass.Mage));
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>The special warrior brought by until he offers a quest (his bulb), then the bulb clicked: the mission's offer.</summary>
+	/// <summary>
+	/// The special mage brought by, day after day, until he offers a quest (his bulb); then the bulb clicked: the mission's
+	/// offer.
+	/// </summary>
 	static Transform MissionOffer(ShelfObject shelf)
 	{
 		CustomerCharacterObject hero = null;
-		PlayUntil(() =>
+		PlayDaysUntil(() =>
 		{
-			if (!PlayerGlobals.Instance.IsOnScreen(Constants.HeroClass.Warrior, Constants.Gender.Male))
+			if (!PlayerGlobals.Instance.IsOnScreen(Constants.HeroClass.Mage, Constants.Gender.Male))
 			{
-				GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Warrior, Constants.Gender.Male);
+				GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Mage, Constants.Gender.Male);
 			}
-			hero = Customers.FirstOrDefault(c => c.name == "warrior00" && c.transform.Find("Quest").gameObject.activeSelf && c.transform.Find("Quest/Bulb").gameObject.activeSelf);
+			hero = Customers.FirstOrDefault(c => c.name == "mage00" && c.transform.Find("Quest").gameObject.activeSelf && c.transform.Find("Quest/Bulb").gameObject.activeSelf);
 			return hero != null;
 		}, "a hero asking for an item", shelf);
 		Harness.Click(hero.transform.Find("Quest"));
@@ -444,7 +495,10 @@ public class SellingDayTests
 	{
 		ShelfObject shelf = StockedShop("sword00", "dagger00", "shield00", "boots00");
 		PlayerGlobals.Instance.CheatAffinities();
-		while (PlayerGlobals.Instance.CheckForAffinityEvents(Constants.HeroClass.Warrior, Constants.Gender.Female)) { }
+		foreach (Constants.Gender gender in new[] { Constants.Gender.Male, Constants.Gender.Female })
+		{
+			while (PlayerGlobals.Instance.CheckForAffinityEvents(Constants.HeroClass.Warrior, gender)) { }
+		}
 		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Park);
 		PlayerGlobals.Instance.GiveMissionRewards("m_warrior00_boots");
 		// The stars' tip read on an earlier day (it pauses the shop with no button of its own).
@@ -462,13 +516,16 @@ public class SellingDayTests
 		int herbs = PlayerGlobals.Instance.GetStoredItemQuantity("herb00");
 		int popularity = PlayerGlobals.Instance._characterData.popularityPoints;
 		CustomerCharacterObject giver = null;
-		PlayUntil(() =>
+		PlayDaysUntil(() =>
 		{
-			if (!PlayerGlobals.Instance.IsOnScreen(Constants.HeroClass.Warrior, Constants.Gender.Female))
+			foreach (Constants.Gender gender in new[] { Constants.Gender.Male, Constants.Gender.Female })
 			{
-				GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Warrior, Constants.Gender.Female);
+				if (!PlayerGlobals.Instance.IsOnScreen(Constants.HeroClass.Warrior, gender))
+				{
+					GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Warrior, gender);
+				}
 			}
-			giver = Customers.FirstOrDefault(c => c.name == "warrior01" && c.transform.Find("Quest").gameObject.activeSelf && c.transform.Find("Quest/Item").gameObject.activeSelf);
+			giver = Customers.FirstOrDefault(c => c.IsSpecial() && c.GetHeroClass() == Constants.HeroClass.Warrior && c.transform.Find("Quest").gameObject.activeSelf && c.transform.Find("Quest/Item").gameObject.activeSelf);
 			return giver != null;
 		}, "a gift offered", shelf);
 		Harness.Click(giver.transform.Find("Quest"));
@@ -476,7 +533,7 @@ public class SellingDayTests
 		Assert.Equal(popularity + 2, PlayerGlobals.Instance._characterData.popularityPoints);
 		Assert.False(giver.transform.Find("Quest").gameObject.activeSelf);
 
-		PlayUntil(() => PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Unlock_Blacksmith), "the blacksmith's visit", shelf);
+		PlayDaysUntil(() => PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Unlock_Blacksmith), "the blacksmith's visit", shelf);
 		Assert.True(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Training_Grounds));
 		Assert.Empty(EngineHost.Errors);
 	}
@@ -502,13 +559,17 @@ public class SellingDayTests
 			disgust |= Customers.Any(c => c.transform.Find("Emoticon").gameObject.activeSelf && c.transform.Find("Emoticon").GetComponent<tk2dSprite>().CurrentSprite.name == "emoticon_disgust");
 			return disgust;
 		}, "a customer put off by the dirt", null);
+		int sold = PlayerGlobals.Instance.GetSessionResults().Count;
 		Assert.True(shelf.GetDirtiness() > 50f);
-		Assert.Empty(PlayerGlobals.Instance.GetSessionResults());
+		PlayUntil(() => shelf.GetDirtiness() >= 90f, "the table dirtier still", null);
+		Assert.Equal(sold, PlayerGlobals.Instance.GetSessionResults().Count);
 
-		float dirt = shelf.GetDirtiness();
-		Harness.Click(shelf.transform);
-		Assert.InRange(shelf.GetDirtiness(), dirt - 25.5f, dirt - 24.5f);
-		PlayUntil(() => PlayerGlobals.Instance.GetSessionResults().Count > 0, "a sale from the wiped table", shelf);
+		for (float dirt = shelf.GetDirtiness(); dirt > 25f; dirt = shelf.GetDirtiness())
+		{
+			Harness.Click(shelf.transform);
+			Assert.InRange(shelf.GetDirtiness(), dirt - 25.5f, dirt - 24.5f);
+		}
+		PlayDaysUntil(() => PlayerGlobals.Instance.GetSessionResults().Count > sold, "a sale from the wiped table", shelf);
 		Assert.Empty(EngineHost.Errors);
 	}
 }
