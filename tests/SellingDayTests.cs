@@ -2,14 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>Issue 15: the selling day (J16-J23).</summary>
 public class SellingDayTests
 {
-	private readonly ITestOutputHelper _out;
-	public SellingDayTests(ITestOutputHelper o) { _out = o; }
-
 	#region Helpers
 	static Transform BottomMenu { get { return Harness.Active<PanelBottomMenu>().transform; } }
 	static Transform Reveals { get { return Harness.Active<ContainerReveal>().transform; } }
@@ -80,6 +76,7 @@ public class SellingDayTests
 			return done();
 		}, what, maxFrames);
 	}
+
 	/// <summary>PlayUntil, day after day (NextDay) while a day ends without it, for at most a week.</summary>
 	static void PlayDaysUntil(System.Func<bool> done, string what, ShelfObject shelf)
 	{
@@ -128,8 +125,8 @@ public class SellingDayTests
 
 	/// <summary>
 	/// J16: the Finish button's question; cancelled, the shop stays in setup; answered, StartWorld leaves setup, plays the
-	/// town music, unlocks the shop actions on the first day and runs the world and the day clock. Classes whose liked item
-	/// is not on display lose a quarter affinity point.
+	/// town music, unlocks the shop actions on the first day and runs the world (customers from both sides) and the day
+	/// clock. Classes whose liked item is not on display lose a quarter affinity point.
 	/// </summary>
 	[Fact]
 	public void TheFinishButtonsQuestionStartsTheSellingDay()
@@ -156,7 +153,10 @@ public class SellingDayTests
 		Assert.Equal(0.75f, PlayerGlobals.Instance.GetAffinityPoints("mage00"));
 		CloseReveals();
 		Assert.False(GuiGlobals.Instance.IsPaused());
-		Harness.StepUntil(() => Customers.Count >= 2 && GuiGlobals.Instance.GetDaytimePercent() > 0.1f, "customers walking by and the day going on");
+		// In the first twelve seconds no one coming from the right (x 400) has passed the shop (x 0); the others start at -400.
+		Harness.StepUntil(() => Customers.Any(c => c.transform.position.x < 0f && c.transform.position.x > -390f) && Customers.Any(c => c.transform.position.x > 0f),
+			"customers walking by from both sides");
+		Assert.InRange(GuiGlobals.Instance.GetDaytimePercent(), 0.05f, 0.2f);
 		Assert.Empty(EngineHost.Errors);
 	}
 
