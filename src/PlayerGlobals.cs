@@ -1487,11 +1487,13 @@ public class PlayerGlobals
 	public void SetSelfWeapon(string weaponId)
 	{
 		_characterData.weaponId = weaponId;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	public void ResetSelfWeapon()
 	{
 		_characterData.weaponId = null;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	/// <summary>
@@ -1505,11 +1507,13 @@ public class PlayerGlobals
 	public void SetSelfArmor(string armorId)
 	{
 		_characterData.armorId = armorId;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	public void ResetSelfArmor()
 	{
 		_characterData.armorId = null;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	/// <summary>
@@ -3139,11 +3143,13 @@ public class PlayerGlobals
 	public void SetDungeonItem(string itemId, int level)
 	{
 		_dungeonItem = itemId;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	public void ResetDungeonItem()
 	{
 		_dungeonItem = null;
+		GuiGlobals.Instance.UpdatePrepareBuffText();
 	}
 
 	/// <summary>
@@ -3180,11 +3186,13 @@ public class PlayerGlobals
 		{
 			_itemsBrought.Add(itemId);
 		}
+		GuiGlobals.Instance.UpdatePrepareBeltText();
 	}
 
 	public void ReturnItemBrought(string itemId)
 	{
 		_itemsBrought.Remove(itemId);
+		GuiGlobals.Instance.UpdatePrepareBeltText();
 	}
 
 	public void ReturnItemBrought(int index)
