@@ -20,18 +20,10 @@ public class DayEndLoanCalendarTests
 		Harness.Frames(1);
 	}
 
-	/// <summary>A selling day ended early: the map button and its question.</summary>
-	private static void SellAndEndDay()
-	{
-		StartSelling();
-		Harness.Click(Bottom().Find("WorldMapButton"));
-		Ok();
-	}
-
 	/// <summary>A selling day ended early; its report.</summary>
 	private static Transform SellAndEndEarly()
 	{
-		SellAndEndDay();
+		Harness.SellAndEndDay();
 		return Harness.Active<ContainerDayEnd>().transform;
 	}
 
@@ -476,7 +468,7 @@ public class DayEndLoanCalendarTests
 	{
 		Harness.ToFirstShop();
 		Today().Month = 5; Today().Day = 27;
-		SellAndEndDay();
+		Harness.SellAndEndDay();
 		Assert.Null(Harness.Active<ContainerDayEnd>());
 		Harness.StepUntil(() => Harness.Active<ContainerEndingOptionMessage>() != null, "the review's badge", 1200);
 		Assert.True(PlayerPrefs.HasKey("Badge_Tycoon") && PlayerPrefs.HasKey("First_Badge_Obtained"));
@@ -488,7 +480,7 @@ public class DayEndLoanCalendarTests
 		ReopenShop();
 		PlayerGlobals.Instance.AddExplorationPoints(10);
 		Today().Month = 8; Today().Day = 27;
-		SellAndEndDay();
+		Harness.SellAndEndDay();
 		Harness.StepUntil(() => Harness.Active<ContainerEndingOptionMessage>() != null, "the second review's badge", 1200);
 		Assert.True(PlayerPrefs.HasKey("Badge_Adventurer"));
 		Seconds(5);

@@ -98,4 +98,17 @@ public static class Harness
 		Frames(1);
 		return dir;
 	}
+
+	/// <summary>
+	/// (d) A selling day in the open shop, ended early: the finish button's question answered (its handler, which needs no
+	/// item on display), then the map button's question; the day's report opens (none on a review day).
+	/// </summary>
+	public static void SellAndEndDay()
+	{
+		PanelBottomMenu bottom = Active<PanelBottomMenu>();
+		typeof(PanelBottomMenu).GetMethod("_FinishFurnishStage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bottom, null);
+		Frames(1);
+		Click(bottom.transform.Find("WorldMapButton"));
+		Click(Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+	}
 }

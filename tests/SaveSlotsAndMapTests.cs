@@ -20,12 +20,12 @@ public class SaveSlotsAndMapTests
 
 	static string Text(Transform t, string path) { return t.Find(path).GetComponent<UILabel>().text; }
 
-	/// <summary>The first shop opened and left for the map (the day passes, slot 0 is autosaved).</summary>
+	/// <summary>The first shop opened, a day sold and the day's report left for the map (the day passes, slot 0 is autosaved).</summary>
 	static string ToMapAfterFirstShop()
 	{
 		string dir = Harness.ToFirstShop();
-		Harness.Click(Harness.Active<PanelBottomMenu>().transform.Find("WorldMapButton"));
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+		Harness.SellAndEndDay();
+		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("BackButton"));
 		Harness.StepUntil(() => GuiGlobals.Instance.IsOnWorldMap(), "back on the map");
 		return dir;
 	}
