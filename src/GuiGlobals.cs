@@ -417,6 +417,12 @@ public class GuiGlobals {
         } else if (PlayerGlobals.Instance.IsItFriday() && PlayerGlobals.Instance.GetAffinityEventKey() != null) {
             PlayerGlobals.Instance.EvaluateAffinityEvent();
         }
+        
+        // On a decoration contest's day the map offers the choice of the storefront that enters it.
+        EventStruct todaysEvent = GetTodaysEvent();
+        if (todaysEvent != null && todaysEvent.EventType == Constants.EventCategory.Decoration) {
+            ShowWorldSelectionMessage();
+        }
     }
     
     public void DarkestPlz() {
@@ -934,14 +940,14 @@ public class GuiGlobals {
     }
     
     /// <summary>
-    /// Refuses while in setup, and while the mode is None or Edit. Callers must clear _isSetup and
-    /// set a mode other than None or Edit first. On success it also closes the message overlay.
+    /// Refuses while in setup, and while the mode is Edit. Callers must clear _isSetup first. On
+    /// success it also closes the message overlay.
     /// </summary>
     public void UnpauseShop() {
         if (_isSetup) {
             return;
         }
-        if (GetMode() == Constants.MenuButton.None || GetMode() == Constants.MenuButton.Edit) {
+        if (GetMode() == Constants.MenuButton.Edit) {
             return;
         }
         _isPaused = false;
@@ -1171,7 +1177,9 @@ public class GuiGlobals {
                 _containerDayEnd.BypassDayPass();
             }
             _containerDayEnd.Open();
-        } else {
+        } else if (_containerDayEnd.gameObject.activeSelf) {
+            // Only an open report closes: its close ends the shop day (a day passes), and leaving
+            // the shop closes it again when it was already closed.
             _containerDayEnd.Close();
         }
     }

@@ -26,8 +26,9 @@ public static class Player
 		// table a button for each category of shop decoration (the ones WorldController.UpdateDecoration shows), the crafting
 		// window's recipe pane its base item and four ingredient slots and its sort row its four buttons (All, Weapon, Armor,
 		// Other), the training window's stat toggles are a radio group with strength chosen, the dungeon preparation holds
-		// four belt slots, four pet slots and three companion slots (the caps the code keeps), and the battle's rewards,
-		// chests and tutorial panes start hidden (the code only ever shows them).
+		// four belt slots, four pet slots and three companion slots (the caps the code keeps), the battle's rewards,
+		// chests and tutorial panes start hidden (the code only ever shows them), and the contest's world choice holds a
+		// button for each storefront's world (named by the world's id).
 		EngineHost.RegisterScene("Main", () =>
 		{
 			GameObject persistent = new GameObject("PersistentController");
@@ -65,6 +66,8 @@ public static class Player
 			}
 			foreach (string pane in new[] { "PaneRewards", "PaneTreasure", "PaneTutorial" })
 				ui.Find("Container_Center/Container_PuzzleUI/Panel/" + pane).gameObject.SetActive(false);
+			Transform contestWorlds = ui.Find("Container_Front/Container_SelectWorld/WorldSelect_Scrollview/Grid");
+			foreach (string world in new[] { "world00", "desert00", "isle00" }) contestWorlds.Find(world);
 			GameObject gui2D = new GameObject("Gui2DCamera");
 			gui2D.AddComponent<Camera>();
 			gui2D.AddComponent<Gui2DCamera>();
@@ -89,6 +92,8 @@ public static class Player
 			GameObject mainCamera = new GameObject("Main Camera");
 			mainCamera.tag = "MainCamera";
 			mainCamera.AddComponent<Camera>();
+			// The customer prefab's quest bubble starts hidden: a customer shows it only to offer a quest or a gift.
+			GameObject.Find("/World").GetComponent<WorldController>().GenericCustomer.transform.Find("Quest").gameObject.SetActive(false);
 		});
 		// Cutscene: a park visit (its two characters, SelfGraphic and GenericCustomer, are found by name) and the main camera
 		// that the characters' speech is placed with. Credits: the same, for the queen's ending (the park sets her as the

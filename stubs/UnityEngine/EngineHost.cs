@@ -21,6 +21,7 @@ namespace UnityEngine
 	/// - Frame, QuitRequested, LoadedScenes; Errors: the errors and exceptions logged since Reset.
 	/// - ResourcesFolder: where Resources.Load reads the game's files (Resources/ beside the build; Reset sets it back), so a
 	///   test can point it at a copy of its own.
+	/// - MousePosition: where the pointer is, in screen pixels (Input.mousePosition); Reset puts it back in the corner.
 	/// - Prefab(name): a blank prefab (a placeholder outside the scene, as the engine puts in a null field) for a scene's
 	///   value the engine can't fill itself, such as a list's elements.
 	/// - AsyncLoadFrames: the frames a LoadSceneAsync takes (Unity's take as long as the scene loads; a fixed count keeps
@@ -44,6 +45,7 @@ namespace UnityEngine
 		public static IList<string> LoadedScenes { get { return _loadedScenes.AsReadOnly(); } }
 		public static readonly List<string> Errors = new List<string>();
 		public static string ResourcesFolder;
+		public static Vector3 MousePosition;
 
 		internal const string DontDestroyScene = "DontDestroyOnLoad";
 		internal static string _building, _activeScene;
@@ -69,7 +71,7 @@ namespace UnityEngine
 			foreach (GameObject root in _roots.ToArray()) DestroyNow(root);
 			_sceneTable.Clear(); _loadedScenes.Clear(); _roots.Clear(); _behaviours.Clear(); _cameras.Clear(); _colliders.Clear(); _touching.Clear();
 			_coroutines.Clear(); _destroys.Clear(); _requests.Clear(); _deferred.Clear(); Errors.Clear();
-			_building = null; _activeScene = null; _quit = false; _time = 0; Frame = 0;
+			_building = null; _activeScene = null; _quit = false; _time = 0; Frame = 0; MousePosition = Vector3.zero;
 			Time.Reset();
 			Screen.SetResolution(1280, 720, false, 0);
 			Random._rng = new System.Random(0);
