@@ -329,7 +329,7 @@ public class ContainerActionMenu : BaseWindow {
     public override void _OnClose()
     {
         GuiGlobals.Instance.SetPolishMode(false);
-        GuiGlobals.Instance.ShowMessageOverlay(string.Empty, false);
+        GuiGlobals.Instance.ShowMessageOverlay(string.Empty);
         _darkenSmall.SetActive(false);
         base._OnClose();
     }
@@ -340,7 +340,7 @@ public class ContainerActionMenu : BaseWindow {
     /// </summary>
     void OnDisable()
     {
-        GuiGlobals.Instance.ShowMessageOverlay(string.Empty, false);
+        GuiGlobals.Instance.ShowMessageOverlay(string.Empty);
     }
 
 
