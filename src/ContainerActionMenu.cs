@@ -198,7 +198,7 @@ public class ContainerActionMenu : BaseWindow {
     {
 
         // Only switches into polish mode; it stays on until _OnClose turns it off.
-        GuiGlobals.Instance.ShowMessageOverlay(string.Empty);
+        GuiGlobals.Instance.ShowMessageOverlay(string.Empty, false);
         ShowDarkenWhole(false);
         GuiGlobals.Instance.SetPolishMode(true);
     }
@@ -329,7 +329,7 @@ public class ContainerActionMenu : BaseWindow {
     public override void _OnClose()
     {
         GuiGlobals.Instance.SetPolishMode(false);
-        GuiGlobals.Instance.ShowMessageOverlay(string.Empty);
+        GuiGlobals.Instance.ShowMessageOverlay(string.Empty, false);
         _darkenSmall.SetActive(false);
         base._OnClose();
     }
@@ -340,7 +340,7 @@ public class ContainerActionMenu : BaseWindow {
     /// </summary>
     void OnDisable()
     {
-        GuiGlobals.Instance.ShowMessageOverlay(string.Empty);
+        GuiGlobals.Instance.ShowMessageOverlay(string.Empty, false);
     }
 
 
