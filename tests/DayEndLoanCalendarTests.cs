@@ -3,52 +3,16 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 /// <summary>Issue 18: the day's end, expansion, managers, the loan and the bank, the calendar, contests, endings and badges.</summary>
 public class DayEndLoanCalendarTests
 {
 	#region driving the shop day
-	private static void Ok() { Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton")); }
-
-	private static Transform Bottom() { return Harness.Active<PanelBottomMenu>().transform; }
-
-	/// <summary>The finish button's question answered (its handler, as J15 drives it): the selling day starts.</summary>
-	private static void StartSelling()
-	{
-		typeof(PanelBottomMenu).GetMethod("_FinishFurnishStage", BindingFlags.NonPublic | BindingFlags.Instance)
-			.Invoke(Bottom().GetComponent<PanelBottomMenu>(), null);
-		Harness.Frames(1);
-	}
-
-	/// <summary>A selling day ended early; its report.</summary>
-	private static Transform SellAndEndEarly()
-	{
-		Harness.SellAndEndDay();
-		return Harness.Active<ContainerDayEnd>().transform;
-	}
-
 	private static string ReportText(Transform report) { return report.Find("Panel_DayEndScrollview/Text").GetComponent<UILabel>().text; }
 
 	/// <summary>A day sold and its report's next-day button: the shop stands in setup on the next day.</summary>
-	private static void NextDay() { Harness.Click(SellAndEndEarly().Find("RestartButton")); }
-
-	/// <summary>GuiGlobals' simple message window while it is open, else null.</summary>
-	private static Transform Message()
-	{
-		Transform message = GuiGlobals.Instance.GetUICameraTransform().Find("Container_Front/Container_SimpleMessage");
-		return message.gameObject.activeSelf ? message : null;
-	}
-
-	private static string MessageText() { return Message().Find("Label").GetComponent<UILabel>().text; }
-
-	/// <summary>The map's own storefront reopened (its town panel's shop button), in setup.</summary>
-	private static void ReopenShop()
-	{
-		Transform map = Harness.Active<ContainerMapScroll>().transform;
-		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/world00"));
-		Harness.Click(map.Find("Panel_TownMap/YourShop"));
-		Harness.StepUntil(() => GuiGlobals.Instance.IsWorldStarted() && GuiGlobals.Instance.IsSetupMode(), "the shop open again");
-	}
+	private static void NextDay() { Harness.Click(SellAndEndDay().Find("RestartButton")); }
 
 	private static void ToMap(string what, int frames = 600)
 	{
@@ -81,8 +45,8 @@ public class DayEndLoanCalendarTests
 		StartSelling();
 		PlayerGlobals.Instance.AddSessionItem("Bronze Sword", 120);
 		PlayerGlobals.Instance.AddSessionItem("Wooden Shield", 80);
-		Harness.Click(Bottom().Find("WorldMapButton"));
-		Ok();
+		Harness.Click(BottomMenu.Find("WorldMapButton"));
+		Answer();
 		Transform report = Harness.Active<ContainerDayEnd>().transform;
 
 		string text = ReportText(report);
@@ -134,14 +98,12 @@ public class DayEndLoanCalendarTests
 	public void LeavingTheShopPassesOneDayAfterSellingAndNoneBefore()
 	{
 		Harness.ToFirstShop();
-		Harness.Click(SellAndEndEarly().Find("BackButton"));
+		Harness.Click(SellAndEndDay().Find("BackButton"));
 		ToMap("the map");
 		Assert.Equal(1, Today().Day);
 
 		ReopenShop();
-		Harness.Click(Bottom().Find("WorldMapButton"));
-		Ok();
-		ToMap("the map");
+		LeaveShop();
 		Assert.Equal(1, Today().Day);
 		Assert.Empty(EngineHost.Errors);
 	}
@@ -162,7 +124,7 @@ public class DayEndLoanCalendarTests
 		foreach (string id in liked) PlayerGlobals.Instance.AddAffinityPoints(id, 3);
 		long gold = PlayerGlobals.Instance.GetGold();
 
-		Transform report = SellAndEndEarly();
+		Transform report = SellAndEndDay();
 		int sold = 11 - desert.listShelves[0].shelfItems.Count - isle.listShelves[0].shelfItems.Count;
 		string profit = report.Find("Profit/Amount").GetComponent<UILabel>().text;
 		Assert.True(sold > 0);
@@ -177,8 +139,8 @@ public class DayEndLoanCalendarTests
 		Assert.Equal(Constants.MenuButton.Contest, GuiGlobals.Instance.GetMode());
 		Assert.All(liked, id => Assert.True(PlayerGlobals.Instance.IsManagerUnlocked(id)));
 		Harness.StepUntil(() => Message() != null, "the new managers' message", 900);
-		Assert.Contains("New managers now available", MessageText());
-		Harness.Click(Message().Find("BackButton"));
+		Assert.Contains("New managers now available", Message());
+		CloseMessage();
 		ToMap("the map");
 		Assert.Equal(1, Today().Day);
 		Assert.Empty(EngineHost.Errors);
@@ -190,7 +152,7 @@ public class DayEndLoanCalendarTests
 	{
 		Harness.ToFirstShop();
 		GuiGlobals.Instance.SetWorldLevel(3);
-		Transform report = SellAndEndEarly();
+		Transform report = SellAndEndDay();
 		Assert.False(report.Find("RestartButton").gameObject.activeSelf);
 		Assert.False(report.Find("ExpandButton").gameObject.activeSelf);
 
@@ -208,19 +170,19 @@ public class DayEndLoanCalendarTests
 		Harness.ToFirstShop();
 		int width = GuiGlobals.Instance.ReturnShopWidthGridSize();
 		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Sell_10_Items);
-		Transform report = SellAndEndEarly();
+		Transform report = SellAndEndDay();
 		Transform expand = report.Find("ExpandButton");
 		Assert.True(expand.gameObject.activeSelf);
 		Assert.Equal("Cost: 1,000", expand.Find("Cost/Label").GetComponent<UILabel>().text);
 
 		Harness.Click(expand);
-		Assert.Equal("You don't have enough money :(", MessageText());
+		Assert.Equal("You don't have enough money :(", Message());
 		Assert.Equal(500, PlayerGlobals.Instance.GetGold());
-		Harness.Click(Message().Find("BackButton"));
+		CloseMessage();
 
 		PlayerGlobals.Instance.AddGold(1500);
 		Harness.Click(expand);
-		Ok();
+		Answer();
 		Assert.Equal(1000, PlayerGlobals.Instance.GetGold());
 		ToMap("the map after the works");
 		Assert.Equal(2, PlayerGlobals.Instance.GetAllTheWorlds()[0].worldLevel);
@@ -238,7 +200,7 @@ public class DayEndLoanCalendarTests
 		Harness.ToFirstShop();
 		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Sell_10_Items);
 		Today().Day = 4;
-		Transform expand = SellAndEndEarly().Find("ExpandButton");
+		Transform expand = SellAndEndDay().Find("ExpandButton");
 		Assert.Equal("Payment Due", expand.Find("Cost/Label").GetComponent<UILabel>().text);
 		Assert.False(expand.GetComponent<UIButton>().isEnabled);
 	}
@@ -253,7 +215,7 @@ public class DayEndLoanCalendarTests
 		WorldDataObject isle = Storefront("isle00", "Isle Wares", null);
 		PlayerGlobals.Instance.AddManager("warrior00");
 		GuiGlobals.Instance.RefreshBottomPanel();
-		Harness.Click(Bottom().Find("Buttons/MenuImageButton" + (int)Constants.MenuButton.Manage));
+		Harness.Click(BottomMenu.Find("Buttons/MenuImageButton" + (int)Constants.MenuButton.Manage));
 		Transform window = Harness.Active<ContainerSelectManager>().transform;
 		Transform stores = window.Find("Panel/Grid"), faces = window.Find("PanelMen/Grid");
 		Assert.Equal(2, stores.childCount);
@@ -291,7 +253,7 @@ public class DayEndLoanCalendarTests
 		Assert.Equal(6, Today().Day);
 		Assert.Equal(400, PlayerGlobals.Instance.GetGold());
 		Assert.Equal(99900, PlayerGlobals.Instance.GetOwedAmount());
-		Assert.Contains("This week's payment is DONE!", ReportText(SellAndEndEarly()));
+		Assert.Contains("This week's payment is DONE!", ReportText(SellAndEndDay()));
 		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
 
 		PlayerGlobals.Instance.AddGold(99650);
@@ -303,29 +265,13 @@ public class DayEndLoanCalendarTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J36/J40: a payment day without the gold for it ends the game: its message, then the GameOver scene.</summary>
-	[Fact]
-	public void APaymentThatCantBeMadeEndsTheGame()
-	{
-		Harness.ToFirstShop();
-		Today().Day = 5;
-		PlayerGlobals.Instance.SubtractGold(450);
-		NextDay();
-		Assert.Equal(50, PlayerGlobals.Instance.GetGold());
-		Assert.Contains("You don't have enough money to make the payment", MessageText());
-
-		Harness.Click(Message().Find("BackButton"));
-		Harness.StepUntil(() => Harness.Active<PersistentController>() == null, "the game's kept objects gone", 600);
-		Harness.StepUntil(() => EngineHost.LoadedScenes.Contains("GameOver") || EngineHost.Errors.Exists(e => e.Contains("'GameOver'")), "the GameOver scene asked for");
-	}
-
 	/// <summary>J36: Easy mode halves the payments the calendar and the report show.</summary>
 	[Fact]
 	public void EasyModeHalvesThePayments()
 	{
 		Harness.ToFirstShop();
 		PlayerGlobals.Instance.SetGameMode(Constants.GameMode.Easy);
-		Assert.Contains("next payment of [ffcc33]50[-]G", ReportText(SellAndEndEarly()));
+		Assert.Contains("next payment of [ffcc33]50[-]G", ReportText(SellAndEndDay()));
 		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
 		GuiGlobals.Instance.GetOverlayScript().OpenStats();
 		Assert.Contains("next payment of [ffcc33]50[-]G", GuiGlobals.Instance.GetOverlayScript().transform.Find("Container_Status/Stats/Reminder").GetComponent<UILabel>().text);
@@ -414,12 +360,12 @@ public class DayEndLoanCalendarTests
 	private static string Contest(int year, int month, int day, string world)
 	{
 		Today().Year = year; Today().Month = month; Today().Day = day;
-		Harness.Click(SellAndEndEarly().Find("BackButton"));
+		Harness.Click(SellAndEndDay().Find("BackButton"));
 		Harness.StepUntil(() => Harness.Active<ContainerSelectWorld>() != null, "the contest's choice of storefront");
 		Harness.Click(Harness.Active<ContainerSelectWorld>().transform.Find("WorldSelect_Scrollview/Grid/" + world));
 		Harness.StepUntil(() => Message() != null, "the judges' message", 1500);
-		string text = MessageText();
-		Harness.Click(Message().Find("BackButton"));
+		string text = Message();
+		CloseMessage();
 		ToMap("the map after the contest");
 		ReopenShop();
 		return text;
@@ -434,7 +380,7 @@ public class DayEndLoanCalendarTests
 		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Decoration_Event);
 
 		Today().Month = 4; Today().Day = 12;
-		Harness.Click(SellAndEndEarly().Find("BackButton"));
+		Harness.Click(SellAndEndDay().Find("BackButton"));
 		Harness.StepUntil(() => Harness.Active<ContainerSelectWorld>() != null, "the contest's choice of storefront");
 		Transform grid = Harness.Active<ContainerSelectWorld>().transform.Find("WorldSelect_Scrollview/Grid");
 		Assert.Equal("Tester's Tools - Starter Town", grid.Find("world00/Label").GetComponent<UILabel>().text);
@@ -461,7 +407,7 @@ public class DayEndLoanCalendarTests
 
 	/// <summary>
 	/// J39: a review day's end plays the review, scores a badge and keeps it; keep playing returns to the map; a later
-	/// review's main-menu choice restarts, and the start menu's badges panel shows the badges won.
+	/// review's main-menu choice (J40's ending entry) restarts to a fresh start menu, whose badges panel shows the badges won.
 	/// </summary>
 	[Fact]
 	public void ShopReviewsAwardBadgesShownOnTheStartMenu()
@@ -485,7 +431,9 @@ public class DayEndLoanCalendarTests
 		Assert.True(PlayerPrefs.HasKey("Badge_Adventurer"));
 		Seconds(5);
 		Harness.Click(Harness.Active<ContainerEndingOptionMessage>().transform.Find("BackButton"));
-		Harness.StepUntil(() => Harness.Active<ContainerStartMenu>() != null, "the start menu", 900);
+		WaitForStartMenu();
+		Assert.Equal(new[] { "Main" }, EngineHost.LoadedScenes);
+		Assert.Equal(0, PG.GetNumberWorlds());
 
 		Transform start = Harness.Active<ContainerStartMenu>().transform;
 		Assert.True(start.Find("Panel/Buttons/BadgeButton").gameObject.activeSelf);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -54,24 +55,36 @@ public static class Harness
 	public static string ToStartMenu()
 	{
 		string dir = Start();
-		StepUntil(() => Active<ContainerStartMenu>() != null && Active<MusicController>() != null
-			&& Active<MusicController>().musicSource.isPlaying, "the start menu open");
+		WaitForStartMenu();
 		return dir;
 	}
 
-	/// <summary>
-	/// (b) A new game in slot 1 on the world map: from the start menu, what its start button does behind its Steam check (the
-	/// save slots open, the menu closes), the empty slot, character creation with this name, submit, the story, done.
-	/// </summary>
-	public static string ToWorldMap(string playerName = "Tester")
+	/// <summary>Steps frames until the start menu is open with its music playing (at the start, or after a restart).</summary>
+	public static void WaitForStartMenu()
 	{
-		string dir = ToStartMenu();
+		StepUntil(() => Active<ContainerStartMenu>() != null && Active<MusicController>() != null
+			&& Active<MusicController>().musicSource.isPlaying, "the start menu open");
+	}
+
+	/// <summary>What the start menu's start button does behind its Steam check: the save slots open, the menu closes. Returns the slots.</summary>
+	public static Transform OpenSlots()
+	{
 		GuiGlobals.Instance.OpenLoadData();
 		Active<ContainerStartMenu>().Close();
 		Frames(1);
-		Click(Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid").GetChild(1));
+		return Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid");
+	}
+
+	/// <summary>
+	/// (b) A new game in slot 1 on the world map: from the start menu, its save slots (OpenSlots), the empty slot, character
+	/// creation with this name, submit, the story, done.
+	/// </summary>
+	public static string ToWorldMap()
+	{
+		string dir = ToStartMenu();
+		Click(OpenSlots().GetChild(1));
 		Transform panel = Active<ContainerCreateCharacter>().transform.Find("Panel");
-		panel.Find("Buttons/Name/Label").GetComponent<UILabel>().text = playerName;
+		panel.Find("Buttons/Name/Label").GetComponent<UILabel>().text = "Tester";
 		Click(panel.Find("Buttons/SubmitButton"));
 		Click(panel.Find("StoryButtons/FakeDone"));
 		Click(panel.Find("StoryButtons/DoneButton"));
@@ -101,16 +114,80 @@ public static class Harness
 		return dir;
 	}
 
-	/// <summary>
-	/// (d) A selling day in the open shop, ended early: the finish button's question answered (its handler, which needs no
-	/// item on display), then the map button's question; the day's report opens (none on a review day).
-	/// </summary>
-	public static void SellAndEndDay()
+	/// <summary>The finish button's handler (its question answered; it needs no item on display, as the button does): the selling day starts.</summary>
+	public static void StartSelling()
 	{
-		PanelBottomMenu bottom = Active<PanelBottomMenu>();
-		typeof(PanelBottomMenu).GetMethod("_FinishFurnishStage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bottom, null);
+		typeof(PanelBottomMenu).GetMethod("_FinishFurnishStage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(BottomMenu.GetComponent<PanelBottomMenu>(), null);
 		Frames(1);
-		Click(bottom.transform.Find("WorldMapButton"));
-		Click(Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
 	}
+
+	/// <summary>The bottom menu's finish button and OK to its question: the selling day starts.</summary>
+	public static void OpenForTheDay()
+	{
+		Click(BottomMenu.Find("FinishButton"));
+		Answer();
+	}
+
+	/// <summary>
+	/// (d) A selling day in the open shop (StartSelling), ended early: the map button's question answered. Returns the day's
+	/// report (null on a review day, which has none).
+	/// </summary>
+	public static Transform SellAndEndDay()
+	{
+		StartSelling();
+		Click(BottomMenu.Find("WorldMapButton"));
+		Answer();
+		ContainerDayEnd report = Active<ContainerDayEnd>();
+		return report == null ? null : report.transform;
+	}
+
+	/// <summary>The shop in setup left for the world map: the map button's question answered.</summary>
+	public static void LeaveShop()
+	{
+		Click(BottomMenu.Find("WorldMapButton"));
+		Answer();
+		StepUntil(() => GuiGlobals.Instance.IsOnWorldMap() && !GuiGlobals.Instance.IsWorldStarted(), "back on the world map");
+	}
+
+	/// <summary>The first shop reopened from the world map (its town panel's Your Shop), in setup.</summary>
+	public static void ReopenShop()
+	{
+		Transform map = Active<ContainerMapScroll>().transform;
+		Click(map.Find("Panel_Mapscroll/WorldMap/world00"));
+		Click(map.Find("Panel_TownMap/YourShop"));
+		StepUntil(() => Active<WorldController>() != null && GuiGlobals.Instance.IsWorldStarted() && GuiGlobals.Instance.IsSetupMode(), "the shop open again");
+		Frames(1);
+	}
+
+	#region Reading and answering the windows
+	public static PlayerGlobals PG { get { return PlayerGlobals.Instance; } }
+
+	/// <summary>The object at this path under the UI camera (Container_Front/…, Container_Bottom/…).</summary>
+	public static Transform UI(string path) { return GuiGlobals.Instance.GetUICameraTransform().Find(path); }
+
+	public static Transform BottomMenu { get { return UI("Container_Bottom/PanelBottomMenu"); } }
+
+	public static string Label(Transform t, string path) { return t.Find(path).GetComponent<UILabel>().text; }
+
+	/// <summary>The simple message's text while it is open, else null.</summary>
+	public static string Message()
+	{
+		Transform message = UI("Container_Front/Container_SimpleMessage");
+		return message.gameObject.activeSelf ? Label(message, "Label") : null;
+	}
+
+	public static void CloseMessage() { Click(UI("Container_Front/Container_SimpleMessage/BackButton")); }
+
+	/// <summary>The open question (ContainerSimpleOptionMessage) answered with this button.</summary>
+	public static void Answer(string button = "OkButton") { Click(Active<ContainerSimpleOptionMessage>().transform.Find(button)); }
+
+	/// <summary>The entry of a list (a menu's items) whose Name label reads name, or null.</summary>
+	public static Transform Entry(Transform list, string name) { return list.Cast<Transform>().FirstOrDefault(t => Label(t, "Name") == name); }
+
+	/// <summary>The Name labels of a list's entries, in order.</summary>
+	public static string[] Names(Transform list) { return list.Cast<Transform>().Select(t => Label(t, "Name")).ToArray(); }
+
+	/// <summary>The open item list's entries (ContainerSelectItemMenu: storage, a slot's choices, seeds, gear).</summary>
+	public static Transform ItemList { get { return Active<ContainerSelectItemMenu>().transform.Find("Panel_SelectItemScrollview/Table"); } }
+	#endregion
 }

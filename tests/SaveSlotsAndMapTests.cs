@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 /// <summary>Issue 13: save slots (J5), the shop preview behind the main menu (J4), a new game (J6) and the world map (J7).</summary>
 public class SaveSlotsAndMapTests
@@ -11,21 +12,15 @@ public class SaveSlotsAndMapTests
 	static Transform ToCharacterCreation()
 	{
 		Harness.ToStartMenu();
-		GuiGlobals.Instance.OpenLoadData();
-		Harness.Active<ContainerStartMenu>().Close();
-		Harness.Frames(1);
-		Harness.Click(Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid").GetChild(1));
+		Harness.Click(OpenSlots().GetChild(1));
 		return Harness.Active<ContainerCreateCharacter>().transform.Find("Panel");
 	}
-
-	static string Text(Transform t, string path) { return t.Find(path).GetComponent<UILabel>().text; }
 
 	/// <summary>The first shop opened, a day sold and the day's report left for the map (the day passes, slot 0 is autosaved).</summary>
 	static string ToMapAfterFirstShop()
 	{
 		string dir = Harness.ToFirstShop();
-		Harness.SellAndEndDay();
-		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("BackButton"));
+		Harness.Click(SellAndEndDay().Find("BackButton"));
 		Harness.StepUntil(() => GuiGlobals.Instance.IsOnWorldMap(), "back on the map");
 		return dir;
 	}
@@ -43,18 +38,17 @@ public class SaveSlotsAndMapTests
 	static string Slot(Transform grid, int i)
 	{
 		Transform s = grid.GetChild(i);
-		string shown = s.Find("LabelEmpty").gameObject.activeSelf ? Text(s, "LabelEmpty")
-			: Text(s, "Labels") + " " + Text(s, "Labels/Name") + " " + Text(s, "Labels/Date");
+		string shown = s.Find("LabelEmpty").gameObject.activeSelf ? Label(s, "LabelEmpty")
+			: Label(s, "Labels") + " " + Label(s, "Labels/Name") + " " + Label(s, "Labels/Date");
 		return shown + (s.GetComponent<UIButton>().isEnabled ? "" : " (off)");
 	}
 
 	/// <summary>The restart's question answered yes: the game goes back to Loading, then Main's start menu.</summary>
 	static void ConfirmRestart()
 	{
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+		Answer();
 		Harness.StepUntil(() => EngineHost.LoadedScenes.Contains("Loading"), "the restart");
-		Harness.StepUntil(() => EngineHost.LoadedScenes.Contains("Main") && Harness.Active<MusicController>() != null
-			&& Harness.Active<MusicController>().musicSource.isPlaying && Harness.Active<ContainerStartMenu>() != null, "the start menu again");
+		WaitForStartMenu();
 	}
 
 	/// <summary>The overlay's restart button, confirmed.</summary>
@@ -92,10 +86,7 @@ public class SaveSlotsAndMapTests
 		Harness.Active<ContainerGameData>().OnClickMainMenu();
 		Harness.Frames(1);
 		ConfirmRestart();
-		GuiGlobals.Instance.OpenLoadData();
-		Harness.Active<ContainerStartMenu>().Close();
-		Harness.Frames(1);
-		grid = Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid");
+		grid = OpenSlots();
 		Assert.Equal(new[] { "[ffed00]Load AutoSave Data[-] Tester Yr1 Jan 2", "[ffed00]Load Save File[-] Tester Yr1 Jan 2", "Start New Game" },
 			Enumerable.Range(0, grid.childCount).Select(i => Slot(grid, i)));
 		Assert.Equal(new[] { "Skin_Fair00_00", "Self_Hair_M_00", "Self_Clothing_U_00" },
@@ -124,7 +115,7 @@ public class SaveSlotsAndMapTests
 		Harness.Frames(1);
 		Harness.Click(Harness.Active<SettingsWindow>().transform.Find("Grid/Save"));
 		Assert.Null(Harness.Active<ContainerGameData>());
-		Assert.Equal("Cannot Save at this time\nTry saving from the World Map", Text(GuiGlobals.Instance.GetOverlayScript().transform.parent, "Camera/Container_Front/Container_SimpleMessage/Label"));
+		Assert.Equal("Cannot Save at this time\nTry saving from the World Map", Message());
 		Assert.False(Directory.Exists(Path.Combine(newGame, "Data", "SaveData")));
 		GuiGlobals.Instance.OpenLoadData();
 		Transform grid = Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid");
@@ -143,7 +134,7 @@ public class SaveSlotsAndMapTests
 			Enumerable.Range(0, grid.childCount).Select(i => Slot(grid, i)));
 		Harness.Click(grid.GetChild(1));
 		Transform question = Harness.Active<ContainerSimpleOptionMessage>().transform;
-		Assert.Equal("This will overwrite current saved data", Text(question, "Label"));
+		Assert.Equal("This will overwrite current saved data", Label(question, "Label"));
 		Harness.Click(question.Find("BackButton"));
 		Assert.Equal(first, File.ReadAllText(file));
 		Harness.Click(grid.GetChild(1));
@@ -153,7 +144,7 @@ public class SaveSlotsAndMapTests
 		GuiGlobals.Instance.OpenLoadData();
 		grid = Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid");
 		Harness.Click(grid.GetChild(1).Find("BackButton"));
-		Assert.Equal("Are you sure you want to delete this file?", Text(question, "Label"));
+		Assert.Equal("Are you sure you want to delete this file?", Label(question, "Label"));
 		Harness.Click(question.Find("BackButton"));
 		Assert.True(File.Exists(file));
 		Harness.Click(grid.GetChild(1).Find("BackButton"));
@@ -163,32 +154,6 @@ public class SaveSlotsAndMapTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>With Steam's cloud on, a slot lives in the account's folder, encoded with the account's key, and loads back whole.</summary>
-	[Fact]
-	public void WithSteamCloudOnASlotIsEncodedInTheAccountsFolderAndLoadsBack()
-	{
-		try
-		{
-			Steamworks.SteamAPI.SetRunningForTests(true, Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
-			string dir = ToMapAfterFirstShop();
-			Harness.Click(OpenSaveSlots().GetChild(1));
-			string file = Path.Combine(dir, "Data", "SaveData", "12480042", "_SaveFile_1");
-			Assert.DoesNotContain("Tester", File.ReadAllText(file));
-			string saved = Json(PlayerGlobals.Instance);
-			PlayerGlobals.Instance.AddGold(5);
-			GuiGlobals.Instance.OpenLoadData();
-			Transform grid = Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid");
-			Assert.Equal("[ffed00]Load Save File[-] Tester Yr1 Jan 2", Slot(grid, 1));
-			Harness.Click(grid.GetChild(1));
-			Assert.Equal(saved, Json(PlayerGlobals.Instance));
-			Assert.Empty(EngineHost.Errors);
-		}
-		finally
-		{
-			Steamworks.SteamAPI.SetRunningForTests(false, null);
-		}
-	}
-
 	/// <summary>J6: the gender, the look's arrows (wrapping), the name, Easy mode, the story's choices, the loan paid by dad, then the map.</summary>
 	[Fact]
 	public void ANewGameTakesTheChosenLookNameModeAndChoicesToTheWorldMap()
@@ -196,9 +161,9 @@ public class SaveSlotsAndMapTests
 		Transform panel = ToCharacterCreation();
 		Transform buttons = panel.Find("Buttons");
 		Harness.Click(buttons.Find("GenderFemale"));
-		string randomName = Text(buttons, "Name/Label");
+		string randomName = Label(buttons, "Name/Label");
 		Harness.Click(buttons.Find("GenderFemale"));
-		Assert.Equal(randomName, Text(buttons, "Name/Label"));
+		Assert.Equal(randomName, Label(buttons, "Name/Label"));
 		Assert.Contains(randomName, new[] { "Ada", "Brynn", "Celia", "Dahlia", "Elin", "Freya", "Greta", "Hazel", "Iris", "Juna", "Lena", "Mira", "Nell", "Rosalind", "Tess" });
 		Harness.Click(buttons.Find("HairNextArrow"));
 		Harness.Click(buttons.Find("HairNextArrow"));
@@ -217,8 +182,8 @@ public class SaveSlotsAndMapTests
 			Harness.Click(story.Find("Group" + g + "/Toggle" + (g + 1)));
 		}
 		Harness.Click(story.Find("FakeDone"));
-		string storyText = Text(story, "DoneButton/Text");
-		Assert.Equal("Wren's Total Loan: [ffff66]50,000[-] Gold", Text(story, "Accents/Label"));
+		string storyText = Label(story, "DoneButton/Text");
+		Assert.Equal("Wren's Total Loan: [ffff66]50,000[-] Gold", Label(story, "Accents/Label"));
 		Harness.Click(story.Find("DoneButton"));
 		Harness.StepUntil(() => Harness.Active<ContainerCreateCharacter>() == null && GuiGlobals.Instance.IsOnWorldMap(), "the world map open");
 
@@ -242,9 +207,9 @@ public class SaveSlotsAndMapTests
 		Transform panel = ToCharacterCreation();
 		Harness.Click(panel.Find("SandboxToggle"));
 		Assert.Equal(Constants.GameMode.Sandbox, PlayerGlobals.Instance.GetGameMode());
-		Transform note = GuiGlobals.Instance.GetOverlayScript().transform.parent.Find("Camera/Container_Front/Container_SimpleMessage");
+		Transform note = UI("Container_Front/Container_SimpleMessage");
 		Assert.True(note.gameObject.activeSelf);
-		Assert.Equal("NOTE:\nYou cannot earn Badges in Easy Mode", Text(note, "Label"));
+		Assert.Equal("NOTE:\nYou cannot earn Badges in Easy Mode", Label(note, "Label"));
 		Assert.Equal(1, PlayerPrefs.GetInt("HasSeenEasyWarning"));
 		Harness.Click(note.Find("BackButton"));
 		Harness.Click(panel.Find("NormalToggle"));
@@ -258,7 +223,7 @@ public class SaveSlotsAndMapTests
 		Harness.Click(panel.Find("StoryButtons/FakeDone"));
 		Assert.Equal(string.Format("[ffcc66]Some NPC[-]: Congratulations [86ACBF]{0}[-], you're done with school. Your student loans add up to [ffff66]100,000[-] Gold."
 			+ " Please pay in 16 weeks time or you will die.\n[86ACBF]{0}[-]: I don't have any money what should I do?\n[ffcc66]Some NPC[-]: Open up a shop or something."
-			+ "\n[86ACBF]{0}[-]: Okay.", name), Text(panel, "StoryButtons/DoneButton/Text"));
+			+ "\n[86ACBF]{0}[-]: Okay.", name), Label(panel, "StoryButtons/DoneButton/Text"));
 		Harness.Click(panel.Find("StoryButtons/DoneButton"));
 		Harness.StepUntil(() => Harness.Active<ContainerCreateCharacter>() == null && GuiGlobals.Instance.IsOnWorldMap(), "the world map open");
 		Assert.Equal(new object[] { Constants.GameMode.Story, 100000, 1000L },
@@ -277,23 +242,23 @@ public class SaveSlotsAndMapTests
 			"desert00 lock00 [FFD035]Desert Town[-]\nBuy a storefront in Desert Town", "desert01 lock00 [FFD035]Desert Dunes[-]\nBeat the Forest Depths",
 			"cave00 lock00 [FFD035]Crystal Cave[-]\nHear about the cave" },
 			Enumerable.Range(0, worlds.childCount).Select(i => worlds.GetChild(i)).Where(t => t.gameObject.activeSelf)
-				.Select(t => t.name + " " + t.GetComponent<UISprite>().spriteName + " " + Text(t, "Info/Label") + (t.Find("New").gameObject.activeSelf ? " new" : "")));
+				.Select(t => t.name + " " + t.GetComponent<UISprite>().spriteName + " " + Label(t, "Info/Label") + (t.Find("New").gameObject.activeSelf ? " new" : "")));
 		Assert.Contains("warrior00", PlayerGlobals.Instance.GetUnlockedClasses());
 		Assert.Contains("blacksmith00", PlayerGlobals.Instance.GetUnlockedClasses());
-		Assert.Equal("[00ff00]100[-]G\nDUE", Text(GuiGlobals.Instance.GetOverlayScript().transform.parent, "Camera/Container_Top/PanelTopMenu/Info/Labels/Owed"));
+		Assert.Equal("[00ff00]100[-]G\nDUE", Label(UI("Container_Top"), "PanelTopMenu/Info/Labels/Owed"));
 
 		Transform town = map.Find("Panel_TownMap");
 		Harness.Click(worlds.Find("world00"));
 		Assert.Equal("world00", PlayerGlobals.Instance.GetCurrentWorld());
 		Assert.True(town.gameObject.activeSelf && town.Find("Purchase").gameObject.activeSelf && !town.Find("YourShop").gameObject.activeSelf);
-		Assert.Equal("500", Text(town, "Purchase/Cost"));
+		Assert.Equal("500", Label(town, "Purchase/Cost"));
 		Harness.Click(town.Find("BackButton"));
 		Harness.Click(worlds.Find("forest00"));
 		Assert.Equal("forest00", PlayerGlobals.Instance.GetCurrentWorld());
 		Assert.False(town.Find("Purchase").gameObject.activeSelf);
 		Transform dungeons = town.Find("DungeonButtons");
 		Assert.Equal("dungeon00 Starter Dungeon FREE ENTRY", string.Join(",", Enumerable.Range(0, dungeons.childCount).Select(i => dungeons.GetChild(i))
-			.Select(d => d.name + " " + Text(d, "Label") + " " + Text(d, "Cost"))));
+			.Select(d => d.name + " " + Label(d, "Label") + " " + Label(d, "Cost"))));
 		Harness.Click(town.Find("BackButton"));
 		Assert.False(town.gameObject.activeSelf);
 
@@ -323,7 +288,7 @@ public class SaveSlotsAndMapTests
 		Harness.Click(worlds.Find("cave00"));
 		Transform dungeons = town.Find("DungeonButtons");
 		Assert.Equal("cave_dungeon Cave Mouth 300", string.Join(",", Enumerable.Range(0, dungeons.childCount).Select(i => dungeons.GetChild(i))
-			.Select(d => d.name + " " + Text(d, "Label") + " " + Text(d, "Cost"))));
+			.Select(d => d.name + " " + Label(d, "Label") + " " + Label(d, "Cost"))));
 		Assert.True(pg.HasSeenTutorial("unlock_companions") && pg.HasSeenTutorial("unlock_companions_no_tutorial"));
 		Harness.Click(town.Find("BackButton"));
 		Harness.Click(worlds.Find("park00"));

@@ -1,13 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 public class StartMenuTests
 {
 	static Transform MenuButtons() { return Harness.Active<ContainerStartMenu>().transform.Find("Panel/Buttons"); }
-
-	/// <summary>A window of the front layer by name (the start holds Steam's message open, itself a ContainerSimpleMessage).</summary>
-	static Transform Front(string name) { return GuiGlobals.Instance.GetUICameraTransform().Find("Container_Front/" + name); }
 
 	/// <summary>
 	/// J3: the start tells that Steam isn't there; the start menu's toggles set the settings and save them; the easy toggle plays Sandbox and warns once; the badge
@@ -17,7 +15,7 @@ public class StartMenuTests
 	public void StartMenuTogglesSetAndSaveTheSettingsAndTheStartNeedsSteam()
 	{
 		Harness.ToStartMenu();
-		Assert.Equal("Error Initializing Game - Must be Connected to Steam!", Front("Container_LessSimpleMessage/Title").GetComponent<UILabel>().text);
+		Assert.Equal("Error Initializing Game - Must be Connected to Steam!", Label(UI("Container_Front"), "Container_LessSimpleMessage/Title"));
 		Transform buttons = MenuButtons();
 		Assert.False(buttons.Find("BadgeButton").gameObject.activeSelf);
 
@@ -32,7 +30,7 @@ public class StartMenuTests
 		Assert.False(Harness.Active<MusicController>().musicSource.isPlaying);
 		Assert.True(GuiGlobals.Instance.IsFullscreen() && Screen.fullScreen);
 		Assert.Equal(Constants.GameMode.Sandbox, PlayerGlobals.Instance.GetGameMode());
-		Transform warning = Front("Container_SimpleMessage");
+		Transform warning = UI("Container_Front/Container_SimpleMessage");
 		Assert.Contains("cannot earn Badges", warning.Find("Label").GetComponent<UILabel>().text);
 		Harness.Click(warning.Find("BackButton"));
 
@@ -54,21 +52,17 @@ public class StartMenuTests
 
 		Harness.Active<ContainerStartMenu>().OnStartButtonClicked();
 		Harness.Frames(1);
-		Assert.Equal("Error Initializing Game - Must be Connected!", Front("Container_LessSimpleMessage/Title").GetComponent<UILabel>().text);
+		Assert.Equal("Error Initializing Game - Must be Connected!", Label(UI("Container_Front"), "Container_LessSimpleMessage/Title"));
 		Assert.Null(Harness.Active<ContainerGameData>());
-		Harness.Click(Front("Container_LessSimpleMessage/BackButton"));
+		Harness.Click(UI("Container_Front/Container_LessSimpleMessage/BackButton"));
 		Assert.True(EngineHost.QuitRequested);
 	}
 
-	/// <summary>
-	/// The settings of the last run come back at the start (the toggles off, the music silent), and so do the badges: the
-	/// badge button shows and the badge panel enables the badges won, and only those.
-	/// </summary>
+	/// <summary>The settings of the last run come back at the start: the toggles off, the music silent.</summary>
 	[Fact]
-	public void SavedSettingsAndBadgesComeBackAtTheNextStart()
+	public void SavedSettingsComeBackAtTheNextStart()
 	{
 		Harness.Start();
-		foreach (string key in new[] { "Badge_Tycoon", "Badge_Legend", "First_Badge_Obtained" }) PlayerPrefs.SetInt(key, 1);
 		PlayerPrefs.SetInt("SoundOn", 0);
 		PlayerPrefs.SetInt("MusicOn", 0);
 		Harness.StepUntil(() => Harness.Active<ContainerStartMenu>() != null && Harness.Active<MusicController>() != null, "the start menu open");
@@ -78,14 +72,6 @@ public class StartMenuTests
 		Assert.False(buttons.Find("SoundToggle").GetComponent<UIToggle>().value || buttons.Find("MusicToggle").GetComponent<UIToggle>().value);
 		Assert.False(GuiGlobals.Instance.IsSoundOn() || GuiGlobals.Instance.IsMusicOn());
 		Assert.False(Harness.Active<MusicController>().musicSource.isPlaying);
-
-		Assert.True(buttons.Find("BadgeButton").gameObject.activeSelf);
-		Harness.Active<ContainerStartMenu>().OnOpenBadges();
-		Transform grid = Harness.Active<PanelCollections>().transform.Find("Panel_Badges/Grid");
-		string[] enabled = Enumerable.Range(0, grid.childCount).Select(grid.GetChild)
-			.Where(b => b.GetComponent<UIButton>().isEnabled).Select(b => b.Find("Sprite").GetComponent<UISprite>().spriteName).ToArray();
-		Assert.Equal(8, grid.childCount);
-		Assert.Equal(new[] { "Tycoon", "Legend" }, enabled);
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -165,8 +151,8 @@ public class StartMenuTests
 	}
 
 	/// <summary>
-	/// J40: a loan payment the player can't make (40 gold at the end of the day before the first payment of 100) shows the
-	/// game over message, fades, and ends in the GameOver scene with the kept GUI gone.
+	/// J40 (and J36's failed payment): a loan payment the player can't make (40 gold at the end of the day before the first
+	/// payment of 100) shows the game over message, fades, and ends in the GameOver scene with the kept GUI gone.
 	/// </summary>
 	[Fact]
 	public void AFailedLoanPaymentEndsInTheGameOverScene()
@@ -175,11 +161,10 @@ public class StartMenuTests
 		PlayerGlobals.Instance.GetGameTime().Day = 5;
 		PlayerGlobals.Instance.SubtractGold(460);
 
-		GuiGlobals.Instance.ShowDayEndMenu();
-		Harness.Frames(1);
-		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("BackButton"));
-		Assert.Contains("enough money to make the payment", Front("Container_SimpleMessage/Label").GetComponent<UILabel>().text);
+		Harness.Click(Harness.SellAndEndDay().Find("RestartButton"));
+		Assert.Contains("enough money to make the payment", Message());
 		Assert.Equal(40, PlayerGlobals.Instance.GetGold());
+		CloseMessage();
 
 		Harness.StepUntil(() => Harness.Active<GameOverController>() != null, "the GameOver scene");
 		Assert.Equal(new[] { "GameOver" }, EngineHost.LoadedScenes);
@@ -187,14 +172,6 @@ public class StartMenuTests
 		Assert.Null(Harness.Active<Gui2DCamera>());
 		Harness.Frames(2);
 		Assert.Empty(EngineHost.Errors);
-	}
-
-	static void ConfirmRestart()
-	{
-		Harness.Frames(1);
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
-		Harness.StepUntil(() => Harness.Active<ContainerStartMenu>() != null && Harness.Active<MusicController>() != null, "the start menu again");
-		Harness.Frames(1);
 	}
 
 	/// <summary>
@@ -211,7 +188,7 @@ public class StartMenuTests
 		Assert.Equal(events + 1, DataGlobals.Instance.GetCalendarEvents().Count);
 		Harness.Active<OverlayController>().RestartApp();
 		Harness.Frames(1);
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("BackButton"));
+		Answer("BackButton");
 		Harness.Frames(5);
 		Assert.Null(Harness.Active<ContainerSimpleOptionMessage>());
 		Assert.True(GuiGlobals.Instance.IsWorldStarted());
@@ -219,9 +196,9 @@ public class StartMenuTests
 
 		Harness.Active<OverlayController>().RestartApp();
 		Harness.Frames(1);
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+		Answer();
 		Assert.Equal(new[] { "Loading" }, EngineHost.LoadedScenes);
-		Harness.StepUntil(() => Harness.Active<ContainerStartMenu>() != null && Harness.Active<MusicController>() != null, "the start menu again");
+		WaitForStartMenu();
 		Harness.Frames(1);
 
 		Assert.Equal(new[] { "Main" }, EngineHost.LoadedScenes);
@@ -235,49 +212,19 @@ public class StartMenuTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>
-	/// The ending's "Go To Main Menu" (its buttons wake after the badge's show): a fade, then the restart to the start menu.
-	/// </summary>
+	/// <summary>The end of the demo's message restarts the game: a fresh start menu, where a new game starts.</summary>
 	[Fact]
-	public void TheEndingsGoToMainMenuRestartsAfterItsFade()
-	{
-		Harness.ToFirstShop();
-		GuiGlobals.Instance.ShowEndingText();
-		Transform ending = Front("Container_EndingOptionMessage");
-		Harness.StepUntil(() => ending.gameObject.activeSelf && ending.Find("BackButton").GetComponent<UIButton>().isEnabled, "the ending's buttons");
-		Harness.Click(ending.Find("BackButton"));
-		Harness.StepUntil(() => Harness.Active<ContainerStartMenu>() != null && Harness.Active<MusicController>() != null, "the start menu again");
-		Assert.Equal(new[] { "Main" }, EngineHost.LoadedScenes);
-		Assert.Equal(0, PlayerGlobals.Instance.GetNumberWorlds());
-		Assert.Empty(EngineHost.Errors);
-	}
-
-	/// <summary>
-	/// The other ways back: Main Menu on the save screen, and the end of the demo's message; after two restarts the
-	/// calendar still holds each event once and a new game starts.
-	/// </summary>
-	[Fact]
-	public void TheSaveScreenAndTheDemosEndRestartOnceEach()
+	public void TheDemosEndRestartsTheGame()
 	{
 		Harness.ToWorldMap();
-		int events = DataGlobals.Instance.GetCalendarEvents().Count;
-		GuiGlobals.Instance.OpenSaveData();
-		Harness.Frames(1);
-		Harness.Active<ContainerGameData>().OnClickMainMenu();
-		ConfirmRestart();
-		Assert.NotEqual("Tester", PlayerGlobals.Instance.GetPlayerName());
-
 		GuiGlobals.Instance.RestartGameDemo();
 		Harness.Frames(1);
-		Harness.Click(Front("Container_SimpleMessage/BackButton"));
-		Harness.StepUntil(() => Harness.Active<ContainerStartMenu>() != null && Harness.Active<MusicController>() != null, "the start menu again");
-		Harness.Frames(1);
-		Assert.Equal(events, DataGlobals.Instance.GetCalendarEvents().Count);
+		Assert.Contains("You've reached the end of the demo.", Message());
+		CloseMessage();
+		WaitForStartMenu();
+		Assert.NotEqual("Tester", PlayerGlobals.Instance.GetPlayerName());
 
-		GuiGlobals.Instance.OpenLoadData();
-		Harness.Active<ContainerStartMenu>().Close();
-		Harness.Frames(1);
-		Transform grid = Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid");
+		Transform grid = OpenSlots();
 		Harness.Click(grid.GetChild(grid.childCount - 1));
 		Assert.NotNull(Harness.Active<ContainerCreateCharacter>());
 		Assert.Empty(EngineHost.Errors);

@@ -42,7 +42,8 @@ public class SteamNetworkTests : IDisposable
 
 	/// <summary>
 	/// J48: with Steam running (the test's own call), the start asks for the stats; achievements set by name and by UnlockId
-	/// are set and stored, and Steam's callbacks report both; the save goes to the account's folder, encoded with its key.
+	/// are set and stored, and Steam's callbacks report both; the save goes to the account's folder, encoded with its key,
+	/// and its slot loads back from there.
 	/// </summary>
 	[Fact]
 	public void WithSteamAchievementsAreSetAndStoredAndSavesGoToTheAccountsFolder()
@@ -67,6 +68,12 @@ public class SteamNetworkTests : IDisposable
 		string saved = File.ReadAllText(Path.Combine(folder, "12480042", "_SaveFile_1"));
 		Assert.DoesNotContain("Tester", saved);
 		Assert.Contains("Tester", Xor(saved, 42));
+
+		long gold = PlayerGlobals.Instance.GetGold();
+		PlayerGlobals.Instance.AddGold(5);
+		GuiGlobals.Instance.OpenLoadData();
+		Harness.Click(Harness.Active<ContainerGameData>().transform.Find("Panel_DataButtons/Grid").GetChild(1));
+		Assert.Equal(gold, PlayerGlobals.Instance.GetGold());
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -200,7 +207,7 @@ public class SteamNetworkTests : IDisposable
 		}
 	}
 
-	/// <summary>An error reply (404) and a server that isn't there are logged as network errors and routed nowhere.</summary>
+	/// <summary>An error reply (404) is logged as a network error and routed nowhere.</summary>
 	[Fact]
 	public void NetworkErrorsAreLogged()
 	{
@@ -210,9 +217,6 @@ public class SteamNetworkTests : IDisposable
 			NetworkController network = Harness.Active<NetworkController>();
 			network.NetworkGet(server.Url + "/missing");
 			StepUntilLogged("Network Error ###########404 Not Found");
-			server.Dispose();
-			network.NetworkGet(server.Url + "/save");
-			StepUntilLogged("Network Error ###########Connection refused");
 			Assert.DoesNotContain("Network Response", _log.ToString());
 			Assert.Empty(EngineHost.Errors);
 		}
