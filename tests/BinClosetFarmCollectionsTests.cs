@@ -2,24 +2,13 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 /// <summary>Issue 19: the bulk bin, the closet, the neighbour shops, the farm, collections, the inventory and the weekly missions.</summary>
 public class BinClosetFarmCollectionsTests
 {
-	static PlayerGlobals PG { get { return PlayerGlobals.Instance; } }
-	static Transform Bottom { get { return Harness.Active<PanelBottomMenu>().transform; } }
-	static string Text(Transform label) { return label.GetComponent<UILabel>().text; }
-	static string[] Names(Transform parent) { return parent.Cast<Transform>().Select(t => t.name).ToArray(); }
-
-	/// <summary>The open option dialog's OK (or Back) button.</summary>
-	static void Answer(string button = "OkButton") { Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find(button)); }
-
-	/// <summary>The finish button and its confirmation: the selling day starts.</summary>
-	static void StartSellingDay()
-	{
-		Harness.Click(Bottom.Find("FinishButton"));
-		Answer();
-	}
+	/// <summary>The ids of a list's entries, as their objects are named.</summary>
+	static string[] Ids(Transform list) { return list.Cast<Transform>().Select(t => t.name).ToArray(); }
 
 	/// <summary>
 	/// A shop in setup, built with these unlocks (the finish button's among them) and these items in storage (id, count, ...),
@@ -57,34 +46,34 @@ public class BinClosetFarmCollectionsTests
 		ContainerBulkBinInventory inv = Harness.Active<ContainerBulkBinInventory>();
 		Transform storage = inv.transform.Find("Panel_SelectItemScrollview/Table");
 		Transform qty = inv.transform.Find("PopupQty");
-		Assert.Equal(new[] { "sword00", "ring00" }, Names(storage));
+		Assert.Equal(new[] { "sword00", "ring00" }, Ids(storage));
 
 		Harness.Click(storage.Find("ring00"));
 		for (int i = 0; i < 4; i++) Harness.Click(qty.Find("Buttons/IncreaseButton"));
-		Assert.Equal("3", Text(qty.Find("Label")));
+		Assert.Equal("3", Label(qty, "Label"));
 		Harness.Click(qty.Find("Buttons/DecreaseButton"));
 		Harness.Click(qty.Find("BackButton"));
 		Harness.Click(storage.Find("sword00"));
 		Harness.Click(qty.Find("MaxButton"));
-		Assert.Equal("12", Text(qty.Find("Label")));
+		Assert.Equal("12", Label(qty, "Label"));
 		Harness.Click(qty.Find("BackButton"));
 		Assert.Equal(2, PG.GetBulkBinItemQuantity("ring00"));
 		Assert.Equal(1, PG.GetStoredItemQuantity("ring00"));
 		Assert.Equal(12, PG.GetBulkBinItemQuantity("sword00"));
 		Assert.Equal(0, PG.GetStoredItemQuantity("sword00"));
-		Assert.Equal(new[] { "ring00", "sword00" }, Names(inv.transform.Find("Panel_SelectItemScrollview_Bin/Table")));
+		Assert.Equal(new[] { "ring00", "sword00" }, Ids(inv.transform.Find("Panel_SelectItemScrollview_Bin/Table")));
 
 		Harness.Click(BinMenu().Find("Grid/Adjust"));
 		Transform adjust = inv.transform.Find("PopupAdjust");
 		Harness.Click(adjust.Find("Buttons/IncreaseButton"));
 		Harness.Click(adjust.Find("Buttons/IncreaseButton"));
-		Assert.Equal("60%", Text(adjust.Find("Label")));
+		Assert.Equal("60%", Label(adjust, "Label"));
 		Harness.Click(adjust.Find("BackButton"));
 		Harness.Click(inv.transform.Find("BackButton"));
 
 		DataGlobals.Instance.ForceAddToKeyList("plebian00", 10);
 		DataGlobals.Instance.ForceAddToKeyList("plebian01", 10);
-		StartSellingDay();
+		OpenForTheDay();
 		Dictionary<string, int> before = new Dictionary<string, int>(PG.GetBulkBinItems());
 		int sold = PG.GetTotalNumberSold();
 		Harness.StepUntil(() => PG.GetBulkBinItemsTotalCount() < 14, "a plebian buying from the bin", 3600);
@@ -108,14 +97,14 @@ public class BinClosetFarmCollectionsTests
 		Harness.Click(BinMenu().Find("Grid/Add"));
 		Transform inv = Harness.Active<ContainerBulkBinInventory>().transform;
 		Transform storage = inv.Find("Panel_SelectItemScrollview/Table");
-		Assert.Equal(new[] { "sword00" }, Names(storage));
+		Assert.Equal(new[] { "sword00" }, Ids(storage));
 		Harness.Click(inv.Find("ToBinArrow"));
 		Assert.Equal(2, PG.GetBulkBinItemQuantity("sword00"));
 		Assert.Equal(3, PG.GetStoredItemQuantity("walnut00"));
 
 		Harness.Click(inv.Find("IngredientToggle"));
 		Assert.Equal(1, PlayerPrefs.GetInt("IngredientToggleBin"));
-		Assert.Equal(new[] { "walnut00", "seeds00" }, Names(storage));
+		Assert.Equal(new[] { "walnut00", "seeds00" }, Ids(storage));
 		Harness.Click(inv.Find("ToBinArrow"));
 		Assert.Equal(6, PG.GetBulkBinItemsTotalCount());
 		Harness.Click(inv.Find("ToStorageArrow"));
@@ -132,14 +121,14 @@ public class BinClosetFarmCollectionsTests
 		Harness.Click(BinMenu().Find("Grid/Adjust"));
 		Transform adjust = inv.Find("PopupAdjust");
 		for (int i = 0; i < 12; i++) Harness.Click(adjust.Find("Buttons/DecreaseButton"));
-		Assert.Equal("5%", Text(adjust.Find("Label")));
+		Assert.Equal("5%", Label(adjust, "Label"));
 		for (int i = 0; i < 25; i++) Harness.Click(adjust.Find("Buttons/IncreaseButton"));
-		Assert.Equal("100%", Text(adjust.Find("Label")));
+		Assert.Equal("100%", Label(adjust, "Label"));
 		Harness.Click(adjust.Find("BackButton"));
 
 		Harness.Click(menu.Find("Grid/Hide"));
 		Assert.False(PG.IsBulkBinOn());
-		Assert.Equal("Show Bin", Text(menu.Find("Grid/Hide/Label")));
+		Assert.Equal("Show Bin", Label(menu, "Grid/Hide/Label"));
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -148,8 +137,7 @@ public class BinClosetFarmCollectionsTests
 	public void NoblesAreDisgustedByAStockedBin()
 	{
 		ToShop(new[] { Constants.UnlockId.Unlock_Desert_Area, Constants.UnlockId.Unlock_Bulk_Bin, Constants.UnlockId.Unlock_Noble_F }, "sword00", 5);
-		Harness.Click(Bottom.Find("WorldMapButton"));
-		Answer();
+		LeaveShop();
 		PG.AddGold(5000);
 		Transform map = Harness.Active<ContainerMapScroll>().transform;
 		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/desert00"));
@@ -161,7 +149,7 @@ public class BinClosetFarmCollectionsTests
 		Harness.Frames(1);
 		PG.AddBinItems("sword00", 5);
 		DataGlobals.Instance.ForceAddToKeyList("noble01", 20);
-		StartSellingDay();
+		OpenForTheDay();
 
 		Transform characters = GameObject.Find("/World/Characters").transform;
 		Harness.StepUntil(() => characters.Cast<Transform>().Any(c => c.name == "noble01"
@@ -185,10 +173,10 @@ public class BinClosetFarmCollectionsTests
 			Constants.UnlockId.open_restaurant, Constants.UnlockId.open_boutique);
 		PG.AddOutfit("outfit_pirate00");
 		PG.AddOutfit("outfit_hood00");
-		Harness.Click(Bottom.Find("Buttons/MenuImageButton8"));
+		Harness.Click(BottomMenu.Find("Buttons/MenuImageButton8"));
 		Transform closet = Harness.Active<ContainerClosetMenu>().transform;
 		Transform grid = closet.Find("Scrollpane/Grid");
-		Assert.Equal(new[] { "Self_Clothing_U_00", "outfit_pirate00", "outfit_hood00" }, Names(grid));
+		Assert.Equal(new[] { "Self_Clothing_U_00", "outfit_pirate00", "outfit_hood00" }, Ids(grid));
 		Harness.Click(grid.Find("outfit_pirate00"));
 		Assert.Equal("Self_Clothing_Pirate_M", PG.GetSelfClothing());
 		Assert.Equal("Self_Clothing_Pirate_M", GameObject.Find("/World/SelfGraphic/Clothing").GetComponent<tk2dSprite>().CurrentSprite.name);
@@ -201,7 +189,7 @@ public class BinClosetFarmCollectionsTests
 		Assert.True(GuiGlobals.Instance.IsPaused());
 		closet = Harness.Active<ContainerClosetMenu>().transform;
 		grid = closet.Find("Scrollpane/Grid");
-		Assert.Equal(new[] { "outfit_noble00", "outfit_knight00" }, Names(grid));
+		Assert.Equal(new[] { "outfit_noble00", "outfit_knight00" }, Ids(grid));
 		Harness.Click(grid.Find("outfit_knight00"));
 		Assert.Equal("Self_Clothing_Knight_M", closet.Find("GraphicCharacter/Clothing").GetComponent<tk2dSprite>().CurrentSprite.name);
 		Assert.Equal("Self_Clothing_Hood_00", PG.GetSelfClothing());
@@ -213,9 +201,9 @@ public class BinClosetFarmCollectionsTests
 		Harness.Click(buttons.Find("HColorNextArrow"));
 		Harness.Click(buttons.Find("MakeoverButton"));
 		Answer();
-		Assert.Equal("You don't have enough money :(", Text(Harness.Active<ContainerSimpleMessage>().transform.Find("Label")));
+		Assert.Equal("You don't have enough money :(", Message());
 		Assert.Equal(hair, PG.GetSelfHair());
-		Harness.Click(Harness.Active<ContainerSimpleMessage>().transform.Find("BackButton"));
+		CloseMessage();
 
 		PG.AddGold(50000);
 		long gold = PG.GetGold();
@@ -242,7 +230,7 @@ public class BinClosetFarmCollectionsTests
 			Harness.StepUntil(() => Slots.Any(t => tables.Find(t).gameObject.activeSelf) || Harness.Active<ContainerDayEnd>() != null, "a restock or the day's end", 3900);
 			if (Harness.Active<ContainerDayEnd>() == null) break;
 			Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
-			StartSellingDay();
+			OpenForTheDay();
 		}
 		return Slots.Select(t => tables.Find(t)).First(t => t.gameObject.activeSelf);
 	}
@@ -257,9 +245,9 @@ public class BinClosetFarmCollectionsTests
 		ToShop(Constants.UnlockId.unlock_restaurant);
 		OtherShopObject restaurant = GameObject.Find("/World/restaurant00").GetComponent<OtherShopObject>();
 		Assert.True(restaurant.IsClosed());
-		StartSellingDay();
+		OpenForTheDay();
 		ContainerMessageOverlay overlay = Harness.Active<ContainerMessageOverlay>();
-		Assert.StartsWith("Cool beans! A [f7ec1f]restaurant[-] has opened", Text(overlay.transform.Find("Label")));
+		Assert.StartsWith("Cool beans! A [f7ec1f]restaurant[-] has opened", Label(overlay.transform, "Label"));
 		Assert.True(PG.IsQuestUnlocked(Constants.UnlockId.open_restaurant));
 		Assert.False(restaurant.IsClosed());
 		Assert.True(GuiGlobals.Instance.IsPaused());
@@ -271,10 +259,10 @@ public class BinClosetFarmCollectionsTests
 		PG.SubtractGold(gold);
 		Harness.Click(ware);
 		Answer();
-		Assert.Equal("You don't have enough money :(", Text(Harness.Active<ContainerSimpleMessage>().transform.Find("Label")));
+		Assert.Equal("You don't have enough money :(", Message());
 		Assert.True(ware.gameObject.activeSelf);
 		Assert.Empty(PG.GetStoredItems());
-		Harness.Click(Harness.Active<ContainerSimpleMessage>().transform.Find("BackButton"));
+		CloseMessage();
 
 		PG.AddGold((int)gold);
 		Harness.Click(ware);
@@ -295,15 +283,15 @@ public class BinClosetFarmCollectionsTests
 		ToShop(Constants.UnlockId.unlock_restaurant, Constants.UnlockId.unlock_boutique, Constants.UnlockId.open_restaurant);
 		PG.CompleteTutorial("open_restaurant");
 		PG.AddGold(2000);
-		StartSellingDay();
+		OpenForTheDay();
 		ContainerMessageOverlay overlay = Harness.Active<ContainerMessageOverlay>();
-		Assert.StartsWith("Fancy! A [f7ec1f]boutique[-] has opened", Text(overlay.transform.Find("Label")));
+		Assert.StartsWith("Fancy! A [f7ec1f]boutique[-] has opened", Label(overlay.transform, "Label"));
 		Assert.True(PG.IsQuestUnlocked(Constants.UnlockId.open_boutique));
 		overlay.Close();
 
 		Transform ware = RestockedWare("boutique00/Fixtures/Boutique");
 		Harness.Click(ware);
-		string prompt = Text(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("Label"));
+		string prompt = Label(Harness.Active<ContainerSimpleOptionMessage>().transform, "Label");
 		string outfit = DataGlobals.Instance.GetAllTheOutfits().First(o => prompt.Contains("[B8FFC1]" + DataGlobals.Instance.GetDecorationData(o).name + "[-]"));
 		long gold = PG.GetGold();
 		Answer();
@@ -328,12 +316,10 @@ public class BinClosetFarmCollectionsTests
 		ToShop(new[] { Constants.UnlockId.unlock_restaurant, Constants.UnlockId.open_restaurant }, "seeds00", 2, "seeds03", 1, "sword00", 1);
 		Transform farm = GameObject.Find("/World/farm00/Fixtures/Farm").transform;
 		Assert.False(farm.parent.parent.GetComponent<OtherShopObject>().IsClosed());
-		StartSellingDay();
+		OpenForTheDay();
 		Harness.Click(farm.Find("Crop2"));
-		ContainerSelectItemMenu picker = Harness.Active<ContainerSelectItemMenu>();
-		Transform seeds = picker.transform.Find("Panel_SelectItemScrollview/Table");
-		Assert.Equal(new[] { "Herb Seeds", "Nut Seeds" }, seeds.Cast<Transform>().Select(t => Text(t.Find("Name"))).ToArray());
-		Harness.Click(seeds.GetChild(0));
+		Assert.Equal(new[] { "Herb Seeds", "Nut Seeds" }, Names(ItemList));
+		Harness.Click(ItemList.GetChild(0));
 		Assert.Null(Harness.Active<ContainerSelectItemMenu>());
 		Assert.Equal(1, PG.GetStoredItemQuantity("seeds00"));
 		Assert.Equal("2:seeds00:Seed", Crops());
@@ -360,24 +346,19 @@ public class BinClosetFarmCollectionsTests
 		ToShop(Constants.UnlockId.unlock_restaurant, Constants.UnlockId.open_restaurant);
 		Transform farm = GameObject.Find("/World/farm00/Fixtures/Farm").transform;
 		Harness.Click(farm.Find("Crop0"));
-		Assert.Equal("This seems to be unavailable at the moment...", Text(Harness.Active<ContainerSimpleMessage>().transform.Find("Label")));
+		Assert.Equal("This seems to be unavailable at the moment...", Message());
 		Assert.Null(Harness.Active<ContainerSelectItemMenu>());
-		Harness.Click(Harness.Active<ContainerSimpleMessage>().transform.Find("BackButton"));
+		CloseMessage();
 
 		PG.AddItemToStorage("seeds06", 2);
-		Harness.Click(Bottom.Find("WorldMapButton"));
-		Answer();
-		Transform map = Harness.Active<ContainerMapScroll>().transform;
-		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/world00"));
-		Harness.Click(map.Find("Panel_TownMap/YourShop"));
-		Harness.StepUntil(() => Harness.Active<WorldController>() != null && GuiGlobals.Instance.IsSetupMode(), "the shop open again");
-		Harness.Frames(1);
-		StartSellingDay();
+		LeaveShop();
+		ReopenShop();
+		OpenForTheDay();
 		farm = GameObject.Find("/World/farm00/Fixtures/Farm").transform;
 		Harness.Click(farm.Find("Crop0"));
-		Harness.Click(Harness.Active<ContainerSelectItemMenu>().transform.Find("Panel_SelectItemScrollview/Table").GetChild(0));
+		Harness.Click(ItemList.GetChild(0));
 		Harness.Click(farm.Find("Crop3"));
-		Harness.Click(Harness.Active<ContainerSelectItemMenu>().transform.Find("Panel_SelectItemScrollview/Table").GetChild(0));
+		Harness.Click(ItemList.GetChild(0));
 		Harness.Click(farm.Find("Crop3"));
 		Assert.Equal("0:seeds06:Seed;3:seeds06:Watered", Crops());
 		PG.PassDays(1);
@@ -393,13 +374,12 @@ public class BinClosetFarmCollectionsTests
 
 	static Transform Pane { get { return Harness.Active<ContainerCollectionsPane>().transform; } }
 	static Transform Entries { get { return Pane.Find("Panel_CollectionScrollview/Grid"); } }
-	static string[] EntryNames() { return Entries.Cast<Transform>().Select(t => Text(t.Find("Name"))).ToArray(); }
 
 	/// <summary>The bottom row's collections button (during the selling day), then its page's entries.</summary>
 	static string[] OpenCollection(Constants.CollectionButton page)
 	{
-		Harness.Click(Bottom.Find("Buttons_Collections/CollectionsButton" + (int)page));
-		return EntryNames();
+		Harness.Click(BottomMenu.Find("Buttons_Collections/CollectionsButton" + (int)page));
+		return Names(Entries);
 	}
 
 	/// <summary>
@@ -411,11 +391,11 @@ public class BinClosetFarmCollectionsTests
 	public void CollectionsPagesListTheirEntriesFromThePlayersState()
 	{
 		ToShop(Constants.UnlockId.Sell_1_Item, Constants.UnlockId.Blacksmith_Crafting, Constants.UnlockId.Pet_Adoptions);
-		StartSellingDay();
+		OpenForTheDay();
 		string[] quests = OpenCollection(Constants.CollectionButton.Quests);
 		Assert.Equal(6, quests.Length);
 		Assert.Equal("Sold 5", quests[0]);
-		Assert.Equal("Reward: Currency", Text(Entries.GetChild(1).Find("Label")));
+		Assert.Equal("Reward: Currency", Label(Entries.GetChild(1), "Label"));
 		Harness.Click(Pane.Find("BackButton"));
 		PG.AddItemSold("sword00", Constants.HeroClass.Warrior, 5, 5);
 		PG.CompleteTutorial("Normal");
@@ -427,45 +407,18 @@ public class BinClosetFarmCollectionsTests
 
 		Assert.DoesNotContain("Sold 5", OpenCollection(Constants.CollectionButton.Quests));
 		Assert.Equal(new[] { "Starter Dungeon" }, OpenCollection(Constants.CollectionButton.Dungeons));
-		Assert.Equal("Cost to Enter: [ffffff]0[-]", Text(Entries.GetChild(0).Find("Label")));
+		Assert.Equal("Cost to Enter: [ffffff]0[-]", Label(Entries.GetChild(0), "Label"));
 		Assert.Equal(new[] { "Weapon Glow" }, OpenCollection(Constants.CollectionButton.Boosts));
-		Assert.Equal("Stacked x2", Text(Entries.GetChild(0).Find("Label")));
-		Assert.Equal("Tester's Tools", Text(Pane.Find("ShopInfo/Name")));
+		Assert.Equal("Stacked x2", Label(Entries.GetChild(0), "Label"));
+		Assert.Equal("Tester's Tools", Label(Pane, "ShopInfo/Name"));
 		string[] villagers = OpenCollection(Constants.CollectionButton.Villagers);
 		Assert.Equal(2, villagers.Length);
-		Assert.All(Entries.Cast<Transform>(), t => Assert.Equal("[86ACBF]5 total sold to all Warriors[-]", Text(t.Find("Label"))));
+		Assert.All(Entries.Cast<Transform>(), t => Assert.Equal("[86ACBF]5 total sold to all Warriors[-]", Label(t, "Label")));
 		Assert.Equal(new[] { "[86ACBF]" + DataGlobals.Instance.GetRecipeData("gun_walnut00_recipe").name + "[-]" }, OpenCollection(Constants.CollectionButton.Recipes));
 		Assert.Equal(new[] { "Whiskers", "Biscuit" }, OpenCollection(Constants.CollectionButton.Pets));
 		Harness.Click(Entries.GetChild(0));
 		Assert.NotNull(Harness.Active<ContainerCollectionsPane>());
 		Assert.False(PG.IsPetActive("pet00"));
-		Assert.Empty(EngineHost.Errors);
-	}
-
-	/// <summary>
-	/// J45: on a dungeon's prepare pane, a pet slot opens the pets page; the pet picked fills that slot and goes with the
-	/// player, and is greyed out for the next slot.
-	/// </summary>
-	[Fact]
-	public void APetPickedForADungeonFillsTheSlotClicked()
-	{
-		Harness.ToWorldMap();
-		PG.Unlock(Constants.UnlockId.Merchant_Selling);
-		PG.Unlock(Constants.UnlockId.Pet_Adoptions);
-		PG.AddPet("pet00");
-		PG.AddPet("pet01");
-		Transform map = Harness.Active<ContainerMapScroll>().transform;
-		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/forest00"));
-		Harness.Click(map.Find("Panel_TownMap/DungeonButtons/dungeon00"));
-		Transform pets = map.Find("Panel_TownMap/Panel_Prepare/Pets");
-		Harness.Click(pets.Find("Companion1"));
-		Harness.Click(Entries.GetChild(1));
-		Assert.Null(Harness.Active<ContainerCollectionsPane>());
-		Assert.Equal("pet01", pets.Find("Companion1").GetComponent<ButtonPreparePet>().GetId());
-		Assert.True(PG.IsPetActive("pet01"));
-
-		Harness.Click(pets.Find("Companion2"));
-		Assert.Equal(new[] { true, false }, Entries.Cast<Transform>().Select(t => t.GetComponent<UIButton>().isEnabled).ToArray());
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -481,26 +434,23 @@ public class BinClosetFarmCollectionsTests
 	public void InventoryListsTheStoredItems()
 	{
 		ToShop(new[] { Constants.UnlockId.Salvage_Equipment }, "sword00", 2, "ring00", 1, "walnut00", 4, "affinity_crystal00", 1);
-		Harness.Click(Bottom.Find("Buttons/MenuImageButton7"));
+		Harness.Click(BottomMenu.Find("Buttons/MenuImageButton7"));
 		Transform inv = Harness.Active<ContainerSelectItemMenu>().transform;
-		Transform table = inv.Find("Panel_SelectItemScrollview/Table");
-		System.Func<string[]> listed = () => table.Cast<Transform>().Select(t => Text(t.Find("Name"))).ToArray();
-		Assert.Equal(new[] { "Iron Sword", "Copper Ring", "Affinity Crystal" }, listed());
+		Assert.Equal(new[] { "Iron Sword", "Copper Ring", "Affinity Crystal" }, Names(ItemList));
 		Assert.False(inv.Find("RemoveButton").gameObject.activeSelf);
 		Assert.False(inv.Find("AdjustButton").gameObject.activeSelf);
-		Assert.False(table.GetChild(2).GetComponent<ButtonObjectSellableItem>().enabled);
+		Assert.False(ItemList.GetChild(2).GetComponent<ButtonObjectSellableItem>().enabled);
 		Harness.Click(inv.Find("IngredientToggle"));
 		Assert.Equal(1, PlayerPrefs.GetInt("IngredientToggle"));
-		Assert.Equal(new[] { "Iron Sword", "Copper Ring", "Walnut", "Affinity Crystal" }, listed());
+		Assert.Equal(new[] { "Iron Sword", "Copper Ring", "Walnut", "Affinity Crystal" }, Names(ItemList));
 		Harness.Click(inv.Find("BackButton"));
 
-		Harness.Click(Bottom.Find("WorldMapButton"));
-		Answer();
+		LeaveShop();
 		PG.RemoveItemFromStorage("sword00", 2);
 		Harness.Active<OverlayController>().OpenBackpack();
 		Harness.Frames(1);
 		Assert.NotNull(Harness.Active<ContainerSelectItemMenu>());
-		Assert.Equal(new[] { "Copper Ring", "Walnut", "Affinity Crystal" }, listed());
+		Assert.Equal(new[] { "Copper Ring", "Walnut", "Affinity Crystal" }, Names(ItemList));
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -513,7 +463,7 @@ public class BinClosetFarmCollectionsTests
 	{
 		ToShop(Constants.UnlockId.affinity_crystal_info);
 		PG.PassDays(7);
-		StartSellingDay();
+		OpenForTheDay();
 		Harness.StepUntil(() => Harness.Active<ContainerDayEnd>() != null, "the day's end", 3900);
 		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
 		return Harness.Active<ContainerMissionOptionMessage>();
@@ -527,15 +477,15 @@ public class BinClosetFarmCollectionsTests
 	public void AMondayMissionMetByFridayGivesAnAffinityCrystal()
 	{
 		ContainerMissionOptionMessage offer = ToMondaysMissionOffer();
-		Assert.Contains("Deadline: [B8FFC1]Jan 12", Text(offer.transform.Find("Label")));
-		string first = Text(offer.transform.Find("OkButton/Desc"));
-		Assert.NotEqual(first, Text(offer.transform.Find("BackButton/Desc")));
+		Assert.Contains("Deadline: [B8FFC1]Jan 12", Label(offer.transform, "Label"));
+		string first = Label(offer.transform, "OkButton/Desc");
+		Assert.NotEqual(first, Label(offer.transform, "BackButton/Desc"));
 		Harness.Click(offer.transform.Find("OkButton"));
 		Assert.Null(Harness.Active<ContainerMissionOptionMessage>());
 		MissionData mission = DataGlobals.Instance.GetMissionById(PG.GetAffinityEventKey());
 		Assert.Equal(first, mission.GetUpdatedDesc());
-		Transform owed = Harness.Active<PanelTopMenu>().transform.Find("Info/Labels/Owed");
-		Assert.Equal(string.Format("[B8FFC1]0/{0}[-]\nMISSION", mission.GetCost()), Text(owed));
+		UILabel owed = Harness.Active<PanelTopMenu>().transform.Find("Info/Labels/Owed").GetComponent<UILabel>();
+		Assert.Equal(string.Format("[B8FFC1]0/{0}[-]\nMISSION", mission.GetCost()), owed.text);
 
 		PG.AddItemSold("sword00", Constants.HeroClass.Warrior, 30, 30);
 		PG.AddItemSold("staff00", Constants.HeroClass.Mage, 30, 30);
@@ -545,7 +495,7 @@ public class BinClosetFarmCollectionsTests
 		Assert.True(PG.IsItFriday());
 		Assert.Equal(1, PG.GetStoredItemQuantity("affinity_crystal00"));
 		Assert.Null(PG.GetAffinityEventKey());
-		Assert.Equal("", Text(owed));
+		Assert.Equal("", owed.text);
 		Assert.Empty(EngineHost.Errors);
 	}
 

@@ -1,25 +1,12 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Analytics;
 using Xunit;
+using static Harness;
 
 /// <summary>J24-J28: crafting, the merchant, training, the park and the story.</summary>
 public class CraftMerchantTrainingTests
 {
-	static PlayerGlobals PG { get { return PlayerGlobals.Instance; } }
-	static Transform UI(string path) { return GuiGlobals.Instance.GetUICameraTransform().Find(path); }
-	static string Label(Transform t, string path) { return t.Find(path).GetComponent<UILabel>().text; }
-
-	/// <summary>The simple message's text while it is open, else null.</summary>
-	static string Message()
-	{
-		Transform message = UI("Container_Front/Container_SimpleMessage");
-		return message.gameObject.activeSelf ? Label(message, "Label") : null;
-	}
-
-	static void CloseMessage() { Harness.Click(UI("Container_Front/Container_SimpleMessage/BackButton")); }
-
 	/// <summary>The first shop in setup mode with a shop action's bottom menu button shown, as a special customer's visit leaves it.</summary>
 	static void ToShopWith(Constants.UnlockId action)
 	{
@@ -28,16 +15,7 @@ public class CraftMerchantTrainingTests
 		GuiGlobals.Instance.RefreshBottomPanel();
 	}
 
-	static Transform MenuButton(Constants.MenuButton button) { return UI("Container_Bottom/PanelBottomMenu/Buttons/MenuImageButton" + (int)button); }
-
-	/// <summary>The list entry whose Name label reads name, or null.</summary>
-	static Transform Entry(Transform list, string name)
-	{
-		foreach (Transform t in list) if (Label(t, "Name") == name) return t;
-		return null;
-	}
-
-	static List<string> Names(Transform list) { return list.Cast<Transform>().Select(t => Label(t, "Name")).ToList(); }
+	static Transform MenuButton(Constants.MenuButton button) { return BottomMenu.Find("Buttons/MenuImageButton" + (int)button); }
 
 	#region J24 crafting
 	/// <summary>J24: the owned recipes are listed; more counts up to what storage holds; craft takes the price, the base items and the ingredients and stores the results.</summary>
@@ -127,7 +105,7 @@ public class CraftMerchantTrainingTests
 		Analytics.Events.Clear();
 		Harness.Click(MenuButton(Constants.MenuButton.Merchant));
 		Transform menu = Harness.Active<ContainerMerchantMenu>().transform, grid = menu.Find("Panel_MerchantScrollview/Grid");
-		List<string> listed = Names(grid);
+		string[] listed = Names(grid);
 		Assert.Contains("Walnut Pistol Recipe", listed);
 		Assert.Contains("Adopt Whiskers", listed);
 		Assert.DoesNotContain("Adopt Biscuit", listed);
@@ -179,7 +157,7 @@ public class CraftMerchantTrainingTests
 		Assert.Equal("Cost: [FFCF34]200[-]G", Label(menu, "Cost"));
 
 		Harness.Click(menu.Find("Item"));
-		Transform items = Harness.Active<ContainerSelectItemMenu>().transform.Find("Panel_SelectItemScrollview/Table");
+		Transform items = ItemList;
 		Assert.Equal(new[] { "Stone Salts", "Green Herb" }, Names(items).OrderByDescending(n => n));
 		Harness.Click(Entry(items, "Stone Salts"));
 		Assert.Null(Harness.Active<ContainerSelectItemMenu>());
@@ -282,15 +260,14 @@ public class CraftMerchantTrainingTests
 		CloseMessage();
 
 		PG.Unlock(Constants.UnlockId.unlock_cave);
-		Transform ok = UI("Container_Front/Container_SimpleOptionMessage/OkButton");
 		PG.SubtractGold(PG.GetGold() - 100);
 		Harness.Click(OpenPark().Find("warrior01"));
-		Harness.Click(ok);
+		Answer();
 		Assert.Equal("You don't have enough money :(", Message());
 		Assert.Equal(100, PG.GetGold());
 		PG.AddGold(PG.GetCompanionTrainingCost("warrior01"));
 		Harness.Click(OpenPark().Find("warrior01"));
-		Harness.Click(ok);
+		Answer();
 		Visit("Cutscene");
 
 		Assert.Equal(100, PG.GetGold());

@@ -9,7 +9,7 @@ using static Harness;
 public class DayEndLoanCalendarTests
 {
 	#region driving the shop day
-	private static string ReportText(Transform report) { return report.Find("Panel_DayEndScrollview/Text").GetComponent<UILabel>().text; }
+	private static string ReportText(Transform report) { return Label(report, "Panel_DayEndScrollview/Text"); }
 
 	/// <summary>A day sold and its report's next-day button: the shop stands in setup on the next day.</summary>
 	private static void NextDay() { Harness.Click(SellAndEndDay().Find("RestartButton")); }
@@ -126,7 +126,7 @@ public class DayEndLoanCalendarTests
 
 		Transform report = SellAndEndDay();
 		int sold = 11 - desert.listShelves[0].shelfItems.Count - isle.listShelves[0].shelfItems.Count;
-		string profit = report.Find("Profit/Amount").GetComponent<UILabel>().text;
+		string profit = Label(report, "Profit/Amount");
 		Assert.True(sold > 0);
 		Assert.StartsWith(string.Format("[B8FFC1]{0:n0} G[-]", PlayerGlobals.Instance.GetGold() - gold), profit);
 		Assert.True(PlayerGlobals.Instance.GetGold() > gold);
@@ -173,7 +173,7 @@ public class DayEndLoanCalendarTests
 		Transform report = SellAndEndDay();
 		Transform expand = report.Find("ExpandButton");
 		Assert.True(expand.gameObject.activeSelf);
-		Assert.Equal("Cost: 1,000", expand.Find("Cost/Label").GetComponent<UILabel>().text);
+		Assert.Equal("Cost: 1,000", Label(expand, "Cost/Label"));
 
 		Harness.Click(expand);
 		Assert.Equal("You don't have enough money :(", Message());
@@ -201,7 +201,7 @@ public class DayEndLoanCalendarTests
 		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Sell_10_Items);
 		Today().Day = 4;
 		Transform expand = SellAndEndDay().Find("ExpandButton");
-		Assert.Equal("Payment Due", expand.Find("Cost/Label").GetComponent<UILabel>().text);
+		Assert.Equal("Payment Due", Label(expand, "Cost/Label"));
 		Assert.False(expand.GetComponent<UIButton>().isEnabled);
 	}
 
@@ -224,7 +224,7 @@ public class DayEndLoanCalendarTests
 		Harness.Click(faces.GetChild(0));
 		Harness.Click(window.Find("Info/SelectButton"));
 		Assert.Equal("warrior00", desert.manager);
-		Assert.Equal("Unselect Manager", window.Find("Info/SelectButton/Label").GetComponent<UILabel>().text);
+		Assert.Equal("Unselect Manager", Label(window, "Info/SelectButton/Label"));
 
 		Harness.Click(stores.Find("isle00"));
 		Assert.Equal(0, faces.childCount);
@@ -274,7 +274,7 @@ public class DayEndLoanCalendarTests
 		Assert.Contains("next payment of [ffcc33]50[-]G", ReportText(SellAndEndDay()));
 		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
 		GuiGlobals.Instance.GetOverlayScript().OpenStats();
-		Assert.Contains("next payment of [ffcc33]50[-]G", GuiGlobals.Instance.GetOverlayScript().transform.Find("Container_Status/Stats/Reminder").GetComponent<UILabel>().text);
+		Assert.Contains("next payment of [ffcc33]50[-]G", Label(GuiGlobals.Instance.GetOverlayScript().transform, "Container_Status/Stats/Reminder"));
 	}
 
 	/// <summary>J36: the bank window (nothing in the game opens it): its arrows move its two counters and their labels, Done closes it.</summary>
@@ -288,11 +288,11 @@ public class DayEndLoanCalendarTests
 		Harness.Click(bank.Find("Info/MoreArrow"));
 		Harness.Click(bank.Find("Info/LessArrow"));
 		Harness.Click(bank.Find("InfoTime/MoreArrow"));
-		Assert.Equal("1", bank.Find("Info/Count/Label").GetComponent<UILabel>().text);
-		Assert.Equal("1", bank.Find("InfoTime/Count/Label").GetComponent<UILabel>().text);
+		Assert.Equal("1", Label(bank, "Info/Count/Label"));
+		Assert.Equal("1", Label(bank, "InfoTime/Count/Label"));
 		Harness.Click(bank.Find("InfoTime/LessArrow"));
 		Harness.Click(bank.Find("InfoTime/LessArrow"));
-		Assert.Equal("-1", bank.Find("InfoTime/Count/Label").GetComponent<UILabel>().text);
+		Assert.Equal("-1", Label(bank, "InfoTime/Count/Label"));
 
 		Harness.Click(bank.Find("DoneButton"));
 		Assert.Null(Harness.Active<ContainerBankMenu>());
@@ -317,7 +317,7 @@ public class DayEndLoanCalendarTests
 
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(GuiGlobals.Instance.IsPaused());
-		Assert.Equal("[ffba00]Jan[-] - Year [ffba00]1[-]", calendar.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("[ffba00]Jan[-] - Year [ffba00]1[-]", Label(calendar, "Label"));
 		Assert.Equal(28, table.childCount);
 		Assert.False(table.GetChild(0).Find("Sprite").gameObject.activeSelf);
 		Assert.Equal("cash_00", table.GetChild(6).Find("Sprite").GetComponent<UISprite>().spriteName);
@@ -327,11 +327,11 @@ public class DayEndLoanCalendarTests
 		Assert.False(calendar.Find("PrevArrow").GetComponent<UIButton>().isEnabled);
 
 		Harness.Click(calendar.Find("NextArrow"));
-		Assert.Equal("[ffba00]Feb[-] - Year [ffba00]1[-]", calendar.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("[ffba00]Feb[-] - Year [ffba00]1[-]", Label(calendar, "Label"));
 		Assert.Equal("Payment of " + DataGlobals.Instance.GetLoanCurve()[4] + " due today", note.GetValue(table.GetChild(6).GetComponent<ButtonCalendarDate>()));
 		Assert.False(calendar.Find("NextArrow").GetComponent<UIButton>().isEnabled);
 		Harness.Click(calendar.Find("PrevArrow"));
-		Assert.Equal("[ffba00]Jan[-] - Year [ffba00]1[-]", calendar.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("[ffba00]Jan[-] - Year [ffba00]1[-]", Label(calendar, "Label"));
 
 		Harness.Click(status.Find("BackButton"));
 		Assert.Equal(1f, Time.timeScale);
@@ -339,11 +339,11 @@ public class DayEndLoanCalendarTests
 		Transform stats = status.Find("Stats");
 		Assert.True(stats.gameObject.activeSelf && !calendar.gameObject.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
-		Assert.Equal("Tester", stats.Find("Name").GetComponent<UILabel>().text);
-		Assert.Equal("[ffcc33]1,000[-]G", stats.Find("Money").GetComponent<UILabel>().text);
-		Assert.Equal("100,000", stats.Find("Chapter1/Debt").GetComponent<UILabel>().text);
-		Assert.Equal("0", stats.Find("Chapter1/Paid").GetComponent<UILabel>().text);
-		Assert.Contains("next payment of [ffcc33]100[-]G", stats.Find("Reminder").GetComponent<UILabel>().text);
+		Assert.Equal("Tester", Label(stats, "Name"));
+		Assert.Equal("[ffcc33]1,000[-]G", Label(stats, "Money"));
+		Assert.Equal("100,000", Label(stats, "Chapter1/Debt"));
+		Assert.Equal("0", Label(stats, "Chapter1/Paid"));
+		Assert.Contains("next payment of [ffcc33]100[-]G", Label(stats, "Reminder"));
 
 		overlay.OpenSettings();
 		Assert.False(status.gameObject.activeSelf);
@@ -383,7 +383,7 @@ public class DayEndLoanCalendarTests
 		Harness.Click(SellAndEndDay().Find("BackButton"));
 		Harness.StepUntil(() => Harness.Active<ContainerSelectWorld>() != null, "the contest's choice of storefront");
 		Transform grid = Harness.Active<ContainerSelectWorld>().transform.Find("WorldSelect_Scrollview/Grid");
-		Assert.Equal("Tester's Tools - Starter Town", grid.Find("world00/Label").GetComponent<UILabel>().text);
+		Assert.Equal("Tester's Tools - Starter Town", Label(grid, "world00/Label"));
 		Assert.True(grid.Find("desert00").gameObject.activeSelf);
 		Assert.False(grid.Find("isle00").gameObject.activeSelf);
 		Harness.Click(Harness.Active<ContainerSelectWorld>().transform.Find("BackButton"));

@@ -3,25 +3,16 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 /// <summary>J29-J32: dungeon preparation, the battle, the bag puzzle, the results and chests.</summary>
 public class DungeonTests
 {
-	static PlayerGlobals PG { get { return PlayerGlobals.Instance; } }
-	static Transform UI(string path) { return GuiGlobals.Instance.GetUICameraTransform().Find(path); }
-	static string Label(Transform t, string path) { return t.Find(path).GetComponent<UILabel>().text; }
 	static Transform Town { get { return UI("Container_Menu/Container_Map/Panel_TownMap"); } }
 	static Transform Prepare { get { return Town.Find("Panel_Prepare"); } }
 	static Transform Puzzle(string path) { return UI("Container_Center/Container_PuzzleUI/" + path); }
 	static bool Shown(Transform t) { return t.gameObject.activeSelf; }
 	static List<LootObject> Row { get { return PuzzlePieceManager.Instance.m_PuzzleInQueue; } }
-
-	/// <summary>The simple message's text while it is open, else null.</summary>
-	static string Message()
-	{
-		Transform message = UI("Container_Front/Container_SimpleMessage");
-		return Shown(message) ? Label(message, "Label") : null;
-	}
 
 	/// <summary>
 	/// A new game on the world map, its two tips read and closed, the state a test needs set, then the forest's panel
@@ -99,8 +90,7 @@ public class DungeonTests
 	static void Pick(Transform button, string name)
 	{
 		Harness.Click(button);
-		Transform table = Harness.Active<ContainerSelectItemMenu>().transform.Find("Panel_SelectItemScrollview/Table");
-		Harness.Click(table.Cast<Transform>().First(t => Label(t, "Name") == name));
+		Harness.Click(Entry(ItemList, name));
 	}
 
 	/// <summary>Opens dungeon00's prepare pane and picks the player's pet at index for the first pet slot.</summary>
@@ -125,8 +115,8 @@ public class DungeonTests
 	#region J29 preparation
 	/// <summary>
 	/// J29: the forest's panel lists its dungeons with their price and danger; the prepare pane puts the bag, weapon, armour,
-	/// buff, a belt item, a pet, a bought friend slot and a companion in the loadout, and ready pays the price and starts the
-	/// Puzzle scene with the pet's button.
+	/// buff, a belt item, a pet (in the slot clicked, and greyed out for the next), a bought friend slot and a companion in
+	/// the loadout, and ready pays the price and starts the Puzzle scene with the pet's button.
 	/// </summary>
 	[Fact]
 	public void PreparingADungeonSetsTheLoadoutAndReadyPaysForThePuzzle()
@@ -169,14 +159,18 @@ public class DungeonTests
 		Assert.False(Prepare.Find("AddButton").GetComponent<UIButton>().isEnabled);
 		Assert.StartsWith("[ffcc00]Buff Bonus:[-] Enemies start with 10 less health\n[ffcc00]Weapon Bonus[-] attack:3", Label(Prepare, "Buffs/Desc"));
 
-		Harness.Click(Prepare.Find("Pets/Companion0"));
-		Harness.Click(Harness.Active<ContainerCollectionsPane>().transform.Find("Panel_CollectionScrollview/Grid").GetChild(1));
+		Harness.Click(Prepare.Find("Pets/Companion1"));
+		Transform pets = Harness.Active<ContainerCollectionsPane>().transform;
+		Harness.Click(pets.Find("Panel_CollectionScrollview/Grid").GetChild(1));
 		Assert.Equal(new[] { "pet01" }, PG.GetActivePets());
-		Assert.Equal("Biscuit", Label(Prepare, "Pets/Companion0/Name"));
+		Assert.Equal("Biscuit", Label(Prepare, "Pets/Companion1/Name"));
+		Harness.Click(Prepare.Find("Pets/Companion2"));
+		Assert.Equal(new[] { true, false }, pets.Find("Panel_CollectionScrollview/Grid").Cast<Transform>().Select(t => t.GetComponent<UIButton>().isEnabled));
+		Harness.Click(pets.Find("BackButton"));
 
 		long gold = PG.GetGold();
 		Harness.Click(Prepare.Find("PurchaseFriend"));
-		Harness.Click(UI("Container_Front/Container_SimpleOptionMessage/OkButton"));
+		Answer();
 		Assert.Equal(2, PG.GetUnlockedFriendCount());
 		Assert.Equal(gold - 5000, PG.GetGold());
 		Harness.Click(Prepare.Find("Friends/Companion1"));
@@ -205,7 +199,7 @@ public class DungeonTests
 		Harness.Click(Town.Find("DungeonButtons/dungeon01"));
 		Harness.Click(Prepare.Find("PurchaseFriend"));
 		Assert.Equal("You don't have enough money :(", Message());
-		Harness.Click(UI("Container_Front/Container_SimpleMessage/BackButton"));
+		CloseMessage();
 		Harness.Click(Prepare.Find("ReadyButton"));
 		Assert.Equal("You don't have enough money :(", Message());
 		Harness.Frames(5);

@@ -77,7 +77,7 @@ public static class Harness
 
 	/// <summary>
 	/// (b) A new game in slot 1 on the world map: from the start menu, its save slots (OpenSlots), the empty slot, character
-	/// creation with this name, submit, the story, done.
+	/// creation with the name Tester, submit, the story, done.
 	/// </summary>
 	public static string ToWorldMap()
 	{
@@ -94,11 +94,11 @@ public static class Harness
 	}
 
 	/// <summary>
-	/// (c) The first storefront, world00, bought and named from the world map of a new game (b), and opened: the Shop scene
+	/// (c) The first storefront, world00, bought and named (Tester's Tools) from the world map of a new game (b), and opened: the Shop scene
 	/// loaded and the shop built in setup mode. onMap runs on the world map first (e.g. a test's unlocks that the shop reads
 	/// when it is built).
 	/// </summary>
-	public static string ToFirstShop(string shopName = "Tester's Tools", Action onMap = null)
+	public static string ToFirstShop(Action onMap = null)
 	{
 		string dir = ToWorldMap();
 		if (onMap != null) onMap();
@@ -106,7 +106,7 @@ public static class Harness
 		Click(map.Find("Panel_Mapscroll/WorldMap/world00"));
 		Click(map.Find("Panel_TownMap/Purchase"));
 		Transform input = Active<ContainerInputMessage>().transform;
-		input.Find("Name/Label").GetComponent<UILabel>().text = shopName;
+		input.Find("Name/Label").GetComponent<UILabel>().text = "Tester's Tools";
 		Click(input.Find("BackButton"));
 		StepUntil(() => Active<WorldController>() != null && GuiGlobals.Instance.IsWorldStarted() && GuiGlobals.Instance.IsSetupMode()
 			&& !GuiGlobals.Instance.IsOnWorldMap(), "the first shop open in setup mode");

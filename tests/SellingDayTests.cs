@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 /// <summary>Issue 15: the selling day (J16-J23).</summary>
 public class SellingDayTests
 {
 	#region Helpers
-	static Transform BottomMenu { get { return Harness.Active<PanelBottomMenu>().transform; } }
 	static Transform Reveals { get { return Harness.Active<ContainerReveal>().transform; } }
 
 	static List<CustomerCharacterObject> Customers
@@ -57,13 +57,6 @@ public class SellingDayTests
 		return shelf;
 	}
 
-	/// <summary>The bottom menu's Finish button, and OK to its question.</summary>
-	static void OpenForTheDay()
-	{
-		Harness.Click(BottomMenu.Find("FinishButton"));
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
-	}
-
 	/// <summary>Steps the day as a player watches it: reveals and tips read, the shelf wiped when it gets dirty; until done.</summary>
 	static void PlayUntil(System.Func<bool> done, string what, ShelfObject shelf, int maxFrames = 3600)
 	{
@@ -95,7 +88,7 @@ public class SellingDayTests
 	static void NextDay()
 	{
 		Harness.Click(BottomMenu.Find("ButtonsMenu/MenuTextButton2"));
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+		Answer();
 		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
 		Harness.StepUntil(() => GuiGlobals.Instance.IsSetupMode() && BottomMenu.Find("FinishButton").gameObject.activeSelf, "the next morning");
 		CloseReveals();
@@ -108,12 +101,6 @@ public class SellingDayTests
 		Harness.Click(BottomMenu.Find("Buttons/MenuImageButton1"));
 		return Harness.Active<ContainerActionMenu>().transform;
 	}
-
-	static Transform Entry(Transform list, string name) { return list.Cast<Transform>().First(t => t.Find("Name").GetComponent<UILabel>().text == name); }
-
-	static Transform ItemList { get { return Harness.Active<ContainerSelectItemMenu>().transform.Find("Panel_SelectItemScrollview/Table"); } }
-
-	static string Message { get { return Reveals.parent.Find("Container_SimpleMessage/Label").GetComponent<UILabel>().text; } }
 
 	/// <summary>The pointer over a shelf's slot (a shelf's slots are 20 pixels square), a frame for the shelf to see it.</summary>
 	static void PointAt(ShelfObject shelf, PointInt slot)
@@ -138,7 +125,7 @@ public class SellingDayTests
 		Assert.True(finish.gameObject.activeSelf);
 
 		Harness.Click(finish);
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("BackButton"));
+		Answer("BackButton");
 		Harness.Frames(120);
 		Assert.True(GuiGlobals.Instance.IsSetupMode());
 		Assert.Equal(0f, GuiGlobals.Instance.GetDaytimePercent());
@@ -238,10 +225,10 @@ public class SellingDayTests
 		Harness.Click(menu.Find("PolishButton"));
 		PointAt(shelf, slot);
 		UICamera.Click(shelf.gameObject);
-		Assert.Equal("You don't have enough money :(", Message);
+		Assert.Equal("You don't have enough money :(", Message());
 		Assert.Equal(0f, shelf.GetShelfItemObject(slot).GetShine());
 		Assert.Equal(40, PlayerGlobals.Instance.GetGold());
-		Harness.Click(Reveals.parent.Find("Container_SimpleMessage/BackButton"));
+		CloseMessage();
 		Harness.Click(menu.Find("BackButton"));
 
 		PlayerGlobals.Instance.AddGold(700);
@@ -295,7 +282,7 @@ public class SellingDayTests
 		Assert.True(PlayerGlobals.Instance.Unlock(Constants.UnlockId.Beat_Desert_Area));
 		Assert.False(PlayerGlobals.Instance.Unlock(Constants.UnlockId.First_Time_Shop));
 		Harness.Frames(40);
-		Assert.Equal("First Table", ShownReveal().Find("TitleBg/Name").GetComponent<UILabel>().text);
+		Assert.Equal("First Table", Label(ShownReveal(), "TitleBg/Name"));
 		Assert.Equal(2, PlayerGlobals.Instance.GetStoredItemQuantity("sword00"));
 		Assert.False(PlayerGlobals.Instance.DoesRecipeExist("sword_stone_00_recipe"));
 		CloseReveals();
@@ -310,9 +297,9 @@ public class SellingDayTests
 		Harness.Frames(40);
 		Assert.True(GuiGlobals.Instance.IsPaused());
 		Transform line = ShownReveal();
-		Assert.Equal("Hello there! I forge weapons for a living.", line.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("Hello there! I forge weapons for a living.", Label(line, "Label"));
 		Harness.Click(line.Find("BackButton"));
-		Assert.Equal("Bring me materials and a base item, and I will teach you to craft.", line.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("Bring me materials and a base item, and I will teach you to craft.", Label(line, "Label"));
 		Assert.True(GuiGlobals.Instance.IsPaused());
 		Harness.Click(line.Find("BackButton"));
 		Assert.True(line == null);
@@ -342,14 +329,14 @@ public class SellingDayTests
 		Assert.Equal("poll00", DataGlobals.Instance.GetPollQuestionId());
 
 		Transform poll = AskedPoll(shelf);
-		Assert.Equal("Which do you like better?", poll.Find("Label").GetComponent<UILabel>().text);
-		Assert.Equal("Bows", poll.Find("Group/Toggle2/Label").GetComponent<UILabel>().text);
+		Assert.Equal("Which do you like better?", Label(poll, "Label"));
+		Assert.Equal("Bows", Label(poll, "Group/Toggle2/Label"));
 		Harness.Click(poll.Find("BackButton"));
 		Assert.False(PlayerGlobals.Instance.HasSeenTutorial("poll00"));
 		Assert.False(GuiGlobals.Instance.IsPaused());
 
 		poll = AskedPoll(shelf);
-		Assert.Equal("Which do you like better?", poll.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("Which do you like better?", Label(poll, "Label"));
 		Harness.Click(poll.Find("Group/Toggle2"));
 		Harness.Click(poll.Find("BackButton"));
 		Assert.Equal(new[] { "bow" }, PlayerGlobals.Instance._choices);
@@ -435,20 +422,20 @@ public class SellingDayTests
 		CloseReveals();
 
 		Transform offer = MissionOffer(shelf);
-		Assert.Equal("A New Staff", offer.Find("LabelTop").GetComponent<UILabel>().text);
+		Assert.Equal("A New Staff", Label(offer, "LabelTop"));
 		Assert.Equal(Constants.MenuButton.Mission, GuiGlobals.Instance.GetMode());
 		Harness.Click(offer.Find("OkButton"));
 		Harness.Click(Entry(ItemList, "Green Herb"));
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
-		Assert.Equal("The item did not meet the requirements", Message);
+		Answer();
+		Assert.Equal("The item did not meet the requirements", Message());
 		Assert.Equal(1, PlayerGlobals.Instance.GetStoredItemQuantity("herb00"));
-		Harness.Click(Reveals.parent.Find("Container_SimpleMessage/BackButton"));
+		CloseMessage();
 		Assert.False(GuiGlobals.Instance.IsPaused());
 
 		offer = MissionOffer(shelf);
 		Harness.Click(offer.Find("OkButton"));
 		Harness.Click(Entry(ItemList, "Oak Staff"));
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
+		Answer();
 		Assert.Equal(0, PlayerGlobals.Instance.GetStoredItemQuantity("staff00"));
 		Assert.True(PlayerGlobals.Instance.IsHeroOnQuest("mage00"));
 		Assert.False(GuiGlobals.Instance.IsPaused());

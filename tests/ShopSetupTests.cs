@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 /// <summary>
 /// Issue 14: a storefront bought and named, the shop opened in setup mode, fixtures bought, placed, moved, stored, sold and
@@ -11,17 +12,9 @@ using Xunit;
 public class ShopSetupTests
 {
 	#region helpers
-	static Transform Ui(string path) { return GameObject.Find("/PersistentController").transform.Find("Camera/" + path); }
-	static Transform BottomMenu { get { return Ui("Container_Bottom/PanelBottomMenu"); } }
-	static Transform Overlap { get { return Ui("Container_Bottom/ContainerBuildOverlap"); } }
-	static string MessageText { get { return Harness.Active<ContainerSimpleMessage>().transform.Find("Label").GetComponent<UILabel>().text; } }
+	static Transform Overlap { get { return UI("Container_Bottom/ContainerBuildOverlap"); } }
 	static WorldController World { get { return Harness.Active<WorldController>(); } }
 	static Dictionary<string, int> Buffs { get { return GuiGlobals.Instance.GetCurrentWorldBuffs(); } }
-
-	/// <summary>The Name labels of a list's entries, in order.</summary>
-	static string[] Names(Transform list) { return list.Cast<Transform>().Select(t => t.Find("Name").GetComponent<UILabel>().text).ToArray(); }
-
-	static Transform Entry(Transform list, string name) { return list.Cast<Transform>().First(t => t.Find("Name").GetComponent<UILabel>().text == name); }
 
 	/// <summary>The bottom menu's Build button, then the tab's entry of this name in the build menu: the fixture in hand, if bought.</summary>
 	static ShelfObject Buy(int tab, string name)
@@ -74,8 +67,6 @@ public class ShopSetupTests
 		GuiGlobals.Instance.ShowFurnishMenu(shelf, shelf.GetShelfItemObject(p), p);
 		Harness.Frames(1);
 	}
-
-	static Transform ItemList { get { return Harness.Active<ContainerSelectItemMenu>().transform.Find("Panel_SelectItemScrollview/Table"); } }
 	#endregion
 
 	/// <summary>J8: the first storefront's price is taken, its quest done and the name given stored for the world.</summary>
@@ -83,7 +74,7 @@ public class ShopSetupTests
 	public void BuyingAStorefrontTakesItsPriceAndStoresTheShopsName()
 	{
 		UnityEngine.Analytics.Analytics.Events.Clear();
-		Harness.ToFirstShop("Tester's Tools");
+		Harness.ToFirstShop();
 
 		Assert.Equal(1000 - 500, PlayerGlobals.Instance.GetGold());
 		Assert.True(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Purchase_First_Shop));
@@ -94,37 +85,39 @@ public class ShopSetupTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J8: a shop named with an empty name opens under the player's ("Tester's Shop").</summary>
+	/// <summary>
+	/// J8's checks: a second storefront (desert00, 5000) with 500 gold left is refused, and nothing changes; bought with the
+	/// gold, a shop left without a name is called after the player ("Tester's Shop").
+	/// </summary>
 	[Fact]
-	public void AShopLeftWithoutANameIsCalledAfterThePlayer()
-	{
-		Harness.ToFirstShop("");
-
-		Assert.Equal("Tester's Shop", World.GetWorldName());
-		Assert.Equal("Tester's Shop", PlayerGlobals.Instance.GetWorldName("world00"));
-		Assert.Equal(1, PlayerGlobals.Instance.GetNumberWorlds());
-	}
-
-	/// <summary>J8's check: a second storefront (desert00, 5000) with 500 gold left is refused, and nothing changes.</summary>
-	[Fact]
-	public void ASecondStorefrontIsRefusedWhenGoldIsShort()
+	public void ASecondStorefrontIsRefusedWhenGoldIsShortAndAnUnnamedOneIsThePlayers()
 	{
 		Harness.ToFirstShop();
 		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Desert_Area);
-		Harness.Click(BottomMenu.Find("WorldMapButton"));
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
-		Harness.StepUntil(() => GuiGlobals.Instance.IsOnWorldMap() && !GuiGlobals.Instance.IsWorldStarted(), "back on the world map");
+		LeaveShop();
 
 		Transform map = Harness.Active<ContainerMapScroll>().transform;
 		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/desert00"));
-		Assert.Equal("5,000", map.Find("Panel_TownMap/Purchase/Cost").GetComponent<UILabel>().text);
+		Assert.Equal("5,000", Label(map, "Panel_TownMap/Purchase/Cost"));
 		Harness.Click(map.Find("Panel_TownMap/Purchase"));
 
-		Assert.Equal("You don't have enough money :(", MessageText);
+		Assert.Equal("You don't have enough money :(", Message());
 		Assert.Null(Harness.Active<ContainerInputMessage>());
 		Assert.Equal(500, PlayerGlobals.Instance.GetGold());
 		Assert.False(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Purchase_Desert_Shop));
 		Assert.Equal(1, PlayerGlobals.Instance.GetNumberWorlds());
+		CloseMessage();
+
+		PlayerGlobals.Instance.AddGold(4500);
+		Harness.Click(map.Find("Panel_TownMap/Purchase"));
+		Transform input = Harness.Active<ContainerInputMessage>().transform;
+		input.Find("Name/Label").GetComponent<UILabel>().text = "";
+		Harness.Click(input.Find("BackButton"));
+		Harness.StepUntil(() => World != null && GuiGlobals.Instance.IsSetupMode(), "the desert shop open");
+		Assert.Equal(0, PlayerGlobals.Instance.GetGold());
+		Assert.Equal("Tester's Shop", World.GetWorldName());
+		Assert.Equal("Tester's Shop", PlayerGlobals.Instance.GetWorldName("desert00"));
+		Assert.Equal(2, PlayerGlobals.Instance.GetNumberWorlds());
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -135,13 +128,11 @@ public class ShopSetupTests
 	[Fact]
 	public void OpeningTheShopRebuildsItInSetupModeWithTheUnlockedButtons()
 	{
-		Harness.ToFirstShop("Tester's Tools");
+		Harness.ToFirstShop();
 		Place(Buy(0, "Plain Table"), 2, 1);
 		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Decorate_Shops);
 		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Training_Grounds);
-		Harness.Click(BottomMenu.Find("WorldMapButton"));
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("OkButton"));
-		Harness.StepUntil(() => GuiGlobals.Instance.IsOnWorldMap() && !GuiGlobals.Instance.IsWorldStarted(), "back on the world map");
+		LeaveShop();
 
 		Transform map = Harness.Active<ContainerMapScroll>().transform;
 		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/world00"));
@@ -159,7 +150,7 @@ public class ShopSetupTests
 		Assert.Equal("table00", At(3, 1).GetNonUniqueId());
 		Assert.Equal("register00", At(0, 2).GetNonUniqueId());
 		Assert.Equal(2, GuiGlobals.Instance.GetCurrentWorldShelves().Count);
-		Transform top = Ui("Container_Top/PanelTopMenu");
+		Transform top = UI("Container_Top/PanelTopMenu");
 		Assert.True(top.Find("SetupPhase").gameObject.activeSelf);
 		Assert.False(top.Find("SellPhase").gameObject.activeSelf);
 		bool[] shown = Enumerable.Range(0, 9).Select(i => BottomMenu.Find("Buttons/MenuImageButton" + i).gameObject.activeSelf).ToArray();
@@ -220,7 +211,7 @@ public class ShopSetupTests
 		ShelfObject second = Buy(0, "Plain Table");
 		Assert.Equal(300, PlayerGlobals.Instance.GetGold());
 		Harness.Click(Overlap.Find("AcceptButton"));
-		Assert.Equal("Unable to place item. Try a different location.", MessageText);
+		Assert.Equal("Unable to place item. Try a different location.", Message());
 		Assert.True(GuiGlobals.Instance.IsBuildOverlapOpen());
 		Harness.Click(Overlap.Find("CancelButton"));
 		Assert.Equal(400, PlayerGlobals.Instance.GetGold());
@@ -237,7 +228,7 @@ public class ShopSetupTests
 
 		Place(Buy(0, "Tall Shelf"), 2, 3);
 		Assert.Null(Buy(0, "Plain Table"));
-		Assert.Equal("You don't have enough money :(", MessageText);
+		Assert.Equal("You don't have enough money :(", Message());
 		Assert.Equal(70, PlayerGlobals.Instance.GetGold());
 		Assert.Equal(4, GuiGlobals.Instance.GetCurrentWorldShelves().Count);
 		Assert.Empty(EngineHost.Errors);
@@ -275,7 +266,7 @@ public class ShopSetupTests
 
 		Harness.Click(RightClick(shelf).Find("Grid/Move"));
 		Assert.Equal(Constants.MenuButton.Edit, GuiGlobals.Instance.GetMode());
-		Assert.Equal("STORE", Overlap.Find("CancelButton/Label").GetComponent<UILabel>().text);
+		Assert.Equal("STORE", Label(Overlap, "CancelButton/Label"));
 		Place(shelf, 0, 3);
 		Assert.Same(shelf, At(1, 4));
 		Assert.Null(At(3, 0));
@@ -294,7 +285,7 @@ public class ShopSetupTests
 		Harness.Click(menu.Find("SwitchButton"));
 		Transform list = menu.Find("Panel_BuildScrollview/Table");
 		Assert.Equal(new[] { "Tall Shelf" }, Names(list));
-		Assert.Equal("Lv. 1", list.GetChild(0).Find("Cost").GetComponent<UILabel>().text);
+		Assert.Equal("Lv. 1", Label(list.GetChild(0), "Cost"));
 		Harness.Click(list.GetChild(0));
 		shelf = Place(GuiGlobals.Instance.GetCurrentBuildFixture(), 2, 2);
 		Assert.Same(shelf, At(3, 3));
@@ -304,7 +295,7 @@ public class ShopSetupTests
 
 		Harness.Click(RightClick(shelf).Find("Grid/Sell"));
 		Transform confirm = Harness.Active<ContainerSimpleOptionMessage>().transform;
-		Assert.Equal("Sell [B8FFC1]Tall Shelf[-] for [ff0000]125G[-]?", confirm.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("Sell [B8FFC1]Tall Shelf[-] for [ff0000]125G[-]?", Label(confirm, "Label"));
 		Harness.Click(confirm.Find("OkButton"));
 		Assert.Equal(375, PlayerGlobals.Instance.GetGold());
 		Assert.True(shelf == null);
@@ -332,14 +323,14 @@ public class ShopSetupTests
 		Harness.Click(RightClick(table).Find("Grid/Move"));
 		Harness.Click(table.transform);
 		Harness.Click(Overlap.Find("CancelButton"));
-		Assert.Equal("Fixture should be empty", MessageText);
+		Assert.Equal("Fixture should be empty", Message());
 		Assert.Same(table, At(0, 0));
 		Assert.Empty(PlayerGlobals.Instance.GetShelvesInStorage());
 
 		Harness.Click(plant.transform);
 		Harness.Click(Overlap.Find("DestroyButton"));
 		Transform confirm = Harness.Active<ContainerSimpleOptionMessage>().transform;
-		Assert.Equal("Sell [B8FFC1]Potted Plant[-] for [ff0000]40G[-]?", confirm.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("Sell [B8FFC1]Potted Plant[-] for [ff0000]40G[-]?", Label(confirm, "Label"));
 		Harness.Click(confirm.Find("OkButton"));
 		Assert.Equal(360, PlayerGlobals.Instance.GetGold());
 		Assert.True(plant == null);
@@ -367,11 +358,11 @@ public class ShopSetupTests
 		Harness.ToFirstShop();
 		ShelfObject table = Place(Buy(0, "Plain Table"), 0, 0);
 		Harness.Click(RightClick(table).Find("Grid/Upgrade"));
-		Transform upgrade = Ui("Container_Center/Container_Upgrade");
+		Transform upgrade = UI("Container_Center/Container_Upgrade");
 		Assert.True(upgrade.gameObject.activeSelf);
 		UILabel level = upgrade.Find("Level/Label").GetComponent<UILabel>();
 		UILabel cost = upgrade.Find("OkButton/Cost").GetComponent<UILabel>();
-		Assert.Equal("Plain Table", upgrade.Find("Name").GetComponent<UILabel>().text);
+		Assert.Equal("Plain Table", Label(upgrade, "Name"));
 		Assert.Equal("Lv 0", level.text);
 		Assert.Equal("Cost: 150", cost.text);
 
@@ -384,7 +375,7 @@ public class ShopSetupTests
 		Assert.Equal("Cost: 300", cost.text);
 
 		Harness.Click(upgrade.Find("OkButton"));
-		Assert.Equal("You don't have enough money :(", MessageText);
+		Assert.Equal("You don't have enough money :(", Message());
 		Assert.Equal(250, PlayerGlobals.Instance.GetGold());
 		Assert.Equal(2, table.GetLevel());
 
@@ -393,7 +384,7 @@ public class ShopSetupTests
 		Assert.Equal(0, PlayerGlobals.Instance.GetGold());
 		Assert.Equal(3, table.GetLevel());
 		Assert.Equal(1, Buffs["upgrade_flat"]);
-		Assert.Equal("Max Upgrade Reached", upgrade.Find("OkButton/Label").GetComponent<UILabel>().text);
+		Assert.Equal("Max Upgrade Reached", Label(upgrade, "OkButton/Label"));
 		PlayerGlobals.Instance.AddGold(500);
 		Harness.Click(upgrade.Find("OkButton"));
 		Assert.Equal(3, table.GetLevel());
@@ -426,7 +417,7 @@ public class ShopSetupTests
 
 		ClickSlot(shelf, 0, 1);
 		Transform furnish = Harness.Active<ContainerFurnishMenu>().transform;
-		Assert.Equal("[FFCF34]Iron Sword[-]\nCurrent Price: [99ffff]66[-]G", furnish.Find("Item/Label").GetComponent<UILabel>().text);
+		Assert.Equal("[FFCF34]Iron Sword[-]\nCurrent Price: [99ffff]66[-]G", Label(furnish, "Item/Label"));
 		Harness.Click(furnish.Find("Item"));
 		Harness.Click(Entry(ItemList, "Leather Boots"));
 		Assert.Equal("boots00", shelf.GetItemId(new PointInt(0, 1)));
@@ -449,33 +440,6 @@ public class ShopSetupTests
 		Assert.Equal(0, shelf.GetNumberItems());
 		Assert.Equal(2, PlayerGlobals.Instance.GetStoredItemQuantity("sword00"));
 		Assert.Equal(1, PlayerGlobals.Instance.GetStoredItemQuantity("boots00"));
-		Assert.Empty(EngineHost.Errors);
-	}
-
-	/// <summary>
-	/// The item list hides ingredients until its toggle is on (kept in PlayerPrefs) and lists key items without letting
-	/// them be chosen.
-	/// </summary>
-	[Fact]
-	public void TheItemListHidesIngredientsUntilToggledAndKeepsKeyItemsOffShelves()
-	{
-		Harness.ToFirstShop();
-		PlayerGlobals.Instance.AddItemToStorage("walnut00", 3);
-		PlayerGlobals.Instance.AddItemToStorage("affinity_crystal00", 1);
-		ShelfObject shelf = Place(Buy(0, "Plain Table"), 0, 0);
-
-		ClickSlot(shelf, 0, 1);
-		Assert.Equal(new[] { "Affinity Crystal" }, Names(ItemList));
-		Harness.Click(Entry(ItemList, "Affinity Crystal"));
-		Assert.Null(shelf.GetItemId(new PointInt(0, 1)));
-		Assert.Equal(1, PlayerGlobals.Instance.GetStoredItemQuantity("affinity_crystal00"));
-
-		Harness.Click(Harness.Active<ContainerSelectItemMenu>().transform.Find("IngredientToggle"));
-		Assert.Equal(1, PlayerPrefs.GetInt("IngredientToggle"));
-		Assert.Equal(new[] { "Affinity Crystal", "Walnut" }, Names(ItemList).OrderBy(n => n));
-		Harness.Click(Entry(ItemList, "Walnut"));
-		Assert.Equal("walnut00", shelf.GetItemId(new PointInt(0, 1)));
-		Assert.Equal(2, PlayerGlobals.Instance.GetStoredItemQuantity("walnut00"));
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -503,11 +467,11 @@ public class ShopSetupTests
 		Harness.Click(furnish.Find("AdjustButton"));
 		Transform popup = furnish.Find("PopupAdjust");
 		Assert.True(popup.gameObject.activeSelf);
-		Assert.StartsWith("Here you can adjust the price of an item.", MessageText);
+		Assert.StartsWith("Here you can adjust the price of an item.", Message());
 		UILabel percent = popup.Find("Labels/LabelPercent").GetComponent<UILabel>();
 		UILabel current = popup.Find("Labels/LabelCurrent").GetComponent<UILabel>();
 		GameObject careful = popup.Find("Labels/Careful").gameObject;
-		Assert.Equal("60", popup.Find("Labels/LabelOriginal").GetComponent<UILabel>().text);
+		Assert.Equal("60", Label(popup, "Labels/LabelOriginal"));
 		Assert.Equal(new[] { "100%", "66" }, new[] { percent.text, current.text });
 		Assert.True(careful.activeSelf);
 
@@ -522,7 +486,7 @@ public class ShopSetupTests
 
 		Harness.Click(popup.Find("OkButton"));
 		Transform ask = Harness.Active<ContainerSimpleOptionMessage>().transform;
-		Assert.Equal("Do this for all items in the shop?", ask.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("Do this for all items in the shop?", Label(ask, "Label"));
 		Harness.Click(ask.Find("OkButton"));
 		Assert.False(popup.gameObject.activeSelf);
 		Assert.Null(Harness.Active<ContainerFurnishMenu>());
@@ -534,7 +498,7 @@ public class ShopSetupTests
 		Harness.Click(popup.Find("ResetButton"));
 		Assert.Equal("100%", percent.text);
 		Harness.Click(popup.Find("OkButton"));
-		Harness.Click(Harness.Active<ContainerSimpleOptionMessage>().transform.Find("BackButton"));
+		Answer("BackButton");
 		Assert.Equal(1f, sword.GetPercent());
 		Assert.Equal(0.95f, dagger.GetPercent(), 3);
 		Assert.Equal(66, sword.GetCurrentPrice(false));
@@ -561,8 +525,8 @@ public class ShopSetupTests
 		Harness.Frames(1); // its Start hides it, as at the scene's start
 		popup.Open(sword);
 		for (int i = 0; i < 3; i++) Harness.Click(popup.transform.Find("Buttons/DecreaseButton"));
-		Assert.Equal("97%", popup.transform.Find("Labels/LabelPercent").GetComponent<UILabel>().text);
-		Assert.Equal("58", popup.transform.Find("Labels/LabelCurrent").GetComponent<UILabel>().text);
+		Assert.Equal("97%", Label(popup.transform, "Labels/LabelPercent"));
+		Assert.Equal("58", Label(popup.transform, "Labels/LabelCurrent"));
 		Harness.Click(popup.transform.Find("OkButton"));
 		Assert.False(popup.gameObject.activeSelf);
 		Assert.Null(Harness.Active<ContainerSimpleOptionMessage>());
@@ -599,7 +563,7 @@ public class ShopSetupTests
 		Assert.Equal(1, PlayerGlobals.Instance.GetGlobalSkillEffects()["shelf_price_boost"]);
 
 		Harness.Click(decorate);
-		Assert.Equal("[000000]Carpet[-]", menu.Find("Table/Carpet/Label").GetComponent<UILabel>().text);
+		Assert.Equal("[000000]Carpet[-]", Label(menu, "Table/Carpet/Label"));
 		Harness.Click(menu.Find("Table/Carpet"));
 		Assert.Equal(new[] { "Striped Rug" }, Names(grid));
 		Harness.Click(Entry(grid, "Striped Rug"));

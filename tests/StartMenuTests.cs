@@ -31,7 +31,7 @@ public class StartMenuTests
 		Assert.True(GuiGlobals.Instance.IsFullscreen() && Screen.fullScreen);
 		Assert.Equal(Constants.GameMode.Sandbox, PlayerGlobals.Instance.GetGameMode());
 		Transform warning = UI("Container_Front/Container_SimpleMessage");
-		Assert.Contains("cannot earn Badges", warning.Find("Label").GetComponent<UILabel>().text);
+		Assert.Contains("cannot earn Badges", Label(warning, "Label"));
 		Harness.Click(warning.Find("BackButton"));
 
 		// Easy off is Story again; on again is Sandbox without a second warning.
