@@ -1,4 +1,4 @@
 /// <summary>
-/// A callback handed an id and a number, such as an entered quantity or a chosen answer.
+/// A callback handed an id and a number, such as the answer chosen in a message.
 /// </summary>
 public delegate void CustomCallbackStringInt(string id, int value);

@@ -1,4 +1,4 @@
 /// <summary>
-/// A callback handed two values of one type, such as a grid cell's column and row.
+/// A callback handed two values of one type, such as an item's id and its sprite.
 /// </summary>
 public delegate void GenericCallbackDouble<T>(T a, T b);

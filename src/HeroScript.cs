@@ -5,8 +5,8 @@ using System.Collections.Generic;
 /// The player in a dungeon battle. The hero walks ahead into the enemies, swings at each one it
 /// meets and is pushed back when it survives. Health starts at the character's HP; ChangeHealth
 /// takes damage as a positive amount and healing as a negative one, and shows the result on the
-/// puzzle UI's health bar. Attack and defence add the character's stats, gear, the consumables
-/// used this battle (m_Augments) and timed buffs.
+/// puzzle UI's health bar. Attack and defence add the character's stats, gear and the consumables
+/// used this battle (m_Augments); defence also adds the timed buffs.
 /// </summary>
 public class HeroScript : MonoBehaviour
 {
@@ -124,7 +124,7 @@ public class HeroScript : MonoBehaviour
 	public float GetTotalDamage()
 	{
 		return PlayerGlobals.Instance.GetStrBonus() + PlayerGlobals.Instance.GetSelfWeaponAttack() + PlayerGlobals.Instance.GetStrBonusOutfit()
-			+ _GetAugmentTotal(Constants.ConsumeType.Attack) + _GetTempBuffTotal("attack");
+			+ _GetAugmentTotal(Constants.ConsumeType.Attack);
 	}
 
 	public float GetTotalDefense()
@@ -157,7 +157,7 @@ public class HeroScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Adds amount to the stat ("attack" or "defense") for time seconds.
+	/// Adds amount to the stat for time seconds; the warriors' shield buffs "defense".
 	/// </summary>
 	public void AddTempBuff(string stat, float time, float amount)
 	{
