@@ -251,11 +251,7 @@ public class PlayerGlobals
 		_gameMode = Constants.GameMode.Story;
 		_tutorialsSeen = new List<string>();
 		_choices = new List<string>();
-		_seenCalendarTip = false;
-		_seenFirstAdjustWarning = false;
-		_seenFirstDungeonTutorial = false;
-		_seenFurnishWarning = false;
-		_firstShopTutorial = 0;
+		ResetAllWarnings();
 
 		_characterData = new CharacterBaseData();
 		_characterData.Reset();
@@ -381,7 +377,7 @@ public class PlayerGlobals
 	/// </summary>
 	public PlayerSaveData BorrowSavedData(int slot)
 	{
-		string path = _GetSaveFolder() + Save_File_Name + slot;
+		string path = _GetSavePath(slot);
 		if (!File.Exists(path))
 		{
 			return null;
@@ -402,7 +398,7 @@ public class PlayerGlobals
 	/// </summary>
 	public void ForceDeleteFile(int slot)
 	{
-		string path = _GetSaveFolder() + Save_File_Name + slot;
+		string path = _GetSavePath(slot);
 		if (File.Exists(path))
 		{
 			File.Delete(path);
@@ -421,6 +417,11 @@ public class PlayerGlobals
 		return string.Format("{0}/SaveData/", Application.dataPath);
 	}
 
+	private string _GetSavePath(int slot)
+	{
+		return _GetSaveFolder() + Save_File_Name + slot;
+	}
+
 	/// <summary>
 	/// The first line is a key and the rest the encoded JSON. Readers trim the key's characters off
 	/// the front of the rest and put back a lost '{', so the key holds neither of its first two
@@ -428,11 +429,10 @@ public class PlayerGlobals
 	/// </summary>
 	private void _WriteSaveFile(int slot)
 	{
-		string folder = _GetSaveFolder();
-		Directory.CreateDirectory(folder);
+		Directory.CreateDirectory(_GetSaveFolder());
 		string body = HelperGlobals.Instance.SimpleEncryptDecrypt(JsonSerializer.Serialize(this, _jsonOptions));
 		string key = (Save_File_Name + slot).Replace(body[0].ToString(), string.Empty).Replace(body[1].ToString(), string.Empty);
-		File.WriteAllText(folder + Save_File_Name + slot, key + "\n" + body);
+		File.WriteAllText(_GetSavePath(slot), key + "\n" + body);
 	}
 
 	/// <summary>
@@ -623,7 +623,7 @@ public class PlayerGlobals
 		{
 			return false;
 		}
-		_storedItems[id] = GetStoredItemQuantity(id) + qty;
+		_AddCount(_storedItems, id, qty);
 		if (DataGlobals.Instance.GetEquipmentById(id).secondary_category == "seed")
 		{
 			CompleteTutorial("obtained_first_seed");
@@ -636,26 +636,12 @@ public class PlayerGlobals
 	/// </summary>
 	public bool RemoveItemFromStorage(string id, int qty)
 	{
-		int stored = GetStoredItemQuantity(id);
-		if (stored < qty)
-		{
-			return false;
-		}
-		if (stored == qty)
-		{
-			_storedItems.Remove(id);
-		}
-		else
-		{
-			_storedItems[id] = stored - qty;
-		}
-		return true;
+		return _TakeCount(_storedItems, id, qty);
 	}
 
 	public int GetStoredItemQuantity(string id)
 	{
-		int qty;
-		return _storedItems.TryGetValue(id, out qty) ? qty : 0;
+		return _GetCount(_storedItems, id);
 	}
 
 	public int GetStoredItemAmount(string id)
@@ -749,7 +735,7 @@ public class PlayerGlobals
 			return;
 		}
 		RemoveItemFromStorage(id, moved);
-		_bulkBinItems[id] = GetBulkBinItemQuantity(id) + moved;
+		_AddCount(_bulkBinItems, id, moved);
 	}
 
 	/// <summary>
@@ -758,20 +744,7 @@ public class PlayerGlobals
 	/// </summary>
 	public bool RemoveBinItems(string id, int qty)
 	{
-		int inBin = GetBulkBinItemQuantity(id);
-		if (inBin < qty)
-		{
-			return false;
-		}
-		if (inBin == qty)
-		{
-			_bulkBinItems.Remove(id);
-		}
-		else
-		{
-			_bulkBinItems[id] = inBin - qty;
-		}
-		return true;
+		return _TakeCount(_bulkBinItems, id, qty);
 	}
 
 	/// <summary>
@@ -788,8 +761,7 @@ public class PlayerGlobals
 
 	public int GetBulkBinItemQuantity(string id)
 	{
-		int qty;
-		return _bulkBinItems.TryGetValue(id, out qty) ? qty : 0;
+		return _GetCount(_bulkBinItems, id);
 	}
 
 	/// <summary>
@@ -914,6 +886,47 @@ public class PlayerGlobals
 			return false;
 		}
 		owned.Add(id);
+		return true;
+	}
+
+	/// <summary>
+	/// The count a table holds for id; 0 when it has none.
+	/// </summary>
+	private int _GetCount(Dictionary<string, int> table, string id)
+	{
+		int count;
+		return table.TryGetValue(id, out count) ? count : 0;
+	}
+
+	/// <summary>
+	/// Adds qty to id's count in a table and returns the new count.
+	/// </summary>
+	private int _AddCount(Dictionary<string, int> table, string id, int qty)
+	{
+		int count = _GetCount(table, id) + qty;
+		table[id] = count;
+		return count;
+	}
+
+	/// <summary>
+	/// Takes qty off id's count in a table, dropping the entry at 0; false and no change when it
+	/// holds fewer.
+	/// </summary>
+	private bool _TakeCount(Dictionary<string, int> table, string id, int qty)
+	{
+		int count = _GetCount(table, id);
+		if (count < qty)
+		{
+			return false;
+		}
+		if (count == qty)
+		{
+			table.Remove(id);
+		}
+		else
+		{
+			table[id] = count - qty;
+		}
 		return true;
 	}
 
@@ -1497,8 +1510,7 @@ public class PlayerGlobals
 
 	public void ResetSelfWeapon()
 	{
-		_characterData.weaponId = null;
-		GuiGlobals.Instance.UpdatePrepareBuffText();
+		SetSelfWeapon(null);
 	}
 
 	/// <summary>
@@ -1517,8 +1529,7 @@ public class PlayerGlobals
 
 	public void ResetSelfArmor()
 	{
-		_characterData.armorId = null;
-		GuiGlobals.Instance.UpdatePrepareBuffText();
+		SetSelfArmor(null);
 	}
 
 	/// <summary>
@@ -1791,10 +1802,7 @@ public class PlayerGlobals
 
 	public void UsePet(string petId)
 	{
-		if (!_characterData.activePets.Contains(petId))
-		{
-			_characterData.activePets.Add(petId);
-		}
+		_AddOwned(_characterData.activePets, petId);
 	}
 
 	public void StopPet(string petId)
@@ -1870,8 +1878,7 @@ public class PlayerGlobals
 
 	private int _GetAbsoluteDay()
 	{
-		GameTimeObject time = GetGameTime();
-		return (time.Year * 12 + time.Month) * 28 + time.Day;
+		return (_gameTime.Year * Months_Per_Year + _gameTime.Month) * Days_Per_Month + _gameTime.Day;
 	}
 
 	/// <summary>
@@ -1879,8 +1886,7 @@ public class PlayerGlobals
 	/// </summary>
 	public int GetAffinity(Constants.HeroClass heroClass)
 	{
-		int affinity;
-		return _classAffinity.TryGetValue(heroClass.ToString(), out affinity) ? affinity : 0;
+		return _GetCount(_classAffinity, heroClass.ToString());
 	}
 
 	public bool HasAffinity(Constants.HeroClass heroClass)
@@ -1897,7 +1903,7 @@ public class PlayerGlobals
 		{
 			if (heroClass != Constants.HeroClass.None)
 			{
-				_classAffinity[heroClass.ToString()] = GetAffinity(heroClass) + Cheat_Class_Affinity;
+				_AddCount(_classAffinity, heroClass.ToString(), Cheat_Class_Affinity);
 			}
 		}
 	}
@@ -2199,10 +2205,7 @@ public class PlayerGlobals
 	/// </summary>
 	public void AddManager(string heroId)
 	{
-		if (!_unlockedManagers.Contains(heroId))
-		{
-			_unlockedManagers.Add(heroId);
-		}
+		_AddOwned(_unlockedManagers, heroId);
 	}
 
 	public bool IsManagerUnlocked(string heroId)
@@ -2348,6 +2351,14 @@ public class PlayerGlobals
 		return _listWorldShelves.Find(w => w.worldId == worldId);
 	}
 
+	/// <summary>
+	/// A storefront record's saved style.
+	/// </summary>
+	private WorldDataStyle _GetWorldStyle(WorldDataObject world)
+	{
+		return new WorldDataStyle(world.Roof, world.Floor, world.Doors, world.Wallpaper, world.Carpet, world.Front_Mat, world.Fence, world.Left_Decor, world.Right_Decor);
+	}
+
 	private WorldDataObject _GetOrAddWorld(string worldId)
 	{
 		WorldDataObject world = _GetWorld(worldId);
@@ -2380,7 +2391,7 @@ public class PlayerGlobals
 		}
 
 		GuiGlobals.Instance.SetWorldLevel(world.worldLevel);
-		GuiGlobals.Instance.SetShopStyle(world.worldId, new WorldDataStyle(world.Roof, world.Floor, world.Doors, world.Wallpaper, world.Carpet, world.Front_Mat, world.Fence, world.Left_Decor, world.Right_Decor));
+		GuiGlobals.Instance.SetShopStyle(world.worldId, _GetWorldStyle(world));
 
 		foreach (ShelfStruct shelf in world.listShelves)
 		{
@@ -2526,13 +2537,10 @@ public class PlayerGlobals
 			return;
 		}
 		string type = fixtureType.ToString().ToLower();
-		int oldCount;
-		_fixturesBought.TryGetValue(type, out oldCount);
-		int newCount = oldCount + count;
-		_fixturesBought[type] = newCount;
+		int newCount = _AddCount(_fixturesBought, type, count);
 
 		_CheckCountQuests("buy_" + type + "_", newCount);
-		if (oldCount < 5 && newCount >= 5)
+		if (newCount - count < 5 && newCount >= 5)
 		{
 			HelperGlobals.Instance.SetSteamAchievement("BUY_" + type.ToUpper() + "_5");
 		}
@@ -2555,9 +2563,7 @@ public class PlayerGlobals
 
 	public void AddGlobalSkill(string effectId)
 	{
-		int stacks;
-		_globalSkills.TryGetValue(effectId, out stacks);
-		_globalSkills[effectId] = stacks + 1;
+		_AddCount(_globalSkills, effectId, 1);
 	}
 
 	/// <summary>
@@ -2565,19 +2571,7 @@ public class PlayerGlobals
 	/// </summary>
 	public void RemoveGlobalSkill(string effectId)
 	{
-		int stacks;
-		if (!_globalSkills.TryGetValue(effectId, out stacks))
-		{
-			return;
-		}
-		if (stacks <= 1)
-		{
-			_globalSkills.Remove(effectId);
-		}
-		else
-		{
-			_globalSkills[effectId] = stacks - 1;
-		}
+		_TakeCount(_globalSkills, effectId, 1);
 	}
 
 	/// <summary>
@@ -2598,7 +2592,7 @@ public class PlayerGlobals
 			{
 				return 0;
 			}
-			shopStyle = new WorldDataStyle(world.Roof, world.Floor, world.Doors, world.Wallpaper, world.Carpet, world.Front_Mat, world.Fence, world.Left_Decor, world.Right_Decor);
+			shopStyle = _GetWorldStyle(world);
 		}
 
 		int score = 0;
@@ -3027,19 +3021,17 @@ public class PlayerGlobals
 		if (data != null)
 		{
 			Constants.SellablesCategory category = data.GetCategoryEnum();
-			int oldCount = _GetSoldInCategory(category);
-			int newCount = oldCount + count;
 			string name = category.ToString().ToLower();
-			_soldPerCategory[name] = newCount;
+			int newCount = _AddCount(_soldPerCategory, name, count);
 			_CheckCountQuests("sell_" + name + "_", newCount);
 			int achievement = (category == Constants.SellablesCategory.Other) ? 25 : 10;
-			if (oldCount < achievement && newCount >= achievement)
+			if (newCount - count < achievement && newCount >= achievement)
 			{
 				HelperGlobals.Instance.SetSteamAchievement(string.Format("SELL_{0}_{1}", name.ToUpper(), achievement));
 			}
 		}
 
-		_classAffinity[buyer.ToString()] = GetAffinity(buyer) + affinity;
+		_AddCount(_classAffinity, buyer.ToString(), affinity);
 	}
 
 	public int GetTotalNumberSold()
@@ -3049,8 +3041,7 @@ public class PlayerGlobals
 
 	private int _GetSoldInCategory(Constants.SellablesCategory category)
 	{
-		int count;
-		return _soldPerCategory.TryGetValue(category.ToString().ToLower(), out count) ? count : 0;
+		return _GetCount(_soldPerCategory, category.ToString().ToLower());
 	}
 
 	/// <summary>
@@ -3065,11 +3056,7 @@ public class PlayerGlobals
 			{
 				break;
 			}
-			Constants.UnlockId questId = DataGlobals.Instance.GetQuestIdFromMap(prefix + value);
-			if (questId != Constants.UnlockId.NotFound && !IsQuestUnlocked(questId))
-			{
-				Unlock(questId);
-			}
+			Unlock(DataGlobals.Instance.GetQuestIdFromMap(prefix + value));
 		}
 	}
 
@@ -3126,9 +3113,9 @@ public class PlayerGlobals
 	/// </summary>
 	public void CompleteCurrentDungeon()
 	{
-		if (_currentDungeonId != null && !_unlockedDungeons.Contains(_currentDungeonId))
+		if (_currentDungeonId != null)
 		{
-			_unlockedDungeons.Add(_currentDungeonId);
+			_AddOwned(_unlockedDungeons, _currentDungeonId);
 		}
 	}
 
@@ -3153,8 +3140,7 @@ public class PlayerGlobals
 
 	public void ResetDungeonItem()
 	{
-		_dungeonItem = null;
-		GuiGlobals.Instance.UpdatePrepareBuffText();
+		SetDungeonItem(null, 0);
 	}
 
 	/// <summary>
@@ -3219,9 +3205,9 @@ public class PlayerGlobals
 	/// </summary>
 	public void AddDroppableItem(string itemId)
 	{
-		if (itemId != null && !_droppableItems.Contains(itemId))
+		if (itemId != null)
 		{
-			_droppableItems.Add(itemId);
+			_AddOwned(_droppableItems, itemId);
 		}
 	}
 
@@ -3246,10 +3232,7 @@ public class PlayerGlobals
 		Dictionary<string, int> found = new Dictionary<string, int>();
 		for (int i = 0; i < count && matching.Count > 0; i++)
 		{
-			string id = matching[Random.Range(0, matching.Count)];
-			int qty;
-			found.TryGetValue(id, out qty);
-			found[id] = qty + 1;
+			_AddCount(found, matching[Random.Range(0, matching.Count)], 1);
 		}
 		return found;
 	}
@@ -3287,9 +3270,9 @@ public class PlayerGlobals
 
 	public void AddSeenEnemy(string enemyId)
 	{
-		if (enemyId != null && !_seenEnemies.Contains(enemyId))
+		if (enemyId != null)
 		{
-			_seenEnemies.Add(enemyId);
+			_AddOwned(_seenEnemies, enemyId);
 		}
 	}
 
@@ -3332,9 +3315,7 @@ public class PlayerGlobals
 	/// </summary>
 	public void AddTotalClickablesClicked(Constants.ClickableType type)
 	{
-		int clicks;
-		_clickablesClicked.TryGetValue(type.ToString(), out clicks);
-		_clickablesClicked[type.ToString()] = ++clicks;
+		int clicks = _AddCount(_clickablesClicked, type.ToString(), 1);
 		if (type == Constants.ClickableType.Flying && clicks == 1001)
 		{
 			HelperGlobals.Instance.SetSteamAchievement("BIRD_CLICKER");
