@@ -42,6 +42,9 @@ public class PlayerGlobals
 	private const float Day_Length = 60f;
 	private const int Special_Event_Chance = 25;
 	private const int Special_Event_Percent = 25;
+	private const int Influx_Customers = 10;
+	private const int Treasure_Multiplier = 2;
+	private const int Instant_Growth_Days = 1;
 
 	private const string Save_File_Name = "_SaveFile_";
 
@@ -49,7 +52,6 @@ public class PlayerGlobals
 	private const int Base_Character_HP = 100;
 	private const int HP_Per_Level = 10;
 	private const int Max_Companion_Level = 10;
-	private const int Max_Friend_Slots = 3;
 	private const int Cheat_Class_Affinity = 20;
 	private const int Virtuoso_Contests = 3;
 
@@ -158,7 +160,6 @@ public class PlayerGlobals
 	public string _currentDungeonId;
 	public string _dungeonItem;
 	public List<string> _itemsBrought;
-	public int _currentEnemyCount;
 	public List<string> _unlockedDungeons;
 	public List<string> _droppableItems;
 	public List<string> _seenEnemies;
@@ -294,7 +295,6 @@ public class PlayerGlobals
 		_currentDungeonId = null;
 		_dungeonItem = null;
 		_itemsBrought = new List<string>();
-		_currentEnemyCount = 0;
 		_unlockedDungeons = new List<string>();
 		_droppableItems = new List<string>();
 		_seenEnemies = new List<string>();
@@ -605,7 +605,7 @@ public class PlayerGlobals
 	/// </summary>
 	public int GetUpdatedDungeonCost(int baseCost)
 	{
-		int percentOff = Mathf.Clamp(CheckSpecialEventPrices("dungeon_discount") + CheckSpecialEventPrices("dungeon_free"), 0, 100);
+		int percentOff = CheckSpecialEventPrices("dungeon_discount") + CheckSpecialEventPrices("dungeon_free");
 		return baseCost - baseCost * percentOff / 100;
 	}
 
@@ -1222,8 +1222,8 @@ public class PlayerGlobals
 	/// <summary>
 	/// Today's special event's bonus for key, 0 on other days: customer_influx customers more in a
 	/// wave, treasure_buff_equip times the chests' equipment, planting_instant days to grow, and a
-	/// percent for the rest (off the merchant's or a dungeon's price, on or off the day's length,
-	/// or on the prices of the items of that category).
+	/// percent for the rest (off the merchant's or a dungeon's price, all of it on a free dungeon
+	/// day, on or off the day's length, or on the prices of the items of that category).
 	/// </summary>
 	public int CheckSpecialEventPrices(string eventKey)
 	{
@@ -1234,14 +1234,11 @@ public class PlayerGlobals
 		switch (eventKey)
 		{
 			case "customer_influx":
-				return 10;
+				return Influx_Customers;
 			case "treasure_buff_equip":
-				return 2;
+				return Treasure_Multiplier;
 			case "planting_instant":
-				return 1;
-			case "dungeon_discount":
-			case "longer_days":
-				return 50;
+				return Instant_Growth_Days;
 			case "dungeon_free":
 				return 100;
 		}
@@ -1597,11 +1594,12 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// The chance, in percent, that a training item gives bonus stats.
+	/// The chance, in percent, that a training item gives bonus stats: the item's own without
+	/// bonuses.
 	/// </summary>
 	public int GetStatBonusPercent(int bonus)
 	{
-		return Mathf.Clamp(bonus, 0, 100);
+		return bonus;
 	}
 
 	public int GetStrBonusFlat() { return _characterData.str_bonus; }
@@ -1778,7 +1776,7 @@ public class PlayerGlobals
 
 	public void IncreaseFriendSlot()
 	{
-		_friendSlots = Mathf.Clamp(_friendSlots + 1, 1, Max_Friend_Slots);
+		_friendSlots++;
 	}
 
 	/// <summary>
@@ -2174,11 +2172,11 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// The gift quantity above one.
+	/// The gift quantity above one: none without bonuses.
 	/// </summary>
 	public int GetGiftBonus()
 	{
-		return GetCharmBonus() / 10;
+		return 0;
 	}
 
 	public int GetPercentGiftRate()
@@ -2804,20 +2802,20 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// The highest price percent: for the price window the full price (100), for customers the full
-	/// price plus the player's charm.
+	/// The highest price percent, the full price, for the price window and customers alike: no
+	/// bonus raises it.
 	/// </summary>
 	public int GetMaxPercentSellRate(bool forCustomer)
 	{
-		return forCustomer ? Max_Sell_Percent + GetCharmBonus() : Max_Sell_Percent;
+		return Max_Sell_Percent;
 	}
 
 	/// <summary>
-	/// The dirtiness (0-100) above which a customer will not buy from a fixture; charm adds to it.
+	/// The dirtiness (0-100) above which a customer will not buy from a fixture; no bonus raises it.
 	/// </summary>
 	public float GetDirtToleranceBonus(bool forCustomer)
 	{
-		return forCustomer ? Dirt_Tolerance + GetCharmBonus() : Dirt_Tolerance;
+		return Dirt_Tolerance;
 	}
 
 	/// <summary>
@@ -2889,11 +2887,11 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// The chance, in percent, that a clickable critter appears.
+	/// The chance, in percent, that a clickable critter appears: the base rate without bonuses.
 	/// </summary>
 	public int GetClickableAppearance(int baseRate)
 	{
-		return Mathf.Clamp(baseRate, 0, 100);
+		return baseRate;
 	}
 
 	/// <summary>
@@ -2905,11 +2903,11 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// The seconds a customer takes to decide, shorter with charm.
+	/// The seconds a customer takes to decide: the base time without bonuses.
 	/// </summary>
 	public float GetSnapDecisionTime(float baseSeconds)
 	{
-		return baseSeconds * 100f / (100f + GetCharmBonus());
+		return baseSeconds;
 	}
 
 	/// <summary>
@@ -2921,24 +2919,28 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// The chance, in percent, that a passer-by comes in; charm adds to it.
+	/// The chance, in percent, that a passer-by comes in.
 	/// </summary>
 	public int GetPercentBuyRate()
 	{
-		return Buy_Rate + GetCharmBonus();
+		return Buy_Rate;
 	}
 
 	/// <summary>
-	/// The chance, in percent, that a customer in the shop buys; charm adds to it.
+	/// The chance, in percent, that a customer in the shop buys.
 	/// </summary>
 	public int GetPercentPurchaseRate()
 	{
-		return Purchase_Rate + GetCharmBonus();
+		return Purchase_Rate;
 	}
 
+	/// <summary>
+	/// The chance, in percent, that a customer is a special character; charm adds to it, as the
+	/// game's tips say.
+	/// </summary>
 	public int GetPercentSpecialChar()
 	{
-		return Special_Character_Rate + _bonusSpecialRate;
+		return Special_Character_Rate + _bonusSpecialRate + GetCharmBonus();
 	}
 
 	public void SetBonusToSpecialCharacterRate(int bonus)
@@ -3100,7 +3102,6 @@ public class PlayerGlobals
 	/// </summary>
 	public void SetCurrentEnemyCount(int count)
 	{
-		_currentEnemyCount = count;
 		DungeonData data = (_currentDungeonId != null) ? DataGlobals.Instance.GetDungeonDataById(_currentDungeonId) : null;
 		if (data != null)
 		{
@@ -3251,11 +3252,11 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// Extra equipment pieces in a treasure chest.
+	/// Extra equipment pieces in a treasure chest: none without bonuses.
 	/// </summary>
 	public int GetEquipAmountRate()
 	{
-		return _characterLevel / 10;
+		return 0;
 	}
 
 	public int GetPercentEquipDropRate()
