@@ -1331,8 +1331,8 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// One-time tips and warnings: each answers whether it was seen and counts as seen from then on,
-	/// so the caller shows it only the first time.
+	/// One-time tips and warnings: no caller marks them, so each answers whether it was seen and
+	/// counts as seen from then on, and the caller shows it only the first time.
 	/// </summary>
 	public bool HasSeenCalendarTip() { return _SeenOnce(ref _seenCalendarTip); }
 	public bool HasSeenFirstAdjustWarning() { return _SeenOnce(ref _seenFirstAdjustWarning); }
