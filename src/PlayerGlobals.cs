@@ -42,6 +42,9 @@ public class PlayerGlobals
 	private const float Day_Length = 60f;
 	private const int Special_Event_Chance = 25;
 	private const int Special_Event_Percent = 25;
+	private const int Influx_Customers = 10;
+	private const int Treasure_Multiplier = 2;
+	private const int Instant_Growth_Days = 1;
 
 	private const string Save_File_Name = "_SaveFile_";
 
@@ -49,7 +52,6 @@ public class PlayerGlobals
 	private const int Base_Character_HP = 100;
 	private const int HP_Per_Level = 10;
 	private const int Max_Companion_Level = 10;
-	private const int Max_Friend_Slots = 3;
 	private const int Cheat_Class_Affinity = 20;
 	private const int Virtuoso_Contests = 3;
 
@@ -158,7 +160,6 @@ public class PlayerGlobals
 	public string _currentDungeonId;
 	public string _dungeonItem;
 	public List<string> _itemsBrought;
-	public int _currentEnemyCount;
 	public List<string> _unlockedDungeons;
 	public List<string> _droppableItems;
 	public List<string> _seenEnemies;
@@ -251,11 +252,7 @@ public class PlayerGlobals
 		_gameMode = Constants.GameMode.Story;
 		_tutorialsSeen = new List<string>();
 		_choices = new List<string>();
-		_seenCalendarTip = false;
-		_seenFirstAdjustWarning = false;
-		_seenFirstDungeonTutorial = false;
-		_seenFurnishWarning = false;
-		_firstShopTutorial = 0;
+		ResetAllWarnings();
 
 		_characterData = new CharacterBaseData();
 		_characterData.Reset();
@@ -298,7 +295,6 @@ public class PlayerGlobals
 		_currentDungeonId = null;
 		_dungeonItem = null;
 		_itemsBrought = new List<string>();
-		_currentEnemyCount = 0;
 		_unlockedDungeons = new List<string>();
 		_droppableItems = new List<string>();
 		_seenEnemies = new List<string>();
@@ -381,7 +377,7 @@ public class PlayerGlobals
 	/// </summary>
 	public PlayerSaveData BorrowSavedData(int slot)
 	{
-		string path = _GetSaveFolder() + Save_File_Name + slot;
+		string path = _GetSavePath(slot);
 		if (!File.Exists(path))
 		{
 			return null;
@@ -402,7 +398,7 @@ public class PlayerGlobals
 	/// </summary>
 	public void ForceDeleteFile(int slot)
 	{
-		string path = _GetSaveFolder() + Save_File_Name + slot;
+		string path = _GetSavePath(slot);
 		if (File.Exists(path))
 		{
 			File.Delete(path);
@@ -421,6 +417,11 @@ public class PlayerGlobals
 		return string.Format("{0}/SaveData/", Application.dataPath);
 	}
 
+	private string _GetSavePath(int slot)
+	{
+		return _GetSaveFolder() + Save_File_Name + slot;
+	}
+
 	/// <summary>
 	/// The first line is a key and the rest the encoded JSON. Readers trim the key's characters off
 	/// the front of the rest and put back a lost '{', so the key holds neither of its first two
@@ -428,11 +429,10 @@ public class PlayerGlobals
 	/// </summary>
 	private void _WriteSaveFile(int slot)
 	{
-		string folder = _GetSaveFolder();
-		Directory.CreateDirectory(folder);
+		Directory.CreateDirectory(_GetSaveFolder());
 		string body = HelperGlobals.Instance.SimpleEncryptDecrypt(JsonSerializer.Serialize(this, _jsonOptions));
 		string key = (Save_File_Name + slot).Replace(body[0].ToString(), string.Empty).Replace(body[1].ToString(), string.Empty);
-		File.WriteAllText(folder + Save_File_Name + slot, key + "\n" + body);
+		File.WriteAllText(_GetSavePath(slot), key + "\n" + body);
 	}
 
 	/// <summary>
@@ -605,7 +605,7 @@ public class PlayerGlobals
 	/// </summary>
 	public int GetUpdatedDungeonCost(int baseCost)
 	{
-		int percentOff = Mathf.Clamp(CheckSpecialEventPrices("dungeon_discount") + CheckSpecialEventPrices("dungeon_free"), 0, 100);
+		int percentOff = CheckSpecialEventPrices("dungeon_discount") + CheckSpecialEventPrices("dungeon_free");
 		return baseCost - baseCost * percentOff / 100;
 	}
 
@@ -623,7 +623,7 @@ public class PlayerGlobals
 		{
 			return false;
 		}
-		_storedItems[id] = GetStoredItemQuantity(id) + qty;
+		_AddCount(_storedItems, id, qty);
 		if (DataGlobals.Instance.GetEquipmentById(id).secondary_category == "seed")
 		{
 			CompleteTutorial("obtained_first_seed");
@@ -636,26 +636,12 @@ public class PlayerGlobals
 	/// </summary>
 	public bool RemoveItemFromStorage(string id, int qty)
 	{
-		int stored = GetStoredItemQuantity(id);
-		if (stored < qty)
-		{
-			return false;
-		}
-		if (stored == qty)
-		{
-			_storedItems.Remove(id);
-		}
-		else
-		{
-			_storedItems[id] = stored - qty;
-		}
-		return true;
+		return _TakeCount(_storedItems, id, qty);
 	}
 
 	public int GetStoredItemQuantity(string id)
 	{
-		int qty;
-		return _storedItems.TryGetValue(id, out qty) ? qty : 0;
+		return _GetCount(_storedItems, id);
 	}
 
 	public int GetStoredItemAmount(string id)
@@ -749,7 +735,7 @@ public class PlayerGlobals
 			return;
 		}
 		RemoveItemFromStorage(id, moved);
-		_bulkBinItems[id] = GetBulkBinItemQuantity(id) + moved;
+		_AddCount(_bulkBinItems, id, moved);
 	}
 
 	/// <summary>
@@ -758,20 +744,7 @@ public class PlayerGlobals
 	/// </summary>
 	public bool RemoveBinItems(string id, int qty)
 	{
-		int inBin = GetBulkBinItemQuantity(id);
-		if (inBin < qty)
-		{
-			return false;
-		}
-		if (inBin == qty)
-		{
-			_bulkBinItems.Remove(id);
-		}
-		else
-		{
-			_bulkBinItems[id] = inBin - qty;
-		}
-		return true;
+		return _TakeCount(_bulkBinItems, id, qty);
 	}
 
 	/// <summary>
@@ -788,8 +761,7 @@ public class PlayerGlobals
 
 	public int GetBulkBinItemQuantity(string id)
 	{
-		int qty;
-		return _bulkBinItems.TryGetValue(id, out qty) ? qty : 0;
+		return _GetCount(_bulkBinItems, id);
 	}
 
 	/// <summary>
@@ -914,6 +886,47 @@ public class PlayerGlobals
 			return false;
 		}
 		owned.Add(id);
+		return true;
+	}
+
+	/// <summary>
+	/// The count a table holds for id; 0 when it has none.
+	/// </summary>
+	private int _GetCount(Dictionary<string, int> table, string id)
+	{
+		int count;
+		return table.TryGetValue(id, out count) ? count : 0;
+	}
+
+	/// <summary>
+	/// Adds qty to id's count in a table and returns the new count.
+	/// </summary>
+	private int _AddCount(Dictionary<string, int> table, string id, int qty)
+	{
+		int count = _GetCount(table, id) + qty;
+		table[id] = count;
+		return count;
+	}
+
+	/// <summary>
+	/// Takes qty off id's count in a table, dropping the entry at 0; false and no change when it
+	/// holds fewer.
+	/// </summary>
+	private bool _TakeCount(Dictionary<string, int> table, string id, int qty)
+	{
+		int count = _GetCount(table, id);
+		if (count < qty)
+		{
+			return false;
+		}
+		if (count == qty)
+		{
+			table.Remove(id);
+		}
+		else
+		{
+			table[id] = count - qty;
+		}
 		return true;
 	}
 
@@ -1209,8 +1222,8 @@ public class PlayerGlobals
 	/// <summary>
 	/// Today's special event's bonus for key, 0 on other days: customer_influx customers more in a
 	/// wave, treasure_buff_equip times the chests' equipment, planting_instant days to grow, and a
-	/// percent for the rest (off the merchant's or a dungeon's price, on or off the day's length,
-	/// or on the prices of the items of that category).
+	/// percent for the rest (off the merchant's or a dungeon's price, all of it on a free dungeon
+	/// day, on or off the day's length, or on the prices of the items of that category).
 	/// </summary>
 	public int CheckSpecialEventPrices(string eventKey)
 	{
@@ -1221,14 +1234,11 @@ public class PlayerGlobals
 		switch (eventKey)
 		{
 			case "customer_influx":
-				return 10;
+				return Influx_Customers;
 			case "treasure_buff_equip":
-				return 2;
+				return Treasure_Multiplier;
 			case "planting_instant":
-				return 1;
-			case "dungeon_discount":
-			case "longer_days":
-				return 50;
+				return Instant_Growth_Days;
 			case "dungeon_free":
 				return 100;
 		}
@@ -1321,8 +1331,8 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// One-time tips and warnings: each answers whether it was seen and counts as seen from then on,
-	/// so the caller shows it only the first time.
+	/// One-time tips and warnings: no caller marks them, so each answers whether it was seen and
+	/// counts as seen from then on, and the caller shows it only the first time.
 	/// </summary>
 	public bool HasSeenCalendarTip() { return _SeenOnce(ref _seenCalendarTip); }
 	public bool HasSeenFirstAdjustWarning() { return _SeenOnce(ref _seenFirstAdjustWarning); }
@@ -1497,8 +1507,7 @@ public class PlayerGlobals
 
 	public void ResetSelfWeapon()
 	{
-		_characterData.weaponId = null;
-		GuiGlobals.Instance.UpdatePrepareBuffText();
+		SetSelfWeapon(null);
 	}
 
 	/// <summary>
@@ -1517,8 +1526,7 @@ public class PlayerGlobals
 
 	public void ResetSelfArmor()
 	{
-		_characterData.armorId = null;
-		GuiGlobals.Instance.UpdatePrepareBuffText();
+		SetSelfArmor(null);
 	}
 
 	/// <summary>
@@ -1586,11 +1594,12 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// The chance, in percent, that a training item gives bonus stats.
+	/// The chance, in percent, that a training item gives bonus stats: the item's own without
+	/// bonuses.
 	/// </summary>
 	public int GetStatBonusPercent(int bonus)
 	{
-		return Mathf.Clamp(bonus, 0, 100);
+		return bonus;
 	}
 
 	public int GetStrBonusFlat() { return _characterData.str_bonus; }
@@ -1767,7 +1776,7 @@ public class PlayerGlobals
 
 	public void IncreaseFriendSlot()
 	{
-		_friendSlots = Mathf.Clamp(_friendSlots + 1, 1, Max_Friend_Slots);
+		_friendSlots++;
 	}
 
 	/// <summary>
@@ -1791,10 +1800,7 @@ public class PlayerGlobals
 
 	public void UsePet(string petId)
 	{
-		if (!_characterData.activePets.Contains(petId))
-		{
-			_characterData.activePets.Add(petId);
-		}
+		_AddOwned(_characterData.activePets, petId);
 	}
 
 	public void StopPet(string petId)
@@ -1870,8 +1876,7 @@ public class PlayerGlobals
 
 	private int _GetAbsoluteDay()
 	{
-		GameTimeObject time = GetGameTime();
-		return (time.Year * 12 + time.Month) * 28 + time.Day;
+		return (_gameTime.Year * Months_Per_Year + _gameTime.Month) * Days_Per_Month + _gameTime.Day;
 	}
 
 	/// <summary>
@@ -1879,8 +1884,7 @@ public class PlayerGlobals
 	/// </summary>
 	public int GetAffinity(Constants.HeroClass heroClass)
 	{
-		int affinity;
-		return _classAffinity.TryGetValue(heroClass.ToString(), out affinity) ? affinity : 0;
+		return _GetCount(_classAffinity, heroClass.ToString());
 	}
 
 	public bool HasAffinity(Constants.HeroClass heroClass)
@@ -1897,7 +1901,7 @@ public class PlayerGlobals
 		{
 			if (heroClass != Constants.HeroClass.None)
 			{
-				_classAffinity[heroClass.ToString()] = GetAffinity(heroClass) + Cheat_Class_Affinity;
+				_AddCount(_classAffinity, heroClass.ToString(), Cheat_Class_Affinity);
 			}
 		}
 	}
@@ -2168,11 +2172,11 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// The gift quantity above one.
+	/// The gift quantity above one: none without bonuses.
 	/// </summary>
 	public int GetGiftBonus()
 	{
-		return GetCharmBonus() / 10;
+		return 0;
 	}
 
 	public int GetPercentGiftRate()
@@ -2199,10 +2203,7 @@ public class PlayerGlobals
 	/// </summary>
 	public void AddManager(string heroId)
 	{
-		if (!_unlockedManagers.Contains(heroId))
-		{
-			_unlockedManagers.Add(heroId);
-		}
+		_AddOwned(_unlockedManagers, heroId);
 	}
 
 	public bool IsManagerUnlocked(string heroId)
@@ -2348,6 +2349,14 @@ public class PlayerGlobals
 		return _listWorldShelves.Find(w => w.worldId == worldId);
 	}
 
+	/// <summary>
+	/// A storefront record's saved style.
+	/// </summary>
+	private WorldDataStyle _GetWorldStyle(WorldDataObject world)
+	{
+		return new WorldDataStyle(world.Roof, world.Floor, world.Doors, world.Wallpaper, world.Carpet, world.Front_Mat, world.Fence, world.Left_Decor, world.Right_Decor);
+	}
+
 	private WorldDataObject _GetOrAddWorld(string worldId)
 	{
 		WorldDataObject world = _GetWorld(worldId);
@@ -2380,7 +2389,7 @@ public class PlayerGlobals
 		}
 
 		GuiGlobals.Instance.SetWorldLevel(world.worldLevel);
-		GuiGlobals.Instance.SetShopStyle(world.worldId, new WorldDataStyle(world.Roof, world.Floor, world.Doors, world.Wallpaper, world.Carpet, world.Front_Mat, world.Fence, world.Left_Decor, world.Right_Decor));
+		GuiGlobals.Instance.SetShopStyle(world.worldId, _GetWorldStyle(world));
 
 		foreach (ShelfStruct shelf in world.listShelves)
 		{
@@ -2526,13 +2535,10 @@ public class PlayerGlobals
 			return;
 		}
 		string type = fixtureType.ToString().ToLower();
-		int oldCount;
-		_fixturesBought.TryGetValue(type, out oldCount);
-		int newCount = oldCount + count;
-		_fixturesBought[type] = newCount;
+		int newCount = _AddCount(_fixturesBought, type, count);
 
 		_CheckCountQuests("buy_" + type + "_", newCount);
-		if (oldCount < 5 && newCount >= 5)
+		if (newCount - count < 5 && newCount >= 5)
 		{
 			HelperGlobals.Instance.SetSteamAchievement("BUY_" + type.ToUpper() + "_5");
 		}
@@ -2555,9 +2561,7 @@ public class PlayerGlobals
 
 	public void AddGlobalSkill(string effectId)
 	{
-		int stacks;
-		_globalSkills.TryGetValue(effectId, out stacks);
-		_globalSkills[effectId] = stacks + 1;
+		_AddCount(_globalSkills, effectId, 1);
 	}
 
 	/// <summary>
@@ -2565,19 +2569,7 @@ public class PlayerGlobals
 	/// </summary>
 	public void RemoveGlobalSkill(string effectId)
 	{
-		int stacks;
-		if (!_globalSkills.TryGetValue(effectId, out stacks))
-		{
-			return;
-		}
-		if (stacks <= 1)
-		{
-			_globalSkills.Remove(effectId);
-		}
-		else
-		{
-			_globalSkills[effectId] = stacks - 1;
-		}
+		_TakeCount(_globalSkills, effectId, 1);
 	}
 
 	/// <summary>
@@ -2598,7 +2590,7 @@ public class PlayerGlobals
 			{
 				return 0;
 			}
-			shopStyle = new WorldDataStyle(world.Roof, world.Floor, world.Doors, world.Wallpaper, world.Carpet, world.Front_Mat, world.Fence, world.Left_Decor, world.Right_Decor);
+			shopStyle = _GetWorldStyle(world);
 		}
 
 		int score = 0;
@@ -2810,20 +2802,20 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// The highest price percent: for the price window the full price (100), for customers the full
-	/// price plus the player's charm.
+	/// The highest price percent, the full price, for the price window and customers alike: no
+	/// bonus raises it.
 	/// </summary>
 	public int GetMaxPercentSellRate(bool forCustomer)
 	{
-		return forCustomer ? Max_Sell_Percent + GetCharmBonus() : Max_Sell_Percent;
+		return Max_Sell_Percent;
 	}
 
 	/// <summary>
-	/// The dirtiness (0-100) above which a customer will not buy from a fixture; charm adds to it.
+	/// The dirtiness (0-100) above which a customer will not buy from a fixture; no bonus raises it.
 	/// </summary>
 	public float GetDirtToleranceBonus(bool forCustomer)
 	{
-		return forCustomer ? Dirt_Tolerance + GetCharmBonus() : Dirt_Tolerance;
+		return Dirt_Tolerance;
 	}
 
 	/// <summary>
@@ -2895,11 +2887,11 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// The chance, in percent, that a clickable critter appears.
+	/// The chance, in percent, that a clickable critter appears: the base rate without bonuses.
 	/// </summary>
 	public int GetClickableAppearance(int baseRate)
 	{
-		return Mathf.Clamp(baseRate, 0, 100);
+		return baseRate;
 	}
 
 	/// <summary>
@@ -2911,11 +2903,11 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// The seconds a customer takes to decide, shorter with charm.
+	/// The seconds a customer takes to decide: the base time without bonuses.
 	/// </summary>
 	public float GetSnapDecisionTime(float baseSeconds)
 	{
-		return baseSeconds * 100f / (100f + GetCharmBonus());
+		return baseSeconds;
 	}
 
 	/// <summary>
@@ -2927,24 +2919,28 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// The chance, in percent, that a passer-by comes in; charm adds to it.
+	/// The chance, in percent, that a passer-by comes in.
 	/// </summary>
 	public int GetPercentBuyRate()
 	{
-		return Buy_Rate + GetCharmBonus();
+		return Buy_Rate;
 	}
 
 	/// <summary>
-	/// The chance, in percent, that a customer in the shop buys; charm adds to it.
+	/// The chance, in percent, that a customer in the shop buys.
 	/// </summary>
 	public int GetPercentPurchaseRate()
 	{
-		return Purchase_Rate + GetCharmBonus();
+		return Purchase_Rate;
 	}
 
+	/// <summary>
+	/// The chance, in percent, that a customer is a special character; charm adds to it, as the
+	/// game's tips say.
+	/// </summary>
 	public int GetPercentSpecialChar()
 	{
-		return Special_Character_Rate + _bonusSpecialRate;
+		return Special_Character_Rate + _bonusSpecialRate + GetCharmBonus();
 	}
 
 	public void SetBonusToSpecialCharacterRate(int bonus)
@@ -3027,19 +3023,17 @@ public class PlayerGlobals
 		if (data != null)
 		{
 			Constants.SellablesCategory category = data.GetCategoryEnum();
-			int oldCount = _GetSoldInCategory(category);
-			int newCount = oldCount + count;
 			string name = category.ToString().ToLower();
-			_soldPerCategory[name] = newCount;
+			int newCount = _AddCount(_soldPerCategory, name, count);
 			_CheckCountQuests("sell_" + name + "_", newCount);
 			int achievement = (category == Constants.SellablesCategory.Other) ? 25 : 10;
-			if (oldCount < achievement && newCount >= achievement)
+			if (newCount - count < achievement && newCount >= achievement)
 			{
 				HelperGlobals.Instance.SetSteamAchievement(string.Format("SELL_{0}_{1}", name.ToUpper(), achievement));
 			}
 		}
 
-		_classAffinity[buyer.ToString()] = GetAffinity(buyer) + affinity;
+		_AddCount(_classAffinity, buyer.ToString(), affinity);
 	}
 
 	public int GetTotalNumberSold()
@@ -3049,8 +3043,7 @@ public class PlayerGlobals
 
 	private int _GetSoldInCategory(Constants.SellablesCategory category)
 	{
-		int count;
-		return _soldPerCategory.TryGetValue(category.ToString().ToLower(), out count) ? count : 0;
+		return _GetCount(_soldPerCategory, category.ToString().ToLower());
 	}
 
 	/// <summary>
@@ -3065,11 +3058,7 @@ public class PlayerGlobals
 			{
 				break;
 			}
-			Constants.UnlockId questId = DataGlobals.Instance.GetQuestIdFromMap(prefix + value);
-			if (questId != Constants.UnlockId.NotFound && !IsQuestUnlocked(questId))
-			{
-				Unlock(questId);
-			}
+			Unlock(DataGlobals.Instance.GetQuestIdFromMap(prefix + value));
 		}
 	}
 
@@ -3113,7 +3102,6 @@ public class PlayerGlobals
 	/// </summary>
 	public void SetCurrentEnemyCount(int count)
 	{
-		_currentEnemyCount = count;
 		DungeonData data = (_currentDungeonId != null) ? DataGlobals.Instance.GetDungeonDataById(_currentDungeonId) : null;
 		if (data != null)
 		{
@@ -3126,9 +3114,9 @@ public class PlayerGlobals
 	/// </summary>
 	public void CompleteCurrentDungeon()
 	{
-		if (_currentDungeonId != null && !_unlockedDungeons.Contains(_currentDungeonId))
+		if (_currentDungeonId != null)
 		{
-			_unlockedDungeons.Add(_currentDungeonId);
+			_AddOwned(_unlockedDungeons, _currentDungeonId);
 		}
 	}
 
@@ -3153,8 +3141,7 @@ public class PlayerGlobals
 
 	public void ResetDungeonItem()
 	{
-		_dungeonItem = null;
-		GuiGlobals.Instance.UpdatePrepareBuffText();
+		SetDungeonItem(null, 0);
 	}
 
 	/// <summary>
@@ -3219,9 +3206,9 @@ public class PlayerGlobals
 	/// </summary>
 	public void AddDroppableItem(string itemId)
 	{
-		if (itemId != null && !_droppableItems.Contains(itemId))
+		if (itemId != null)
 		{
-			_droppableItems.Add(itemId);
+			_AddOwned(_droppableItems, itemId);
 		}
 	}
 
@@ -3246,10 +3233,7 @@ public class PlayerGlobals
 		Dictionary<string, int> found = new Dictionary<string, int>();
 		for (int i = 0; i < count && matching.Count > 0; i++)
 		{
-			string id = matching[Random.Range(0, matching.Count)];
-			int qty;
-			found.TryGetValue(id, out qty);
-			found[id] = qty + 1;
+			_AddCount(found, matching[Random.Range(0, matching.Count)], 1);
 		}
 		return found;
 	}
@@ -3268,11 +3252,11 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// Extra equipment pieces in a treasure chest.
+	/// Extra equipment pieces in a treasure chest: none without bonuses.
 	/// </summary>
 	public int GetEquipAmountRate()
 	{
-		return _characterLevel / 10;
+		return 0;
 	}
 
 	public int GetPercentEquipDropRate()
@@ -3287,9 +3271,9 @@ public class PlayerGlobals
 
 	public void AddSeenEnemy(string enemyId)
 	{
-		if (enemyId != null && !_seenEnemies.Contains(enemyId))
+		if (enemyId != null)
 		{
-			_seenEnemies.Add(enemyId);
+			_AddOwned(_seenEnemies, enemyId);
 		}
 	}
 
@@ -3332,9 +3316,7 @@ public class PlayerGlobals
 	/// </summary>
 	public void AddTotalClickablesClicked(Constants.ClickableType type)
 	{
-		int clicks;
-		_clickablesClicked.TryGetValue(type.ToString(), out clicks);
-		_clickablesClicked[type.ToString()] = ++clicks;
+		int clicks = _AddCount(_clickablesClicked, type.ToString(), 1);
 		if (type == Constants.ClickableType.Flying && clicks == 1001)
 		{
 			HelperGlobals.Instance.SetSteamAchievement("BIRD_CLICKER");
