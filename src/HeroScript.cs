@@ -123,13 +123,13 @@ public class HeroScript : MonoBehaviour
 	#region combat
 	public float GetTotalDamage()
 	{
-		return PlayerGlobals.Instance.GetStrBonus() + PlayerGlobals.Instance.GetSelfWeaponAttack() + PlayerGlobals.Instance.GetStrBonusOutfit()
+		return PlayerGlobals.Instance.GetStrBonus() + PlayerGlobals.Instance.GetSelfWeaponAttack()
 			+ _GetAugmentTotal(Constants.ConsumeType.Attack);
 	}
 
 	public float GetTotalDefense()
 	{
-		return PlayerGlobals.Instance.GetDefBonus() + PlayerGlobals.Instance.GetSelfArmorDefense() + PlayerGlobals.Instance.GetDefBonusOutfit()
+		return PlayerGlobals.Instance.GetDefBonus() + PlayerGlobals.Instance.GetSelfArmorDefense()
 			+ _GetAugmentTotal(Constants.ConsumeType.Defense) + _GetTempBuffTotal("defense");
 	}
 
