@@ -71,7 +71,7 @@ public class EventDelegate
 
 	#region Running
 	/// <summary>Runs the delegate; a named method whose target was destroyed is skipped.</summary>
-	public void Execute()
+	private void _Execute()
 	{
 		if (_callback != null)
 		{
@@ -104,7 +104,7 @@ public class EventDelegate
 		{
 			if (list[i] != null)
 			{
-				list[i].Execute();
+				list[i]._Execute();
 			}
 		}
 	}
@@ -151,24 +151,13 @@ public class EventDelegate
 		return added;
 	}
 
-	/// <summary>
-	/// Adds a copy of the delegate (sharing its parameters) unless one for the same target and
-	/// method is in the list already.
-	/// </summary>
+	/// <summary>Adds the delegate unless one for the same target and method is in the list already.</summary>
 	public static void Add(List<EventDelegate> list, EventDelegate ev)
 	{
-		if (_Find(list, ev._target, ev._methodName) != null)
+		if (_Find(list, ev._target, ev._methodName) == null)
 		{
-			return;
+			list.Add(ev);
 		}
-		EventDelegate copy = new EventDelegate(null, ev._methodName);
-		copy._callback = ev._callback;
-		copy._target = ev._target;
-		if (ev._parameters != null)
-		{
-			copy._parameters = (Parameter[])ev._parameters.Clone();
-		}
-		list.Add(copy);
 	}
 
 	private static EventDelegate _Find(List<EventDelegate> list, object target, string methodName)

@@ -2,17 +2,12 @@
 using UnityEngine;
 
 /// <summary>
-/// A grid of equal cells. Its active children, in the hierarchy's order, are placed left to right
-/// <see cref="cellWidth"/> apart and, when <see cref="maxPerLine"/> is set, in rows
-/// <see cref="cellHeight"/> apart downwards; each keeps its z.
+/// A grid of equal cells. Its active children, in the hierarchy's order, are placed in one row,
+/// <see cref="CellWidth"/> apart; each keeps its z.
 /// </summary>
 public class UIGrid : MonoBehaviour
 {
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-
-	/// <summary>Cells per row, as the prefab sets it; 0 puts them all on one row.</summary>
-	public int maxPerLine;
+	private const float CellWidth = 200f;
 
 	/// <summary>Set to lay the children out on the next Update.</summary>
 	public bool repositionNow;
@@ -20,19 +15,13 @@ public class UIGrid : MonoBehaviour
 	public void Reposition()
 	{
 		int x = 0;
-		int y = 0;
 		foreach (Transform child in transform)
 		{
 			if (!child.gameObject.activeSelf)
 			{
 				continue;
 			}
-			child.localPosition = new Vector3(cellWidth * x, -cellHeight * y, child.localPosition.z);
-			if (++x >= maxPerLine && maxPerLine > 0)
-			{
-				x = 0;
-				++y;
-			}
+			child.localPosition = new Vector3(CellWidth * x++, 0f, child.localPosition.z);
 		}
 	}
 

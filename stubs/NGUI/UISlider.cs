@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UISlider: a progress bar the player can drag (there is no dragging here).
-/// <summary>A slider; it is a progress bar with its value and onChange.</summary>
+/// <summary>A slider; it is a progress bar with its value.</summary>
 public class UISlider : UIProgressBar
 {
 }

@@ -5,9 +5,8 @@ using UnityEngine;
 /// <summary>
 /// A toggle. Before its Start, setting <see cref="value"/> only records the starting state; Start
 /// applies it and runs onChange once. After that onChange runs on each real change, unless it is
-/// made from inside another toggle's onChange (<see cref="current"/> is set then). Toggles with the
-/// same non-zero <see cref="group"/> are radio buttons: turning one on turns the others off, and one
-/// can't be turned off directly unless <see cref="optionCanBeNone"/>.
+/// made from inside another toggle's onChange. Toggles with the same non-zero <see cref="group"/>
+/// are radio buttons: turning one on turns the others off, and one can't be turned off directly.
 /// </summary>
 public class UIToggle : MonoBehaviour
 {
@@ -15,7 +14,7 @@ public class UIToggle : MonoBehaviour
 	private static readonly List<UIToggle> _enabledToggles = new List<UIToggle>();
 
 	/// <summary>The toggle whose onChange is running.</summary>
-	public static UIToggle current;
+	private static UIToggle _current;
 
 	/// <summary>The radio group, as the prefab sets it; 0 is none.</summary>
 	public int group;
@@ -23,23 +22,21 @@ public class UIToggle : MonoBehaviour
 	/// <summary>The state the toggle starts in, as the prefab sets it (or value, set before Start).</summary>
 	public bool startsActive;
 
-	public bool optionCanBeNone;
-
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	private bool _isActive;
-	private bool _started;
+	private bool _hasStarted;
 
 	public bool value
 	{
-		get { return _started ? _isActive : startsActive; }
+		get { return _hasStarted ? _isActive : startsActive; }
 		set
 		{
-			if (!_started)
+			if (!_hasStarted)
 			{
 				startsActive = value;
 			}
-			else if (group == 0 || value || optionCanBeNone)
+			else if (group == 0 || value)
 			{
 				_Set(value);
 			}
@@ -58,7 +55,7 @@ public class UIToggle : MonoBehaviour
 
 	private void Start()
 	{
-		_started = true;
+		_hasStarted = true;
 		_isActive = !startsActive;
 		_Set(startsActive);
 	}
@@ -89,16 +86,16 @@ public class UIToggle : MonoBehaviour
 			}
 		}
 		_isActive = state;
-		if (current == null)
+		if (_current == null)
 		{
-			current = this;
+			_current = this;
 			try
 			{
 				EventDelegate.Execute(onChange);
 			}
 			finally
 			{
-				current = null;
+				_current = null;
 			}
 		}
 	}
