@@ -40,22 +40,21 @@ namespace Steamworks
 	{
 		public delegate void APIDispatchDelegate(T param, bool bIOFailure);
 
-		APIDispatchDelegate _func;
+		readonly APIDispatchDelegate _func;
 		SteamAPICall_t _call;
 
 		CallResult(APIDispatchDelegate func) { _func = func; }
 
-		public static CallResult<T> Create(APIDispatchDelegate func = null)
+		public static CallResult<T> Create(APIDispatchDelegate func)
 		{
 			CallResult<T> result = new CallResult<T>(func);
 			SteamAPI.Handlers.Add(result);
 			return result;
 		}
 
-		/// <summary>Binds the handler to this call (replacing an earlier one), and to func when one is given.</summary>
-		public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
+		/// <summary>Binds the handler to this call (replacing an earlier one).</summary>
+		public void Set(SteamAPICall_t hAPICall)
 		{
-			if (func != null) _func = func;
 			_call = hAPICall;
 		}
 
@@ -64,7 +63,7 @@ namespace Steamworks
 			foreach (object handler in SteamAPI.Handlers.ToArray())
 			{
 				CallResult<T> result = handler as CallResult<T>;
-				if (result == null || result._call.m_SteamAPICall != call.m_SteamAPICall || result._func == null) continue;
+				if (result == null || result._call.m_SteamAPICall != call.m_SteamAPICall) continue;
 				result._call = new SteamAPICall_t(0);
 				result._func(data, false);
 			}

@@ -8,7 +8,7 @@ using UnityEngine;
 /// (Time.deltaTime, so it halts while Time.timeScale is 0), then runs for "time" seconds, eased by
 /// "easetype" (linear unless "easeOutCirc" or "easeOutQuint"). ValueTo sends "onupdate" with the
 /// value each frame; MoveBy moves the object by "x", "y", "z" along its own axes. At the end
-/// "oncomplete" is sent, with "oncompleteparams" if given. The callbacks go by name through
+/// "oncomplete" is sent. The callbacks go by name through
 /// SendMessage to "onupdatetarget" or "oncompletetarget", by default the tweened object.
 /// </summary>
 public class iTween : MonoBehaviour
@@ -112,7 +112,7 @@ public class iTween : MonoBehaviour
 		if (t >= 1f)
 		{
 			_End();
-			_Send("oncomplete", _args["oncompleteparams"], _args.Contains("oncompleteparams"));
+			_Send("oncomplete", null, false);
 		}
 	}
 
