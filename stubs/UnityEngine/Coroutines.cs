@@ -1,4 +1,4 @@
-// Stand-in for Unity's yield instructions: Coroutine, WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction, AsyncOperation.
+// Stand-in for Unity's yield instructions: Coroutine, WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -43,6 +43,4 @@ namespace UnityEngine
 		public bool MoveNext() { return keepWaiting; }
 		public void Reset() { }
 	}
-
-	public class AsyncOperation : YieldInstruction { }
 }

@@ -38,7 +38,7 @@ namespace UnityEngine
 	/// </summary>
 	public static class EngineHost
 	{
-		public const float FrameSeconds = 1f / 60f;
+		const float FrameSeconds = 1f / 60f;
 		public static int AsyncLoadFrames = 60;
 		public static int Frame { get; private set; }
 		public static bool QuitRequested { get { return _quit; } }
@@ -417,7 +417,7 @@ namespace UnityEngine
 			List<MonoBehaviour> deferred = _deferred;
 			_deferred = new List<MonoBehaviour>();
 			foreach (MonoBehaviour b in deferred) Refresh(b);
-			SceneManager.RaiseLoaded(new Scene(name), mode);
+			SceneManager.RaiseLoaded(new Scene(), mode);
 		}
 
 		static void UnloadNow(string name)

@@ -49,11 +49,10 @@ namespace UnityEngine
 		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
+	/// <summary>Nothing rotates here: a rotation is only ever the identity, which Instantiate ignores.</summary>
 	public struct Quaternion
 	{
-		public float x, y, z, w;
-		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+		public static Quaternion identity { get { return new Quaternion(); } }
 	}
 
 	public struct Color

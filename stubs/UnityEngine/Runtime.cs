@@ -6,7 +6,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+	public enum ThreadPriority { High }
 
 	public sealed class Application
 	{

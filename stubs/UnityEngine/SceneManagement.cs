@@ -10,12 +10,7 @@ namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode { Single, Additive }
 
-	public struct Scene
-	{
-		readonly string _name;
-		internal Scene(string name) { _name = name; }
-		public string name { get { return _name; } }
-	}
+	public struct Scene { }
 
 	public class SceneManager
 	{
@@ -26,18 +21,15 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineHost.RequestScene(sceneName, mode, false, 0); }
 
 		/// <summary>Loads (Single) after EngineHost.AsyncLoadFrames frames.</summary>
-		public static AsyncOperation LoadSceneAsync(string sceneName)
+		public static void LoadSceneAsync(string sceneName)
 		{
 			EngineHost.RequestScene(sceneName, LoadSceneMode.Single, false, EngineHost.AsyncLoadFrames);
-			return new AsyncOperation();
 		}
 
-		/// <summary>Unloads the next frame; null, as in Unity, when the scene isn't loaded or is the only one.</summary>
-		public static AsyncOperation UnloadSceneAsync(string sceneName)
+		/// <summary>Unloads the next frame; nothing, as in Unity, when the scene isn't loaded or is the only one.</summary>
+		public static void UnloadSceneAsync(string sceneName)
 		{
-			if (!EngineHost.IsLoaded(sceneName) || EngineHost.LoadedScenes.Count < 2) return null;
-			EngineHost.RequestScene(sceneName, LoadSceneMode.Single, true, 1);
-			return new AsyncOperation();
+			if (EngineHost.IsLoaded(sceneName) && EngineHost.LoadedScenes.Count > 1) EngineHost.RequestScene(sceneName, LoadSceneMode.Single, true, 1);
 		}
 
 		internal static void RaiseLoaded(Scene scene, LoadSceneMode mode)

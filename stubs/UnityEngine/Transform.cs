@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
+	public enum Space { World }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -35,9 +35,9 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 position) { return this.position + Scale(LossyScale, position); }
 		public Vector3 InverseTransformPoint(Vector3 position) { return Unscale(position - this.position, LossyScale); }
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo) { position = position + translation; }
+		public void Translate(Vector3 translation) { position = position + translation; }
+		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+		public void Translate(Vector3 translation, Space relativeTo) { Translate(translation); }
 		public void Rotate(Vector3 eulerAngles) { _localEulerAngles = _localEulerAngles + eulerAngles; }
 
 		/// <summary>Setting it keeps the world position and scale.</summary>
