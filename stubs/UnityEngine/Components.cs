@@ -44,10 +44,7 @@ namespace UnityEngine
 			return transform.position + new Vector3(position.x - Screen.width / 2f, position.y - Screen.height / 2f, position.z);
 		}
 
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)), new Vector3(0f, 0f, 1f));
-		}
+		public Ray ScreenPointToRay(Vector3 position) { return new Ray(); }
 	}
 
 	public class Collider : Component

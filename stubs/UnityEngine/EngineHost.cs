@@ -63,7 +63,7 @@ namespace UnityEngine
 		static readonly List<SceneRequest> _requests = new List<SceneRequest>();
 		static List<MonoBehaviour> _deferred = new List<MonoBehaviour>();
 
-		class SceneRequest { public string name; public LoadSceneMode mode; public bool unload; public int frame; }
+		class SceneRequest { public string name; public int frame; }
 
 		#region Host API
 		public static void Reset(string dataPath, string persistentDataPath)
@@ -86,7 +86,7 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(string name, Action build) { _sceneTable[name] = build; }
-		public static void LoadFirstScene(string name) { LoadNow(name, LoadSceneMode.Single); }
+		public static void LoadFirstScene(string name) { LoadNow(name); }
 		public static GameObject Prefab(string name) { return Instances.Prefab(name); }
 
 		public static bool Step(int frames = 1)
@@ -112,8 +112,7 @@ namespace UnityEngine
 			{
 				if (r.frame >= Frame) continue;
 				_requests.Remove(r);
-				if (r.unload) UnloadNow(r.name);
-				else LoadNow(r.name, r.mode);
+				LoadNow(r.name);
 			}
 			_behaviours.RemoveAll(b => b._destroyed);
 			MonoBehaviour[] all = _behaviours.ToArray();
@@ -388,14 +387,13 @@ namespace UnityEngine
 
 		#region Scenes
 		/// <summary>Done at the start of the first frame after `frames` more frames have run (0: the next frame).</summary>
-		internal static void RequestScene(string name, LoadSceneMode mode, bool unload, int frames)
+		internal static void RequestScene(string name, int frames)
 		{
-			_requests.Add(new SceneRequest { name = name, mode = mode, unload = unload, frame = Frame + frames });
+			_requests.Add(new SceneRequest { name = name, frame = Frame + frames });
 		}
 
-		internal static bool IsLoaded(string name) { return _loadedScenes.Contains(name); }
-
-		static void LoadNow(string name, LoadSceneMode mode)
+		/// <summary>Loads the scene in place of the one loaded (Single: the roots not kept by DontDestroyOnLoad are destroyed).</summary>
+		static void LoadNow(string name)
 		{
 			Action build;
 			if (!_sceneTable.TryGetValue(name, out build))
@@ -403,13 +401,10 @@ namespace UnityEngine
 				Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
 				return;
 			}
-			if (mode == LoadSceneMode.Single)
-			{
-				foreach (GameObject root in _roots.ToArray())
-					if (root._scene != DontDestroyScene) DestroyNow(root);
-				_loadedScenes.Clear();
-				_activeScene = name;
-			}
+			foreach (GameObject root in _roots.ToArray())
+				if (root._scene != DontDestroyScene) DestroyNow(root);
+			_loadedScenes.Clear();
+			_activeScene = name;
 			_loadedScenes.Add(name);
 			_building = name;
 			try { build(); }
@@ -417,15 +412,7 @@ namespace UnityEngine
 			List<MonoBehaviour> deferred = _deferred;
 			_deferred = new List<MonoBehaviour>();
 			foreach (MonoBehaviour b in deferred) Refresh(b);
-			SceneManager.RaiseLoaded(new Scene(), mode);
-		}
-
-		static void UnloadNow(string name)
-		{
-			foreach (GameObject root in _roots.ToArray())
-				if (root._scene == name) DestroyNow(root);
-			_loadedScenes.Remove(name);
-			if (_activeScene == name) _activeScene = _loadedScenes.Count > 0 ? _loadedScenes[0] : null;
+			SceneManager.RaiseLoaded();
 		}
 		#endregion
 	}

@@ -16,7 +16,6 @@ namespace UnityEngine
 		/// <summary>The scene a root object belongs to.</summary>
 		internal string _scene;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, null, EngineHost._building != null) { }
 
 		internal GameObject(string name, Transform parent, bool placeholder)

@@ -38,7 +38,6 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target) { EngineHost.DontDestroyOnLoad(target); }
 
 		public static Object Instantiate(Object original) { return Instances.Instantiate(original, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instances.Instantiate(original, position); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instances.Instantiate(original, position); }
 
 		/// <summary>The first component of type T on an active object of the loaded scenes; null when there is none.</summary>

@@ -187,11 +187,8 @@ namespace UnityEngine
 		}
 	}
 
-	public struct Ray
-	{
-		public Vector3 origin, direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
-	}
+	/// <summary>A ray into the scene; no 3D physics runs here, so it is only handed to Physics.Raycast.</summary>
+	public struct Ray { }
 
 	public struct RaycastHit
 	{
@@ -208,10 +205,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class UnityException : SystemException
-	{
-		public UnityException(string message) : base(message) { }
-	}
+	public class UnityException : SystemException { }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute

@@ -8,7 +8,7 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public struct Scene { }
 
@@ -16,26 +16,28 @@ namespace UnityEngine.SceneManagement
 	{
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-		/// <summary>Loads at the start of the next frame, before its Start and Update messages (a call from the host between frames counts as this frame); Single destroys the roots not kept by DontDestroyOnLoad, Additive keeps them.</summary>
-		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineHost.RequestScene(sceneName, mode, false, 0); }
+		/// <summary>Loads at the start of the next frame, before its Start and Update messages (a call from the host between frames counts as this frame); Single destroys the roots not kept by DontDestroyOnLoad.</summary>
+		public static void LoadScene(string sceneName) { EngineHost.RequestScene(sceneName, 0); }
+		public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(sceneName); }
 
 		/// <summary>Loads (Single) after EngineHost.AsyncLoadFrames frames.</summary>
 		public static void LoadSceneAsync(string sceneName)
 		{
-			EngineHost.RequestScene(sceneName, LoadSceneMode.Single, false, EngineHost.AsyncLoadFrames);
+			EngineHost.RequestScene(sceneName, EngineHost.AsyncLoadFrames);
 		}
 
-		/// <summary>Unloads the next frame; nothing, as in Unity, when the scene isn't loaded or is the only one.</summary>
+		/// <summary>
+		/// Unity unloads no scene that isn't loaded or is the only one loaded, and scenes load here only one at a time (Single),
+		/// so nothing is unloaded.
+		/// </summary>
 		public static void UnloadSceneAsync(string sceneName)
 		{
-			if (EngineHost.IsLoaded(sceneName) && EngineHost.LoadedScenes.Count > 1) EngineHost.RequestScene(sceneName, LoadSceneMode.Single, true, 1);
 		}
 
-		internal static void RaiseLoaded(Scene scene, LoadSceneMode mode)
+		internal static void RaiseLoaded()
 		{
 			if (sceneLoaded == null) return;
-			try { sceneLoaded(scene, mode); }
+			try { sceneLoaded(new Scene(), LoadSceneMode.Single); }
 			catch (System.Exception e) { Debug.LogException(e); }
 		}
 
