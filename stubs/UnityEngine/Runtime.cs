@@ -142,9 +142,9 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A TextAsset for a file in EngineHost.ResourcesFolder (Resources/ beside the program: Resources/Data/fixtures.txt for "Data/fixtures");
-	/// otherwise a blank placeholder of the asked type (a prefab for a GameObject). Load(path) names no type: with no file
-	/// there it gives an AudioClip, the one other kind of asset that src/ loads that way (music and sounds).
+	/// Load(path, typeof(GameObject)) gives a blank prefab. Load(path) names no type: a TextAsset for a file in
+	/// EngineHost.ResourcesFolder (Resources/ beside the program: Resources/Data/fixtures.txt for "Data/fixtures"); with no
+	/// file there, a blank AudioClip, the one other kind of asset that src/ loads that way (music and sounds).
 	/// </summary>
 	public sealed class Resources
 	{
@@ -159,17 +159,13 @@ namespace UnityEngine
 			if (_cache.TryGetValue(key, out found)) return found;
 			string file = Path.Combine(EngineHost.ResourcesFolder, path + ".txt");
 			string name = Path.GetFileName(path);
-			if ((systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset)) && File.Exists(file))
-				found = new TextAsset { _text = File.ReadAllText(file) };
-			else if (systemTypeInstance == typeof(GameObject))
+			if (systemTypeInstance == typeof(GameObject))
 				found = Instances.Prefab(name);
-			else if (typeof(Component).IsAssignableFrom(systemTypeInstance))
-				found = Instances.Prefab(name).AddComponent(systemTypeInstance);
-			else if (systemTypeInstance == typeof(Object))
+			else if (File.Exists(file))
+				found = new TextAsset { _text = File.ReadAllText(file) };
+			else
 				found = new AudioClip();
-			else if (!systemTypeInstance.IsAbstract && typeof(Object).IsAssignableFrom(systemTypeInstance))
-				found = (Object)Activator.CreateInstance(systemTypeInstance);
-			if (found != null && !(found is Component)) found.name = name;
+			found.name = name;
 			_cache[key] = found;
 			return found;
 		}
@@ -177,13 +173,13 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		static readonly List<string> _layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+		static readonly List<string> _layers = new List<string>();
 
-		/// <summary>The built-in layers by their numbers; the game's own layers get the free numbers from 8 on, in the order asked.</summary>
+		/// <summary>The game's own layers get the numbers from 8 on (those below are the engine's), in the order asked.</summary>
 		public static int NameToLayer(string layerName)
 		{
 			if (!_layers.Contains(layerName)) _layers.Add(layerName);
-			return _layers.IndexOf(layerName);
+			return 8 + _layers.IndexOf(layerName);
 		}
 	}
 
