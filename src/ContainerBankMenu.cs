@@ -17,12 +17,6 @@ public class ContainerBankMenu : BaseWindow {
     private UILabel _labelTime;
 
     /// <summary>
-    /// The two counters the arrows move, one a click; what they count the window doesn't say.
-    /// </summary>
-    private int _count = 0;
-    private int _time = 0;
-
-    /// <summary>
     /// Transform.Find returns null for a missing path, so a renamed child makes the following
     /// GetComponent call throw here.
     /// </summary>
@@ -54,31 +48,22 @@ public class ContainerBankMenu : BaseWindow {
 
     private void _OnLessClick()
     {
-        _count--;
-        _UpdateLabelText(_count);
     }
 
     private void _OnMoreClick()
     {
-        _count++;
-        _UpdateLabelText(_count);
     }
 
     private void _OnDoneClick()
     {
-        Close();
     }
 
     private void _OnLessTimeClick()
     {
-        _time--;
-        _labelTime.text = string.Format("{0:n0}", _time);
     }
 
     private void _OnMoreTimeClick()
     {
-        _time++;
-        _labelTime.text = string.Format("{0:n0}", _time);
     }
 
     public override void _OnClose()

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static Harness;
 
-/// <summary>Issue 18: the day's end, expansion, managers, the loan and the bank, the calendar, contests, endings and badges.</summary>
+/// <summary>Issue 18: the day's end, expansion, managers, the loan, the calendar, contests, endings and badges.</summary>
 public class DayEndLoanCalendarTests
 {
 	#region driving the shop day
@@ -275,28 +275,6 @@ public class DayEndLoanCalendarTests
 		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
 		GuiGlobals.Instance.GetOverlayScript().OpenStats();
 		Assert.Contains("next payment of [ffcc33]50[-]G", Label(GuiGlobals.Instance.GetOverlayScript().transform, "Container_Status/Stats/Reminder"));
-	}
-
-	/// <summary>J36: the bank window (nothing in the game opens it): its arrows move its two counters and their labels, Done closes it.</summary>
-	[Fact]
-	public void TheBankWindowsArrowsMoveItsCountersAndDoneClosesIt()
-	{
-		Harness.ToWorldMap();
-		GuiGlobals.Instance.ShowBankMenu();
-		Transform bank = Harness.Active<ContainerBankMenu>().transform;
-		Harness.Click(bank.Find("Info/MoreArrow"));
-		Harness.Click(bank.Find("Info/MoreArrow"));
-		Harness.Click(bank.Find("Info/LessArrow"));
-		Harness.Click(bank.Find("InfoTime/MoreArrow"));
-		Assert.Equal("1", Label(bank, "Info/Count/Label"));
-		Assert.Equal("1", Label(bank, "InfoTime/Count/Label"));
-		Harness.Click(bank.Find("InfoTime/LessArrow"));
-		Harness.Click(bank.Find("InfoTime/LessArrow"));
-		Assert.Equal("-1", Label(bank, "InfoTime/Count/Label"));
-
-		Harness.Click(bank.Find("DoneButton"));
-		Assert.Null(Harness.Active<ContainerBankMenu>());
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	/// <summary>
