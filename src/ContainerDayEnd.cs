@@ -335,8 +335,9 @@ public class ContainerDayEnd : BaseWindow
                             _otherSummary += ((int)managerData.gender == 0) ? "His " : "Her ";
                             // Random.Range on ints excludes the maximum, so a level 2 world gives
                             // 100 to 999.
-                            _otherSummary += string.Format("skill earned you extra tips! You received an additional [FFD035]{0} G[-]", UnityEngine.Random.Range(100, 
-                                                                                           500 * metaWorld.worldLevel));
+                            int tip = UnityEngine.Random.Range(100, 500 * metaWorld.worldLevel);
+                            totalProfit += tip;
+                            _otherSummary += string.Format("skill earned you extra tips! You received an additional [FFD035]{0} G[-]", tip);
                         }
                         else
                         {

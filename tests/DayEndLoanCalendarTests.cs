@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using static Harness;
@@ -133,6 +134,11 @@ public class DayEndLoanCalendarTests
 		Harness.Click(report.Find("Profit/ButtonOther"));
 		Assert.Contains("Dune Goods", ReportText(report));
 		Assert.Contains("Managed by", ReportText(report));
+		int shown = 0; // the shops' earnings and Brom's tip (Tip Jar): the gold added
+		foreach (Match m in Regex.Matches(ReportText(report), @"(?:Earnings: \[B8FFC1\]|additional \[FFD035\])([\d,]+)"))
+			shown += int.Parse(m.Groups[1].Value.Replace(",", ""));
+		Assert.Contains("additional", ReportText(report));
+		Assert.Equal(PlayerGlobals.Instance.GetGold() - gold, shown);
 		Assert.False(report.Find("RestartButton").gameObject.activeSelf);
 
 		Harness.Click(report.Find("BackButton"));
