@@ -643,10 +643,14 @@ public class ContainerTrainingMenu : BaseWindow {
     }
 
     /// <summary>
-    /// Only the first toggled category trains, because of the break below. An item is consumed
-    /// before the gold check, so it is used up even if the gold check then fails.
+    /// Only the first toggled category trains, because of the break below. Gold is checked
+    /// first, so a refusal leaves the item and the buttons as they were.
     /// </summary>
     protected void _OnTrainClick() {
+        if (!PlayerGlobals.Instance.HasEnoughGold(_GetCostFormula())) {
+            GuiGlobals.Instance.ShowSimpleMessage("You don't have enough money :(");
+            return;
+        }
         _EnableButtons(false);
         _expBar.gameObject.SetActive(true);
         int population = 0, bonus = 0;
@@ -687,9 +691,6 @@ public class ContainerTrainingMenu : BaseWindow {
             }
             PlayerGlobals.Instance.AddTotalTimesTrained(1);
             PlayerGlobals.Instance.AddExplorationPoints(1);
-        } else {
-            GuiGlobals.Instance.ShowSimpleMessage("You don't have enough money :(");
-            _backButton.isEnabled = true;
         }
     }
 }

@@ -141,7 +141,7 @@ public class CraftMerchantTrainingTests
 	#region J26 training
 	/// <summary>
 	/// J26: training with an item from storage and without raises a stat for the training cost, a level costs the same and
-	/// raises level and HP; weapon and armour are equipped from storage and unequipped.
+	/// raises level and HP; weapon and armour are equipped from storage and unequipped; refused for gold, storage and buttons stay.
 	/// </summary>
 	[Fact]
 	public void TrainingRaisesStatsAndLevelForGoldAndEquipsGear()
@@ -194,6 +194,13 @@ public class CraftMerchantTrainingTests
 		Assert.Null(PG.GetSelfArmor());
 		Assert.Equal("qmark00", menu.Find("Equipment/Weapon/Sprite").GetComponent<tk2dSprite>().CurrentSprite.name);
 
+		Harness.Click(menu.Find("Item"));
+		Harness.Click(Entry(items, "Stone Salts"));
+		Harness.Click(train.transform);
+		Assert.Equal("You don't have enough money :(", Message());
+		Assert.Equal(1, PG.GetStoredItemQuantity("bottle_stone00"));
+		Assert.True(train.isEnabled && menu.Find("Item").GetComponent<UIButton>().isEnabled);
+		CloseMessage();
 		Harness.Click(menu.Find("LevelButton"));
 		Assert.Equal("You don't have enough money :(", Message());
 		Assert.Equal(2, PG.GetCharacterLevel());
