@@ -456,6 +456,7 @@ public class ContainerCreateCharacter : BaseWindow
 
         Close();
         GuiGlobals.Instance.ShowWorldMap();
+        GuiGlobals.Instance.UpdateGold(PlayerGlobals.Instance.GetGold(), 0);
 	}
 
     

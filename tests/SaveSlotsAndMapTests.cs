@@ -230,7 +230,7 @@ public class SaveSlotsAndMapTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J7: a new game's map: the open worlds, the locked ones with what opens them, the week's payment; a town opens its panel by category.</summary>
+	/// <summary>J7: a new game's map: the open worlds, the locked ones with what opens them, the gold and the week's payment; a town opens its panel by category.</summary>
 	[Fact]
 	public void TheWorldMapListsTheWorldsAndATownOpensItsPanelByCategory()
 	{
@@ -245,6 +245,7 @@ public class SaveSlotsAndMapTests
 		Assert.Contains("warrior00", PlayerGlobals.Instance.GetUnlockedClasses());
 		Assert.Contains("blacksmith00", PlayerGlobals.Instance.GetUnlockedClasses());
 		Assert.Equal("[00ff00]100[-]G\nDUE", Label(UI("Container_Top"), "PanelTopMenu/Info/Labels/Owed"));
+		Assert.Equal("[ffcc33]1,000[-]G", Label(UI("Container_Top"), "PanelTopMenu/Info/Labels/Gold"));
 
 		Transform town = map.Find("Panel_TownMap");
 		Harness.Click(worlds.Find("world00"));
