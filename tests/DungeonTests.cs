@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using static Harness;
@@ -410,7 +411,7 @@ public class DungeonTests
 	#region J32 results
 	/// <summary>
 	/// J32: after a win the chest gives the dungeon's special drop, the results list what was packed, and closing them unlocks
-	/// the next dungeon and autosaves; the next win's chest gives equipment found before instead, the special drop only once.
+	/// the next dungeon and autosaves; the next win's chest gives equipment found before instead (its rewards once), the special drop only once.
 	/// </summary>
 	[Fact]
 	public void TheChestGivesTheSpecialDropOnceAndClosingUnlocksTheNextDungeonAndSaves()
@@ -451,9 +452,10 @@ public class DungeonTests
 		Harness.StepUntil(() => Shown(Puzzle("Panel/PaneTreasure")), "the chests");
 		Harness.Click(Puzzle("Panel/PaneTreasure/ChestButton"));
 		Harness.StepUntil(() => Shown(Puzzle("Panel/PaneRewards")), "the results");
+		string text = Label(rewards, "Panel_PuzzleRewardsScrollview/Label");
 		Assert.Equal(1, PG.GetStoredItemQuantity("shield00"));
-		Assert.True(PG.GetStoredItemQuantity("dagger00") > 1);
-		Assert.Contains(" Short Knife", Label(rewards, "Panel_PuzzleRewardsScrollview/Label"));
+		Assert.Single(Regex.Matches(text, "Treasure Reward"));
+		Assert.Equal(1 + int.Parse(Regex.Match(text, @"x\[B7FFC1\](\d+)\[-\] Short Knife").Groups[1].Value), PG.GetStoredItemQuantity("dagger00"));
 		Assert.Empty(EngineHost.Errors);
 	}
 

@@ -27,7 +27,7 @@ public abstract class UITweener : MonoBehaviour
 
 	/// <summary>
 	/// The tween of type T on the object (added if there is none), restarted from the start with
-	/// this duration and enabled; its onFinished is kept.
+	/// this duration and enabled; its onFinished emptied, as NGUI's Begin resets it for the new run.
 	/// </summary>
 	protected static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
@@ -38,6 +38,7 @@ public abstract class UITweener : MonoBehaviour
 		}
 		comp._elapsed = 0f;
 		comp.duration = duration;
+		comp.onFinished.Clear();
 		comp.enabled = true;
 		return comp;
 	}
