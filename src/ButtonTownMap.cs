@@ -1248,6 +1248,12 @@ public class ButtonTownMap : BaseWindow
         GuiGlobals.Instance.ShowMessageOverlay(string.Empty, false, null, false);
         GuiGlobals.Instance.SetMode(Constants.MenuButton.Dungeon);
         PlayerGlobals.Instance.SetCurrentDungeon(dungeonId);
+        // Only the endless tunnel (once its unlock is reached) shows the enemy count row, starting
+        // at the dungeon's count, with its button priced for that count as Ready charges it.
+        var endless = dungeonId == "cave_dungeon01" && PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.unlock_cave_dungeon);
+        _endlessCountTransform.gameObject.SetActive(endless);
+        _lblNumEnem.text = DataGlobals.Instance.GetDungeonDataById(dungeonId).EnemyCount.ToString();
+        if (endless) _RefreshDungeonCost(_GetDungeonCost());
         // The prepare pane only opens in dungeon or cave worlds after merchant selling is
         // unlocked. Anything else goes straight to paying and loading.
         if (DataGlobals.Instance.GetCurrentWorldData().category == "dungeon" ||  DataGlobals.Instance.GetCurrentWorldData().category == "cave") {

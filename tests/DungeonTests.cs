@@ -211,6 +211,41 @@ public class DungeonTests
 		Assert.True(Shown(Prepare));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	/// <summary>
+	/// J29: choosing the endless tunnel (with its unlock) shows the enemy count row; its arrows set the count and the price on
+	/// the tunnel's button, and ready pays that price for a battle of that many enemies. A forest dungeon shows no row.
+	/// </summary>
+	[Fact]
+	public void TheEndlessTunnelsCountRowSetsItsEnemiesAndThePriceReadyPays()
+	{
+		ToForest(() =>
+		{
+			foreach (Constants.UnlockId id in new[] { Constants.UnlockId.Merchant_Selling, Constants.UnlockId.unlock_cave,
+				Constants.UnlockId.unlock_crystal_3, Constants.UnlockId.unlock_cave_dungeon }) PG.Unlock(id);
+			PG.SubtractGold(PG.GetGold() - 975);
+			GuiGlobals.Instance.ShowWorldMap();
+		});
+		Transform row = Town.Find("InfoTime");
+		Harness.Click(Town.Find("DungeonButtons/dungeon00"));
+		Assert.False(Shown(row));
+		Harness.Click(Town.Find("BackButton"));
+		Harness.Click(UI("Container_Menu/Container_Map/Panel_Mapscroll/WorldMap/cave00"));
+		Transform tunnel = Town.Find("DungeonButtons/cave_dungeon01");
+		Harness.Click(tunnel);
+
+		Assert.True(Shown(row));
+		Assert.Equal(new[] { "5", "1,000" }, new[] { Label(row, "Count/Label"), Label(tunnel, "Cost") });
+		Harness.Click(row.Find("MoreArrow"));
+		Assert.Equal(new[] { "6", "1,100" }, new[] { Label(row, "Count/Label"), Label(tunnel, "Cost") });
+		Harness.Click(row.Find("LessArrow"));
+		Harness.Click(row.Find("LessArrow"));
+		Assert.Equal(new[] { "4", "900" }, new[] { Label(row, "Count/Label"), Label(tunnel, "Cost") });
+		Begin(Prepare.Find("ReadyButton"));
+		Assert.Equal(75, PG.GetGold());
+		Assert.Equal(4, BattleManager.Instance.m_MaxEnemyNumber);
+		Assert.Empty(EngineHost.Errors);
+	}
 	#endregion
 
 	#region J30 battle
