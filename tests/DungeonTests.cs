@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using static Harness;
@@ -210,6 +211,41 @@ public class DungeonTests
 		Assert.True(Shown(Prepare));
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	/// <summary>
+	/// J29: choosing the endless tunnel (with its unlock) shows the enemy count row; its arrows set the count and the price on
+	/// the tunnel's button, and ready pays that price for a battle of that many enemies. A forest dungeon shows no row.
+	/// </summary>
+	[Fact]
+	public void TheEndlessTunnelsCountRowSetsItsEnemiesAndThePriceReadyPays()
+	{
+		ToForest(() =>
+		{
+			foreach (Constants.UnlockId id in new[] { Constants.UnlockId.Merchant_Selling, Constants.UnlockId.unlock_cave,
+				Constants.UnlockId.unlock_crystal_3, Constants.UnlockId.unlock_cave_dungeon }) PG.Unlock(id);
+			PG.SubtractGold(PG.GetGold() - 975);
+			GuiGlobals.Instance.ShowWorldMap();
+		});
+		Transform row = Town.Find("InfoTime");
+		Harness.Click(Town.Find("DungeonButtons/dungeon00"));
+		Assert.False(Shown(row));
+		Harness.Click(Town.Find("BackButton"));
+		Harness.Click(UI("Container_Menu/Container_Map/Panel_Mapscroll/WorldMap/cave00"));
+		Transform tunnel = Town.Find("DungeonButtons/cave_dungeon01");
+		Harness.Click(tunnel);
+
+		Assert.True(Shown(row));
+		Assert.Equal(new[] { "5", "1,000" }, new[] { Label(row, "Count/Label"), Label(tunnel, "Cost") });
+		Harness.Click(row.Find("MoreArrow"));
+		Assert.Equal(new[] { "6", "1,100" }, new[] { Label(row, "Count/Label"), Label(tunnel, "Cost") });
+		Harness.Click(row.Find("LessArrow"));
+		Harness.Click(row.Find("LessArrow"));
+		Assert.Equal(new[] { "4", "900" }, new[] { Label(row, "Count/Label"), Label(tunnel, "Cost") });
+		Begin(Prepare.Find("ReadyButton"));
+		Assert.Equal(75, PG.GetGold());
+		Assert.Equal(4, BattleManager.Instance.m_MaxEnemyNumber);
+		Assert.Empty(EngineHost.Errors);
+	}
 	#endregion
 
 	#region J30 battle
@@ -410,7 +446,7 @@ public class DungeonTests
 	#region J32 results
 	/// <summary>
 	/// J32: after a win the chest gives the dungeon's special drop, the results list what was packed, and closing them unlocks
-	/// the next dungeon and autosaves; the next win's chest gives equipment found before instead, the special drop only once.
+	/// the next dungeon and autosaves; the next win's chest gives equipment found before instead (its rewards once), the special drop only once.
 	/// </summary>
 	[Fact]
 	public void TheChestGivesTheSpecialDropOnceAndClosingUnlocksTheNextDungeonAndSaves()
@@ -451,9 +487,10 @@ public class DungeonTests
 		Harness.StepUntil(() => Shown(Puzzle("Panel/PaneTreasure")), "the chests");
 		Harness.Click(Puzzle("Panel/PaneTreasure/ChestButton"));
 		Harness.StepUntil(() => Shown(Puzzle("Panel/PaneRewards")), "the results");
+		string text = Label(rewards, "Panel_PuzzleRewardsScrollview/Label");
 		Assert.Equal(1, PG.GetStoredItemQuantity("shield00"));
-		Assert.True(PG.GetStoredItemQuantity("dagger00") > 1);
-		Assert.Contains(" Short Knife", Label(rewards, "Panel_PuzzleRewardsScrollview/Label"));
+		Assert.Single(Regex.Matches(text, "Treasure Reward"));
+		Assert.Equal(1 + int.Parse(Regex.Match(text, @"x\[B7FFC1\](\d+)\[-\] Short Knife").Groups[1].Value), PG.GetStoredItemQuantity("dagger00"));
 		Assert.Empty(EngineHost.Errors);
 	}
 
