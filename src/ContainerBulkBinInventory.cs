@@ -146,6 +146,7 @@ public class ContainerBulkBinInventory : BaseWindow
         if(b)
         {
             popupAdjust.Open();
+            popupAdjust.SetInputValue(string.Format("{0}%",Mathf.RoundToInt(PlayerGlobals.Instance.GetBinSellPercent() *100.0f)));
         }
         else
         {

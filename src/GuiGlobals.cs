@@ -1894,6 +1894,10 @@ public class GuiGlobals {
     }
     
     public void ShowBulkBinAdjust(bool b = true) {
+        // The popup is the bin window's child: it shows only with that window open.
+        if (b) {
+            ShowBulkBinInventory();
+        }
         _containerBinInventory.ShowAdjust(b);
     }
     

@@ -27,11 +27,13 @@ public class BinClosetFarmCollectionsTests
 
 	static void ToShop(params Constants.UnlockId[] unlocks) { ToShop(unlocks, new object[0]); }
 
-	/// <summary>The bin's menu, as a click on the bin opens it (the scene wires the bin to ShowBulkBinMenu).</summary>
+	static Transform Bin { get { return GameObject.Find("/World/ShopInstance(Clone)/BulkBin").transform; } }
+
+	/// <summary>The bin's menu, opened with a click on the shop's bin.</summary>
 	static Transform BinMenu()
 	{
-		GuiGlobals.Instance.ShowBulkBinMenu();
-		Harness.Frames(1);
+		Harness.Click(Bin);
+		Assert.NotNull(Harness.Active<ContainerBulkBinMenu>());
 		return Harness.Active<ContainerBulkBinMenu>().transform;
 	}
 
@@ -62,12 +64,16 @@ public class BinClosetFarmCollectionsTests
 		Assert.Equal(12, PG.GetBulkBinItemQuantity("sword00"));
 		Assert.Equal(0, PG.GetStoredItemQuantity("sword00"));
 		Assert.Equal(new[] { "ring00", "sword00" }, Ids(inv.transform.Find("Panel_SelectItemScrollview_Bin/Table")));
+		Harness.Click(inv.transform.Find("BackButton"));
 
 		Harness.Click(BinMenu().Find("Grid/Adjust"));
 		Transform adjust = inv.transform.Find("PopupAdjust");
+		Assert.True(inv.gameObject.activeSelf && adjust.gameObject.activeSelf);
+		Assert.Equal("50%", Label(adjust, "Label"));
 		Harness.Click(adjust.Find("Buttons/IncreaseButton"));
 		Harness.Click(adjust.Find("Buttons/IncreaseButton"));
 		Assert.Equal("60%", Label(adjust, "Label"));
+		Assert.Equal(0.6f, PG.GetBinSellPercent(), 3);
 		Harness.Click(adjust.Find("BackButton"));
 		Harness.Click(inv.transform.Find("BackButton"));
 
@@ -132,7 +138,7 @@ public class BinClosetFarmCollectionsTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J41: nobles (who shop in desert00) passing a shop whose bin is on and stocked are disgusted by it.</summary>
+	/// <summary>J41: the bin's menu opens only in setup; nobles (who shop in desert00) passing a shop whose bin is on and stocked are disgusted by it.</summary>
 	[Fact]
 	public void NoblesAreDisgustedByAStockedBin()
 	{
@@ -150,6 +156,8 @@ public class BinClosetFarmCollectionsTests
 		PG.AddBinItems("sword00", 5);
 		DataGlobals.Instance.ForceAddToKeyList("noble01", 20);
 		OpenForTheDay();
+		Harness.Click(Bin);
+		Assert.Null(Harness.Active<ContainerBulkBinMenu>());
 
 		Transform characters = GameObject.Find("/World/Characters").transform;
 		Harness.StepUntil(() => characters.Cast<Transform>().Any(c => c.name == "noble01"
