@@ -439,7 +439,7 @@ public class OtherShopObject : MonoBehaviour
 			GuiGlobals.Instance.Get2dCamera().transform.position = new Vector3(transform.position.x, transform.position.y,
 			                                                                  GuiGlobals.Instance.Get2dCamera().transform.position.z);
 			GuiGlobals.Instance.ShowMessageOverlay(
-			                                      "Cool beans! A [f7ec1f]restaurant[-] has opened next to you!\nThey are proud to serve [FFD035FF]buff items, seeds??, and ..ingredients[-]..? o_O", true, GuiGlobals.Instance.UnpauseShop);
+			                                      "Cool beans! A [f7ec1f]restaurant[-] has opened next to you!\nThey are proud to serve [FFD035FF]buff items, seeds??, and ..ingredients[-]..? o_O", true, GuiGlobals.Instance.UnpauseShop, true);
 			PlayerGlobals.Instance.CompleteTutorial("open_restaurant");
 			PlayerGlobals.Instance.Unlock(Constants.UnlockId.open_restaurant);
 			GuiGlobals.Instance.EnableShop(Constants.DungeonEffect.Restaurant);
@@ -449,7 +449,7 @@ public class OtherShopObject : MonoBehaviour
 			GuiGlobals.Instance.Get2dCamera().transform.position = new Vector3(transform.position.x, transform.position.y,
 			                                                                  GuiGlobals.Instance.Get2dCamera().transform.position.z);
 			GuiGlobals.Instance.ShowMessageOverlay(
-			                                      "Fancy! A [f7ec1f]boutique[-] has opened next to you!\nServices includes brand-spanking new [FFD035FF]apparel[-] as well as [FFD035FF]hairstyle makeovers[-]!", true, GuiGlobals.Instance.UnpauseShop);
+			                                      "Fancy! A [f7ec1f]boutique[-] has opened next to you!\nServices includes brand-spanking new [FFD035FF]apparel[-] as well as [FFD035FF]hairstyle makeovers[-]!", true, GuiGlobals.Instance.UnpauseShop, true);
 			PlayerGlobals.Instance.CompleteTutorial("open_boutique");
 			GuiGlobals.Instance.EnableShop(Constants.DungeonEffect.Boutique);
 			PlayerGlobals.Instance.Unlock(Constants.UnlockId.open_boutique);

@@ -244,8 +244,8 @@ public class BinClosetFarmCollectionsTests
 	}
 
 	/// <summary>
-	/// J43: the restaurant's grand opening on the selling day opens it and pauses the shop until its announcement closes; its
-	/// tables restock; a ware bought costs ten times its price and goes to storage, and one refused while gold is short.
+	/// J43: the restaurant's grand opening on the selling day opens it and pauses the shop until its announcement's back button
+	/// closes it (customers come again); its tables restock; a ware bought costs ten times its price and goes to storage, and one refused while gold is short.
 	/// </summary>
 	[Fact]
 	public void RestaurantOpensOnTheSellingDayAndSellsItsRestockedWares()
@@ -259,8 +259,10 @@ public class BinClosetFarmCollectionsTests
 		Assert.True(PG.IsQuestUnlocked(Constants.UnlockId.open_restaurant));
 		Assert.False(restaurant.IsClosed());
 		Assert.True(GuiGlobals.Instance.IsPaused());
-		overlay.Close();
+		Harness.Click(overlay.transform.Find("BackButton"));
 		Assert.False(GuiGlobals.Instance.IsPaused());
+		Transform characters = GameObject.Find("/World/Characters").transform;
+		Harness.StepUntil(() => characters.childCount > 0, "a customer coming");
 
 		Transform ware = RestockedWare("restaurant00/Fixtures/Restaurant");
 		long gold = PG.GetGold();
@@ -295,7 +297,8 @@ public class BinClosetFarmCollectionsTests
 		ContainerMessageOverlay overlay = Harness.Active<ContainerMessageOverlay>();
 		Assert.StartsWith("Fancy! A [f7ec1f]boutique[-] has opened", Label(overlay.transform, "Label"));
 		Assert.True(PG.IsQuestUnlocked(Constants.UnlockId.open_boutique));
-		overlay.Close();
+		Harness.Click(overlay.transform.Find("BackButton"));
+		Assert.False(GuiGlobals.Instance.IsPaused());
 
 		Transform ware = RestockedWare("boutique00/Fixtures/Boutique");
 		Harness.Click(ware);
