@@ -785,7 +785,6 @@ public class GuiGlobals {
             }
         }
         PlayerGlobals.Instance.ClearHeroesOnScreen();
-        _worldController.UnwaterAllCrops();
     }
 
     public void ZeroAlpha() {
@@ -1537,6 +1536,7 @@ public class GuiGlobals {
             return;
         }
         _worldController.UpdateCrops();
+        _worldController.UnwaterAllCrops();
     }
     
     // New quest update system

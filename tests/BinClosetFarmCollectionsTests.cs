@@ -317,12 +317,20 @@ public class BinClosetFarmCollectionsTests
 
 	static string Crops() { return string.Join(";", GuiGlobals.Instance.GetCurrentWorldCrops().Select(c => c.Index + ":" + c.SeedId + ":" + c.State)); }
 
+	/// <summary>The selling day sold to its end, and the day's report's next-day button.</summary>
+	static void NextDay()
+	{
+		Harness.StepUntil(() => Harness.Active<ContainerDayEnd>() != null, "the day's end", 3900);
+		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
+	}
+
 	/// <summary>
 	/// J44: with a seed obtained the farm opens; a plot clicked on the selling day offers the seeds in storage, plants the one
-	/// picked, is watered with the next click, grows over its days and is harvested into storage.
+	/// picked, is watered with the next click; two seeds watered every day grow over their days, each ended with the day's
+	/// report's next-day button (which dries the plots for the next day), and are harvested into storage.
 	/// </summary>
 	[Fact]
-	public void FarmGrowsAWateredSeedIntoAHarvest()
+	public void FarmGrowsWateredSeedsIntoAHarvest()
 	{
 		ToShop(new[] { Constants.UnlockId.unlock_restaurant, Constants.UnlockId.open_restaurant }, "seeds00", 2, "seeds03", 1, "sword00", 1);
 		Transform farm = GameObject.Find("/World/farm00/Fixtures/Farm").transform;
@@ -334,16 +342,26 @@ public class BinClosetFarmCollectionsTests
 		Assert.Null(Harness.Active<ContainerSelectItemMenu>());
 		Assert.Equal(1, PG.GetStoredItemQuantity("seeds00"));
 		Assert.Equal("2:seeds00:Seed", Crops());
+		Harness.Click(farm.Find("Crop1"));
+		Harness.Click(ItemList.GetChild(0));
+		Assert.Equal("1:seeds00:Seed;2:seeds00:Seed", Crops());
 
+		Harness.Click(farm.Find("Crop1"));
 		Harness.Click(farm.Find("Crop2"));
-		Assert.Equal("2:seeds00:Watered", Crops());
-		PG.PassDays(1);
-		Assert.Equal("2:seeds00:Watered", Crops());
-		PG.PassDays(1);
-		Assert.Equal("2:seeds00:Harvestable", Crops());
+		Assert.Equal("1:seeds00:Watered;2:seeds00:Watered", Crops());
+		NextDay();
+		Assert.Equal("1:seeds00:Watered;2:seeds00:Watered", Crops());
+		Assert.False(farm.Find("Crop1/Water").gameObject.activeSelf);
+		Harness.Frames(60);
+		OpenForTheDay();
+		Harness.Click(farm.Find("Crop1"));
+		Harness.Click(farm.Find("Crop2"));
+		NextDay();
+		Assert.Equal("1:seeds00:Harvestable;2:seeds00:Harvestable", Crops());
+		Harness.Click(farm.Find("Crop1"));
 		Harness.Click(farm.Find("Crop2"));
 		Assert.Equal("", Crops());
-		Assert.InRange(PG.GetStoredItemQuantity("herb00"), 1, 3);
+		Assert.InRange(PG.GetStoredItemQuantity("herb00"), 2, 6);
 		Assert.Empty(EngineHost.Errors);
 	}
 
