@@ -539,6 +539,8 @@ public class GuiGlobals {
     
     // Shop Management
     public void KillShopScene() {
+        // A transition still running is dropped: its callback (the next day's ClearCharacters) would find the shop destroyed.
+        ZeroAlpha();
         _worldController.ExitShopModule();
     }
     

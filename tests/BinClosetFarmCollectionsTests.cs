@@ -327,7 +327,8 @@ public class BinClosetFarmCollectionsTests
 	/// <summary>
 	/// J44: with a seed obtained the farm opens; a plot clicked on the selling day offers the seeds in storage, plants the one
 	/// picked, is watered with the next click; two seeds watered every day grow over their days, each ended with the day's
-	/// report's next-day button (which dries the plots for the next day), and are harvested into storage.
+	/// report's next-day button (which dries the plots for the next day), are harvested into storage, and the shop is left
+	/// at once, while the next day's transition runs, without an error.
 	/// </summary>
 	[Fact]
 	public void FarmGrowsWateredSeedsIntoAHarvest()
@@ -362,6 +363,8 @@ public class BinClosetFarmCollectionsTests
 		Harness.Click(farm.Find("Crop2"));
 		Assert.Equal("", Crops());
 		Assert.InRange(PG.GetStoredItemQuantity("herb00"), 2, 6);
+		LeaveShop();
+		Harness.Frames(60);
 		Assert.Empty(EngineHost.Errors);
 	}
 
