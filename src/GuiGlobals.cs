@@ -539,6 +539,8 @@ public class GuiGlobals {
     
     // Shop Management
     public void KillShopScene() {
+        // A transition still running is dropped: its callback (the next day's ClearCharacters) would find the shop destroyed.
+        ZeroAlpha();
         _worldController.ExitShopModule();
     }
     
@@ -785,7 +787,6 @@ public class GuiGlobals {
             }
         }
         PlayerGlobals.Instance.ClearHeroesOnScreen();
-        _worldController.UnwaterAllCrops();
     }
 
     public void ZeroAlpha() {
@@ -1537,6 +1538,7 @@ public class GuiGlobals {
             return;
         }
         _worldController.UpdateCrops();
+        _worldController.UnwaterAllCrops();
     }
     
     // New quest update system
@@ -1894,6 +1896,10 @@ public class GuiGlobals {
     }
     
     public void ShowBulkBinAdjust(bool b = true) {
+        // The popup is the bin window's child: it shows only with that window open.
+        if (b) {
+            ShowBulkBinInventory();
+        }
         _containerBinInventory.ShowAdjust(b);
     }
     

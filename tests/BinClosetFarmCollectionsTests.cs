@@ -27,11 +27,13 @@ public class BinClosetFarmCollectionsTests
 
 	static void ToShop(params Constants.UnlockId[] unlocks) { ToShop(unlocks, new object[0]); }
 
-	/// <summary>The bin's menu, as a click on the bin opens it (the scene wires the bin to ShowBulkBinMenu).</summary>
+	static Transform Bin { get { return GameObject.Find("/World/ShopInstance(Clone)/BulkBin").transform; } }
+
+	/// <summary>The bin's menu, opened with a click on the shop's bin.</summary>
 	static Transform BinMenu()
 	{
-		GuiGlobals.Instance.ShowBulkBinMenu();
-		Harness.Frames(1);
+		Harness.Click(Bin);
+		Assert.NotNull(Harness.Active<ContainerBulkBinMenu>());
 		return Harness.Active<ContainerBulkBinMenu>().transform;
 	}
 
@@ -62,12 +64,16 @@ public class BinClosetFarmCollectionsTests
 		Assert.Equal(12, PG.GetBulkBinItemQuantity("sword00"));
 		Assert.Equal(0, PG.GetStoredItemQuantity("sword00"));
 		Assert.Equal(new[] { "ring00", "sword00" }, Ids(inv.transform.Find("Panel_SelectItemScrollview_Bin/Table")));
+		Harness.Click(inv.transform.Find("BackButton"));
 
 		Harness.Click(BinMenu().Find("Grid/Adjust"));
 		Transform adjust = inv.transform.Find("PopupAdjust");
+		Assert.True(inv.gameObject.activeSelf && adjust.gameObject.activeSelf);
+		Assert.Equal("50%", Label(adjust, "Label"));
 		Harness.Click(adjust.Find("Buttons/IncreaseButton"));
 		Harness.Click(adjust.Find("Buttons/IncreaseButton"));
 		Assert.Equal("60%", Label(adjust, "Label"));
+		Assert.Equal(0.6f, PG.GetBinSellPercent(), 3);
 		Harness.Click(adjust.Find("BackButton"));
 		Harness.Click(inv.transform.Find("BackButton"));
 
@@ -132,7 +138,7 @@ public class BinClosetFarmCollectionsTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J41: nobles (who shop in desert00) passing a shop whose bin is on and stocked are disgusted by it.</summary>
+	/// <summary>J41: the bin's menu opens only in setup; nobles (who shop in desert00) passing a shop whose bin is on and stocked are disgusted by it.</summary>
 	[Fact]
 	public void NoblesAreDisgustedByAStockedBin()
 	{
@@ -150,6 +156,8 @@ public class BinClosetFarmCollectionsTests
 		PG.AddBinItems("sword00", 5);
 		DataGlobals.Instance.ForceAddToKeyList("noble01", 20);
 		OpenForTheDay();
+		Harness.Click(Bin);
+		Assert.Null(Harness.Active<ContainerBulkBinMenu>());
 
 		Transform characters = GameObject.Find("/World/Characters").transform;
 		Harness.StepUntil(() => characters.Cast<Transform>().Any(c => c.name == "noble01"
@@ -236,8 +244,8 @@ public class BinClosetFarmCollectionsTests
 	}
 
 	/// <summary>
-	/// J43: the restaurant's grand opening on the selling day opens it and pauses the shop until its announcement closes; its
-	/// tables restock; a ware bought costs ten times its price and goes to storage, and one refused while gold is short.
+	/// J43: the restaurant's grand opening on the selling day opens it and pauses the shop until its announcement's back button
+	/// closes it (customers come again); its tables restock; a ware bought costs ten times its price and goes to storage, and one refused while gold is short.
 	/// </summary>
 	[Fact]
 	public void RestaurantOpensOnTheSellingDayAndSellsItsRestockedWares()
@@ -251,8 +259,10 @@ public class BinClosetFarmCollectionsTests
 		Assert.True(PG.IsQuestUnlocked(Constants.UnlockId.open_restaurant));
 		Assert.False(restaurant.IsClosed());
 		Assert.True(GuiGlobals.Instance.IsPaused());
-		overlay.Close();
+		Harness.Click(overlay.transform.Find("BackButton"));
 		Assert.False(GuiGlobals.Instance.IsPaused());
+		Transform characters = GameObject.Find("/World/Characters").transform;
+		Harness.StepUntil(() => characters.childCount > 0, "a customer coming");
 
 		Transform ware = RestockedWare("restaurant00/Fixtures/Restaurant");
 		long gold = PG.GetGold();
@@ -287,7 +297,8 @@ public class BinClosetFarmCollectionsTests
 		ContainerMessageOverlay overlay = Harness.Active<ContainerMessageOverlay>();
 		Assert.StartsWith("Fancy! A [f7ec1f]boutique[-] has opened", Label(overlay.transform, "Label"));
 		Assert.True(PG.IsQuestUnlocked(Constants.UnlockId.open_boutique));
-		overlay.Close();
+		Harness.Click(overlay.transform.Find("BackButton"));
+		Assert.False(GuiGlobals.Instance.IsPaused());
 
 		Transform ware = RestockedWare("boutique00/Fixtures/Boutique");
 		Harness.Click(ware);
@@ -306,12 +317,21 @@ public class BinClosetFarmCollectionsTests
 
 	static string Crops() { return string.Join(";", GuiGlobals.Instance.GetCurrentWorldCrops().Select(c => c.Index + ":" + c.SeedId + ":" + c.State)); }
 
+	/// <summary>The selling day sold to its end, and the day's report's next-day button.</summary>
+	static void NextDay()
+	{
+		Harness.StepUntil(() => Harness.Active<ContainerDayEnd>() != null, "the day's end", 3900);
+		Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("RestartButton"));
+	}
+
 	/// <summary>
 	/// J44: with a seed obtained the farm opens; a plot clicked on the selling day offers the seeds in storage, plants the one
-	/// picked, is watered with the next click, grows over its days and is harvested into storage.
+	/// picked, is watered with the next click; two seeds watered every day grow over their days, each ended with the day's
+	/// report's next-day button (which dries the plots for the next day), are harvested into storage, and the shop is left
+	/// at once, while the next day's transition runs, without an error.
 	/// </summary>
 	[Fact]
-	public void FarmGrowsAWateredSeedIntoAHarvest()
+	public void FarmGrowsWateredSeedsIntoAHarvest()
 	{
 		ToShop(new[] { Constants.UnlockId.unlock_restaurant, Constants.UnlockId.open_restaurant }, "seeds00", 2, "seeds03", 1, "sword00", 1);
 		Transform farm = GameObject.Find("/World/farm00/Fixtures/Farm").transform;
@@ -323,16 +343,28 @@ public class BinClosetFarmCollectionsTests
 		Assert.Null(Harness.Active<ContainerSelectItemMenu>());
 		Assert.Equal(1, PG.GetStoredItemQuantity("seeds00"));
 		Assert.Equal("2:seeds00:Seed", Crops());
+		Harness.Click(farm.Find("Crop1"));
+		Harness.Click(ItemList.GetChild(0));
+		Assert.Equal("1:seeds00:Seed;2:seeds00:Seed", Crops());
 
+		Harness.Click(farm.Find("Crop1"));
 		Harness.Click(farm.Find("Crop2"));
-		Assert.Equal("2:seeds00:Watered", Crops());
-		PG.PassDays(1);
-		Assert.Equal("2:seeds00:Watered", Crops());
-		PG.PassDays(1);
-		Assert.Equal("2:seeds00:Harvestable", Crops());
+		Assert.Equal("1:seeds00:Watered;2:seeds00:Watered", Crops());
+		NextDay();
+		Assert.Equal("1:seeds00:Watered;2:seeds00:Watered", Crops());
+		Assert.False(farm.Find("Crop1/Water").gameObject.activeSelf);
+		Harness.Frames(60);
+		OpenForTheDay();
+		Harness.Click(farm.Find("Crop1"));
+		Harness.Click(farm.Find("Crop2"));
+		NextDay();
+		Assert.Equal("1:seeds00:Harvestable;2:seeds00:Harvestable", Crops());
+		Harness.Click(farm.Find("Crop1"));
 		Harness.Click(farm.Find("Crop2"));
 		Assert.Equal("", Crops());
-		Assert.InRange(PG.GetStoredItemQuantity("herb00"), 1, 3);
+		Assert.InRange(PG.GetStoredItemQuantity("herb00"), 2, 6);
+		LeaveShop();
+		Harness.Frames(60);
 		Assert.Empty(EngineHost.Errors);
 	}
 
