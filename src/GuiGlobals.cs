@@ -861,6 +861,7 @@ public class GuiGlobals {
         _worldController = world.GetComponent<WorldController>();
         _worldController.Initialize(PlayerGlobals.Instance.GetCurrentWorld(), shopName);
         StopWorld(false, showSetup);
+        _worldController.UnwaterAllCrops();
     }
     
     public void StartEndingScene() {
