@@ -104,7 +104,7 @@ public class ShopSetupTests
 		Assert.Equal("You don't have enough money :(", Message());
 		Assert.Null(Harness.Active<ContainerInputMessage>());
 		Assert.Equal(500, PlayerGlobals.Instance.GetGold());
-		Assert.False(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Purchase_Desert_Shop));
+		Assert.False(PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.Purchase_Island_Shop));
 		Assert.Equal(1, PlayerGlobals.Instance.GetNumberWorlds());
 		CloseMessage();
 
