@@ -1013,9 +1013,10 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// A special customer whose character is known unlocks the shop action its class brings: the
-	/// blacksmith crafting, the merchant selling, the noble decorating, and the pollster its minions.
-	/// True when one was unlocked.
+	/// A special customer whose character is known unlocks the shop action its class brings, one a
+	/// visit: the blacksmith crafting; the merchant selling, then (once a second storefront is
+	/// bought, when the waves bring her) the managers; the noble decorating, then the contest; and
+	/// the pollster its minions. True when one was unlocked.
 	/// </summary>
 	public bool CheckActionUnlocks(Constants.HeroClass heroClass)
 	{
@@ -1024,9 +1025,10 @@ public class PlayerGlobals
 			case Constants.HeroClass.Blacksmith:
 				return Unlock(Constants.UnlockId.Blacksmith_Crafting);
 			case Constants.HeroClass.Merchant:
-				return Unlock(Constants.UnlockId.Merchant_Selling);
+				return Unlock(Constants.UnlockId.Merchant_Selling)
+					|| (IsQuestUnlocked(Constants.UnlockId.Purchase_Island_Shop) && Unlock(Constants.UnlockId.Manage_Shops));
 			case Constants.HeroClass.Noble:
-				return Unlock(Constants.UnlockId.Decorate_Shops);
+				return Unlock(Constants.UnlockId.Decorate_Shops) || Unlock(Constants.UnlockId.Try_Decoration_Contest);
 			case Constants.HeroClass.Pollster:
 				return Unlock(Constants.UnlockId.Unlock_Pollster_Minions);
 		}
@@ -2333,7 +2335,8 @@ public class PlayerGlobals
 
 	/// <summary>
 	/// Names the current world's storefront; the first naming makes the storefront, as it is bought.
-	/// A shop opened without a name (a world not bought) makes none.
+	/// A shop opened without a name (a world not bought) makes none. A second storefront unlocks the
+	/// second shop (as it gives the UNLOCK_SECOND_SHOP achievement).
 	/// </summary>
 	public void SetWorldName(string name)
 	{
@@ -2342,6 +2345,10 @@ public class PlayerGlobals
 			return;
 		}
 		_GetOrAddWorld(_currentWorld).displayName = name;
+		if (GetNumberWorlds() > 1)
+		{
+			Unlock(Constants.UnlockId.Unlock_Second_Shop);
+		}
 	}
 
 	private WorldDataObject _GetWorld(string worldId)
