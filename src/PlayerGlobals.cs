@@ -35,6 +35,7 @@ public class PlayerGlobals
 	private const int Expansion_Delay = 2;
 	private const int Friend_Slot_Cost = 5000;
 
+	private const int Bulk_Bin_Stock = 5;
 	private const float Default_Bin_Sell_Percent = 0.5f;
 	private const float Min_Bin_Sell_Percent = 0.05f;
 	private const float Max_Bin_Sell_Percent = 1f;
@@ -614,8 +615,9 @@ public class PlayerGlobals
 	#region Storage and owned things
 
 	/// <summary>
-	/// Adds qty of an item to storage; false for an id that is not an item. The first seed obtained
-	/// marks the "obtained_first_seed" tutorial, which opens the neighbour farm.
+	/// Adds qty of an item to storage; false for an id that is not an item. The first item stored
+	/// opens the inventory, and five of one (the most a bin customer buys at once) the bulk bin. The
+	/// first seed obtained marks the "obtained_first_seed" tutorial, which opens the neighbour farm.
 	/// </summary>
 	public bool AddItemToStorage(string id, int qty = 1)
 	{
@@ -623,7 +625,11 @@ public class PlayerGlobals
 		{
 			return false;
 		}
-		_AddCount(_storedItems, id, qty);
+		Unlock(Constants.UnlockId.Salvage_Equipment);
+		if (_AddCount(_storedItems, id, qty) >= Bulk_Bin_Stock)
+		{
+			Unlock(Constants.UnlockId.Unlock_Bulk_Bin);
+		}
 		if (DataGlobals.Instance.GetEquipmentById(id).secondary_category == "seed")
 		{
 			CompleteTutorial("obtained_first_seed");
@@ -836,11 +842,31 @@ public class PlayerGlobals
 	public bool DoesRecipeExist(string recipeId) { return _ownedRecipes.Contains(recipeId); }
 	public List<string> GetOwnedRecipes() { return _ownedRecipes; }
 
-	public bool AddOutfit(string outfitId) { return _AddOwned(_ownedOutfits, outfitId); }
+	/// <summary>
+	/// A new outfit, besides the one the player starts in, opens the closet.
+	/// </summary>
+	public bool AddOutfit(string outfitId)
+	{
+		if (!_AddOwned(_ownedOutfits, outfitId))
+		{
+			return false;
+		}
+		Unlock(Constants.UnlockId.Unlock_Closet);
+		return true;
+	}
+
 	public bool DoesOutfitExist(string outfitId) { return _ownedOutfits.Contains(outfitId); }
 	public List<string> GetOwnedOutfits() { return _ownedOutfits; }
 
-	public void AddPet(string petId) { _AddOwned(_ownedPets, petId); }
+	/// <summary>
+	/// A pet adopted opens the pets (their slots in a dungeon's preparation, their collection).
+	/// </summary>
+	public void AddPet(string petId)
+	{
+		_AddOwned(_ownedPets, petId);
+		Unlock(Constants.UnlockId.Pet_Adoptions);
+	}
+
 	public bool DoesPetExist(string petId) { return _ownedPets.Contains(petId); }
 	public List<string> GetOwnedPets() { return _ownedPets; }
 
@@ -3289,9 +3315,13 @@ public class PlayerGlobals
 		_enemiesKilled++;
 	}
 
+	/// <summary>
+	/// Counts an item brought back from a dungeon; the first is the first item obtained.
+	/// </summary>
 	public void ObtainLoot()
 	{
 		_lootObtained++;
+		Unlock(Constants.UnlockId.Obtained_First_Item);
 	}
 
 	#endregion

@@ -41,7 +41,7 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void BulkBinTakesStockFromStorageAndPlebiansBuyItAtItsPercent()
 	{
-		ToShop(new[] { Constants.UnlockId.Unlock_Bulk_Bin }, "sword00", 12, "ring00", 3, "walnut00", 3);
+		ToShop(new Constants.UnlockId[0], "sword00", 12, "ring00", 3, "walnut00", 3);
 		Harness.Click(BinMenu().Find("Grid/Add"));
 		ContainerBulkBinInventory inv = Harness.Active<ContainerBulkBinInventory>();
 		Transform storage = inv.transform.Find("Panel_SelectItemScrollview/Table");
@@ -136,7 +136,7 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void NoblesAreDisgustedByAStockedBin()
 	{
-		ToShop(new[] { Constants.UnlockId.Unlock_Desert_Area, Constants.UnlockId.Unlock_Bulk_Bin, Constants.UnlockId.Unlock_Noble_F }, "sword00", 5);
+		ToShop(new[] { Constants.UnlockId.Unlock_Desert_Area, Constants.UnlockId.Unlock_Noble_F }, "sword00", 5);
 		LeaveShop();
 		PG.AddGold(5000);
 		Transform map = Harness.Active<ContainerMapScroll>().transform;
@@ -433,7 +433,7 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void InventoryListsTheStoredItems()
 	{
-		ToShop(new[] { Constants.UnlockId.Salvage_Equipment }, "sword00", 2, "ring00", 1, "walnut00", 4, "affinity_crystal00", 1);
+		ToShop(new Constants.UnlockId[0], "sword00", 2, "ring00", 1, "walnut00", 4, "affinity_crystal00", 1);
 		Harness.Click(BottomMenu.Find("Buttons/MenuImageButton7"));
 		Transform inv = Harness.Active<ContainerSelectItemMenu>().transform;
 		Assert.Equal(new[] { "Iron Sword", "Copper Ring", "Affinity Crystal" }, Names(ItemList));

@@ -104,7 +104,6 @@ public class DungeonTests
 	static void UnlockPets()
 	{
 		PG.Unlock(Constants.UnlockId.Merchant_Selling);
-		PG.Unlock(Constants.UnlockId.Pet_Adoptions);
 	}
 
 	static Color[] Circles(Transform dungeonButton)
@@ -124,7 +123,7 @@ public class DungeonTests
 		ToForest(() =>
 		{
 			foreach (Constants.UnlockId id in new[] { Constants.UnlockId.Merchant_Selling, Constants.UnlockId.Unlock_Another_Forest_Dungeon,
-				Constants.UnlockId.Pet_Adoptions, Constants.UnlockId.unlock_cave, Constants.UnlockId.Warrior_Affinity_5 }) PG.Unlock(id);
+				Constants.UnlockId.unlock_cave, Constants.UnlockId.Warrior_Affinity_5 }) PG.Unlock(id);
 			PG.AddAffinityPoints("warrior00", 3);
 			PG.AddBag("bag01");
 			PG.AddPet("pet00");
@@ -307,7 +306,7 @@ public class DungeonTests
 	/// J31: the bag's grid comes from Data/bags (bag01: a x2, a x3, a gold, a warp and a clear tile, two holes); the loot
 	/// pieces are the dungeon's drops in their shape; a right click turns a piece; one dropped on the x2 tile counts twice,
 	/// one that overlaps it is not placed, one on the gold tile turns into half its price in gold, one on the warp tile goes
-	/// home at once; on the win the packed loot is stored and the gold paid.
+	/// home at once; on the win the packed loot is stored (the first item obtained) and the gold paid.
 	/// </summary>
 	[Fact]
 	public void LootIsPackedTurnedMultipliedAndTurnedToGoldInTheBag()
@@ -353,6 +352,7 @@ public class DungeonTests
 
 		Harness.StepUntil(() => Shown(Puzzle("Panel/PaneTreasure")), "the chests");
 		Assert.Equal(3, PG.GetStoredItemQuantity("dagger00"));
+		Assert.True(PG.IsQuestUnlocked(Constants.UnlockId.Obtained_First_Item));
 		Assert.Equal(gold + 20, PG.GetGold());
 		Assert.Empty(EngineHost.Errors);
 	}
