@@ -31,6 +31,8 @@ public class PlayerGlobals
 	private const int Call_Cost = 100;
 	private const int Polish_Cost = 50;
 	private const int Wave_Cost = 500;
+	private const int Wave_Unlock_Sales = 10;
+	private const int Pollster_Sales = 10;
 	private const int Expansion_Cost_Per_Level = 1000;
 	private const int Expansion_Delay = 2;
 	private const int Friend_Slot_Cost = 5000;
@@ -3038,12 +3040,21 @@ public class PlayerGlobals
 	/// Counts count items sold to the buyer's class: in total and in the item's category, with the
 	/// sell_total_N / sell_weapon_N / sell_armor_N / sell_other_N quests and achievements that
 	/// follow. The buyer's class gains affinity (1 for a sale in the shop, none in the bulk bin).
+	/// The tenth item sold opens Advertise, and every tenth brings the pollster to the shop.
 	/// </summary>
 	public void AddItemSold(string itemId, Constants.HeroClass buyer, int count, int affinity = 0)
 	{
 		int oldTotal = _totalSold;
 		_totalSold += count;
 		_CheckCountQuests("sell_total_", _totalSold);
+		if (_totalSold >= Wave_Unlock_Sales)
+		{
+			Unlock(Constants.UnlockId.Unlock_Customer_Wave);
+		}
+		if (_totalSold / Pollster_Sales > oldTotal / Pollster_Sales)
+		{
+			GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Pollster, Constants.Gender.Female);
+		}
 		foreach (int n in Sell_Total_Achievements)
 		{
 			if (oldTotal < n && _totalSold >= n)

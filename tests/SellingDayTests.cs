@@ -314,17 +314,15 @@ public class SellingDayTests
 	}
 
 	/// <summary>
-	/// J22: the pollster asks the first unseen poll; left unanswered it stays unseen and is asked again; answered, the
-	/// choice is recorded and the next poll is the one to ask. With every poll seen there is none to ask.
+	/// J22: the pollster, her story and her minions told on her first visits, asks the first unseen poll; left unanswered it
+	/// stays unseen and is asked again; answered, the choice is recorded and the next poll is the one to ask. With every
+	/// poll seen there is none to ask.
 	/// </summary>
 	[Fact]
 	public void ThePollstersPollRecordsTheAnswerAndMarksThePollSeen()
 	{
 		ShelfObject shelf = StockedShop("sword00", "dagger00");
 		OpenForTheDay();
-		CloseReveals();
-		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Pollster);
-		PlayerGlobals.Instance.Unlock(Constants.UnlockId.Unlock_Pollster_Minions);
 		CloseReveals();
 		Assert.Equal("poll00", DataGlobals.Instance.GetPollQuestionId());
 
@@ -350,7 +348,10 @@ public class SellingDayTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>The pollster brought to the shop as a special customer (again once she has gone), and her question when she comes by.</summary>
+	/// <summary>
+	/// The pollster brought to the shop as a special customer (as every tenth item sold brings her; again once she has gone),
+	/// and her question when she comes by.
+	/// </summary>
 	static Transform AskedPoll(ShelfObject shelf)
 	{
 		PlayDaysUntil(() =>
