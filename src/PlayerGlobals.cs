@@ -3154,13 +3154,19 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// A won dungeon counts as beaten.
+	/// A won dungeon counts as beaten. The Frozen Hall, whose win opens the Endless Tunnel, lets the
+	/// tunnel go on as long as the player likes: the tunnel is hidden once its crystal is found, so
+	/// its enemy count has to come before.
 	/// </summary>
 	public void CompleteCurrentDungeon()
 	{
 		if (_currentDungeonId != null)
 		{
 			_AddOwned(_unlockedDungeons, _currentDungeonId);
+		}
+		if (_currentDungeonId == "cave_dungeon00")
+		{
+			Unlock(Constants.UnlockId.unlock_cave_dungeon);
 		}
 	}
 
