@@ -526,6 +526,84 @@ public class SellingDayTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
+	/// <summary>
+	/// The unlocks that come from play: an item stored opens the inventory and five of one the bulk bin; a second outfit the
+	/// closet; a pet adopted the pets; the second storefront bought unlocks its purchase and the second shop; the tenth item
+	/// sold Advertise and each tenth brings the pollster; a shop opened brings in its wave the merchant (her story, her
+	/// selling, then the managers) and the noble (her story, then decorating and the contest); the Frozen Hall won lets the
+	/// tunnel go on.
+	/// </summary>
+	[Fact]
+	public void TheUnlocksComeFromPlay()
+	{
+		Harness.ToFirstShop();
+		PlayerGlobals pg = PlayerGlobals.Instance;
+		Assert.False(pg.IsQuestUnlocked(Constants.UnlockId.Salvage_Equipment));
+		pg.AddItemToStorage("walnut00", 4);
+		Assert.True(pg.IsQuestUnlocked(Constants.UnlockId.Salvage_Equipment));
+		Assert.False(pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Bulk_Bin));
+		pg.AddItemToStorage("walnut00");
+		pg.AddOutfit("outfit_hood00");
+		pg.AddPet("pet00");
+		Assert.True(pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Bulk_Bin) && pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Closet)
+			&& pg.IsQuestUnlocked(Constants.UnlockId.Pet_Adoptions));
+
+		foreach (Constants.UnlockId id in new[] { Constants.UnlockId.Unlock_Desert_Area, Constants.UnlockId.unlock_cave,
+			Constants.UnlockId.unlock_crystal_2 }) pg.Unlock(id);
+		pg.IncreaseFlatStr(30);
+		pg.AddGold(5000);
+		LeaveShop();
+		Transform map = Harness.Active<ContainerMapScroll>().transform;
+		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/desert00"));
+		Harness.Click(map.Find("Panel_TownMap/Purchase"));
+		Harness.Click(Harness.Active<ContainerInputMessage>().transform.Find("BackButton"));
+		Assert.True(pg.IsQuestUnlocked(Constants.UnlockId.Purchase_Island_Shop) && pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Second_Shop));
+		// A shield on display, priced above what anyone pays, so that each day can open.
+		Harness.StepUntil(() => Harness.Active<WorldController>() != null && GuiGlobals.Instance.IsSetupMode(), "the desert shop open");
+		ShelfObject shelf = GuiGlobals.Instance.CreateNewFixtureFromSave("table01", 1, new PointInt(2, 2), 100f, true, false);
+		pg.AddItemToStorage("shield00");
+		shelf.AddOrReplaceItem("shield00", shelf.GetSellables().Keys.First());
+		shelf.GetSellables().Values.First(item => item.HasItem()).SetPercent(5f);
+		CloseReveals();
+		OpenForTheDay();
+		CloseReveals();
+		pg.AddItemSold("sword00", Constants.HeroClass.Warrior, 9, 9);
+		Assert.False(pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Customer_Wave) || pg.IsOnScreen(Constants.HeroClass.Pollster, Constants.Gender.Female));
+		pg.AddItemSold("sword00", Constants.HeroClass.Warrior, 1, 1);
+		Assert.True(pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Customer_Wave));
+		Assert.Contains(Customers, c => c.name == "pollster00" && c.IsSpecial());
+
+		for (int day = 0; !pg.IsQuestUnlocked(Constants.UnlockId.Manage_Shops) || !pg.IsQuestUnlocked(Constants.UnlockId.Try_Decoration_Contest); day++)
+		{
+			Assert.True(day < 6, "the merchant's and the noble's unlocks within six days");
+			if (day > 0)
+			{
+				Harness.Click(map.Find("Panel_Mapscroll/WorldMap/desert00"));
+				Harness.Click(map.Find("Panel_TownMap/YourShop"));
+				Harness.StepUntil(() => Harness.Active<WorldController>() != null && GuiGlobals.Instance.IsSetupMode(), "the desert shop open");
+				CloseReveals();
+				OpenForTheDay();
+			}
+			PlayUntil(() => GuiGlobals.Instance.GetDaytimePercent() > 0.9f, "the day", shelf);
+			Harness.Click(BottomMenu.Find("ButtonsMenu/MenuTextButton2"));
+			Answer();
+			Harness.Click(Harness.Active<ContainerDayEnd>().transform.Find("BackButton"));
+			Harness.StepUntil(() => GuiGlobals.Instance.IsOnWorldMap() && !GuiGlobals.Instance.IsWorldStarted(), "back on the map");
+		}
+		Assert.True(pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Pollster) && pg.IsQuestUnlocked(Constants.UnlockId.Merchant_Selling)
+			&& pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Noble_F) && pg.IsQuestUnlocked(Constants.UnlockId.Decorate_Shops));
+
+		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/cave00"));
+		Harness.Click(map.Find("Panel_TownMap/DungeonButtons/cave_dungeon00"));
+		Harness.Click(map.Find("Panel_TownMap/Panel_Prepare/ReadyButton"));
+		Transform tutorial = UI("Container_Center/Container_PuzzleUI/Panel/PaneTutorial");
+		Harness.StepUntil(() => BattleManager.Instance != null && tutorial.gameObject.activeSelf, "the Frozen Hall's tutorial");
+		Harness.Click(tutorial.Find("BackButton"));
+		Harness.StepUntil(() => BattleManager.Instance.m_BattleEnded, "the Frozen Hall's fight", 6000);
+		Harness.StepUntil(() => pg.IsQuestUnlocked(Constants.UnlockId.unlock_cave_dungeon), "the Frozen Hall won", 600);
+		Assert.Empty(EngineHost.Errors);
+	}
+
 	static List<string> ThoughtsOf(DataGlobals data)
 	{
 		return (List<string>)typeof(DataGlobals).GetField("_listHeroThoughts", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(data);
