@@ -31,10 +31,13 @@ public class PlayerGlobals
 	private const int Call_Cost = 100;
 	private const int Polish_Cost = 50;
 	private const int Wave_Cost = 500;
+	private const int Wave_Unlock_Sales = 10;
+	private const int Pollster_Sales = 10;
 	private const int Expansion_Cost_Per_Level = 1000;
 	private const int Expansion_Delay = 2;
 	private const int Friend_Slot_Cost = 5000;
 
+	private const int Bulk_Bin_Stock = 5;
 	private const float Default_Bin_Sell_Percent = 0.5f;
 	private const float Min_Bin_Sell_Percent = 0.05f;
 	private const float Max_Bin_Sell_Percent = 1f;
@@ -614,8 +617,9 @@ public class PlayerGlobals
 	#region Storage and owned things
 
 	/// <summary>
-	/// Adds qty of an item to storage; false for an id that is not an item. The first seed obtained
-	/// marks the "obtained_first_seed" tutorial, which opens the neighbour farm.
+	/// Adds qty of an item to storage; false for an id that is not an item. The first item stored
+	/// opens the inventory, and five of one (the most a bin customer buys at once) the bulk bin. The
+	/// first seed obtained marks the "obtained_first_seed" tutorial, which opens the neighbour farm.
 	/// </summary>
 	public bool AddItemToStorage(string id, int qty = 1)
 	{
@@ -623,7 +627,11 @@ public class PlayerGlobals
 		{
 			return false;
 		}
-		_AddCount(_storedItems, id, qty);
+		Unlock(Constants.UnlockId.Salvage_Equipment);
+		if (_AddCount(_storedItems, id, qty) >= Bulk_Bin_Stock)
+		{
+			Unlock(Constants.UnlockId.Unlock_Bulk_Bin);
+		}
 		if (DataGlobals.Instance.GetEquipmentById(id).secondary_category == "seed")
 		{
 			CompleteTutorial("obtained_first_seed");
@@ -836,11 +844,31 @@ public class PlayerGlobals
 	public bool DoesRecipeExist(string recipeId) { return _ownedRecipes.Contains(recipeId); }
 	public List<string> GetOwnedRecipes() { return _ownedRecipes; }
 
-	public bool AddOutfit(string outfitId) { return _AddOwned(_ownedOutfits, outfitId); }
+	/// <summary>
+	/// A new outfit, besides the one the player starts in, opens the closet.
+	/// </summary>
+	public bool AddOutfit(string outfitId)
+	{
+		if (!_AddOwned(_ownedOutfits, outfitId))
+		{
+			return false;
+		}
+		Unlock(Constants.UnlockId.Unlock_Closet);
+		return true;
+	}
+
 	public bool DoesOutfitExist(string outfitId) { return _ownedOutfits.Contains(outfitId); }
 	public List<string> GetOwnedOutfits() { return _ownedOutfits; }
 
-	public void AddPet(string petId) { _AddOwned(_ownedPets, petId); }
+	/// <summary>
+	/// A pet adopted opens the pets (their slots in a dungeon's preparation, their collection).
+	/// </summary>
+	public void AddPet(string petId)
+	{
+		_AddOwned(_ownedPets, petId);
+		Unlock(Constants.UnlockId.Pet_Adoptions);
+	}
+
 	public bool DoesPetExist(string petId) { return _ownedPets.Contains(petId); }
 	public List<string> GetOwnedPets() { return _ownedPets; }
 
@@ -1013,9 +1041,10 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// A special customer whose character is known unlocks the shop action its class brings: the
-	/// blacksmith crafting, the merchant selling, the noble decorating, and the pollster its minions.
-	/// True when one was unlocked.
+	/// A special customer whose character is known unlocks the shop action its class brings, one a
+	/// visit: the blacksmith crafting; the merchant selling, then (once a second storefront is
+	/// bought, when the waves bring her) the managers; the noble decorating, then the contest; and
+	/// the pollster its minions. True when one was unlocked.
 	/// </summary>
 	public bool CheckActionUnlocks(Constants.HeroClass heroClass)
 	{
@@ -1024,9 +1053,10 @@ public class PlayerGlobals
 			case Constants.HeroClass.Blacksmith:
 				return Unlock(Constants.UnlockId.Blacksmith_Crafting);
 			case Constants.HeroClass.Merchant:
-				return Unlock(Constants.UnlockId.Merchant_Selling);
+				return Unlock(Constants.UnlockId.Merchant_Selling)
+					|| (IsQuestUnlocked(Constants.UnlockId.Purchase_Island_Shop) && Unlock(Constants.UnlockId.Manage_Shops));
 			case Constants.HeroClass.Noble:
-				return Unlock(Constants.UnlockId.Decorate_Shops);
+				return Unlock(Constants.UnlockId.Decorate_Shops) || Unlock(Constants.UnlockId.Try_Decoration_Contest);
 			case Constants.HeroClass.Pollster:
 				return Unlock(Constants.UnlockId.Unlock_Pollster_Minions);
 		}
@@ -2333,7 +2363,8 @@ public class PlayerGlobals
 
 	/// <summary>
 	/// Names the current world's storefront; the first naming makes the storefront, as it is bought.
-	/// A shop opened without a name (a world not bought) makes none.
+	/// A shop opened without a name (a world not bought) makes none. A second storefront unlocks the
+	/// second shop (as it gives the UNLOCK_SECOND_SHOP achievement).
 	/// </summary>
 	public void SetWorldName(string name)
 	{
@@ -2342,6 +2373,10 @@ public class PlayerGlobals
 			return;
 		}
 		_GetOrAddWorld(_currentWorld).displayName = name;
+		if (GetNumberWorlds() > 1)
+		{
+			Unlock(Constants.UnlockId.Unlock_Second_Shop);
+		}
 	}
 
 	private WorldDataObject _GetWorld(string worldId)
@@ -3005,12 +3040,21 @@ public class PlayerGlobals
 	/// Counts count items sold to the buyer's class: in total and in the item's category, with the
 	/// sell_total_N / sell_weapon_N / sell_armor_N / sell_other_N quests and achievements that
 	/// follow. The buyer's class gains affinity (1 for a sale in the shop, none in the bulk bin).
+	/// The tenth item sold opens Advertise, and every tenth brings the pollster to the shop.
 	/// </summary>
 	public void AddItemSold(string itemId, Constants.HeroClass buyer, int count, int affinity = 0)
 	{
 		int oldTotal = _totalSold;
 		_totalSold += count;
 		_CheckCountQuests("sell_total_", _totalSold);
+		if (_totalSold >= Wave_Unlock_Sales)
+		{
+			Unlock(Constants.UnlockId.Unlock_Customer_Wave);
+		}
+		if (_totalSold / Pollster_Sales > oldTotal / Pollster_Sales)
+		{
+			GuiGlobals.Instance.GenerateAffinityCharacter(Constants.HeroClass.Pollster, Constants.Gender.Female);
+		}
 		foreach (int n in Sell_Total_Achievements)
 		{
 			if (oldTotal < n && _totalSold >= n)
@@ -3110,13 +3154,19 @@ public class PlayerGlobals
 	}
 
 	/// <summary>
-	/// A won dungeon counts as beaten.
+	/// A won dungeon counts as beaten. The Frozen Hall, whose win opens the Endless Tunnel, lets the
+	/// tunnel go on as long as the player likes: the tunnel is hidden once its crystal is found, so
+	/// its enemy count has to come before.
 	/// </summary>
 	public void CompleteCurrentDungeon()
 	{
 		if (_currentDungeonId != null)
 		{
 			_AddOwned(_unlockedDungeons, _currentDungeonId);
+		}
+		if (_currentDungeonId == "cave_dungeon00")
+		{
+			Unlock(Constants.UnlockId.unlock_cave_dungeon);
 		}
 	}
 
@@ -3282,9 +3332,13 @@ public class PlayerGlobals
 		_enemiesKilled++;
 	}
 
+	/// <summary>
+	/// Counts an item brought back from a dungeon; the first is the first item obtained.
+	/// </summary>
 	public void ObtainLoot()
 	{
 		_lootObtained++;
+		Unlock(Constants.UnlockId.Obtained_First_Item);
 	}
 
 	#endregion
