@@ -540,6 +540,11 @@ public class WorldController : MonoBehaviour
 		}		
 	}
 
+	private void _OnBulkBinPress()
+	{
+		GuiGlobals.Instance.ShowBulkBinMenu();
+	}
+
 	private void _BulkBinGet(bool b)
 	{
 		_bulkBin.gameObject.SetActive(b);
@@ -683,6 +688,7 @@ public class WorldController : MonoBehaviour
 		_fixtures = _mainShop.Find("Fixtures");
 		_decoration = _mainShop.Find("Decoration");
 		_bulkBin = _mainShop.Find("BulkBin");
+		_bulkBin.GetComponent<ColliderCallbackSimple>().SetPressCallback(_OnBulkBinPress);
 		_special = _mainShop.Find("Special");
 		_grid = _shopfront.Find("Grid");
 	}

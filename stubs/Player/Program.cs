@@ -80,8 +80,7 @@ public static class Player
 		// Shop: the world (its parts and prefabs are placeholders found by name; its fixture prefab is tagged Fixture, which the
 		// grid's drag-over asks for), tk2d's camera, and the main camera whose children (Collider, Darkness, Darkest, Darkish)
 		// the world finds by name. The neighbour shop prefab's farm holds its plots, each a ButtonCrop whose name ends in its
-		// index (OtherShopObject takes every child of the group as a plot), and its boutique the mirror; the shop prefab's bin
-		// holds its script.
+		// index (OtherShopObject takes every child of the group as a plot), and its boutique the mirror.
 		EngineHost.RegisterScene("Shop", () =>
 		{
 			WorldController world = new GameObject("World").AddComponent<WorldController>();
@@ -89,7 +88,6 @@ public static class Player
 			Transform fixtures = world.OtherShop.transform.Find("Fixtures");
 			for (int i = 0; i < 4; i++) fixtures.Find("Farm/Crop" + i).gameObject.AddComponent<ButtonCrop>();
 			fixtures.Find("Boutique/Mirror").gameObject.AddComponent<BoutiqueMirrorObject>();
-			world.ShopInstance.transform.Find("BulkBin").gameObject.AddComponent<BulkBinObject>();
 			new GameObject("2D Camera").AddComponent<tk2dCamera>();
 			GameObject mainCamera = new GameObject("Main Camera");
 			mainCamera.tag = "MainCamera";
