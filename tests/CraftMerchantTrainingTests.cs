@@ -210,7 +210,7 @@ public class CraftMerchantTrainingTests
 
 	#region J27 the park, J28 the story
 	/// <summary>The world map reopened (as after a shop day or a cutscene), then the park's panel: its faces, or a royal visit that starts by itself.</summary>
-	static Transform OpenPark()
+	internal static Transform OpenPark()
 	{
 		GuiGlobals.Instance.ShowWorldMap();
 		Harness.Frames(1);
@@ -220,7 +220,7 @@ public class CraftMerchantTrainingTests
 	}
 
 	/// <summary>Waits for the visit: its scene loaded, played, and the world map back.</summary>
-	static void Visit(string scene)
+	internal static void Visit(string scene)
 	{
 		Harness.StepUntil(() => Harness.Active<CutsceneController>() != null, "the visit started");
 		Assert.Equal(new[] { scene }, EngineHost.LoadedScenes);

@@ -548,8 +548,7 @@ public class SellingDayTests
 		Assert.True(pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Bulk_Bin) && pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Closet)
 			&& pg.IsQuestUnlocked(Constants.UnlockId.Pet_Adoptions));
 
-		foreach (Constants.UnlockId id in new[] { Constants.UnlockId.Unlock_Desert_Area, Constants.UnlockId.unlock_cave,
-			Constants.UnlockId.unlock_crystal_2 }) pg.Unlock(id);
+		foreach (Constants.UnlockId id in new[] { Constants.UnlockId.Unlock_Desert_Area, Constants.UnlockId.unlock_crystal_2 }) pg.Unlock(id);
 		pg.IncreaseFlatStr(30);
 		pg.AddGold(5000);
 		LeaveShop();
@@ -573,9 +572,10 @@ public class SellingDayTests
 		Assert.True(pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Customer_Wave));
 		Assert.Contains(Customers, c => c.name == "pollster00" && c.IsSpecial());
 
-		for (int day = 0; !pg.IsQuestUnlocked(Constants.UnlockId.Manage_Shops) || !pg.IsQuestUnlocked(Constants.UnlockId.Try_Decoration_Contest); day++)
+		for (int day = 0; !pg.IsQuestUnlocked(Constants.UnlockId.Manage_Shops) || !pg.IsQuestUnlocked(Constants.UnlockId.Try_Decoration_Contest)
+			|| !pg.IsQuestUnlocked(Constants.UnlockId.Unlock_King); day++)
 		{
-			Assert.True(day < 6, "the merchant's and the noble's unlocks within six days");
+			Assert.True(day < 6, "the merchant's, the noble's and the king's unlocks within six days");
 			if (day > 0)
 			{
 				Harness.Click(map.Find("Panel_Mapscroll/WorldMap/desert00"));
@@ -592,6 +592,15 @@ public class SellingDayTests
 		}
 		Assert.True(pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Pollster) && pg.IsQuestUnlocked(Constants.UnlockId.Merchant_Selling)
 			&& pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Noble_F) && pg.IsQuestUnlocked(Constants.UnlockId.Decorate_Shops));
+		// The king's scene in the park, then a friend's crystal hint, open the cave.
+		pg.Unlock(Constants.UnlockId.Unlock_Park);
+		pg.Unlock(Constants.UnlockId.Warrior_Affinity_5);
+		pg.AddAffinityPoints("warrior00", 3);
+		CraftMerchantTrainingTests.OpenPark();
+		CraftMerchantTrainingTests.Visit("Cutscene");
+		Harness.Click(CraftMerchantTrainingTests.OpenPark().Find("warrior00"));
+		CraftMerchantTrainingTests.Visit("Cutscene");
+		Assert.True(pg.IsQuestUnlocked(Constants.UnlockId.unlock_crystal_info) && pg.IsQuestUnlocked(Constants.UnlockId.unlock_cave));
 
 		Harness.Click(map.Find("Panel_Mapscroll/WorldMap/cave00"));
 		Harness.Click(map.Find("Panel_TownMap/DungeonButtons/cave_dungeon00"));
