@@ -627,10 +627,15 @@ public class PlayerGlobals
 		{
 			return false;
 		}
-		Unlock(Constants.UnlockId.Salvage_Equipment);
-		if (_AddCount(_storedItems, id, qty) >= Bulk_Bin_Stock)
+		if (Unlock(Constants.UnlockId.Salvage_Equipment))
 		{
-			Unlock(Constants.UnlockId.Unlock_Bulk_Bin);
+			_RefreshOpenShop();
+		}
+		if (_AddCount(_storedItems, id, qty) >= Bulk_Bin_Stock && Unlock(Constants.UnlockId.Unlock_Bulk_Bin))
+		{
+			// On, as a shop loaded with no saved preference turns it on.
+			ToggleBulkBin(true);
+			_RefreshOpenShop();
 		}
 		if (DataGlobals.Instance.GetEquipmentById(id).secondary_category == "seed")
 		{
@@ -853,7 +858,10 @@ public class PlayerGlobals
 		{
 			return false;
 		}
-		Unlock(Constants.UnlockId.Unlock_Closet);
+		if (Unlock(Constants.UnlockId.Unlock_Closet))
+		{
+			_RefreshOpenShop();
+		}
 		return true;
 	}
 
@@ -866,7 +874,22 @@ public class PlayerGlobals
 	public void AddPet(string petId)
 	{
 		_AddOwned(_ownedPets, petId);
-		Unlock(Constants.UnlockId.Pet_Adoptions);
+		if (Unlock(Constants.UnlockId.Pet_Adoptions))
+		{
+			_RefreshOpenShop();
+		}
+	}
+
+	/// <summary>
+	/// An unlock that adds a bottom-menu button or the bin shows it at once in an open shop; a shop
+	/// shows it anyway when it loads.
+	/// </summary>
+	private void _RefreshOpenShop()
+	{
+		if (GuiGlobals.Instance.IsWorldStarted())
+		{
+			GuiGlobals.Instance.RefreshBottomPanel();
+		}
 	}
 
 	public bool DoesPetExist(string petId) { return _ownedPets.Contains(petId); }

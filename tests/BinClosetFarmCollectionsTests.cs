@@ -43,7 +43,10 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void BulkBinTakesStockFromStorageAndPlebiansBuyItAtItsPercent()
 	{
-		ToShop(new Constants.UnlockId[0], "sword00", 12, "ring00", 3, "walnut00", 3);
+		ToShop();
+		PG.AddItemToStorage("sword00", 12);
+		PG.AddItemToStorage("ring00", 3);
+		PG.AddItemToStorage("walnut00", 3);
 		Harness.Click(BinMenu().Find("Grid/Add"));
 		ContainerBulkBinInventory inv = Harness.Active<ContainerBulkBinInventory>();
 		Transform storage = inv.transform.Find("Panel_SelectItemScrollview/Table");
@@ -177,10 +180,11 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void ClosetWearsOwnedOutfitsAndTheMirrorSellsAMakeover()
 	{
-		ToShop(Constants.UnlockId.Unlock_Closet, Constants.UnlockId.unlock_restaurant, Constants.UnlockId.unlock_boutique,
-			Constants.UnlockId.open_restaurant, Constants.UnlockId.open_boutique);
+		ToShop(Constants.UnlockId.unlock_restaurant, Constants.UnlockId.unlock_boutique, Constants.UnlockId.open_restaurant,
+			Constants.UnlockId.open_boutique);
 		PG.AddOutfit("outfit_pirate00");
 		PG.AddOutfit("outfit_hood00");
+		Assert.True(BottomMenu.Find("Buttons/MenuImageButton8").gameObject.activeSelf);
 		Harness.Click(BottomMenu.Find("Buttons/MenuImageButton8"));
 		Transform closet = Harness.Active<ContainerClosetMenu>().transform;
 		Transform grid = closet.Find("Scrollpane/Grid");
@@ -422,7 +426,7 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void CollectionsPagesListTheirEntriesFromThePlayersState()
 	{
-		ToShop(Constants.UnlockId.Sell_1_Item, Constants.UnlockId.Blacksmith_Crafting, Constants.UnlockId.Pet_Adoptions);
+		ToShop(Constants.UnlockId.Sell_1_Item, Constants.UnlockId.Blacksmith_Crafting);
 		OpenForTheDay();
 		string[] quests = OpenCollection(Constants.CollectionButton.Quests);
 		Assert.Equal(6, quests.Length);
@@ -436,6 +440,7 @@ public class BinClosetFarmCollectionsTests
 		PG.AddRecipe("gun_walnut00_recipe");
 		PG.AddPet("pet00");
 		PG.AddPet("pet01");
+		Assert.True(BottomMenu.Find("Buttons_Collections/CollectionsButton5").gameObject.activeSelf);
 
 		Assert.DoesNotContain("Sold 5", OpenCollection(Constants.CollectionButton.Quests));
 		Assert.Equal(new[] { "Starter Dungeon" }, OpenCollection(Constants.CollectionButton.Dungeons));
@@ -465,7 +470,12 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void InventoryListsTheStoredItems()
 	{
-		ToShop(new Constants.UnlockId[0], "sword00", 2, "ring00", 1, "walnut00", 4, "affinity_crystal00", 1);
+		ToShop();
+		PG.AddItemToStorage("sword00", 2);
+		PG.AddItemToStorage("ring00", 1);
+		PG.AddItemToStorage("walnut00", 4);
+		PG.AddItemToStorage("affinity_crystal00", 1);
+		Assert.True(BottomMenu.Find("Buttons/MenuImageButton7").gameObject.activeSelf);
 		Harness.Click(BottomMenu.Find("Buttons/MenuImageButton7"));
 		Transform inv = Harness.Active<ContainerSelectItemMenu>().transform;
 		Assert.Equal(new[] { "Iron Sword", "Copper Ring", "Affinity Crystal" }, Names(ItemList));
