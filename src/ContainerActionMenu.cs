@@ -231,6 +231,7 @@ public class ContainerActionMenu : BaseWindow {
             _CheckButtons();
             _EnableButtonWave(false);
             _ResetInterval2();
+            GuiGlobals.Instance.AddToStack(_popupWave);
             _popupWave.Open();
         }
     }

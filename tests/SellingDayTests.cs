@@ -245,6 +245,7 @@ public class SellingDayTests
 		Assert.Equal(1f, Time.timeScale);
 
 		menu = ActionMenu();
+		Assert.Null(Harness.Active<PopupWave>());
 		gold = PlayerGlobals.Instance.GetGold();
 		customers = Customers.Count;
 		UICamera.Click(menu.Find("CallButton").gameObject);
