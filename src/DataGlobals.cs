@@ -2583,7 +2583,7 @@ public class DataGlobals
 		// Up to ten random draws; null if none of them is an unlocked outfit.
 		do
 		{
-			retVal = _listBoutiqueDecorations[UnityEngine.Random.Range(0, _listBoutiqueDecorations.Count - 1)];
+			retVal = _listBoutiqueDecorations[UnityEngine.Random.Range(0, _listBoutiqueDecorations.Count)];
 			if(PlayerGlobals.Instance.IsQuestUnlocked(GetDecorationData(retVal).unlock))
 			{
 				return retVal;
@@ -2603,7 +2603,7 @@ public class DataGlobals
 		string retVal = null;
 		do
 		{
-			retVal = _listRestaurantEquipment[UnityEngine.Random.Range(0, _listRestaurantEquipment.Count - 1)];
+			retVal = _listRestaurantEquipment[UnityEngine.Random.Range(0, _listRestaurantEquipment.Count)];
 			EquipmentData equip = GetEquipmentById(retVal);
 			// High-rarity seeds, rarity 3 or more, drawn before world level 6 are replaced by a
 			// random clickable gift. The gift is returned without the unlock check.
