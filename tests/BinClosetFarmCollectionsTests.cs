@@ -411,7 +411,7 @@ public class BinClosetFarmCollectionsTests
 	static Transform Pane { get { return Harness.Active<ContainerCollectionsPane>().transform; } }
 	static Transform Entries { get { return Pane.Find("Panel_CollectionScrollview/Grid"); } }
 
-	/// <summary>The bottom row's collections button (during the selling day), then its page's entries.</summary>
+	/// <summary>The collections row's button (during the selling day), then its page's entries.</summary>
 	static string[] OpenCollection(Constants.CollectionButton page)
 	{
 		Harness.Click(BottomMenu.Find("Buttons_Collections/CollectionsButton" + (int)page));
@@ -428,6 +428,7 @@ public class BinClosetFarmCollectionsTests
 	{
 		ToShop(Constants.UnlockId.Sell_1_Item, Constants.UnlockId.Blacksmith_Crafting);
 		OpenForTheDay();
+		Harness.Click(BottomMenu.Find("ButtonsMenu/ButtonSwitch"));
 		string[] quests = OpenCollection(Constants.CollectionButton.Quests);
 		Assert.Equal(6, quests.Length);
 		Assert.Equal("Sold 5", quests[0]);

@@ -182,6 +182,7 @@ public class DungeonTests
 		Assert.Equal(new[] { "Puzzle" }, EngineHost.LoadedScenes);
 		Assert.Equal("dungeon01", PG.GetCurrentDungeonId());
 		Assert.Equal("Use Biscuit\nPower: armor", Label(UI("Container_Bottom/ContainerPuzzleMenu"), "PetPower1/Label"));
+		Assert.Equal(new[] { true, false, false, false }, Enumerable.Range(1, 4).Select(i => UI("Container_Bottom/ContainerPuzzleMenu/PetPower" + i).gameObject.activeSelf));
 		Assert.Empty(EngineHost.Errors);
 	}
 

@@ -27,8 +27,9 @@ public static class Player
 		// window's recipe pane its base item and four ingredient slots and its sort row its four buttons (All, Weapon, Armor,
 		// Other), the training window's stat toggles are a radio group with strength chosen, the dungeon preparation holds
 		// four belt slots, four pet slots and three companion slots (the caps the code keeps), the battle's rewards,
-		// chests and tutorial panes start hidden (the code only ever shows them), and the contest's world choice holds a
-		// button for each storefront's world (named by the world's id).
+		// chests and tutorial panes and its four pet buttons start hidden (the code only ever shows them), the bottom menu
+		// starts on its menu row (it shows one row at a time), and the contest's world choice holds a button for each
+		// storefront's world (named by the world's id).
 		EngineHost.RegisterScene("Main", () =>
 		{
 			GameObject persistent = new GameObject("PersistentController");
@@ -66,6 +67,8 @@ public static class Player
 			}
 			foreach (string pane in new[] { "PaneRewards", "PaneTreasure", "PaneTutorial" })
 				ui.Find("Container_Center/Container_PuzzleUI/Panel/" + pane).gameObject.SetActive(false);
+			for (int i = 1; i <= 4; i++) ui.Find("Container_Bottom/ContainerPuzzleMenu/PetPower" + i).gameObject.SetActive(false);
+			ui.Find("Container_Bottom/PanelBottomMenu/Buttons_Collections").gameObject.SetActive(false);
 			Transform contestWorlds = ui.Find("Container_Front/Container_SelectWorld/WorldSelect_Scrollview/Grid");
 			foreach (string world in new[] { "world00", "desert00", "isle00" }) contestWorlds.Find(world);
 			GameObject gui2D = new GameObject("Gui2DCamera");
