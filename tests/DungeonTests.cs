@@ -102,11 +102,6 @@ public class DungeonTests
 		Harness.Click(Harness.Active<ContainerCollectionsPane>().transform.Find("Panel_CollectionScrollview/Grid").GetChild(index));
 	}
 
-	static void UnlockPets()
-	{
-		PG.Unlock(Constants.UnlockId.Merchant_Selling);
-	}
-
 	static Color[] Circles(Transform dungeonButton)
 	{
 		return new[] { "1", "2", "3" }.Select(n => dungeonButton.Find("Circles/" + n).GetComponent<UISprite>().color).ToArray();
@@ -262,7 +257,7 @@ public class DungeonTests
 			PG.IncreaseFlatStr(30);
 			PG.AddActiveCompanion("archer00", null, 0);
 			PG.AddPet("pet00");
-			UnlockPets();
+			PG.Unlock(Constants.UnlockId.Merchant_Selling);
 		});
 		PreparePet(0);
 		int points = PG._characterData.explorationPoints, day = PG.GetGameTime().Day;
@@ -408,7 +403,7 @@ public class DungeonTests
 			PG.AddBag("bag01");
 			PG.SetCurrentBag("bag01");
 			PG.AddPet("pet02");
-			UnlockPets();
+			PG.Unlock(Constants.UnlockId.Merchant_Selling);
 			DungeonData dungeon = Drops("potion00", 6);
 			dungeon.MinDropCount = 2;
 			dungeon.MaxDropCount = 3;
