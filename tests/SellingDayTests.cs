@@ -528,11 +528,11 @@ public class SellingDayTests
 	}
 
 	/// <summary>
-	/// The unlocks that come from play: an item stored opens the inventory and five of one the bulk bin; the second storefront
-	/// bought unlocks its purchase and the second shop; the tenth item sold Advertise and each tenth brings the pollster; a
-	/// shop opened brings in its wave the merchant (her story, her selling, then the managers), the noble (her story, then
-	/// decorating and the contest) and, once the desert is open, the king; his park scene and a friend's hint open the cave;
-	/// the Frozen Hall won lets the tunnel go on.
+	/// The unlocks that come from play: an item stored opens the inventory and five of one the bulk bin; a second outfit the
+	/// closet; a pet adopted the pets; the second storefront bought unlocks its purchase and the second shop; the tenth item
+	/// sold Advertise and each tenth brings the pollster; a shop opened brings in its wave the merchant (her story, her
+	/// selling, then the managers), the noble (her story, then decorating and the contest) and, once the desert is open, the
+	/// king; his park scene and a friend's hint open the cave; the Frozen Hall won lets the tunnel go on.
 	/// </summary>
 	[Fact]
 	public void TheUnlocksComeFromPlay()
@@ -544,7 +544,10 @@ public class SellingDayTests
 		Assert.True(pg.IsQuestUnlocked(Constants.UnlockId.Salvage_Equipment));
 		Assert.False(pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Bulk_Bin));
 		pg.AddItemToStorage("walnut00");
-		Assert.True(pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Bulk_Bin));
+		pg.AddOutfit("outfit_hood00");
+		pg.AddPet("pet00");
+		Assert.True(pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Bulk_Bin) && pg.IsQuestUnlocked(Constants.UnlockId.Unlock_Closet)
+			&& pg.IsQuestUnlocked(Constants.UnlockId.Pet_Adoptions));
 
 		foreach (Constants.UnlockId id in new[] { Constants.UnlockId.Unlock_Desert_Area, Constants.UnlockId.unlock_crystal_2 }) pg.Unlock(id);
 		pg.IncreaseFlatStr(30);
