@@ -28,6 +28,8 @@ public class BattleManager : MonoBehaviour
 	/// </summary>
 	private Vector3 m_LastPositionSpawned = new Vector3(-10000, 0, 0);
 
+	private bool m_SpawnReady;
+
     public bool m_BattleEnded;
     public bool m_PlayerWon;
 
@@ -115,6 +117,7 @@ public class BattleManager : MonoBehaviour
         m_CurrentSpawnTimer = 100f;
         
         m_MaxEnemyWaveCount = m_currentDungeonData.EnemyCount;
+        m_SpawnReady = true;
 
         if (PlayerGlobals.Instance.GetCurrentDungeonId().Contains("cave"))
         {
@@ -138,6 +141,9 @@ public class BattleManager : MonoBehaviour
 		{
 			return;
 		}
+
+	    if (!m_SpawnReady)
+	        return;
 
 	    if (m_currentDungeonData == null)
 	        m_currentDungeonData = DataGlobals.Instance.GetCurrentDungeonData();
@@ -453,7 +459,7 @@ public class BattleManager : MonoBehaviour
         if (explosionBoom != null)
         {
             ParticleSystem explosion = Instantiate(explosionBoom, thisLocation, Quaternion.identity) as ParticleSystem;
-            Destroy(explosion, 2.0f);
+            Destroy(explosion.gameObject, 2.0f);
         }
     }
 }
