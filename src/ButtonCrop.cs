@@ -105,7 +105,7 @@ public class ButtonCrop : MonoBehaviour {
 			SetGraphic(_p.sprite);
 			this._SetName(_p.name);
 			_cropInfo.State = Constants.CropState.Harvestable;
-		} else if (!_water.gameObject.activeSelf) {
+		} else if (_cropInfo.State != Constants.CropState.Harvestable && !_water.gameObject.activeSelf) {
 			EquipmentData _e = DataGlobals.Instance.GetEquipmentById(_cropInfo.SeedId);
 			if (!_e.DidTolerateUnwatered()) {
 				if (PlayerGlobals.Instance.GetExtendedPlantLiferate() < Random.Range(0,99)) {
@@ -221,12 +221,13 @@ public class ButtonCrop : MonoBehaviour {
 						PlayerGlobals.Instance.AddHarvestToStorage(_cropInfo.SeedId,1,false);
 					} else {
 						int _seedCount = _g.GetYield(1) + PlayerGlobals.Instance.GetAdditionalSeeds();
-						// _g now refers to the grown item, so the name and id below come from that
+						// _g now refers to the grown item, so the name below comes from that
 						// item, not the seed.
-						_g = DataGlobals.Instance.GetEquipmentById(_g.GetGrowthInfo());
+						string _growthId = _g.GetGrowthInfo();
+						_g = DataGlobals.Instance.GetEquipmentById(_growthId);
 						_seedCount = Mathf.Clamp(_seedCount,0,8);
 						message += " BONUS [66ffff]" + _g.name + "[-] x[fcb415]" + _seedCount +"[-]";
-						PlayerGlobals.Instance.AddHarvestToStorage(_g.GetGrowthInfo(),_seedCount,false);
+						PlayerGlobals.Instance.AddHarvestToStorage(_growthId,_seedCount,false);
 					}
 				}
 				GuiGlobals.Instance.RevealAuto(message,DataGlobals.Instance.GetEquipmentById(_cropInfo.ResultId).sprite,"Harvest Success!");

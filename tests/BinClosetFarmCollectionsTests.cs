@@ -331,8 +331,8 @@ public class BinClosetFarmCollectionsTests
 	/// <summary>
 	/// J44: with a seed obtained the farm opens; a plot clicked on the selling day offers the seeds in storage, plants the one
 	/// picked, is watered with the next click; two seeds watered every day grow over their days, each ended with the day's
-	/// report's next-day button (which dries the plots for the next day), are harvested into storage, and the shop is left
-	/// at once, while the next day's transition runs, without an error.
+	/// report's next-day button (which dries the plots for the next day), stay ripe through a day left unharvested, are
+	/// harvested into storage, and the shop is left at once, while the next day's transition runs, without an error.
 	/// </summary>
 	[Fact]
 	public void FarmGrowsWateredSeedsIntoAHarvest()
@@ -361,6 +361,10 @@ public class BinClosetFarmCollectionsTests
 		OpenForTheDay();
 		Harness.Click(farm.Find("Crop1"));
 		Harness.Click(farm.Find("Crop2"));
+		NextDay();
+		Assert.Equal("1:seeds00:Harvestable;2:seeds00:Harvestable", Crops());
+		Harness.Frames(60);
+		OpenForTheDay();
 		NextDay();
 		Assert.Equal("1:seeds00:Harvestable;2:seeds00:Harvestable", Crops());
 		Harness.Click(farm.Find("Crop1"));
