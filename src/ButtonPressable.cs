@@ -9,6 +9,7 @@ public class ButtonPressable : UIButton {
 	VoidCallback _pressCallback = null;
 	VoidCallback _releaseCallback = null;
 	bool _isDragging = false;
+	Coroutine _pressCheck = null;
 	//==============================
 	//==============================
 	public void SetPressCallbacks(VoidCallback pressCb, VoidCallback releaseCb) {
@@ -21,12 +22,14 @@ public class ButtonPressable : UIButton {
 	protected override void OnPress(bool isPressed) {
 		if(isPressed) {
 			_isDragging = true;
-			base.StartCoroutine(_DelayPressCheck());
+			_pressCheck = base.StartCoroutine(_DelayPressCheck());
 		} else {
 			_isDragging = false;
-			// A fresh enumerator is passed, so this call does not stop the running check; the
-			// _isDragging flag blocks it instead.
-			base.StopCoroutine(_DelayPressCheck());
+			// Stops the running check started by the last press.
+			if(_pressCheck != null) {
+				base.StopCoroutine(_pressCheck);
+				_pressCheck = null;
+			}
 
 			if(_releaseCallback != null) {
 				_releaseCallback.Invoke();

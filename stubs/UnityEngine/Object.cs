@@ -91,6 +91,7 @@ namespace UnityEngine
 
 		/// <summary>Stops the coroutines started with this very enumerator; a fresh one stops nothing.</summary>
 		public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, routine); }
+		public void StopCoroutine(Coroutine routine) { if (routine != null) routine._done = true; }
 		public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null); }
 	}
 }
