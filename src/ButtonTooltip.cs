@@ -40,9 +40,8 @@ public class ButtonTooltip : MonoBehaviour {
 	//==============================
 	public void ShowTooltip(string msg, Vector3 worldPos, float f=.25f) {
 		_label.text = msg;
-		// Converts the world point into this transform's own space and uses it as the local
-		// position.
-		transform.localPosition = transform.InverseTransformPoint(worldPos);
+		// Places this transform at the given world point.
+		transform.position = worldPos;
 		// iTween calls _UpdateTooltip by name through SendMessage, so renaming it breaks the fade.
 		iTween.ValueTo(gameObject, iTween.Hash( "from", 0f, "to", 1.0f, "time", f, "delay", 0.15f, "onupdate", "_UpdateTooltip"));
 	}
