@@ -303,6 +303,10 @@ public class ClickableObject : BaseObject
 		if ( show && emo != Constants.Emotions.Tear && emo != Constants.Emotions.Happy )
 		{
 			iTween.MoveBy( _emotion, iTween.Hash( "y", 10f, "time", time, "easetype", "easeOutCirc", "oncompletetarget", this.gameObject, "oncomplete", "_ResetEmoSprite" ) );
+		}
+
+		if ( show )
+		{
 			_emotion.SetActive( true );
 		}
 
