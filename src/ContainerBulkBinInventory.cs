@@ -273,10 +273,12 @@ public class ContainerBulkBinInventory : BaseWindow
         List<string> storedItems = HelperGlobals.Instance.CopyList(PlayerGlobals.Instance.GetStoredItems());
         foreach(string id in storedItems)
         {
+            // Key items never move to the bin, matching _Repopulate.
+            if(DataGlobals.Instance.GetEquipmentById(id).secondary_category=="key_item") continue;
             if(!_ingredientToggle.value)
             {
                 // This uses the same ingredient and seed filter as _Repopulate, so only rows that
-                // are visible get moved. Key items are not filtered here.
+                // are visible get moved.
                 if(DataGlobals.Instance.GetEquipmentById(id).puzzle_category == Constants.PieceType.e0_1x1_ingredient) continue;
                 if(DataGlobals.Instance.GetEquipmentById(id).secondary_category=="seed") continue;
             }

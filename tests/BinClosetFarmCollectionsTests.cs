@@ -102,7 +102,7 @@ public class BinClosetFarmCollectionsTests
 	[Fact]
 	public void BulkBinListsByItsToggleMovesAllAndEmptiesWithinItsPriceBounds()
 	{
-		ToShop(new[] { Constants.UnlockId.Unlock_Bulk_Bin }, "sword00", 2, "walnut00", 3, "seeds00", 1);
+		ToShop(new[] { Constants.UnlockId.Unlock_Bulk_Bin }, "sword00", 2, "walnut00", 3, "seeds00", 1, "fire_crystal00", 1);
 		Harness.Click(BinMenu().Find("Grid/Add"));
 		Transform inv = Harness.Active<ContainerBulkBinInventory>().transform;
 		Transform storage = inv.Find("Panel_SelectItemScrollview/Table");
@@ -110,6 +110,7 @@ public class BinClosetFarmCollectionsTests
 		Harness.Click(inv.Find("ToBinArrow"));
 		Assert.Equal(2, PG.GetBulkBinItemQuantity("sword00"));
 		Assert.Equal(3, PG.GetStoredItemQuantity("walnut00"));
+		Assert.Equal(1, PG.GetStoredItemQuantity("fire_crystal00"));
 
 		Harness.Click(inv.Find("IngredientToggle"));
 		Assert.Equal(1, PlayerPrefs.GetInt("IngredientToggleBin"));
