@@ -212,8 +212,14 @@ public class ContainerClosetMenu : BaseWindow
         {
             GuiGlobals.Instance.PlaySoundEffect(Constants.SoundEffect.LOVELY);
             AnimatorData animData = DataGlobals.Instance.GetAnimatorDataById(_animId);
-            PlayerGlobals.Instance.SetSelfHair(animData.GetHairByIndex(_hairCtr));
-            PlayerGlobals.Instance.SetSelfHairColor(HelperGlobals.Instance.HexToColor(Constants.HairColors[_hColorCtr]));
+            if(_hairCtr >= 0)
+            {
+                PlayerGlobals.Instance.SetSelfHair(animData.GetHairByIndex(_hairCtr));
+            }
+            if(_hColorCtr >= 0)
+            {
+                PlayerGlobals.Instance.SetSelfHairColor(HelperGlobals.Instance.HexToColor(Constants.HairColors[_hColorCtr]));
+            }
 
             PlayerGlobals.Instance.UpdateSelfGraphic();
             GuiGlobals.Instance.UpdateCharacterOutfit();
