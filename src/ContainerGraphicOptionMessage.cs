@@ -29,10 +29,7 @@ public class ContainerGraphicOptionMessage : ContainerSimpleOptionMessage
             _sprite.SetSprite(sId);
             _sprite.gameObject.SetActive(true);
 
-            if (showMan)
-            {
-                _man.gameObject.SetActive(true);
-            }
+            _man.gameObject.SetActive(showMan);
         }
         else
         {
