@@ -88,8 +88,8 @@ public class ContainerMerchantMenu : BaseWindow
         _goBagName.gameObject.SetActive (false);
 
         _goRecipe.SetActive(false);
-        // Recipes, decorations and pets are checked for ownership by pData.name, but bags and
-        // outfits by the dictionary key, so the key must match the id those two lookups expect.
+        // Recipes, decorations, pets and outfits are checked for ownership by pData.name, but bags
+        // by the dictionary key, so the key must match the id that lookup expects.
         foreach (KeyValuePair<string, ProductData> data in DataGlobals.Instance.GetProducts())
         {
             ProductData pData = data.Value;
@@ -117,7 +117,7 @@ public class ContainerMerchantMenu : BaseWindow
             {
                 continue;
             }
-            else if (PlayerGlobals.Instance.DoesOutfitExist(data.Key))
+            else if (PlayerGlobals.Instance.DoesOutfitExist(pData.name))
             {
                 continue;
             }
