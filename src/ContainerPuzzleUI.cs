@@ -854,8 +854,11 @@ public class ContainerPuzzleUI : BaseWindow
 			}
 
 			GameObject obj = NGUITools.AddChild(treasureSprite.gameObject, UIGraphic);
-			// The graphic uses rewardData, so this line relies on a reward having been drawn.
-			obj.GetComponent<UISprite>().spriteName = rewardData.GetSprite();
+			// The sprite comes from rewardData, so it is set only when a reward was drawn.
+			if (rewardData != null)
+			{
+				obj.GetComponent<UISprite>().spriteName = rewardData.GetSprite();
+			}
 			obj.GetComponent<UISprite>().MakePixelPerfect();
 			obj.GetComponent<UISprite>().depth = 90;
 			obj.transform.localPosition = new Vector3(0, 10, 0);
