@@ -56,19 +56,18 @@ public class ContainerSaveData : BaseWindow
         // The slot number comes from the last character of the button name, so only slots 0 to 9
         // can be told apart; if the parse fails, nValue becomes 0.
         int.TryParse(id[id.Length -1].ToString(), out nValue);
-        // Every slot above 0 is saved through _SaveData1, which always writes slot 1 whatever
-        // number was pressed.
+        // Every slot above 0 is saved to the slot number that was pressed.
         if (nValue > 0)
         {
             string slot = "_SaveFile_" + nValue;
             if (PlayerPrefs.HasKey(slot))
             {
                 GuiGlobals.Instance.ShowSimpleOptionMessage( "This will overwrite current saved data", true,
-                new VoidCallback( _SaveData1 ), null);
+                new VoidCallback( () => _SaveData(string.Format("Save File {0}", nValue), nValue) ), null);
             }
             else
             {
-                _SaveData1();
+                _SaveData(string.Format("Save File {0}", nValue), nValue);
             }
                 
         } 
