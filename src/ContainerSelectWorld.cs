@@ -88,10 +88,11 @@ public class ContainerSelectWorld : ContainerSimpleMessage
 				t.gameObject.SetActive(false);
 			}
 			
-			// This runs on every open without clearing onClick, so a button gains one more
-			// identical handler each time the window opens.
+			// This runs on every open, so onClick is cleared first to keep a single handler
+			// per button.
 			EventDelegate ed = new EventDelegate(this, "_OnWorldClick");
 			ed.parameters[0].value = world;
+			button.onClick.Clear();
 			button.onClick.Add(ed);
 			
 			_listButtons.Add (button);
