@@ -122,8 +122,7 @@ class ContainerSettingOverlay : SettingsWindow
 		
 		GameObject go; EventStruct es;
 		ButtonCalendarDate date;
-		// sprite and note are not reset per day, so a day with a skipped Payment or Ending still
-		// shows the previous event's note.
+		// note is reset per day, so a day with a skipped Payment or Ending shows no note.
 		string sprite		= "qmark00";
 		string note			= string.Empty;
 		
@@ -135,6 +134,7 @@ class ContainerSettingOverlay : SettingsWindow
 		
 		for (int i=0; i<nMax; i++)
 		{
+			note	= string.Empty;
 			go 		= NGUITools.AddChild (_table.gameObject, CalendarDay);
 			date 	= go.GetComponent<ButtonCalendarDate>();
 			

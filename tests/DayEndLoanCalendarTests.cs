@@ -306,6 +306,7 @@ public class DayEndLoanCalendarTests
 		Assert.False(table.GetChild(0).Find("Sprite").gameObject.activeSelf);
 		Assert.Equal("cash_00", table.GetChild(6).Find("Sprite").GetComponent<UISprite>().spriteName);
 		Assert.Equal("Payment of 100 due today", note.GetValue(table.GetChild(6).GetComponent<ButtonCalendarDate>()));
+		Assert.Equal("", note.GetValue(table.GetChild(7).GetComponent<ButtonCalendarDate>()));
 		Assert.Equal("Payment of 250 due today", note.GetValue(table.GetChild(13).GetComponent<ButtonCalendarDate>()));
 		Assert.Equal(Color.yellow, table.GetChild(0).Find("Label").GetComponent<UILabel>().color);
 		Assert.False(calendar.Find("PrevArrow").GetComponent<UIButton>().isEnabled);
