@@ -660,6 +660,7 @@ public class ContainerTrainingMenu : BaseWindow {
             population = _GetBonusScore(_itemToUse);
         } else if (_itemToUse != null && !PlayerGlobals.Instance.RemoveItemFromStorage(_itemToUse, 1)) {
             GuiGlobals.Instance.ShowSimpleMessage("Cannot use that item");
+            _EnableButtons(true);
             return;
         }
 
