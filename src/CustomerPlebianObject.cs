@@ -103,7 +103,7 @@ public class CustomerPlebianObject : CharacterObject
 		}
 		else
 		{
-			if (!_isSpecial)
+			if (_isSpecial)
 			{
 				_vecMoveRight *= PlayerGlobals.Instance.GetPercentMoveRate() * Random.Range(6f, 8f);
 			}
