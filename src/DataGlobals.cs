@@ -2615,6 +2615,7 @@ public class DataGlobals
 			{
 				return retVal;
 			}
+			retVal = null;
 			tries++;
 		} while (retVal == null && tries < 10);
 
