@@ -65,6 +65,7 @@ public class EnemyScript : MonoBehaviour
 		m_Dead = false;
 		m_Life = 5;
 		m_Boss = false;
+		softlocked = false;
 	}
 
 	void OnTriggerEnter(Collider other)
@@ -82,7 +83,7 @@ public class EnemyScript : MonoBehaviour
 				if (slash != null)
 				{
 					ParticleSystem slashVFX = Instantiate(slash, transform.position, Quaternion.identity) as ParticleSystem;
-					Destroy(slashVFX, 2.0f);
+					Destroy(slashVFX.gameObject, 2.0f);
 				}
 
 				// Damage dealt is kept between 1 and 9999, so every hit removes some life.
@@ -192,7 +193,7 @@ public class EnemyScript : MonoBehaviour
 					{
 						ParticleSystem slashVFX = Instantiate(slash, transform.position, Quaternion.identity) as ParticleSystem;
 
-						Destroy(slashVFX, 2.0f);
+						Destroy(slashVFX.gameObject, 2.0f);
 					}
 
 					//special attack
@@ -211,7 +212,7 @@ public class EnemyScript : MonoBehaviour
 						{
 							ParticleSystem doublePrickVFX = Instantiate(doublePrick, transform.position, Quaternion.identity) as ParticleSystem;
 						
-							Destroy(doublePrickVFX, 2.0f);
+							Destroy(doublePrickVFX.gameObject, 2.0f);
 						}
 					}
 
@@ -223,7 +224,7 @@ public class EnemyScript : MonoBehaviour
 						{
 							ParticleSystem enchantedVFX = Instantiate(enchanted, transform.position, Quaternion.identity) as ParticleSystem;
 
-							Destroy(enchantedVFX, 2.0f);
+							Destroy(enchantedVFX.gameObject, 2.0f);
 						}
 					}
 
@@ -299,7 +300,7 @@ public class EnemyScript : MonoBehaviour
 					if (slash != null)
 					{
 						ParticleSystem slashVFX = Instantiate(slash, transform.position, Quaternion.identity) as ParticleSystem;
-						Destroy(slashVFX, 2.0f);
+						Destroy(slashVFX.gameObject, 2.0f);
 					}
 
 
@@ -370,7 +371,7 @@ public class EnemyScript : MonoBehaviour
 			{
 				ParticleSystem slash = Instantiate(slashParticle, transform.position, Quaternion.identity) as ParticleSystem;
 
-				Destroy(slash, 2.0f);
+				Destroy(slash.gameObject, 2.0f);
 			}
 		}
 
