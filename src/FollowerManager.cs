@@ -106,7 +106,7 @@ public class FollowerManager : MonoBehaviour {
 					ParticleSystem particle = BattleObjectManager.Instance.m_Particles ["Parry"];
 					if (particle != null) {
 						ParticleSystem attack = (ParticleSystem)Instantiate (particle, HeroScript.Instance.transform.position, Quaternion.identity);
-						Destroy (attack, 2f);
+						Destroy (attack.gameObject, 2f);
 						attack.transform.parent = HeroScript.Instance.transform;
 						GuiGlobals.Instance.PlaySoundEffect (Constants.SoundEffect.FHIT_3, 0);
 					}
@@ -115,7 +115,7 @@ public class FollowerManager : MonoBehaviour {
 						if (epicP != null) {
 							ParticleSystem attack = (ParticleSystem)Instantiate (epicP, HeroScript.Instance.transform.position, Quaternion.identity);
 							GuiGlobals.Instance.PlaySoundEffect (Constants.SoundEffect.FHIT_2, 0);
-							Destroy (attack, 2f);
+							Destroy (attack.gameObject, 2f);
 							attack.transform.parent = HeroScript.Instance.transform;
 						}
 
