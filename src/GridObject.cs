@@ -66,8 +66,12 @@ public class GridObject : MonoBehaviour {
 
 			return false;
 		} else {
-			// The row check applies only to empty cells; rejected items here are not counted.
+			// The row check applies only to empty cells; rejected items here are counted but do not own the cell.
 			if (!itemData.IsGridRowAllowed(_point.y)) {
+				_numObjects++;
+
+				WriteNumItems();
+
 				return false;
 			}
 
