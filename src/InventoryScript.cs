@@ -578,7 +578,8 @@ public class InventoryScript : MonoBehaviour
 			string ConsumeTxt = "Cannot be used in battle.";
 			if(m_SelectedObject.m_ThisPiece != null) ConsumeTxt = m_SelectedObject.m_ThisPiece.desc + ". " + ConsumeTxt;
 			
-			ConsumePower thisConsumePower = DataGlobals.Instance.GetConsumePowerById(m_SelectedObject.m_ThisPiece.consume_type);
+			ConsumePower thisConsumePower = null;
+			if(m_SelectedObject.m_ThisPiece != null) thisConsumePower = DataGlobals.Instance.GetConsumePowerById(m_SelectedObject.m_ThisPiece.consume_type);
 			if(thisConsumePower != null)
 			{
 				ConsumeTxt = thisConsumePower.desc;
@@ -785,7 +786,7 @@ public class InventoryScript : MonoBehaviour
 		if(exp != null)
 		{
 			ParticleSystem inst = GameObject.Instantiate(exp, explosionPosition, Quaternion.identity) as ParticleSystem;
-			Destroy(inst, 2);
+			Destroy(inst.gameObject, 2);
 		}
 		
         // The id is recorded before the object is destroyed, so it is still collected by
@@ -837,7 +838,7 @@ public class InventoryScript : MonoBehaviour
 		if(exp != null)
 		{
 			ParticleSystem inst = GameObject.Instantiate(exp, explosionPosition, Quaternion.identity) as ParticleSystem;
-			Destroy(inst, 2);
+			Destroy(inst.gameObject, 2);
 		}
 		
 		// When the buff is refused, the object is not destroyed.
@@ -921,7 +922,7 @@ public class InventoryScript : MonoBehaviour
 			if(exp != null)
 			{
 				ParticleSystem inst = GameObject.Instantiate(exp, explosionPosition, Quaternion.identity) as ParticleSystem;
-				Destroy(inst, 2);
+				Destroy(inst.gameObject, 2);
 			}
 			
 			m_AllObjectsObtained.Add(m_InventoryItems[i].m_ItemID);
@@ -969,7 +970,7 @@ public class InventoryScript : MonoBehaviour
 				if(explosion != null)
 				{
 					ParticleSystem inst = GameObject.Instantiate(explosion, thisobject.transform.position, Quaternion.identity) as ParticleSystem;
-					Destroy(inst, 2);
+					Destroy(inst.gameObject, 2);
 				}
 			}
 		}
@@ -1018,7 +1019,7 @@ public class InventoryScript : MonoBehaviour
 		if(exp != null)
 		{
 			ParticleSystem inst = GameObject.Instantiate(exp, explosionPosition, Quaternion.identity) as ParticleSystem;
-			Destroy(inst, 2);
+			Destroy(inst.gameObject, 2);
 		}
 		
 		// Only the first gold tile under the piece is reverted here.
@@ -1328,6 +1329,8 @@ public class InventoryScript : MonoBehaviour
 				return false;
 			}
 			
+			thisObject.m_WarpPieceLocation.Clear();
+			
 			List<int[]> thisItemSpace = thisObject.m_ItemSpace;
 			
 			List<int[]> thisPotentialOcuppyList = new List<int[]>();
@@ -1524,6 +1527,7 @@ public class InventoryScript : MonoBehaviour
 		else if(goldColor)
 		{
 			m_InValidLocation = true;
+			m_SelectedObject.m_WarpPiece = false;
 			m_SelectedObject.m_GoldPiece = true;
 			if(m_InValidLocation)
 			{
