@@ -165,11 +165,12 @@ public class ItemGrid : MonoBehaviour
 					if( dustParticle != null )
 					{
 						ParticleSystem particleClone = (ParticleSystem)Instantiate(dustParticle, m_thisLootObject.transform.position, Quaternion.identity);
-	    				Destroy(particleClone, 2);
+	    				Destroy(particleClone.gameObject, 2);
 	    			}
 				}
 				GuiGlobals.Instance.PlaySoundEffect(Constants.SoundEffect.SMASH, 0);
 				m_thisLootObject.DestroyMe();
+				return;
 			}
 
 			// Each press spends one return charge while any remain.
@@ -300,7 +301,14 @@ public class ItemGrid : MonoBehaviour
 
 	public void DragAndRotateMe( bool ccwise )
 	{
-		m_thisLootObject.RotateClockWise();
+		if( ccwise )
+		{
+			m_thisLootObject.RotateCounterClockWise();
+		}
+		else
+		{
+			m_thisLootObject.RotateClockWise();
+		}
 		InventoryScript.Instance.DragThisObjectForceUpdate( m_thisLootObject );
 		
 		m_thisLootObject.UpdateAllPieces();
