@@ -901,7 +901,11 @@ public class LootObject : MonoBehaviour{
 	/// </summary>
 	public void UpdateAllPieces(){
 		for(int i = 0; i < m_AllLootObjects.Count; i++){
+			int countBefore = m_AllLootObjects.Count;
 			m_AllLootObjects[i].UpdatePieces();
+			if(m_AllLootObjects.Count < countBefore){
+				i--;
+			}
 		}
 
 		InventoryScript.Instance.ClearFilledLogic();
