@@ -60,9 +60,9 @@ public class NetworkController : MonoBehaviour
 		// Yielding the WWW suspends the coroutine until the request finishes or fails.
 		yield return www;
 
-		// The body is parsed before the error check, so the id is read from whatever text came
-		// back, including error pages.
-		NetworkSimpleResponse nsr = JsonReader.Deserialize<NetworkSimpleResponse>(www.text);
+		// The body is parsed only when the request reported no error, so error pages are not
+		// read for an id.
+		NetworkSimpleResponse nsr = www.error == null ? JsonReader.Deserialize<NetworkSimpleResponse>(www.text) : null;
 
 		//get the id
 		string id = nsr != null ? nsr.id : null;
