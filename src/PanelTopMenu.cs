@@ -172,14 +172,16 @@ public class PanelTopMenu : MonoBehaviour {
 	
 	/// <summary>
 	/// Random.Range with ints excludes the upper bound, so max is nLevel-1 or nLevel, clamped to
-	/// 1..6 and then capped at 5 inside the loop. Children "1".."max-1" are switched on and none
-	/// are switched off. If max ends up 1 the loop never runs, the reviews are hidden and false is
+	/// 1..6 and then capped at 5 inside the loop. Children "1".."4" are switched off first, then
+	/// "1".."max-1" are switched on. If max ends up 1 the loop never runs, the reviews are hidden and false is
 	/// returned.
 	/// </summary>
 	public bool UpdateReviews(int nLevel, bool bShow)
 	{
 		int i = 2;
 		int max = Mathf.Clamp(UnityEngine.Random.Range(nLevel-1, nLevel+1), 1, 6);
+		for(int s = 1; s < 5; s++)
+			_starReviews.Find(s.ToString()).gameObject.SetActive(false);
 		while(i <= max)
 		{
 			if(max > 5)
