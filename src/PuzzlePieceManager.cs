@@ -117,7 +117,7 @@ public class PuzzlePieceManager : MonoBehaviour {
 			{
 				var instance = (ParticleSystem)Instantiate(particle, tmpV, Quaternion.identity);
 	
-				Destroy(instance, 2.0f);
+				Destroy(instance.gameObject, 2.0f);
 			}
 			
 			InventoryScript.Instance.DoneWithThisLoot(tmpRemove[i]);
