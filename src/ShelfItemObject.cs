@@ -143,7 +143,7 @@ public class ShelfItemObject : MonoBehaviour
 
 	/// <summary>
 	/// Returns false on null, or when storage cannot supply the item. Any previous item goes back
-	/// to storage first, and in the failure case _id is left set to the new id.
+	/// to storage first, and in the failure case the slot is left empty.
 	/// </summary>
 	public bool ChangeItem(string id)
 	{
@@ -171,6 +171,7 @@ public class ShelfItemObject : MonoBehaviour
 			return true;
 		}
 
+		DestroyItem();
 		return false;
 	}
 
