@@ -124,7 +124,7 @@ public class ShopFrontController : MonoBehaviour
 
 			StartCoroutine(_ShowPersonalShop(line));
 		}
-		catch (UnityException e)
+		catch (Exception e)
 		{
 			HelperGlobals.Instance.SendMessage("Cannot load save file: " + e.Message, Constants.DebugType.Error);
 			gameObject.SetActive(false);
