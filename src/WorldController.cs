@@ -186,7 +186,7 @@ public class WorldController : MonoBehaviour
 		{
 			return;
 		}
-		else if(Input.GetKey(KeyCode.Escape) && !GuiGlobals.Instance.IsBuildOverlapOpen() && !GuiGlobals.Instance.IsRightClickContainerOpen() && !GuiGlobals.Instance.IsPopupWaveActive())
+		else if(Input.GetKeyDown(KeyCode.Escape) && !GuiGlobals.Instance.IsBuildOverlapOpen() && !GuiGlobals.Instance.IsRightClickContainerOpen() && !GuiGlobals.Instance.IsPopupWaveActive())
 		{
 			if(GuiGlobals.Instance.GetNumOpenWindows() > 0)
 			{
