@@ -155,7 +155,7 @@ public class FollowerScript : MonoBehaviour {
 						if(particles != null)
 						{
 							ParticleSystem particle = Instantiate(particles, HeroScript.Instance.transform.position, Quaternion.identity) as ParticleSystem;
-							Destroy(particle, 1.0f);
+							Destroy(particle.gameObject, 1.0f);
 							// Parenting the particle to the hero keeps the effect on the hero
 							// while it moves.
 							particle.transform.parent = HeroScript.Instance.transform;
@@ -226,7 +226,7 @@ public class FollowerScript : MonoBehaviour {
 						ParticleSystem particle = Instantiate(particles, transform.position, Quaternion.identity) as ParticleSystem;
 						GuiGlobals.Instance.PlaySoundEffect(Constants.SoundEffect.FRIEND_BELL);
 						particle.transform.parent = transform;
-						Destroy(particle, 6);
+						Destroy(particle.gameObject, 6);
 					}
 				}
 			}
