@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Harness;
 
-/// <summary>Issue 19: the bulk bin, the closet, the neighbour shops, the farm, collections, the inventory and the weekly missions.</summary>
+/// <summary>The bulk bin, the closet, the neighbour shops, the farm, collections, the inventory and the weekly missions.</summary>
 public class BinClosetFarmCollectionsTests
 {
 	/// <summary>The ids of a list's entries, as their objects are named.</summary>
@@ -37,9 +37,9 @@ public class BinClosetFarmCollectionsTests
 		return Harness.Active<ContainerBulkBinMenu>().transform;
 	}
 
-	#region J41 the bulk bin
+	#region The bulk bin
 
-	/// <summary>J41: the bin's menu moves stock from storage by quantity and sets its price; plebians buy from it at that price.</summary>
+	/// <summary>The bin's menu moves stock from storage by quantity and sets its price; plebians buy from it at that price.</summary>
 	[Fact]
 	public void BulkBinTakesStockFromStorageAndPlebiansBuyItAtItsPercent()
 	{
@@ -142,7 +142,7 @@ public class BinClosetFarmCollectionsTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J41: the bin's menu opens only in setup; nobles (who shop in desert00) passing a shop whose bin is on and stocked are disgusted by it.</summary>
+	/// <summary>The bin's menu opens only in setup; nobles (who shop in desert00) passing a shop whose bin is on and stocked are disgusted by it.</summary>
 	[Fact]
 	public void NoblesAreDisgustedByAStockedBin()
 	{
@@ -172,10 +172,10 @@ public class BinClosetFarmCollectionsTests
 
 	#endregion
 
-	#region J42 the closet
+	#region The closet
 
 	/// <summary>
-	/// J42: the trunk lists the outfits owned and puts one on (an outfit that hides the hair hides it); the boutique's mirror
+	/// The trunk lists the outfits owned and puts one on (an outfit that hides the hair hides it); the boutique's mirror
 	/// tries on the outfits not owned and sells a hair makeover, refused while gold is short.
 	/// </summary>
 	[Fact]
@@ -230,7 +230,7 @@ public class BinClosetFarmCollectionsTests
 
 	#endregion
 
-	#region J43 the neighbour shops
+	#region The neighbour shops
 
 	static readonly string[] Slots = { "table1/item1", "table1/item2", "table2/item1", "table2/item2" };
 
@@ -249,7 +249,7 @@ public class BinClosetFarmCollectionsTests
 	}
 
 	/// <summary>
-	/// J43: the restaurant's grand opening on the selling day opens it and pauses the shop until its announcement's back button
+	/// The restaurant's grand opening on the selling day opens it and pauses the shop until its announcement's back button
 	/// closes it (customers come again); its tables restock; a ware bought costs ten times its price and goes to storage, and one refused while gold is short.
 	/// </summary>
 	[Fact]
@@ -291,7 +291,7 @@ public class BinClosetFarmCollectionsTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J43: with the restaurant open, the boutique opens on the next selling day; an outfit bought there is owned.</summary>
+	/// <summary>With the restaurant open, the boutique opens on the next selling day; an outfit bought there is owned.</summary>
 	[Fact]
 	public void BoutiqueOpensAfterTheRestaurantAndSellsOutfits()
 	{
@@ -318,7 +318,7 @@ public class BinClosetFarmCollectionsTests
 
 	#endregion
 
-	#region J44 the farm
+	#region The farm
 
 	static string Crops() { return string.Join(";", GuiGlobals.Instance.GetCurrentWorldCrops().Select(c => c.Index + ":" + c.SeedId + ":" + c.State)); }
 
@@ -330,7 +330,7 @@ public class BinClosetFarmCollectionsTests
 	}
 
 	/// <summary>
-	/// J44: with a seed obtained the farm opens; a plot clicked on the selling day offers the seeds in storage, plants the one
+	/// With a seed obtained the farm opens; a plot clicked on the selling day offers the seeds in storage, plants the one
 	/// picked, is watered with the next click; two seeds watered every day grow over their days, each ended with the day's
 	/// report's next-day button (which dries the plots for the next day), stay ripe through a day left unharvested, are
 	/// harvested into storage, and the shop is left at once, while the next day's transition runs, without an error.
@@ -411,7 +411,7 @@ public class BinClosetFarmCollectionsTests
 
 	#endregion
 
-	#region J45 collections
+	#region Collections
 
 	static Transform Pane { get { return Harness.Active<ContainerCollectionsPane>().transform; } }
 	static Transform Entries { get { return Pane.Find("Panel_CollectionScrollview/Grid"); } }
@@ -424,7 +424,7 @@ public class BinClosetFarmCollectionsTests
 	}
 
 	/// <summary>
-	/// J45: each collections page lists its entries from the data and the player's state: the first six quests not yet
+	/// Each collections page lists its entries from the data and the player's state: the first six quests not yet
 	/// done, the dungeons seen, the boosts on show with the shop's scores, the villagers sold to, the recipes and the pets
 	/// owned (a pet click does nothing outside a dungeon's preparation).
 	/// </summary>
@@ -467,10 +467,10 @@ public class BinClosetFarmCollectionsTests
 
 	#endregion
 
-	#region J46 the inventory
+	#region The inventory
 
 	/// <summary>
-	/// J46: the salvage button shows the stored items, view only (no remove or adjust); ingredients appear with the
+	/// The salvage button shows the stored items, view only (no remove or adjust); ingredients appear with the
 	/// ingredient toggle (saved), key items can't be picked; the backpack shows the same list on the world map.
 	/// </summary>
 	[Fact]
@@ -504,7 +504,7 @@ public class BinClosetFarmCollectionsTests
 
 	#endregion
 
-	#region J47 weekly affinity missions
+	#region Weekly affinity missions
 
 	/// <summary>A shop a week on, a Monday, with affinity crystals known: its selling day ends and the day's report offers the missions.</summary>
 	static ContainerMissionOptionMessage ToMondaysMissionOffer()
@@ -518,7 +518,7 @@ public class BinClosetFarmCollectionsTests
 	}
 
 	/// <summary>
-	/// J47: on Monday two missions are offered and the first chosen; its target shows in the top panel; sales made that week
+	/// On Monday two missions are offered and the first chosen; its target shows in the top panel; sales made that week
 	/// meet it, and on Friday its challenge gives an affinity crystal and ends the mission.
 	/// </summary>
 	[Fact]

@@ -4,7 +4,7 @@ using UnityEngine.Analytics;
 using Xunit;
 using static Harness;
 
-/// <summary>J24-J28: crafting, the merchant, training, the park and the story.</summary>
+/// <summary>Crafting, the merchant, training, the park and the story.</summary>
 public class CraftMerchantTrainingTests
 {
 	/// <summary>The first shop in setup mode with a shop action's bottom menu button shown, as a special customer's visit leaves it.</summary>
@@ -17,8 +17,8 @@ public class CraftMerchantTrainingTests
 
 	static Transform MenuButton(Constants.MenuButton button) { return BottomMenu.Find("Buttons/MenuImageButton" + (int)button); }
 
-	#region J24 crafting
-	/// <summary>J24: the owned recipes are listed; more counts up to what storage holds; craft takes the price, the base items and the ingredients and stores the results.</summary>
+	#region Crafting
+	/// <summary>The owned recipes are listed; more counts up to what storage holds; craft takes the price, the base items and the ingredients and stores the results.</summary>
 	[Fact]
 	public void CraftingTakesThePriceAndIngredientsAndAddsTheCraftedItems()
 	{
@@ -92,9 +92,9 @@ public class CraftMerchantTrainingTests
 	}
 	#endregion
 
-	#region J25 the merchant
+	#region The merchant
 	/// <summary>
-	/// J25: the products whose unlock is done and that aren't owned are listed; buying takes the price and adds the recipe or
+	/// The products whose unlock is done and that aren't owned are listed; buying takes the price and adds the recipe or
 	/// outfit (which leave the list) or the item (which stays), each recorded; a product dearer than the gold is refused.
 	/// </summary>
 	[Fact]
@@ -138,9 +138,9 @@ public class CraftMerchantTrainingTests
 	}
 	#endregion
 
-	#region J26 training
+	#region Training
 	/// <summary>
-	/// J26: training with an item from storage and without raises a stat for the training cost, a level costs the same and
+	/// Training with an item from storage and without raises a stat for the training cost, a level costs the same and
 	/// raises level and HP; weapon and armour are equipped from storage and unequipped; refused for gold, storage and buttons stay.
 	/// </summary>
 	[Fact]
@@ -208,7 +208,7 @@ public class CraftMerchantTrainingTests
 	}
 	#endregion
 
-	#region J27 the park, J28 the story
+	#region The park and the story
 	/// <summary>The world map reopened (as after a shop day or a cutscene), then the park's panel: its faces, or a royal visit that starts by itself.</summary>
 	internal static Transform OpenPark()
 	{
@@ -237,7 +237,7 @@ public class CraftMerchantTrainingTests
 		PG.Unlock(DataGlobals.Instance.GetUnlockIdEnum("warrior_affinity_5"));
 	}
 
-	/// <summary>J27: on the weekend a companion's face opens a visit in the Cutscene scene; it ends on the world map with affinity gained.</summary>
+	/// <summary>On the weekend a companion's face opens a visit in the Cutscene scene; it ends on the world map with affinity gained.</summary>
 	[Fact]
 	public void AWeekendParkVisitRaisesAffinityAndReturnsToTheMap()
 	{
@@ -283,7 +283,7 @@ public class CraftMerchantTrainingTests
 	}
 
 	/// <summary>
-	/// J28: the king's message (chapter 2), a friend's crystal hint (the cave), the king's ending (the four crystals taken, his
+	/// The king's message (chapter 2), a friend's crystal hint (the cave), the king's ending (the four crystals taken, his
 	/// quest finished, Pixel Isle), the queen's message (chapter 3), a friend's crystal hint, the queen's ending in the credits
 	/// (ten affinity crystals taken, her quest finished, chapter 4), then the map says the game is finished.
 	/// </summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static Harness;
 
-/// <summary>Issue 18: the day's end, expansion, managers, the loan, the calendar, contests, endings and badges.</summary>
+/// <summary>The day's end, expansion, managers, the loan, the calendar, contests, endings and badges.</summary>
 public class DayEndLoanCalendarTests
 {
 	#region driving the shop day
@@ -37,7 +37,7 @@ public class DayEndLoanCalendarTests
 	}
 	#endregion
 
-	/// <summary>J33: the day's report lists the sales, the debt and the next payment; its next day is one day on, in setup, saved.</summary>
+	/// <summary>The day's report lists the sales, the debt and the next payment; its next day is one day on, in setup, saved.</summary>
 	[Fact]
 	public void TheDaysReportShowsTheSalesAndItsCloseStartsTheNextDay()
 	{
@@ -69,7 +69,7 @@ public class DayEndLoanCalendarTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J33: the day clock runs while the shop sells and, at the day's length, opens the day's report once.</summary>
+	/// <summary>The day clock runs while the shop sells and, at the day's length, opens the day's report once.</summary>
 	[Fact]
 	public void TheDayClockRunningOutOpensTheReport()
 	{
@@ -110,7 +110,7 @@ public class DayEndLoanCalendarTests
 	}
 
 	/// <summary>
-	/// J33: managed storefronts sell from their shelves into the day's gold, their managers' skills add, and characters who
+	/// Managed storefronts sell from their shelves into the day's gold, their managers' skills add, and characters who
 	/// like the player are offered as managers before the next day (the report's back button plays their visit).
 	/// </summary>
 	[Fact]
@@ -152,7 +152,7 @@ public class DayEndLoanCalendarTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J33: a shop past level 2 before the restaurant: the report keeps the player from the next day, and its back button brings the blacksmith who sets up the restaurant.</summary>
+	/// <summary>A shop past level 2 before the restaurant: the report keeps the player from the next day, and its back button brings the blacksmith who sets up the restaurant.</summary>
 	[Fact]
 	public void AShopPastLevelTwoBringsTheBlacksmithsRestaurant()
 	{
@@ -169,7 +169,7 @@ public class DayEndLoanCalendarTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J34: the expansion is refused while short of gold, then taken: the price paid, the shop a level larger, two more days on, the map.</summary>
+	/// <summary>The expansion is refused while short of gold, then taken: the price paid, the shop a level larger, two more days on, the map.</summary>
 	[Fact]
 	public void ExpandingTheShopTakesItsPriceRaisesItsLevelAndPassesDays()
 	{
@@ -199,7 +199,7 @@ public class DayEndLoanCalendarTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J34: no expansion whose days would run into a payment: the button reads Payment Due and is off.</summary>
+	/// <summary>No expansion whose days would run into a payment: the button reads Payment Due and is off.</summary>
 	[Fact]
 	public void NoExpansionRunsIntoAPayment()
 	{
@@ -211,7 +211,7 @@ public class DayEndLoanCalendarTests
 		Assert.False(expand.GetComponent<UIButton>().isEnabled);
 	}
 
-	/// <summary>J35: the Manage window sets a manager per other storefront from those free, says when none is free, and clears one.</summary>
+	/// <summary>The Manage window sets a manager per other storefront from those free, says when none is free, and clears one.</summary>
 	[Fact]
 	public void TheManageWindowSetsAndClearsAManagerPerShop()
 	{
@@ -250,7 +250,7 @@ public class DayEndLoanCalendarTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J36: the week's end takes the payment and shows it; the last payment announces the loan paid off.</summary>
+	/// <summary>The week's end takes the payment and shows it; the last payment announces the loan paid off.</summary>
 	[Fact]
 	public void TheWeeksPaymentIsTakenAndTheLastOneIsAnnounced()
 	{
@@ -271,7 +271,7 @@ public class DayEndLoanCalendarTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J36: Easy mode halves the payments the calendar and the report show.</summary>
+	/// <summary>Easy mode halves the payments the calendar and the report show.</summary>
 	[Fact]
 	public void EasyModeHalvesThePayments()
 	{
@@ -284,7 +284,7 @@ public class DayEndLoanCalendarTests
 	}
 
 	/// <summary>
-	/// J37: the calendar (after its tip) shows the month's days with the payments' icons and notes, the next month and
+	/// The calendar (after its tip) shows the month's days with the payments' icons and notes, the next month and
 	/// back, and pauses the game while open; the stats page shows the player and the loan.
 	/// </summary>
 	[Fact]
@@ -356,7 +356,7 @@ public class DayEndLoanCalendarTests
 		return text;
 	}
 
-	/// <summary>J38: on a contest day the map offers the named storefronts; a shop that makes the score wins the prize fixture the first time and 2,000 gold after; a low score wins nothing.</summary>
+	/// <summary>On a contest day the map offers the named storefronts; a shop that makes the score wins the prize fixture the first time and 2,000 gold after; a low score wins nothing.</summary>
 	[Fact]
 	public void DecorationContestsJudgeTheChosenShop()
 	{
@@ -391,8 +391,8 @@ public class DayEndLoanCalendarTests
 	}
 
 	/// <summary>
-	/// J39: a review day's end plays the review, scores a badge and keeps it; keep playing returns to the map; a later
-	/// review's main-menu choice (J40's ending entry) restarts to a fresh start menu, whose badges panel shows the badges won.
+	/// A review day's end plays the review, scores a badge and keeps it; keep playing returns to the map; a later
+	/// review's main-menu choice (the ending's entry) restarts to a fresh start menu, whose badges panel shows the badges won.
 	/// </summary>
 	[Fact]
 	public void ShopReviewsAwardBadgesShownOnTheStartMenu()

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static Harness;
 
-/// <summary>J29-J32: dungeon preparation, the battle, the bag puzzle, the results and chests.</summary>
+/// <summary>Dungeon preparation, the battle, the bag puzzle, the results and chests.</summary>
 public class DungeonTests
 {
 	static Transform Town { get { return UI("Container_Menu/Container_Map/Panel_TownMap"); } }
@@ -107,9 +107,9 @@ public class DungeonTests
 		return new[] { "1", "2", "3" }.Select(n => dungeonButton.Find("Circles/" + n).GetComponent<UISprite>().color).ToArray();
 	}
 
-	#region J29 preparation
+	#region Preparation
 	/// <summary>
-	/// J29: the forest's panel lists its dungeons with their price and danger; the prepare pane puts the bag, weapon, armour,
+	/// The forest's panel lists its dungeons with their price and danger; the prepare pane puts the bag, weapon, armour,
 	/// buff, a belt item, a pet (in the slot clicked, and greyed out for the next), a bought friend slot and a companion in
 	/// the loadout, and ready pays the price and starts the Puzzle scene with the pet's button.
 	/// </summary>
@@ -181,7 +181,7 @@ public class DungeonTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J29: short of gold, a friend slot and the ready button are refused with a message: nothing is paid, no battle starts.</summary>
+	/// <summary>Short of gold, a friend slot and the ready button are refused with a message: nothing is paid, no battle starts.</summary>
 	[Fact]
 	public void AFriendSlotAndTheDungeonAreRefusedWithoutTheGold()
 	{
@@ -208,7 +208,7 @@ public class DungeonTests
 	}
 
 	/// <summary>
-	/// J29: choosing the endless tunnel (with its unlock) shows the enemy count row; its arrows set the count and the price on
+	/// Choosing the endless tunnel (with its unlock) shows the enemy count row; its arrows set the count and the price on
 	/// the tunnel's button, and ready pays that price for a battle of that many enemies. A forest dungeon shows no row.
 	/// </summary>
 	[Fact]
@@ -243,9 +243,9 @@ public class DungeonTests
 	}
 	#endregion
 
-	#region J30 battle
+	#region Battle
 	/// <summary>
-	/// J30: the battle spawns the dungeon's three enemies, then its boss, to battle music; the archer companion shoots
+	/// The battle spawns the dungeon's three enemies, then its boss, to battle music; the archer companion shoots
 	/// them and the pet walks along; each kill adds an exploration point and the boss two; the win ends
 	/// the fight, and once the results close a day has passed on the map.
 	/// </summary>
@@ -290,7 +290,7 @@ public class DungeonTests
 	}
 
 	/// <summary>
-	/// J30: a weakening buff takes its power off each enemy's health, down to 1, but not the boss's; the blue dragon comes
+	/// A weakening buff takes its power off each enemy's health, down to 1, but not the boss's; the blue dragon comes
 	/// with its aura; the hero swings at it; a lost fight shows the loss with no chest, brings nothing home, uses up the buff and leaves the dungeon
 	/// unbeaten.
 	/// </summary>
@@ -333,9 +333,9 @@ public class DungeonTests
 	}
 	#endregion
 
-	#region J31 bag
+	#region Bag
 	/// <summary>
-	/// J31: the bag's grid comes from Data/bags (bag01: a x2, a x3, a gold, a warp and a clear tile, two holes); the loot
+	/// The bag's grid comes from Data/bags (bag01: a x2, a x3, a gold, a warp and a clear tile, two holes); the loot
 	/// pieces are the dungeon's drops in their shape; a right click turns a piece; one dropped on the x2 tile counts twice,
 	/// one that overlaps it is not placed, one on the gold tile turns into half its price in gold, one on the warp tile goes
 	/// home at once; on the win the packed loot is stored (the first item obtained) and the gold paid.
@@ -390,7 +390,7 @@ public class DungeonTests
 	}
 
 	/// <summary>
-	/// J31: covering every clear tile sends the whole bag home (a full bag); a consumable dropped on the tile beside the bag
+	/// Covering every clear tile sends the whole bag home (a full bag); a consumable dropped on the tile beside the bag
 	/// is used; a pet's button sends the bag's pieces of its kind home and comes back after its cooldown; a piece left in the
 	/// row fades after the dungeon's decay time.
 	/// </summary>
@@ -439,9 +439,9 @@ public class DungeonTests
 	}
 	#endregion
 
-	#region J32 results
+	#region Results
 	/// <summary>
-	/// J32: after a win the chest gives the dungeon's special drop, the results list what was packed, and closing them unlocks
+	/// After a win the chest gives the dungeon's special drop, the results list what was packed, and closing them unlocks
 	/// the next dungeon and autosaves; the next win's chest gives equipment found before instead (its rewards once), the special drop only once.
 	/// </summary>
 	[Fact]
@@ -491,7 +491,7 @@ public class DungeonTests
 	}
 
 	/// <summary>
-	/// J32: escaping, by the back button a ninja companion brings, keeps what was packed but skips the chests, beats
+	/// Escaping, by the back button a ninja companion brings, keeps what was packed but skips the chests, beats
 	/// nothing and unlocks nothing; without a ninja there is no such button.
 	/// </summary>
 	[Fact]

@@ -3,7 +3,7 @@ using Xunit;
 
 public class LoadingTests
 {
-	/// <summary>J1: the loading screen's label counts its dots up as game time passes, then Main replaces it.</summary>
+	/// <summary>The loading screen's label counts its dots up as game time passes, then Main replaces it.</summary>
 	[Fact]
 	public void LoadingScreenAnimatesItsLabelThenLoadsMain()
 	{

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Harness;
 
-/// <summary>Issue 13: save slots (J5), the shop preview behind the main menu (J4), a new game (J6) and the world map (J7).</summary>
+/// <summary>Save slots, the shop preview behind the main menu, a new game and the world map.</summary>
 public class SaveSlotsAndMapTests
 {
 	/// <summary>The start button's slot list (behind its Steam check), then the empty slot 1: character creation.</summary>
@@ -62,7 +62,7 @@ public class SaveSlotsAndMapTests
 
 	static string Json(PlayerGlobals pg) { return System.Text.Json.JsonSerializer.Serialize(pg, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }); }
 
-	/// <summary>J5: a game saved in slot 1 through the settings' slot list, the game left for the main menu, and slot 1 loaded from the start button's list.</summary>
+	/// <summary>A game saved in slot 1 through the settings' slot list, the game left for the main menu, and slot 1 loaded from the start button's list.</summary>
 	[Fact]
 	public void ASaveInASlotLoadsBackTheWholeGameFromTheMainMenu()
 	{
@@ -153,7 +153,7 @@ public class SaveSlotsAndMapTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J6: the gender, the look's arrows (wrapping), the name, Easy mode, the story's choices, the loan paid by dad, then the map.</summary>
+	/// <summary>The gender, the look's arrows (wrapping), the name, Easy mode, the story's choices, the loan paid by dad, then the map.</summary>
 	[Fact]
 	public void ANewGameTakesTheChosenLookNameModeAndChoicesToTheWorldMap()
 	{
@@ -230,7 +230,7 @@ public class SaveSlotsAndMapTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J7: a new game's map: the open worlds, the locked ones with what opens them, the gold and the week's payment; a town opens its panel by category.</summary>
+	/// <summary>A new game's map: the open worlds, the locked ones with what opens them, the gold and the week's payment; a town opens its panel by category.</summary>
 	[Fact]
 	public void TheWorldMapListsTheWorldsAndATownOpensItsPanelByCategory()
 	{
@@ -298,7 +298,7 @@ public class SaveSlotsAndMapTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>J4: back at the main menu, the shop behind it is the autosaved first shop (its style, its level's width) with its keeper's look.</summary>
+	/// <summary>Back at the main menu, the shop behind it is the autosaved first shop (its style, its level's width) with its keeper's look.</summary>
 	[Fact]
 	public void TheMainMenuShowsTheAutosavedShopAndItsKeeper()
 	{

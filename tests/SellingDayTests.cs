@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Harness;
 
-/// <summary>Issue 15: the selling day (J16-J23).</summary>
+/// <summary>The selling day.</summary>
 public class SellingDayTests
 {
 	#region Helpers
@@ -111,7 +111,7 @@ public class SellingDayTests
 	#endregion
 
 	/// <summary>
-	/// J16: the Finish button's question; cancelled, the shop stays in setup; answered, StartWorld leaves setup, plays the
+	/// The Finish button's question; cancelled, the shop stays in setup; answered, StartWorld leaves setup, plays the
 	/// town music, unlocks the shop actions on the first day and runs the world (customers from both sides) and the day
 	/// clock. Classes whose liked item is not on display lose a quarter affinity point.
 	/// </summary>
@@ -148,7 +148,7 @@ public class SellingDayTests
 	}
 
 	/// <summary>
-	/// J17: customers from the character bag come in and buy displayed items: gold up by the price, the item off its shelf,
+	/// Customers from the character bag come in and buy displayed items: gold up by the price, the item off its shelf,
 	/// the sale in the day's list, the sold count and its quest; sold below their price, they are bargains. A poke raises a
 	/// passer-by's chance once; a second poke while the first shows does nothing.
 	/// </summary>
@@ -200,7 +200,7 @@ public class SellingDayTests
 	}
 
 	/// <summary>
-	/// J18: the action menu's call, advertise and polish are refused while the gold is short; with gold, advertise (the
+	/// The action menu's call, advertise and polish are refused while the gold is short; with gold, advertise (the
 	/// roulette's face, then a wave of that customer), call (a customer falls in) and polish (a clicked item shines) each
 	/// take their price.
 	/// </summary>
@@ -267,7 +267,7 @@ public class SellingDayTests
 	}
 
 	/// <summary>
-	/// J20: a completed quest's popup grants its first reward when it shows (gold, an item, a recipe, an outfit, a bag), one
+	/// A completed quest's popup grants its first reward when it shows (gold, an item, a recipe, an outfit, a bag), one
 	/// popup at a time; a quest completed again shows nothing. A conversation pauses the shop and goes on line by line,
 	/// its last line resuming the shop; an automatic reveal hides itself without pausing.
 	/// </summary>
@@ -315,7 +315,7 @@ public class SellingDayTests
 	}
 
 	/// <summary>
-	/// J22: the pollster, her story and her minions told on her first visits, asks the first unseen poll; left unanswered it
+	/// The pollster, her story and her minions told on her first visits, asks the first unseen poll; left unanswered it
 	/// stays unseen and is asked again; answered, the choice is recorded and the next poll is the one to ask. With every
 	/// poll seen there is none to ask.
 	/// </summary>
@@ -367,7 +367,7 @@ public class SellingDayTests
 	}
 
 	/// <summary>
-	/// J23: a bird's first click gives 1..9 gold at shop level 1; clicks while its face shows are ignored; its second to
+	/// A bird's first click gives 1..9 gold at shop level 1; clicks while its face shows are ignored; its second to
 	/// fourth clicks give gold, a gift (one the heroes give, here a mission's reward) or take gold as the rolls say; the
 	/// fifth gives nothing.
 	/// </summary>
@@ -405,7 +405,7 @@ public class SellingDayTests
 	}
 
 	/// <summary>
-	/// J21: a special hero asks for an item; an item that doesn't meet the request is refused; the right one leaves storage
+	/// A special hero asks for an item; an item that doesn't meet the request is refused; the right one leaves storage
 	/// and sends the hero on his mission; he comes back with its rewards once its days have passed, and they become the
 	/// gifts of his class.
 	/// </summary>
@@ -475,7 +475,7 @@ public class SellingDayTests
 	}
 
 	/// <summary>
-	/// J19: a special customer's first visit tells its class's story (the blacksmith's conversation, then the training
+	/// A special customer's first visit tells its class's story (the blacksmith's conversation, then the training
 	/// grounds); a hero who likes the shop gives one of the class's gifts into storage; the shopkeeper thinks aloud when
 	/// clicked while the shop sells, and not in setup.
 	/// </summary>
@@ -620,7 +620,7 @@ public class SellingDayTests
 	}
 
 	/// <summary>
-	/// J19's dirt: once the polish rag is known, customers won't buy from a table dirtier than they stand (their disgust);
+	/// Dirt: once the polish rag is known, customers won't buy from a table dirtier than they stand (their disgust);
 	/// a click on the table wipes a quarter of its dirt away, and the next customers buy again.
 	/// </summary>
 	[Fact]

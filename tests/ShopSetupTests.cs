@@ -5,7 +5,7 @@ using Xunit;
 using static Harness;
 
 /// <summary>
-/// Issue 14: a storefront bought and named, the shop opened in setup mode, fixtures bought, placed, moved, stored, sold and
+/// A storefront bought and named, the shop opened in setup mode, fixtures bought, placed, moved, stored, sold and
 /// upgraded, shelves stocked, prices adjusted and the shop decorated, each driven from the first shop (Harness.ToFirstShop)
 /// as a player drives it.
 /// </summary>
@@ -69,7 +69,7 @@ public class ShopSetupTests
 	}
 	#endregion
 
-	/// <summary>J8: the first storefront's price is taken, its quest done and the name given stored for the world.</summary>
+	/// <summary>The first storefront's price is taken, its quest done and the name given stored for the world.</summary>
 	[Fact]
 	public void BuyingAStorefrontTakesItsPriceAndStoresTheShopsName()
 	{
@@ -86,7 +86,7 @@ public class ShopSetupTests
 	}
 
 	/// <summary>
-	/// J8's checks: a second storefront (desert00, 5000) with 500 gold left is refused, and nothing changes; bought with the
+	/// The storefront's checks: a second storefront (desert00, 5000) with 500 gold left is refused, and nothing changes; bought with the
 	/// gold, a shop left without a name is called after the player ("Tester's Shop").
 	/// </summary>
 	[Fact]
@@ -122,7 +122,7 @@ public class ShopSetupTests
 	}
 
 	/// <summary>
-	/// J9: the shop reopened from the map (Your Shop) is rebuilt from its record, with the table placed before and the
+	/// The shop reopened from the map (Your Shop) is rebuilt from its record, with the table placed before and the
 	/// register, in setup mode under the SETUP banner, the bottom menu's buttons shown as the unlocks allow.
 	/// </summary>
 	[Fact]
@@ -160,7 +160,7 @@ public class ShopSetupTests
 	}
 
 	/// <summary>
-	/// J10: the build menu's tabs list what may be bought here; a fixture bought is paid for, dragged onto free cells,
+	/// The build menu's tabs list what may be bought here; a fixture bought is paid for, dragged onto free cells,
 	/// accepted, and its skill joins the world's buffs.
 	/// </summary>
 	[Fact]
@@ -197,7 +197,7 @@ public class ShopSetupTests
 	}
 
 	/// <summary>
-	/// J10's checks: a fixture dropped on another can't be accepted and its cancel refunds it in full; one dragged to a row
+	/// The fixtures' checks: a fixture dropped on another can't be accepted and its cancel refunds it in full; one dragged to a row
 	/// it may not stand on snaps back; one that costs more than the gold left isn't bought.
 	/// </summary>
 	[Fact]
@@ -253,7 +253,7 @@ public class ShopSetupTests
 	}
 
 	/// <summary>
-	/// J11 through the right-click menu: Move drags a placed fixture elsewhere (its skill kept), Store puts it in storage
+	/// The right-click menu: Move drags a placed fixture elsewhere (its skill kept), Store puts it in storage
 	/// (skill removed), the build menu's storage list places it again free of charge (skill back), Sell gives half its
 	/// price back.
 	/// </summary>
@@ -306,7 +306,7 @@ public class ShopSetupTests
 	}
 
 	/// <summary>
-	/// J11 in the edit overlay: a fixture holding an item can't be stored (the overlay says why), an empty one can; its
+	/// The edit overlay: a fixture holding an item can't be stored (the overlay says why), an empty one can; its
 	/// Sell button gives half the price back.
 	/// </summary>
 	[Fact]
@@ -349,7 +349,7 @@ public class ShopSetupTests
 	}
 
 	/// <summary>
-	/// J12: the right-click menu's Upgrade shows the next upgrade's price; paying it raises the level and applies the
+	/// The right-click menu's Upgrade shows the next upgrade's price; paying it raises the level and applies the
 	/// upgrade's skill; a price above the gold left is refused; at the last level the button is off.
 	/// </summary>
 	[Fact]
@@ -393,7 +393,7 @@ public class ShopSetupTests
 	}
 
 	/// <summary>
-	/// J13: an empty slot opens the item list and the item chosen moves from storage to the display (the first one
+	/// An empty slot opens the item list and the item chosen moves from storage to the display (the first one
 	/// completes place_item and shows Finish); a filled slot opens the furnish window, whose item replaces it (the old one
 	/// back to storage) and whose Remove empties it; the right-click menu's stock and empty fill and clear the shelf.
 	/// </summary>
@@ -444,7 +444,7 @@ public class ShopSetupTests
 	}
 
 	/// <summary>
-	/// J14: the furnish window's Adjust lowers and raises an item's price percent in steps of half a percent, up to
+	/// The furnish window's Adjust lowers and raises an item's price percent in steps of half a percent, up to
 	/// GetMaxPercentSellRate (the "careful" warning there), and the price follows; OK asks whether every displayed item
 	/// takes the percent: Yes sets them all, No this one only.
 	/// </summary>
@@ -506,7 +506,7 @@ public class ShopSetupTests
 	}
 
 	/// <summary>
-	/// J14's discount popup, which nothing in the code opens (a window under the furnish menu like the adjust popup): its
+	/// The furnish window's discount popup, which nothing in the code opens (a window under the furnish menu like the adjust popup): its
 	/// steps are a whole percent, and OK closes it at once, for this item only.
 	/// </summary>
 	[Fact]
@@ -535,7 +535,7 @@ public class ShopSetupTests
 	}
 
 	/// <summary>
-	/// J15: the Decorate button (once decorating is unlocked) opens the owned decorations of a category; the one chosen
+	/// The Decorate button (once decorating is unlocked) opens the owned decorations of a category; the one chosen
 	/// changes the shop's style, swaps the old one's global skills for its own, and is saved in the world's record.
 	/// </summary>
 	[Fact]

@@ -8,7 +8,7 @@ public class StartMenuTests
 	static Transform MenuButtons() { return Harness.Active<ContainerStartMenu>().transform.Find("Panel/Buttons"); }
 
 	/// <summary>
-	/// J3: the start tells that Steam isn't there; the start menu's toggles set the settings and save them; the easy toggle plays Sandbox and warns once; the badge
+	/// The start tells that Steam isn't there; the start menu's toggles set the settings and save them; the easy toggle plays Sandbox and warns once; the badge
 	/// button hides until a badge is won; the start button without Steam says so and its message quits.
 	/// </summary>
 	[Fact]
@@ -109,7 +109,7 @@ public class StartMenuTests
 	}
 
 	/// <summary>
-	/// J50: the menu's music plays at 0.6; another track replaces it; a fade lowers it to silence over its seconds and the
+	/// The menu's music plays at 0.6; another track replaces it; a fade lowers it to silence over its seconds and the
 	/// same track asked again stays faded, a new one plays at 0.6; with music off a track is chosen, not played, and music
 	/// on plays it. Every sound effect has its sound, on both layers.
 	/// </summary>
@@ -151,7 +151,7 @@ public class StartMenuTests
 	}
 
 	/// <summary>
-	/// J40 (and J36's failed payment): a loan payment the player can't make (40 gold at the end of the day before the first
+	/// A loan payment the player can't make (40 gold at the end of the day before the first
 	/// payment of 100) shows the game over message, fades, and ends in the GameOver scene with the kept GUI gone.
 	/// </summary>
 	[Fact]
@@ -175,7 +175,7 @@ public class StartMenuTests
 	}
 
 	/// <summary>
-	/// J40: Main Menu from the overlay, confirmed, leaves the shop through Loading for a fresh start menu: a new player, no
+	/// Main Menu from the overlay, confirmed, leaves the shop through Loading for a fresh start menu: a new player, no
 	/// world, the shop scene gone, one kept GUI, the menu's music, the calendar as at the start (the run's weekly mission
 	/// challenge gone, no event twice). Cancel keeps the game.
 	/// </summary>

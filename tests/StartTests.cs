@@ -4,7 +4,7 @@ using Xunit;
 
 public class StartTests
 {
-	/// <summary>J2: the player's scenes start the globals, load the data, build the calendar and open the start menu with its music.</summary>
+	/// <summary>The player's scenes start the globals, load the data, build the calendar and open the start menu with its music.</summary>
 	[Fact]
 	public void StartOpensTheStartMenuWithTheDataLoaded()
 	{

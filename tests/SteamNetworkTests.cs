@@ -41,7 +41,7 @@ public class SteamNetworkTests : IDisposable
 	static string Xor(string text, int key) { return new string(text.Select(c => (char)(c ^ key)).ToArray()); }
 
 	/// <summary>
-	/// J48: with Steam running (the test's own call), the start asks for the stats; achievements set by name and by UnlockId
+	/// With Steam running (the test's own call), the start asks for the stats; achievements set by name and by UnlockId
 	/// are set and stored, and Steam's callbacks report both; the save goes to the account's folder, encoded with its key,
 	/// and its slot loads back from there.
 	/// </summary>
@@ -78,7 +78,7 @@ public class SteamNetworkTests : IDisposable
 	}
 
 	/// <summary>
-	/// J48: without Steam achievements are not kept, the account id is 0 and the save stays plain in SaveData itself.
+	/// Without Steam achievements are not kept, the account id is 0 and the save stays plain in SaveData itself.
 	/// </summary>
 	[Fact]
 	public void WithoutSteamAchievementsAreIgnoredAndSavesStayPlain()
@@ -95,7 +95,7 @@ public class SteamNetworkTests : IDisposable
 	}
 
 	/// <summary>
-	/// J48: cloud saves: two files written (each write reported) and read back, decoded with the account's key, whole and
+	/// Cloud saves: two files written (each write reported) and read back, decoded with the account's key, whole and
 	/// with their non-ASCII letters; a file that isn't in the cloud reads nothing.
 	/// </summary>
 	[Fact]
@@ -177,7 +177,7 @@ public class SteamNetworkTests : IDisposable
 	}
 
 	/// <summary>
-	/// J49: the network save and the requests, against a server on 127.0.0.1: the save's GET, and the forms' fields posted
+	/// The network save and the requests, against a server on 127.0.0.1: the save's GET, and the forms' fields posted
 	/// (text, numbers as their decimal text); the reply is routed by its id: "save" logs its data, "print_value" the reply.
 	/// </summary>
 	[Fact]
