@@ -66,7 +66,8 @@ public class GridObject : MonoBehaviour {
 
 			return false;
 		} else {
-			// The row check applies only to empty cells; rejected items here are counted but do not own the cell.
+			// The row check applies only to empty cells; rejected items here are counted but do not
+			// own the cell.
 			if (!itemData.IsGridRowAllowed(_point.y)) {
 				_numObjects++;
 

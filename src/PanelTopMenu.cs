@@ -173,8 +173,8 @@ public class PanelTopMenu : MonoBehaviour {
 	/// <summary>
 	/// Random.Range with ints excludes the upper bound, so max is nLevel-1 or nLevel, clamped to
 	/// 1..6 and then capped at 5 inside the loop. Children "1".."4" are switched off first, then
-	/// "1".."max-1" are switched on. If max ends up 1 the loop never runs, the reviews are hidden and false is
-	/// returned.
+	/// "1".."max-1" are switched on. If max ends up 1 the loop never runs, the reviews are hidden
+	/// and false is returned.
 	/// </summary>
 	public bool UpdateReviews(int nLevel, bool bShow)
 	{
