@@ -28,8 +28,6 @@ public class BattleManager : MonoBehaviour
 	/// </summary>
 	private Vector3 m_LastPositionSpawned = new Vector3(-10000, 0, 0);
 
-	private bool m_SpawnReady;
-
     public bool m_BattleEnded;
     public bool m_PlayerWon;
 
@@ -117,7 +115,6 @@ public class BattleManager : MonoBehaviour
         m_CurrentSpawnTimer = 100f;
         
         m_MaxEnemyWaveCount = m_currentDungeonData.EnemyCount;
-        m_SpawnReady = true;
 
         if (PlayerGlobals.Instance.GetCurrentDungeonId().Contains("cave"))
         {
@@ -142,11 +139,9 @@ public class BattleManager : MonoBehaviour
 			return;
 		}
 
-	    if (!m_SpawnReady)
-	        return;
-
+	    // _SetAllProps sets the data, the spawn start point and the wave limit in one step.
 	    if (m_currentDungeonData == null)
-	        m_currentDungeonData = DataGlobals.Instance.GetCurrentDungeonData();
+	        return;
 
 	    m_CurrentSpawnTimer += Time.deltaTime;
 
