@@ -36,8 +36,10 @@ public class PopupWave : BaseWindow
 	
 	void _UpdateTimeScale()
 	{
-		// This runs every FixedUpdate, so fixedDeltaTime and maximumDeltaTime are divided again on
-		// each step, not set once.
+		// This runs every FixedUpdate; the steps are divided only when the slowed scale is set, as
+		// _ResetTimeScale multiplies them back once.
+		if(Time.timeScale == newTimeScale)
+			return;
 		Time.timeScale = newTimeScale;
 		Time.fixedDeltaTime /= PlayerGlobals.Instance.GetSlotSlowdownRate();
 		Time.maximumDeltaTime /= PlayerGlobals.Instance.GetSlotSlowdownRate();

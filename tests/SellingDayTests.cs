@@ -201,8 +201,8 @@ public class SellingDayTests
 
 	/// <summary>
 	/// The action menu's call, advertise and polish are refused while the gold is short; with gold, advertise (the
-	/// roulette's face, then a wave of that customer), call (a customer falls in) and polish (a clicked item shines) each
-	/// take their price.
+	/// roulette's face, then a wave of that customer, with time and its steps back as they were), call (a customer falls
+	/// in) and polish (a clicked item shines) each take their price.
 	/// </summary>
 	[Fact]
 	public void ShopActionsArePaidForAndRefusedWhenGoldIsShort()
@@ -243,6 +243,7 @@ public class SellingDayTests
 		string advertised = PlayerGlobals.Instance.GetUnlockedClasses().First(id => DataGlobals.Instance.GetCharacterDataById(id).face_sprite == face);
 		PlayUntil(() => Customers.Count(c => c.name == advertised) >= 5, "a wave of " + advertised, shelf);
 		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(0.02f, Time.fixedDeltaTime);
 
 		menu = ActionMenu();
 		Assert.Null(Harness.Active<PopupWave>());
