@@ -21,6 +21,7 @@ public class SteamController : MonoBehaviour
     private Dictionary<string, string> m_savedFileData;
 
     private SteamAPICall_t m_FileReadAsyncHandle;
+    private string m_FileReadName;
 
     private enum Achievement : int
     {
@@ -266,6 +267,7 @@ public class SteamController : MonoBehaviour
     {
         // Reads at most 25000 bytes from offset 0; larger files are truncated.
         m_FileReadAsyncHandle = SteamRemoteStorage.FileReadAsync(fileName, 0, 25000);
+        m_FileReadName = fileName;
         // Binding the handle routes the completion to OnRemoteStorageFileReadAsyncComplete; a new
         // load rebinds it, so only the latest read is delivered.
         m_UserFileLoaded.Set(m_FileReadAsyncHandle);
@@ -297,9 +299,8 @@ public class SteamController : MonoBehaviour
                 // Only the bytes read, without the buffer's trailing zero bytes.
                 string dataToStore = m_Message;
 
-                // The first character of the content is the key; Add throws if a file with the
-                // same first character was already loaded, and indexing throws on empty data.
-                m_savedFileData.Add(dataToStore[0].ToString(), HelperGlobals.Instance.SimpleEncryptDecrypt(dataToStore));
+                // Keyed by the name of the file read; reading a file again replaces its entry.
+                m_savedFileData[m_FileReadName] = HelperGlobals.Instance.SimpleEncryptDecrypt(dataToStore);
             }
         }
     }

@@ -95,8 +95,8 @@ public class SteamNetworkTests : IDisposable
 	}
 
 	/// <summary>
-	/// Cloud saves: two files written (each write reported) and read back, decoded with the account's key, whole and
-	/// with their non-ASCII letters; a file that isn't in the cloud reads nothing.
+	/// Cloud saves: two files written (each write reported) and read back under their names, decoded with the account's
+	/// key, whole and with their non-ASCII letters; a file that isn't in the cloud reads nothing.
 	/// </summary>
 	[Fact]
 	public void CloudSavesGoToRemoteStorageAndComeBack()
@@ -104,7 +104,7 @@ public class SteamNetworkTests : IDisposable
 		SteamAPI.SetRunningForTests(true, _cloud);
 		Harness.ToStartMenu();
 		SteamController steam = Harness.Active<SteamController>();
-		string[] saves = { "1{\"name\":\"Zoë\",\"gold\":1500}", "2{\"name\":\"Ann\",\"gold\":20}" };
+		string[] saves = { "{\"name\":\"Zoë\",\"gold\":1500}", "{\"name\":\"Ann\",\"gold\":20}" };
 
 		for (int i = 0; i < 2; i++)
 		{
@@ -119,7 +119,8 @@ public class SteamNetworkTests : IDisposable
 			steam.LoadFromSteamCloud(file);
 			Harness.Frames(1);
 		}
-		Assert.Equal(saves, steam.GetSavedCloudFiles().Values.OrderBy(v => v));
+		Assert.Equal(new[] { "cloud_1", "cloud_2" }, steam.GetSavedCloudFiles().Keys);
+		Assert.Equal(saves, steam.GetSavedCloudFiles().Values);
 		Assert.Empty(EngineHost.Errors);
 	}
 
