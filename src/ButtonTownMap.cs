@@ -103,7 +103,7 @@ public class ButtonTownMap : BaseWindow
         var preparePane = base.transform.Find("Panel_Prepare");
         _panePrepare = preparePane.GetComponent<BaseWindow>();
         _finishPrepButton = preparePane.Find("ReadyButton").GetComponent<UIButton>();
-        EventDelegate.Add(_finishPrepButton.onClick, _OnFinishedPrepareClick);
+        EventDelegate.Add(_finishPrepButton.onClick, () => _OnFinishedPrepareClick());
 
         _paneBag = base.transform.Find("Panel_Bag").GetComponent<BaseWindow>();
         _bagScrollview = _paneBag.transform.Find("Panel").GetComponent<UIScrollView>();
@@ -1222,9 +1222,9 @@ public class ButtonTownMap : BaseWindow
         _UpdateBagText();
     }
 
-    protected void _OnFinishedPrepareClick() {
+    protected bool _OnFinishedPrepareClick() {
         var data = DataGlobals.Instance.GetDungeonDataById(PlayerGlobals.Instance.GetCurrentDungeonId());
-        if (data == null) { return; }
+        if (data == null) { return false; }
 
         var cost = PlayerGlobals.Instance.GetUpdatedDungeonCost(data.GetCost());
 
@@ -1238,10 +1238,11 @@ public class ButtonTownMap : BaseWindow
         // the player stays on the prepare screen.
         if (!PlayerGlobals.Instance.SubtractGold(cost, false)) {
             GuiGlobals.Instance.ShowSimpleMessage("You don't have enough money :(", true, null, null);
-            return;
+            return false;
         }
 
         _LoadPuzzle();
+        return true;
     }
 
     protected void _OnDungeonClick(string dungeonId, int arbitrary) {
@@ -1284,10 +1285,11 @@ public class ButtonTownMap : BaseWindow
             }
         }
 
-        _OnFinishedPrepareClick();
-        // Exploration points are only given on this direct path; the prepare-pane path returns
-        // earlier.
-        PlayerGlobals.Instance.AddExplorationPoints(arbitrary * 4);
+        // Exploration points are only given on this direct path, once the entry is paid; the
+        // prepare-pane path returns earlier.
+        if (_OnFinishedPrepareClick()) {
+            PlayerGlobals.Instance.AddExplorationPoints(arbitrary * 4);
+        }
     }
 
     public void ForceFirstDungeon() {

@@ -181,16 +181,25 @@ public class DungeonTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>Short of gold, a friend slot and the ready button are refused with a message: nothing is paid, no battle starts.</summary>
+	/// <summary>
+	/// Short of gold, a dungeon entered straight from its button (before merchant selling), a friend slot and the ready
+	/// button are refused with a message: nothing is paid, no exploration points are given, no battle starts.
+	/// </summary>
 	[Fact]
 	public void AFriendSlotAndTheDungeonAreRefusedWithoutTheGold()
 	{
 		ToForest(() =>
 		{
-			foreach (Constants.UnlockId id in new[] { Constants.UnlockId.Merchant_Selling, Constants.UnlockId.Unlock_Another_Forest_Dungeon,
-				Constants.UnlockId.unlock_cave }) PG.Unlock(id);
+			foreach (Constants.UnlockId id in new[] { Constants.UnlockId.Unlock_Another_Forest_Dungeon, Constants.UnlockId.unlock_cave }) PG.Unlock(id);
 			PG.SubtractGold(PG.GetGold() - 60);
 		});
+		int points = PG._characterData.explorationPoints;
+
+		Harness.Click(Town.Find("DungeonButtons/dungeon01"));
+		Assert.Equal("You don't have enough money :(", Message());
+		CloseMessage();
+		Assert.Equal(points, PG._characterData.explorationPoints);
+		PG.Unlock(Constants.UnlockId.Merchant_Selling);
 
 		Harness.Click(Town.Find("DungeonButtons/dungeon01"));
 		Harness.Click(Prepare.Find("PurchaseFriend"));
