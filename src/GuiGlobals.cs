@@ -1643,8 +1643,9 @@ public class GuiGlobals {
     }
     #region Tomorrow's things
     /// <summary>
-    /// On day index 27 or later the lookup moves to day 0 of the following month, and a month index
-    /// of 12 or more wraps to 0; the result is then read through GetThisDaysEvent.
+    /// The lookup moves to the next day index; on day index 27 or later it moves to day 0 of the
+    /// following month, and a month index of 12 or more wraps to 0; the result is then read
+    /// through GetThisDaysEvent.
     /// </summary>
     public EventStruct GetTomorrowsEvent() {
         int theMonth = PlayerGlobals.Instance.GetGameTime().Month;
@@ -1653,6 +1654,8 @@ public class GuiGlobals {
         if (theDay >= 27) {
             theDay = 0;
             theMonth++;
+        } else {
+            theDay++;
         }
         
         if (theMonth >= 12) {

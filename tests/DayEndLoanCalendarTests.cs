@@ -285,7 +285,8 @@ public class DayEndLoanCalendarTests
 
 	/// <summary>
 	/// The calendar (after its tip) shows the month's days with the payments' icons and notes, the next month and
-	/// back, and pauses the game while open; the stats page shows the player and the loan.
+	/// back, and pauses the game while open; the day before a payment, tomorrow's event is that payment; the stats page
+	/// shows the player and the loan.
 	/// </summary>
 	[Fact]
 	public void TheCalendarAndStatsShowTheMonthAndThePlayerWhilePaused()
@@ -310,6 +311,10 @@ public class DayEndLoanCalendarTests
 		Assert.Equal("Payment of 250 due today", note.GetValue(table.GetChild(13).GetComponent<ButtonCalendarDate>()));
 		Assert.Equal(Color.yellow, table.GetChild(0).Find("Label").GetComponent<UILabel>().color);
 		Assert.False(calendar.Find("PrevArrow").GetComponent<UIButton>().isEnabled);
+		Today().Day = 5;
+		Assert.Same(GuiGlobals.Instance.GetThisDaysEvent(0, 6), GuiGlobals.Instance.GetTomorrowsEvent());
+		Assert.NotNull(GuiGlobals.Instance.GetTomorrowsEvent());
+		Today().Day = 0;
 
 		Harness.Click(calendar.Find("NextArrow"));
 		Assert.Equal("[ffba00]Feb[-] - Year [ffba00]1[-]", Label(calendar, "Label"));
