@@ -134,6 +134,7 @@ public class ContainerMapScroll : BaseWindow
                     }
                     else if (PlayerGlobals.Instance.IsQuestUnlocked(Constants.UnlockId.finish_queens_quest) && PlayerGlobals.Instance.Unlock(Constants.UnlockId.saw_credits, null))
                     {
+                        town.SetNew(false);
                         GuiGlobals.Instance.ShowLessSimpleMessage("You finished the game!\nThe Merchant's Store can now sell locked bags, recipes, and other new stuff", "village00", "A Thing Happened!", true, null);
                     }
                     else
