@@ -673,7 +673,7 @@ public class ButtonTownMap : BaseWindow
                     var callback = new EventDelegate(this, "_OnDungeonClick");
                     callback.parameters[0].value = dungeonId;
                     // The danger rating is passed to the click handler, which awards four times it
-                    // in exploration points when the prepare pane is skipped.
+                    // in exploration points when the prepare pane is skipped and the entry is paid.
                     callback.parameters[1].value = strength;
                     dungeonButton.GetComponent<UIButton>().onClick.Add(callback);
                 }
